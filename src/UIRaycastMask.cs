@@ -1,0 +1,8 @@
+using MS;
+
+/// <summary>
+/// No behaviour of its own; everything comes from UIBase.
+/// </summary>
+public class UIRaycastMask : UIBase
+{
+}
