@@ -64,6 +64,10 @@ public class GameStart : MonoBehaviour
     GameObject PlayerDrone;
 
     public static string serverAddress;
+    /// <summary>
+    /// Base address of the game's web API; the start sets it.
+    /// </summary>
+    public static string BaseURI = "http://127.0.0.1:5080";
 
 
     public static string integral; // 积分

@@ -411,18 +411,6 @@ public partial class MirrorPlayer : NetworkBehaviour
         Debugger.Log("Player left space success!");
     }
 
-    [Command]
-    public void CmdSetPlayerState(string playerState)
-    {
-        RpcSetPlayerState(playerState);
-    }
-
-    [Command]
-    void CmdSetPlayerSitPos(Vector3 sitPos)
-    {
-        
-    }
-
     void OnCollisionEnter(Collision collision)
     {
         if(!isLocalPlayer)
@@ -707,6 +695,7 @@ public partial class MirrorPlayer : NetworkBehaviour
         LocalData.defaultBrandName = brandName;
         LocalData.defaultBrandNameSize = brandNameSize;
         LocalData.defaultBrandNameColorHtml = brandNameColorHtml;
+        Screenshot.Ins.CaptureUI(brandName, brandNameSize, brandNameColorHtml, CompleteCallBack);
     }
 
     private void CompleteCallBack(Texture2D texture2D)

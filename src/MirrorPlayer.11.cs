@@ -184,44 +184,9 @@ public partial class MirrorPlayer : NetworkBehaviour
     }
 
     [ClientRpc]
-    public void RpcInitUIVoicePlayerListItems()
-    {
-        StartCoroutine(IEInitUIVoicePlayerListItems());
-    }
-
-    [Command]
-    public void CmdCreateUIVoicePlayerItem()
-    {
-        RpcCreateUIVoicePlayerItem();
-    }
-
-    [ClientRpc]
-    public void RpcCreateUIVoicePlayerItem()
-    {
-        CreateUIVoicePlayerItem();
-    }
-
-    [Command]
-    public void CmdSetLocalPlayerParent(Vector3 scale)
-    {
-    }
-
-    [ClientRpc]
     public void RpcSetLocalPlayerScale(Vector3 scale)
     {
         transform.localScale = scale;
-    }
-
-    [Command]
-    public void CmdRemoveUIVoicePlayerItem()
-    {
-        RpcRemoveUIVoicePlayerItem();
-    }
-
-    [ClientRpc]
-    public void RpcRemoveUIVoicePlayerItem()
-    {
-        RemoveUIVoicePlayerItem();
     }
 
     [Command]
@@ -241,11 +206,5 @@ public partial class MirrorPlayer : NetworkBehaviour
     public void CmdInitPlayerState(string playerStateName)
     {
         playerCurrState = playerStateName;
-    }
-
-    [Command]
-    public void CmdCreateCar(string carName)
-    {
-        RpcCreateCar(carName);
     }
 }

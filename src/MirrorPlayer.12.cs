@@ -4,8 +4,6 @@ using UnityEngine;
 public partial class MirrorPlayer : NetworkBehaviour
 {
     #region Scene Use Car
-    [Command]
-    public void CmdCreateCar(string carName) { RpcCreateCar(carName); }
     [ClientRpc]
     private void RpcCreateCar(string carName)
     {
@@ -42,8 +40,6 @@ public partial class MirrorPlayer : NetworkBehaviour
         rCCP_CarController = null;
         StartCoroutine(IECreateCar(carName));
     }
-    [Command(requiresAuthority = false)]
-    public void CmdCreateHelicopter(string helicopterName) { RpcCreateHelicopter(helicopterName); }
     [ClientRpc]
     private void RpcCreateHelicopter(string helicopterName)
     {
@@ -63,34 +59,21 @@ public partial class MirrorPlayer : NetworkBehaviour
 
         StartCoroutine(IECreateHelicopter(helicopterName));
     }
-
-    [Command(requiresAuthority = false)] public void CmdPlayDriveCarAnim() { RpcPlayDriveCarAnim(); }
     [ClientRpc]
     private void RpcPlayDriveCarAnim()
     {
         currentDriveCar.GetComponent<DriveCar>().clonePlayerObj.GetComponent<Animator>().SetBool("Drive", true);
     }
-
-
-    //E2S
-    [Command(requiresAuthority = false)] public void CmdPlayStartupHelicopterAnim() { RpcPlayStartupHelicopterAnim();  }
     [ClientRpc]
     private void RpcPlayStartupHelicopterAnim()
     {
         currentDriveHelicopter.GetComponent<DriveHelicopter>().clonePlayerObj.GetComponent<Animator>().SetBool("StartupHelicopter", true);
     }
-
-    //S2E
-    [Command(requiresAuthority = false)] public void CmdPlayDriveHelicopterAnim() { RpcPlayDriveHelicopterAnim(); }
     [ClientRpc]
     private void RpcPlayDriveHelicopterAnim()
     {
         currentDriveHelicopter.GetComponent<DriveHelicopter>().clonePlayerObj.GetComponent<Animator>().SetBool("StartupHelicopter", false);
     }
-
-
-    [Command(requiresAuthority = false)]
-    public void CmdCreateAirplane(string airplaneName) { RpcCreateAirplane(airplaneName); }
     [ClientRpc]
     private void RpcCreateAirplane(string airplaneName)
     {
@@ -106,19 +89,6 @@ public partial class MirrorPlayer : NetworkBehaviour
         StartCoroutine(IECreateAirplane(airplaneName));
 
     }
-
-
-
-    [Command(requiresAuthority = false)] public void CmdPlaySuperheroFlyAnim(float value) { RpcPlaySuperheroFlyAnim(value); }
-    [ClientRpc]
-    private void RpcPlaySuperheroFlyAnim(float value)
-    {
-        currentRunPlayer.GetComponent<Animator>().SetFloat("FlyingFloat", value);
-    }
-
-    //CanvasSit
-    //共享播放 isShow=true ->显示当前座位 isShow=false ->隐藏座位
-    [Command(requiresAuthority = false)] public void CmdShowOrHideCurrSitPoint(bool isShow) {  }
     [ClientRpc]
     private void RpcShowOrHideCurrSitPoint(bool isShow)
     {
@@ -171,11 +141,6 @@ public partial class MirrorPlayer : NetworkBehaviour
         HideSitPointObj();
         RpcHideSitPointObj();
     }
-    [ClientRpc]
-    private void RpcHideSitPointObj()
-    {
-        HideSitPointObj();
-    }
 
     #endregion
 
@@ -189,16 +154,6 @@ public partial class MirrorPlayer : NetworkBehaviour
         networkIdentity.RemoveClientAuthority();
         networkIdentity.AssignClientAuthority(networkConnectionToClient);
     }
-
-    [ClientRpc]
-    private void RpcCreateSpaceAllObjs(GameObject space, TemplateData data)
-    {
-        StartCoroutine(IECreateSpaceAllObjs(space, data));
-    }
-
-    [Command(requiresAuthority = false)] //Download all music from space
-    public void CmdDownloadSpaceAllMusics() { DownloadSpaceAllMusics(); }
-    [Command(requiresAuthority = false)] public void CmdSetMusicClips() { RpcSetMusicClips(); }
     [ClientRpc] private void RpcSetMusicClips() { LocalData.currSpaceMusicAudioClipsDict = dict; }
 
     //update space id

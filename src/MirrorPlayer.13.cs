@@ -293,15 +293,4 @@ public partial class MirrorPlayer : NetworkBehaviour
     {
         NetworkplayerSitPos = sitPos;
     }
-    
-    [Command]
-    private void CmdSetBrandName(string brandName, int brandNameSize, string brandNameColorHtml)
-    {
-        RpcSetBrandName(brandName, brandNameSize, brandNameColorHtml);
-    }
-    [ClientRpc]
-    private void RpcSetBrandName(string brandName, int brandNameSize, string brandNameColorHtml)
-    {
-        Screenshot.Ins.CaptureUI(brandName, brandNameSize, brandNameColorHtml, CompleteCallBack);
-    }
 }

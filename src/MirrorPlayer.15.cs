@@ -59,10 +59,10 @@ public partial class MirrorPlayer : NetworkBehaviour
             // and events only fetch a preview here.
             switch (item.resType)
             {
-                case FileType.Model3D_Stuff:
-                case FileType.Model3D_Furniture:
-                case FileType.Model3D_Chair:
-                case FileType.EBook:
+                case ObjectType.Stuff:
+                case ObjectType.Furniture:
+                case ObjectType.Chair:
+                case ObjectType.EBook:
                     {
                         //高清文件的写入读取都在 source_path根目录下进行
                         if (!IsFileNameWithinSourcePath(item.fileName))
@@ -437,8 +437,7 @@ public partial class MirrorPlayer : NetworkBehaviour
 
                     }
                     break;
-                case FileType.AssetBundle:
-                case FileType.Event:
+                case ObjectType.AssetBundle:
 
                     {
                         // The preview file is written to the same source folder under the item's

@@ -103,16 +103,6 @@ public partial class MirrorPlayer : NetworkBehaviour
     {
         RpcSetLocalPlayerScale(scale);
     }
-
-    /// <summary>
-    /// 设置场景下Vr 主角的Scale
-    /// </summary>
-    /// <param name="scale"></param>
-    [ClientRpc]
-    public void RpcSetLocalPlayerScale(Vector3 scale)
-    {
-
-    }
     #endregion
     IEnumerator IECreateUIVoicePlayerItem()
     {
@@ -552,23 +542,9 @@ public partial class MirrorPlayer : NetworkBehaviour
     #region 加载NFT角色
 
     #region 创建链接
-    [Command]
-    public void AddNewPlayerLink(string urlLink)
-    {
-        playerList.Add(urlLink);
-    }
     #endregion
 
     #region 创建和刷新玩家列表
-    /// <summary>
-    /// 更改服装
-    /// </summary>
-    /// <param name="skin"></param>
-    [Command(requiresAuthority = false)]
-    public void ChangeSkin(string skin)
-    {
-        UpdatePlayerList(skin);
-    }
 
     void PlayerList_Callback(SyncList<string>.Operation op, int itemIndex, string oldItem, string newItem)
     {

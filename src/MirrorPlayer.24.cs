@@ -37,12 +37,6 @@ public partial class MirrorPlayer : NetworkBehaviour
     {
     }
 
-    public override void OnStartLocalPlayer()
-    {
-        base.OnStartLocalPlayer();
-        MSRuntimeData.Ins.MirrorPlayerInited();
-    }
-
     private void OnIsEnterFreeRoom(bool oldValue, bool newValue)
     {
         // The local player's body uses the renderer on PlayerController, not the Body child of

@@ -813,11 +813,6 @@ public partial class MirrorPlayer : NetworkBehaviour
     #endregion
 
     #region Net Cmd方法
-
-    [Command]
-    public void CmdInitPlayerState(string playerStateName)
-    {
-    }
     #endregion
 
     #region 显示和隐藏玩家姓名

@@ -310,11 +310,6 @@ public partial class MirrorPlayer : NetworkBehaviour
     {
         RpcCreateCar(carName);
     }
-    [ClientRpc]
-    public void RpcCreateCar(string carName)
-    {
-        StartCoroutine(IECreateCar(carName));
-    }
 
     public void InitCar(string carName)
     {
@@ -511,11 +506,6 @@ public partial class MirrorPlayer : NetworkBehaviour
     {
         RpcCreateHelicopter(helicopterName);
     }
-    [ClientRpc]
-    public void RpcCreateHelicopter(string helicopterName)
-    {
-        StartCoroutine(IECreateHelicopter(helicopterName));
-    }
 
     /// <summary>
     /// Only loads and places the helicopter model under currentDriveHelicopter. No controller or
@@ -557,15 +547,6 @@ public partial class MirrorPlayer : NetworkBehaviour
     {
         RpcPlayDriveCarAnim();
     }
-    [ClientRpc]
-    void RpcPlayDriveCarAnim()
-    {
-        // Needs driveCar.bodyObj, which is set by IECreateCar. There is nothing to animate before
-        // the car model has loaded.
-        DriveCar driveCar = currentDriveCar.GetComponent<DriveCar>();
-        driveCar.PlayDriveCarAnim();
-        driveCar.bodyObj.GetComponent<CarCtrl>().PlayAnim();
-    }
     #endregion
 
     #region Drive Helicopter
@@ -574,23 +555,10 @@ public partial class MirrorPlayer : NetworkBehaviour
     {
         RpcPlayStartupHelicopterAnim();
     }
-    [ClientRpc]
-    void RpcPlayStartupHelicopterAnim()
-    {
-        DriveHelicopter driveHelicopter = currentDriveHelicopter.GetComponent<DriveHelicopter>();
-        driveHelicopter.PlayStartUpHelicopterAnim();
-    }
     [Command]
     public void CmdPlayDriveHelicopterAnim()
     {
         RpcPlayDriveHelicopterAnim();
-    }
-    [ClientRpc]
-    void RpcPlayDriveHelicopterAnim()
-    {
-        DriveHelicopter driveHelicopter = currentDriveHelicopter.GetComponent<DriveHelicopter>();
-        driveHelicopter.PlayDriveHelicopterAnim();
-        driveHelicopter.bodyObj.GetComponent<Helicopter>().PlayAnim();
     }
     #endregion
 
@@ -600,11 +568,6 @@ public partial class MirrorPlayer : NetworkBehaviour
     public void CmdCreateAirplane(string airplaneName)
     {
         RpcCreateAirplane(airplaneName);
-    }
-    [ClientRpc]
-    public void RpcCreateAirplane(string airplaneName)
-    {
-        StartCoroutine(IECreateAirplane(airplaneName));
     }
 
     public void InitAirplane(string airplaneName)

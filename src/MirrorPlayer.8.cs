@@ -87,19 +87,6 @@ public partial class MirrorPlayer : NetworkBehaviour
     }
 
     [ClientRpc]
-    private void RpcShowOrHideCurrSitPoint(bool isShow)
-    {
-        IInteract.Ins.ShowOrHideSitPoint(isShow);
-    }
-
-  
-    [Command]
-    void CmdHideSitPointObj()
-    {
-        RpcHideSitPointObj();
-    }
-
-    [ClientRpc]
     void RpcHideSitPointObj()
     {
         HideSitPointObj();
@@ -241,15 +228,6 @@ public partial class MirrorPlayer : NetworkBehaviour
     {
         NetworkIdentity networkIdentity = space.GetComponent<NetworkIdentity>();
         CmdSetSpaceAuthority(networkIdentity, connectionToClient);
-    }
-
-    [Command]
-    private void CmdSetSpaceAuthority(NetworkIdentity networkIdentity, NetworkConnectionToClient networkConnectionToClient)
-    {
-        networkIdentity.RemoveClientAuthority();
-        networkIdentity.AssignClientAuthority(networkConnectionToClient);
-
-
     }
 
     private void RemoveSpaceAuthority(GameObject space)
@@ -520,11 +498,6 @@ public partial class MirrorPlayer : NetworkBehaviour
         RpcSetMusicClips();
     }
 
-    [ClientRpc]
-    private void RpcSetMusicClips()
-    {
-    }
-
 
     IEnumerator IECreateSpaceLikesAndViews(GameObject space)
     {
@@ -602,23 +575,5 @@ public partial class MirrorPlayer : NetworkBehaviour
     public void SyncSpacePos(Vector3 oldScale, Vector3 newScale)
     {
 
-    }
-
-    [Command]
-    void CmdUpdateSpaceId(string spaceId)
-    {
-    }
-
-
-    [Command]
-    void CmdSpaceId(GameObject space, string spaceId)
-    {
-        RpcUpdateSpaceLikesAndViewsInfo(space, spaceId);
-    }
-
-    [ClientRpc]
-    void RpcUpdateSpaceLikesAndViewsInfo(GameObject space,string spaceId)
-    {
-        space.GetComponent<SpaceTemplate>().spaceLikesAndViews.spaceId = spaceId;
     }
 }

@@ -219,12 +219,6 @@ public partial class MirrorPlayer : NetworkBehaviour
         StartCoroutine(IECreatePlayerAroundSpaceObjs(aroundSpacesId));
     }
 
-
-    [Command]
-    void FireballAttack(Vector3 hitInfoPoint)
-    {
-    }
-
     IEnumerator ClientFireballAttack(float delay, Vector3 hitPoint)
     {
 
@@ -250,104 +244,6 @@ public partial class MirrorPlayer : NetworkBehaviour
             }
 
         }
-
-    }
-
-    [Command]
-    void SwitchPlayerState(string playerStateName)
-    {
-        SendPlayerStateToClient(playerStateName);
-    }
-
-    [ClientRpc]
-    void SendPlayerStateToClient(string gameObjectName)
-    {
-        GameObject targetPlayer = GameObject.Find(gameObjectName).gameObject;
-
-        if (gameObjectName.Equals("Run"))
-        {
-            PlayerRun playerRun = targetPlayer.GetComponent<PlayerRun>();
-
-            playerRun.currHeightOffset = 1.2f;
-
-            targetPlayer.GetComponent<PlayerRun>().RunMotion();
-
-            targetPlayer.SetActive(true);
-            StartCoroutine(IESetSelectedMode(targetPlayer));
-        }
-        else if (gameObjectName.Equals("Dance"))
-        {
-            targetPlayer.GetComponent<PlayerDance>().currHeightOffset = 1.2f;
-
-            targetPlayer.GetComponent<PlayerDance>().StartCoroutine(targetPlayer.GetComponent<PlayerDance>().IEOtherMotion());
-
-            targetPlayer.SetActive(true);
-            StartCoroutine(IESetSelectedMode(targetPlayer));
-
-        }
-        else if (gameObjectName.Equals("FreedomWalk"))
-        {
-            targetPlayer.GetComponent<PlayerFreedom>().currHeightOffset = 0f;
-            targetPlayer.SetActive(true);
-            StartCoroutine(IESetSelectedMode(targetPlayer));
-        }
-        else
-        {
-            targetPlayer.SetActive(true);
-        }
-
-        targetPlayer.transform.SetParent(transform);
-
-        targetPlayer.transform.localPosition = Vector3.zero;
-
-        targetPlayer.transform.localEulerAngles = Vector3.zero;
-
-        UIMgr.Ins.HideUI(UIType.UICreatePlayers, false);
-    }
-
-    [Command]
-    void SwitchSuperheroFlyState(string playerStateName)
-    {
-        SendSuperheroFlyStateToClient(playerStateName);
-    }
-
-    [ClientRpc]
-    void SendSuperheroFlyStateToClient(string gameObjectName)
-    {
-
-        GameObject targetPlayer = GameObject.Find(gameObjectName).gameObject;
-
-        if (gameObjectName.Equals("Run"))
-        {
-            PlayerRun playerRun = targetPlayer.GetComponent<PlayerRun>();
-
-            playerRun.currHeightOffset = 1.2f;
-
-            targetPlayer.GetComponent<PlayerRun>().RunMotion();
-
-            targetPlayer.SetActive(true);
-            StartCoroutine(IESetSelectedMode(targetPlayer));
-        }
-        else if (gameObjectName.Equals("Dance"))
-        {
-            targetPlayer.GetComponent<PlayerDance>().currHeightOffset = 1.2f;
-
-            targetPlayer.GetComponent<PlayerDance>().StartCoroutine(targetPlayer.GetComponent<PlayerDance>().IEOtherMotion());
-
-            targetPlayer.SetActive(true);
-            StartCoroutine(IESetSelectedMode(targetPlayer));
-
-        }
-        else
-        {
-            targetPlayer.SetActive(true);
-        }
-
-        targetPlayer.transform.SetParent(transform);
-
-        targetPlayer.transform.localPosition = Vector3.zero;
-
-        targetPlayer.transform.localEulerAngles = Vector3.zero;
 
     }
 

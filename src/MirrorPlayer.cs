@@ -89,15 +89,10 @@ public partial class MirrorPlayer : NetworkBehaviour
     public Rigidbody rigidbody;
     public CapsuleCollider capsuleCollider;
     private Animator animator;
-    [SyncVar] public string serverUserId;
-    [SyncVar] public string serverSessionId;
 
     [SyncVar] public string serverBrandName;
     [SyncVar] public int serverBrandNameSize;
     [SyncVar] public string serverBrandNameColorHtml;
-    
-    
-    [SyncVar] public bool isEnterSpace;
 
     [SyncVar] public bool isCanDoubleClick;
 
@@ -280,6 +275,8 @@ public partial class MirrorPlayer : NetworkBehaviour
 
     public override void OnStartLocalPlayer()
     {
+        base.OnStartLocalPlayer();
+        MSRuntimeData.Ins.MirrorPlayerInited();
         ClearAllObjsInWorld();
         SearchGeocodeUserInput.Ins.FlyToPlaceEvent += Ins_FlyToPlaceEvent1;
 
@@ -594,16 +591,6 @@ public partial class MirrorPlayer : NetworkBehaviour
 
      
     }
-    [Command]
-    void CmdSetUserId(string userId)
-    {
-        serverUserId = userId;
-    }
-    [Command]
-    void CmdSetSessionId(string SsssionId)
-    {
-        serverSessionId = SsssionId;
-    }
 
     #region Command进出，双击激活开关，飞机飞行交互开关
     public void CmdSetBrandNameStr(string brandName)
@@ -619,91 +606,6 @@ public partial class MirrorPlayer : NetworkBehaviour
         NetworkserverBrandNameColorHtml  = brandNameColorHtml;
     }
 
-
-    [Command]
-    public void CmdSetEnterSpaceBool(bool isEnterSpace)
-    {
-        this.isEnterSpace = isEnterSpace;
-    }
-
-    [Command]
-    public void CmdSetCanDoubleClickBool(bool isCanDoubleClick)
-    {
-        this.isCanDoubleClick = isCanDoubleClick;
-    }
-
-    [Command]
-    public void CmdSetRotateAroundCarBool(bool isRotateAroundCar)
-    {
-        this.isRotateAroundCar = isRotateAroundCar;
-    }
-
-    [Command]
-    public void CmdSetLookAtHelicopterBool(bool isLookAtHelicopter)
-    {
-        this.isLookAtHelicopter = isLookAtHelicopter;
-    }
-
-    [Command]
-    public void CmdSetOtherInteracBool(bool isOtherInterac)
-    {
-        this.isOtherInterac = isOtherInterac;
-    }
-
-    [Command]
-    public void CmdSetCanCtrlUserBool(bool isCanCtrlUser)
-    {
-        this.isCanCtrlUser = isCanCtrlUser;
-    }
-    [Command]
-    public void CmdSetCurrPlayerState(string currPlayerState)
-    {
-        this.currPlayerState = currPlayerState;
-    }
-
-    [Command]
-    public void CmdSetLoadingBool(bool isLoading)
-    {
-        this.isLoading = isLoading;
-    }
-
-    [Command]
-    public void CmdSetStartDetectPlayerPosBool(bool isStartDetectPlayerPos)
-    {
-        this.isStartDetectPlayerPos = isStartDetectPlayerPos;
-    }
-
-
-    [Command]
-    public void CmdSetCanSwitchPlayerStateBool(bool isCanSwitchPlayerState)
-    {
-        this.isCanSwitchPlayerState = isCanSwitchPlayerState;
-    }
-
-    [Command]
-    public void CmdSetEndDragSpaceBool(bool isEndDragSpace)
-    {
-        this.isEndDragSpace = isEndDragSpace;
-    }
-
-    [Command]
-    public void CmdSetPlayDanceAnimBool(bool isPlayDanceAnim)
-    {
-        this.isPlayDanceAnim = isPlayDanceAnim;
-    }
-
-    [Command]
-    public void CmdSetSitDownBool(bool isSitDown)
-    {
-        this.isSitDown = isSitDown;
-    }
-
-    [Command]
-    public void CmdSetSuperheroFlyModeBool(bool isSuperheroFlyMode)
-    {
-        this.isSuperheroFlyMode = isSuperheroFlyMode;
-    }
-
     public void CamSetFreedomCamModeBool(bool isFreedomCamMode)
     {
         NetworkisFreedomCamMode = isFreedomCamMode;
@@ -712,16 +614,4 @@ public partial class MirrorPlayer : NetworkBehaviour
 
 
     #endregion
-
-    [Command] //客户端调用服务器 处理逻辑
-    void CmdSetLon_Lat(double3 lonLat)
-    {
-        this.lonLatPos = lonLat;
-    }
-
-    [Command]
-    public void CmdInitUIVoicePlayerListItems()
-    {
-
-    }
 }

@@ -168,7 +168,7 @@ public class ObjectCtrl : MonoBehaviour
     /// <param name="seo"></param>
     /// <param name="objectType"></param>
     /// <param name="productPrice"></param>
-    public void SetSpaceObjInfo(string spaceId, string id, string name, string describe, string url, string seo, ObjectType objectType,string productPrice)
+    public void SetSpaceObjInfo(string spaceId, string id, string name, string describe, string url, string seo, ObjectType objectType,string productPrice = "")
     {
         Debugger.Log("SetSpaceObjInfo productPrice==============" + productPrice);
         this.spaceId = spaceId;

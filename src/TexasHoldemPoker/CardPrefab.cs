@@ -74,14 +74,15 @@ namespace TexasHoldemPoker
         }
 
         /// <summary>
-        /// Waits one frame before the fold move starts.
+        /// Waits one frame before the fold move starts. The card is put under the fold pile (the
+        /// parameter shadows Component.transform, so the card's own transform is this.transform).
         /// </summary>
         public IEnumerator SetFlodTransform(Transform transform)
         {
             yield return null;
             mSendCD = SendCD.Start;
             mCardAction = CardAction.FoldCard;
-            transform.SetParent(transform);
+            this.transform.SetParent(transform);
             mTargetTransform = transform;
             StartMoveToTarget();
         }

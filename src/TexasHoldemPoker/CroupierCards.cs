@@ -1,4 +1,3 @@
-using cmd;
 using Google.Protobuf;
 using UnityEngine;
 using UnityEngine.UI;

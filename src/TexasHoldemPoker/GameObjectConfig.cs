@@ -259,9 +259,8 @@ namespace TexasHoldemPoker
                 {
                     if (temp.mGameBotActionList[i].mAtPresentBotAction == _atPresentBotAction)
                     {
-                        // If the match is the last entry, i + 1 is past the end and List throws
-                        // ArgumentOutOfRangeException.
-                        return temp.mGameBotActionList[i + 1].mBotName;
+                        // The last entry has no next stage, so it gives "None".
+                        return i + 1 < temp.mGameBotActionList.Count ? temp.mGameBotActionList[i + 1].mBotName : "None";
                     }
                 }
             }

@@ -10,7 +10,6 @@ using UnityEngine.SceneManagement;
 using Mapbox.Map;
 using Org.BouncyCastle.Bcpg.OpenPgp;
 using Org.BouncyCastle.Utilities.Net;
-using UnityEngine.UIElements;
 using UnityEngine.Rendering;
 using Mapbox.Json;
 using System.Linq;
@@ -474,7 +473,7 @@ namespace TexasHoldemPoker
                         case GameAction.Undefined:
                             break;
                         case GameAction.Game_start:
-                        case GameAction.Game_playing:
+                        case GameAction.Game_Playing:
                             // Public and player card records are reset before InitAddGameHand and
                             // StartHandGame use them.
                             TexasDeskInfoManager.InitPublicCardInfoDic(GameControl.instance.HandId);

@@ -186,13 +186,17 @@ namespace TexasHoldemPoker
 
                 // 关键：重连阻塞，等待新socket赋值
                 yield return WaitForWebSocketAndStart();
+                // The new socket opens asynchronously, so success is judged once it is no longer
+                // connecting (five seconds at most).
+                float openDeadline = Time.time + 5f;
+                yield return new WaitUntil(() => MessageSendScript.Controller._webSocket == null || MessageSendScript.Controller._webSocket.State != WebSocketStates.Connecting || Time.time > openDeadline);
 
                 // 检查网络是否重新正常
                 if (MessageReceivingScript.instance.NetworkDisconnectionAction
                     == NetworkDisconnectionAction.LinkNormal)
                 {
-                    // Success depends only on the receiving script reporting LinkNormal after the
-                    // socket wait; otherwise the next attempt follows.
+                    // Success depends on the receiving script reporting LinkNormal, which the
+                    // controller sets when the socket opens; otherwise the next attempt follows.
                     Debugger.Log("[Network] 网络恢复正常，重连成功");
                     GameUIManage.DisPanel(PanelName.DisconnectionNetwork);
                     mRunFinish = true;

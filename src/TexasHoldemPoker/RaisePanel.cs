@@ -64,12 +64,15 @@ namespace TexasHoldemPoker
         private bool m_CanRaise = false;
 
         /// <summary>
-        /// Registers the singleton and hides the panel at load. Limits are recomputed in InitPanel
-        /// each time Show enables it.
+        /// Registers the singleton, wires the raise and all-in buttons and the slider, and hides the
+        /// panel at load. Limits are recomputed in InitPanel each time Show enables it.
         /// </summary>
         private void Awake()
         {
             Instance = this;
+            m_RaiseButton.onClick.AddListener(OnRaiseClicked);
+            m_AllInButton.onClick.AddListener(OnAllInClicked);
+            m_Slider.onValueChanged.AddListener(value => OnSliderChanged(m_Slider));
             Hide();
         }
 
@@ -278,6 +281,7 @@ namespace TexasHoldemPoker
             // A zero or negative stack shows a tip instead of sending anything.
             if (m_MaxChips <= 0)
             {
+                GameUIManage.ShowUIPanel(PanelName.TipsPanel);
                 TipsPanel.instance.Tips = "The number of chips is not enough.";
                 Hide();
                 return;

@@ -64,6 +64,9 @@ namespace TexasHoldemPoker
         private void Awake()
         {
             instance = this;
+            mMusicSlider.onValueChanged.AddListener(value => UpdateMusicSlider(mMusicSlider));
+            mSoundSlider.onValueChanged.AddListener(value => UpdateSoundSlider(mSoundSlider));
+            mVoiceSlider.onValueChanged.AddListener(value => UpdateVoiceSlider(mVoiceSlider));
         }
         private void Start()
         {

@@ -1,0 +1,109 @@
+// Stand-in for Mirror: NetworkBehaviour, the base of networked components (state from its NetworkIdentity, start/stop callbacks, SyncVar helpers).
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Mirror
+{
+    public abstract class NetworkBehaviour : MonoBehaviour
+    {
+        NetworkIdentity identityCache;
+        ulong syncVarHookGuard;
+
+        /// <summary>The NetworkIdentity on this object or its nearest parent.</summary>
+        public NetworkIdentity netIdentity
+        {
+            get
+            {
+                if (identityCache == null && gameObject != null)
+                {
+                    identityCache = GetComponent<NetworkIdentity>() ?? GetComponentInParent<NetworkIdentity>(true);
+                }
+                return identityCache;
+            }
+        }
+
+        public bool isServer => netIdentity != null && netIdentity.isServer;
+        public bool isClient => netIdentity != null && netIdentity.isClient;
+        public bool isLocalPlayer => netIdentity != null && netIdentity.isLocalPlayer;
+        public bool isOwned => netIdentity != null && netIdentity.isOwned;
+        [Obsolete("use isOwned")]
+        public bool hasAuthority => isOwned;
+        public bool isServerOnly => isServer && !isClient;
+        public bool isClientOnly => isClient && !isServer;
+        public uint netId => netIdentity != null ? netIdentity.netId : 0;
+        public NetworkConnectionToClient connectionToClient => netIdentity?.connectionToClient;
+        public NetworkConnection connectionToServer => netIdentity?.connectionToServer;
+
+        /// <summary>One bit per SyncVar, set by the Network&lt;field&gt; setters when a value changes.</summary>
+        public ulong syncVarDirtyBits { get; protected set; }
+
+        public void SetSyncVarDirtyBit(ulong dirtyBit) => syncVarDirtyBits |= dirtyBit;
+        public bool IsDirty() => syncVarDirtyBits != 0;
+        public void ClearAllDirtyBits() => syncVarDirtyBits = 0;
+
+        // ---- callbacks, called by NetworkServer/NetworkClient in Mirror's order ----
+        public virtual void OnStartServer() { }
+        public virtual void OnStopServer() { }
+        public virtual void OnStartClient() { }
+        public virtual void OnStopClient() { }
+        public virtual void OnStartLocalPlayer() { }
+        public virtual void OnStopLocalPlayer() { }
+        public virtual void OnStartAuthority() { }
+        public virtual void OnStopAuthority() { }
+
+        // ---- SyncVars: what the weaver's generated members call ----
+
+        /// <summary>Writes this class's SyncVars: all on the initial state, else the dirty mask then the dirty ones. The base has none.</summary>
+        public virtual void SerializeSyncVars(NetworkWriter writer, bool initialState)
+        {
+        }
+
+        /// <summary>Reads what SerializeSyncVars wrote, in the same order. The base has none.</summary>
+        public virtual void DeserializeSyncVars(NetworkReader reader, bool initialState)
+        {
+        }
+
+        public static bool SyncVarEqual<T>(T value, ref T fieldValue) => EqualityComparer<T>.Default.Equals(value, fieldValue);
+
+        /// <summary>
+        /// Sets a SyncVar field: when the value differs it is stored, its dirty bit set and the hook called with
+        /// (old, new). The hook doesn't run on a dedicated server (Mirror runs server-side hooks in host mode only), nor
+        /// again while it is already running for the same bit.
+        /// </summary>
+        public void GeneratedSyncVarSetter<T>(T value, ref T field, ulong dirtyBit, Action<T, T> OnChanged)
+        {
+            if (SyncVarEqual(value, ref field))
+            {
+                return;
+            }
+            T oldValue = field;
+            field = value;
+            SetSyncVarDirtyBit(dirtyBit);
+            bool dedicatedServer = NetworkServer.active && !NetworkServer.activeHost;
+            if (OnChanged != null && !dedicatedServer && (syncVarHookGuard & dirtyBit) == 0)
+            {
+                syncVarHookGuard |= dirtyBit;
+                try
+                {
+                    OnChanged(oldValue, value);
+                }
+                finally
+                {
+                    syncVarHookGuard &= ~dirtyBit;
+                }
+            }
+        }
+
+        /// <summary>Stores a value read from the stream; the hook runs when it differs from the current one.</summary>
+        public void GeneratedSyncVarDeserialize<T>(ref T field, Action<T, T> OnChanged, T value)
+        {
+            T previous = field;
+            field = value;
+            if (OnChanged != null && !SyncVarEqual(previous, ref field))
+            {
+                OnChanged(previous, field);
+            }
+        }
+    }
+}

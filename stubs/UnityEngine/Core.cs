@@ -1,0 +1,385 @@
+// Stand-in for the Unity engine: Debug, Application paths, PlayerPrefs kept in a file, Resources with the
+// placeholder rule, Screen, Cursor, JsonUtility and the serialization attributes.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+
+namespace UnityEngine
+{
+    public enum LogType { Error, Assert, Warning, Log, Exception }
+
+    public static partial class Debug
+    {
+        /// <summary>Every line logged, for the tests; the console gets them too.</summary>
+        public static readonly List<string> Lines = new List<string>();
+        public static bool isDebugBuild => true;
+        public static event Action<string, LogType> Logged;
+        static void Write(LogType type, object message)
+        {
+            string line = (type == LogType.Log ? "" : type + ": ") + (message ?? "Null");
+            lock (Lines) Lines.Add(line);
+            Console.WriteLine(line);
+            Logged?.Invoke(line, type);
+        }
+        public static void Log(object message) => Write(LogType.Log, message);
+        public static void Log(object message, Object context) => Write(LogType.Log, message);
+        public static void LogFormat(string format, params object[] args) => Write(LogType.Log, string.Format(format, args));
+        public static void LogWarning(object message) => Write(LogType.Warning, message);
+        public static void LogWarning(object message, Object context) => Write(LogType.Warning, message);
+        public static void LogWarningFormat(string format, params object[] args) => Write(LogType.Warning, string.Format(format, args));
+        public static void LogError(object message) => Write(LogType.Error, message);
+        public static void LogError(object message, Object context) => Write(LogType.Error, message);
+        public static void LogErrorFormat(string format, params object[] args) => Write(LogType.Error, string.Format(format, args));
+        public static void LogException(Exception ex) => Write(LogType.Exception, ex);
+        public static void LogException(Exception ex, Object context) => Write(LogType.Exception, ex);
+        public static void Assert(bool condition, object message = null) { if (!condition) Write(LogType.Assert, message ?? "Assertion failed"); }
+        public static void DrawRay(Vector3 start, Vector3 dir, Color color = default, float duration = 0f) { }
+        public static void DrawLine(Vector3 start, Vector3 end, Color color = default, float duration = 0f) { }
+        public static void Break() { }
+    }
+
+    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16, WebGLPlayer = 17 }
+    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+    public enum SystemLanguage { Chinese = 6, English = 10, ChineseSimplified = 40, ChineseTraditional = 41, Unknown = 42 }
+
+    public static partial class Application
+    {
+        /// <summary>The folder that the start sets; the other paths lie under it.</summary>
+        public static string RootPath = Path.Combine(Path.GetTempPath(), "world-app");
+        public static string dataPath => Path.Combine(RootPath, "Data");
+        public static string persistentDataPath => Ensure(Path.Combine(RootPath, "Persistent"));
+        public static string temporaryCachePath => Ensure(Path.Combine(RootPath, "Cache"));
+        /// <summary>Set by the start to the folder of shipped data files.</summary>
+        public static string StreamingAssetsRoot;
+        public static string streamingAssetsPath => StreamingAssetsRoot ?? Path.Combine(RootPath, "StreamingAssets");
+        public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
+        public static bool isEditor => false;
+        public static bool isPlaying => true;
+        public static bool isMobilePlatform => false;
+        public static bool isFocused => true;
+        public static bool runInBackground { get; set; }
+        public static int targetFrameRate { get; set; } = -1;
+        public static string version => "1.0";
+        public static string productName => "World";
+        public static string companyName => "";
+        public static string identifier => "world";
+        public static string absoluteURL => "";
+        public static SystemLanguage systemLanguage => SystemLanguage.English;
+        public static NetworkReachability internetReachability => NetworkReachability.ReachableViaLocalAreaNetwork;
+        public static readonly List<string> OpenedUrls = new List<string>();
+        public static event Action quitting;
+        public static bool QuitRequested { get; private set; }
+        public static event Action<string, string, LogType> logMessageReceived;
+        public static void OpenURL(string url) { OpenedUrls.Add(url); Debug.Log("OpenURL " + url); }
+        public static void Quit(int exitCode = 0)
+        {
+            QuitRequested = true;
+            quitting?.Invoke();
+            foreach (MonoBehaviour mb in Object.FindObjectsOfType<MonoBehaviour>(true)) EngineLoop.Call(mb, "OnApplicationQuit");
+        }
+        public static void ExternalCall(string functionName, params object[] args) => Debug.Log("ExternalCall " + functionName);
+        static string Ensure(string p) { Directory.CreateDirectory(p); return p; }
+    }
+
+    /// <summary>Kept in a JSON file under Application.RootPath.</summary>
+    public static class PlayerPrefs
+    {
+        static Dictionary<string, string> values;
+        static string FilePath => Path.Combine(Application.RootPath, "PlayerPrefs.json");
+        static Dictionary<string, string> V
+        {
+            get
+            {
+                if (values != null) return values;
+                values = File.Exists(FilePath) ? Newtonsoft.Json.JsonConvert.DeserializeObject<Dictionary<string, string>>(File.ReadAllText(FilePath)) : new Dictionary<string, string>();
+                return values;
+            }
+        }
+        public static void Reload() => values = null;
+        public static void SetString(string key, string value) { V[key] = value; Save(); }
+        public static string GetString(string key, string defaultValue = "") => V.TryGetValue(key, out string v) ? v : defaultValue;
+        public static void SetInt(string key, int value) => SetString(key, value.ToString());
+        public static int GetInt(string key, int defaultValue = 0) => V.TryGetValue(key, out string v) && int.TryParse(v, out int i) ? i : defaultValue;
+        public static void SetFloat(string key, float value) => SetString(key, value.ToString(System.Globalization.CultureInfo.InvariantCulture));
+        public static float GetFloat(string key, float defaultValue = 0f) => V.TryGetValue(key, out string v) && float.TryParse(v, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float f) ? f : defaultValue;
+        public static bool HasKey(string key) => V.ContainsKey(key);
+        public static void DeleteKey(string key) { V.Remove(key); Save(); }
+        public static void DeleteAll() { V.Clear(); Save(); }
+        public static void Save()
+        {
+            Directory.CreateDirectory(Application.RootPath);
+            File.WriteAllText(FilePath, Newtonsoft.Json.JsonConvert.SerializeObject(V));
+        }
+    }
+
+    public partial class TextAsset : Object
+    {
+        public TextAsset() { }
+        public TextAsset(string text) { this.text = text; bytes = System.Text.Encoding.UTF8.GetBytes(text); }
+        public string text { get; internal set; } = "";
+        public byte[] bytes { get; internal set; } = new byte[0];
+    }
+
+    public class ResourceRequest : AsyncOperation
+    {
+        public Object asset { get; internal set; }
+    }
+
+    /// <summary>
+    /// Loads by name: a file under the Resources data folder (TextAsset, or JSON for a ScriptableObject), else a
+    /// prefab: a GameObject of that name carrying the MonoBehaviour class of the same name, if there is one.
+    /// </summary>
+    public static partial class Resources
+    {
+        /// <summary>Set by the start to the folder of shipped Resources data.</summary>
+        public static string Root;
+        /// <summary>Builders that the start registers for prefabs whose contents the code reads.</summary>
+        public static readonly Dictionary<string, Func<GameObject>> PrefabBuilders = new Dictionary<string, Func<GameObject>>();
+        static readonly Dictionary<string, Object> cache = new Dictionary<string, Object>();
+
+        public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
+        public static Object Load(string path) => Load(path, typeof(Object));
+        public static Object Load(string path, Type type)
+        {
+            string key = type.Name + ":" + path;
+            if (cache.TryGetValue(key, out Object o) && o) return o;
+            o = LoadNew(path, type);
+            if (o != null) cache[key] = o;
+            return o;
+        }
+        public static ResourceRequest LoadAsync<T>(string path) where T : Object
+        {
+            var r = new ResourceRequest { asset = Load<T>(path) };
+            r.Complete();
+            return r;
+        }
+        public static T[] LoadAll<T>(string path) where T : Object
+        {
+            string dir = Root == null ? null : Path.Combine(Root, path);
+            if (dir == null || !Directory.Exists(dir)) return new T[0];
+            return Directory.GetFiles(dir).Select(f => Load<T>(Path.Combine(path, Path.GetFileNameWithoutExtension(f)))).Where(x => x != null).ToArray();
+        }
+        public static void UnloadAsset(Object o) { }
+        public static AsyncOperation UnloadUnusedAssets() { var op = new AsyncOperation(); op.Complete(); return op; }
+
+        static string FindFile(string path)
+        {
+            if (Root == null) return null;
+            string baseName = Path.Combine(Root, path);
+            if (File.Exists(baseName)) return baseName;
+            string dir = Path.GetDirectoryName(baseName);
+            if (!Directory.Exists(dir)) return null;
+            return Directory.GetFiles(dir, Path.GetFileName(baseName) + ".*").FirstOrDefault();
+        }
+
+        static Object LoadNew(string path, Type type)
+        {
+            string file = FindFile(path);
+            string name = Path.GetFileName(path);
+            if (typeof(ScriptableObject).IsAssignableFrom(type))
+            {
+                Type t = type == typeof(ScriptableObject) ? null : type;
+                if (t == null) return null;
+                var so = ScriptableObject.CreateInstance(t);
+                so.name = name;
+                if (file != null) Newtonsoft.Json.JsonConvert.PopulateObject(File.ReadAllText(file), so, JsonUtility.Settings);
+                return so;
+            }
+            if (type == typeof(TextAsset) || (type == typeof(Object) && file != null && !PrefabBuilders.ContainsKey(path)))
+                return file == null ? null : new TextAsset(File.ReadAllText(file)) { name = name, bytes = File.ReadAllBytes(file) };
+            if (typeof(Component).IsAssignableFrom(type) || type == typeof(GameObject) || type == typeof(Object))
+            {
+                GameObject go = Prefab(path);
+                return typeof(Component).IsAssignableFrom(type) ? go.GetComponent(type) : go;
+            }
+            if (typeof(Object).IsAssignableFrom(type) && type.GetConstructor(Type.EmptyTypes) != null)
+            {
+                var asset = (Object)Activator.CreateInstance(type);
+                asset.name = name;
+                return asset;
+            }
+            return null;
+        }
+
+        /// <summary>A prefab asset by name: a registered builder, else a GameObject carrying the class of that name.</summary>
+        public static GameObject Prefab(string path)
+        {
+            string name = Path.GetFileName(path);
+            return EngineLoop.CreateAsset(() =>
+            {
+                if (PrefabBuilders.TryGetValue(path, out Func<GameObject> build) || PrefabBuilders.TryGetValue(name, out build)) return build();
+                var go = new GameObject(name);
+                Type t = Placeholders.FindBehaviour(name);
+                if (t != null) go.AddComponent(t);
+                return go;
+            });
+        }
+    }
+
+    /// <summary>Blank placeholders for serialized fields that the absent scene and prefab data would have set.</summary>
+    public static class Placeholders
+    {
+        static Dictionary<string, Type> behaviourTypes;
+
+        public static Type FindBehaviour(string name)
+        {
+            if (behaviourTypes == null)
+            {
+                behaviourTypes = new Dictionary<string, Type>();
+                foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
+                {
+                    Type[] types;
+                    try { types = a.GetTypes(); } catch (ReflectionTypeLoadException e) { types = e.Types.Where(t => t != null).ToArray(); }
+                    foreach (Type t in types)
+                        if (typeof(MonoBehaviour).IsAssignableFrom(t) && !t.IsAbstract && !t.IsGenericTypeDefinition && !behaviourTypes.ContainsKey(t.Name))
+                            behaviourTypes[t.Name] = t;
+                }
+            }
+            return behaviourTypes.TryGetValue(name, out Type type) ? type : null;
+        }
+
+        public static void Fill(Component c, int depth)
+        {
+            if (c == null || c.destroyed || depth > 2) return;
+            for (Type t = c.GetType(); t != null && t.Assembly != typeof(Object).Assembly; t = t.BaseType)
+            {
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (!Object.IsSerialized(f)) continue;
+                    object v = f.GetValue(c);
+                    Type ft = f.FieldType;
+                    if (ft.IsArray && v == null) { f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0)); continue; }
+                    if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) && v == null) { f.SetValue(c, Activator.CreateInstance(ft)); continue; }
+                    if (!typeof(Object).IsAssignableFrom(ft) || (v is Object o && !ReferenceEquals(o, null))) continue;
+                    f.SetValue(c, Make(c, f.Name, ft, depth));
+                }
+            }
+        }
+
+        static Object Make(Component owner, string fieldName, Type type, int depth)
+        {
+            if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
+            {
+                if (type.IsAbstract && type != typeof(Component)) type = ConcreteFor(type);
+                if (type == null) return null;
+                var child = new GameObject(fieldName);
+                if (owner.transform is RectTransform) child.ReplaceTransformWithRect();
+                child.transform.SetParent(owner.transform, false);
+                if (type == typeof(GameObject)) return child;
+                if (type == typeof(Transform) || type == typeof(Component)) return child.transform;
+                if (type == typeof(RectTransform)) { child.ReplaceTransformWithRect(); return child.transform; }
+                Component comp = child.AddComponent(type);
+                Fill(comp, depth + 1);
+                return comp;
+            }
+            if (type.IsAbstract) return null;
+            if (typeof(ScriptableObject).IsAssignableFrom(type))
+            {
+                ScriptableObject so = ScriptableObject.CreateInstance(type);
+                so.name = fieldName;
+                return so;
+            }
+            if (type.GetConstructor(Type.EmptyTypes) == null) return null;
+            var asset = (Object)Activator.CreateInstance(type);
+            asset.name = fieldName;
+            return asset;
+        }
+
+        static Type ConcreteFor(Type abstractType) =>
+            typeof(Object).Assembly.GetTypes().FirstOrDefault(t => abstractType.IsAssignableFrom(t) && !t.IsAbstract);
+    }
+
+    public enum FullScreenMode { ExclusiveFullScreen, FullScreenWindow, MaximizedWindow, Windowed }
+    public enum ScreenOrientation { Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, AutoRotation = 5 }
+    public struct Resolution { public int width, height; public int refreshRate; }
+
+    public static partial class Screen
+    {
+        public static int width { get; set; } = 1920;
+        public static int height { get; set; } = 1080;
+        public static float dpi => 96f;
+        public static bool fullScreen { get; set; }
+        public static FullScreenMode fullScreenMode { get; set; } = FullScreenMode.Windowed;
+        public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
+        public static int sleepTimeout { get; set; }
+        public static Resolution currentResolution => new Resolution { width = width, height = height, refreshRate = 60 };
+        public static Rect safeArea => new Rect(0, 0, width, height);
+        public static void SetResolution(int w, int h, bool full) { width = w; height = h; fullScreen = full; }
+        public static void SetResolution(int w, int h, FullScreenMode mode) { width = w; height = h; fullScreenMode = mode; }
+        public static void SetResolution(int w, int h, bool full, int refreshRate) => SetResolution(w, h, full);
+    }
+
+    public enum CursorLockMode { None, Locked, Confined }
+    public static class Cursor
+    {
+        public static bool visible { get; set; } = true;
+        public static CursorLockMode lockState { get; set; }
+    }
+
+    /// <summary>Unity's JSON: public and [SerializeField] fields, through Newtonsoft.Json.</summary>
+    public static class JsonUtility
+    {
+        internal static readonly Newtonsoft.Json.JsonSerializerSettings Settings = new Newtonsoft.Json.JsonSerializerSettings
+        {
+            ContractResolver = new FieldResolver(),
+            ObjectCreationHandling = Newtonsoft.Json.ObjectCreationHandling.Replace,
+        };
+        public static T FromJson<T>(string json) => Newtonsoft.Json.JsonConvert.DeserializeObject<T>(json, Settings);
+        public static object FromJson(string json, Type type) => Newtonsoft.Json.JsonConvert.DeserializeObject(json, type, Settings);
+        public static void FromJsonOverwrite(string json, object target) => Newtonsoft.Json.JsonConvert.PopulateObject(json, target, Settings);
+        public static string ToJson(object obj, bool pretty = false) => Newtonsoft.Json.JsonConvert.SerializeObject(obj, pretty ? Newtonsoft.Json.Formatting.Indented : Newtonsoft.Json.Formatting.None, Settings);
+
+        sealed class FieldResolver : Newtonsoft.Json.Serialization.DefaultContractResolver
+        {
+            protected override List<MemberInfo> GetSerializableMembers(Type objectType) =>
+                objectType.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+                    .Where(f => Object.IsSerialized(f) && !typeof(Object).IsAssignableFrom(f.FieldType)).Cast<MemberInfo>().ToList();
+            protected override Newtonsoft.Json.Serialization.JsonProperty CreateProperty(MemberInfo member, Newtonsoft.Json.MemberSerialization ms)
+            {
+                var p = base.CreateProperty(member, ms);
+                p.Readable = p.Writable = true;
+                return p;
+            }
+        }
+    }
+
+    [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
+    [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeReference : Attribute { }
+    [AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
+    public class PropertyAttribute : Attribute { }
+    public sealed class HeaderAttribute : PropertyAttribute { public HeaderAttribute(string header) { } }
+    public sealed class SpaceAttribute : PropertyAttribute { public SpaceAttribute() { } public SpaceAttribute(float height) { } }
+    public sealed class RangeAttribute : PropertyAttribute { public RangeAttribute(float min, float max) { } }
+    public sealed class MinAttribute : PropertyAttribute { public MinAttribute(float min) { } }
+    public sealed class TooltipAttribute : PropertyAttribute { public TooltipAttribute(string tooltip) { } }
+    public sealed class TextAreaAttribute : PropertyAttribute { public TextAreaAttribute() { } public TextAreaAttribute(int min, int max) { } }
+    public sealed class MultilineAttribute : PropertyAttribute { public MultilineAttribute() { } public MultilineAttribute(int lines) { } }
+    public sealed class ColorUsageAttribute : PropertyAttribute { public ColorUsageAttribute(bool showAlpha) { } public ColorUsageAttribute(bool showAlpha, bool hdr) { } }
+    public sealed class ContextMenuItemAttribute : PropertyAttribute { public ContextMenuItemAttribute(string name, string function) { } }
+    public sealed class CreateAssetMenuAttribute : Attribute { public string fileName { get; set; } public string menuName { get; set; } public int order { get; set; } }
+    public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string menuName) { } public AddComponentMenu(string menuName, int order) { } }
+    public sealed class DisallowMultipleComponent : Attribute { }
+    public sealed class ExecuteInEditMode : Attribute { }
+    public sealed class ExecuteAlways : Attribute { }
+    public sealed class DefaultExecutionOrder : Attribute { public DefaultExecutionOrder(int order) { } }
+    public sealed class HelpURLAttribute : Attribute { public HelpURLAttribute(string url) { } }
+    public sealed class ContextMenu : Attribute { public ContextMenu(string itemName) { } public ContextMenu(string itemName, bool isValidateFunction) { } }
+    public sealed class RuntimeInitializeOnLoadMethodAttribute : Attribute { public RuntimeInitializeOnLoadMethodAttribute() { } public RuntimeInitializeOnLoadMethodAttribute(RuntimeInitializeLoadType t) { } }
+    public enum RuntimeInitializeLoadType { AfterSceneLoad, BeforeSceneLoad }
+    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
+    public sealed class RequireComponent : Attribute
+    {
+        public Type m_Type0, m_Type1;
+        public RequireComponent(Type t) => m_Type0 = t;
+        public RequireComponent(Type t0, Type t1) { m_Type0 = t0; m_Type1 = t1; }
+    }
+}
+
+namespace UnityEngine.Serialization
+{
+    [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
+    public sealed class FormerlySerializedAsAttribute : Attribute { public FormerlySerializedAsAttribute(string oldName) { } }
+}

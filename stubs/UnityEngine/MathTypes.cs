@@ -1,0 +1,359 @@
+// Stand-in for the Unity engine: Quaternion, Mathf, Color(32), ColorUtility, Rect, Bounds, Ray, LayerMask,
+// Matrix4x4 and Random, with real arithmetic.
+using System;
+using System.Globalization;
+
+namespace UnityEngine
+{
+    [Serializable]
+    public partial struct Quaternion : IEquatable<Quaternion>
+    {
+        public float x, y, z, w;
+        public Quaternion(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
+        public static Quaternion identity => new Quaternion(0, 0, 0, 1);
+        const float Rad = (float)(Math.PI / 180.0);
+
+        public static Quaternion operator *(Quaternion a, Quaternion b) => new Quaternion(
+            a.w * b.x + a.x * b.w + a.y * b.z - a.z * b.y,
+            a.w * b.y + a.y * b.w + a.z * b.x - a.x * b.z,
+            a.w * b.z + a.z * b.w + a.x * b.y - a.y * b.x,
+            a.w * b.w - a.x * b.x - a.y * b.y - a.z * b.z);
+        public static Vector3 operator *(Quaternion q, Vector3 v)
+        {
+            var u = new Vector3(q.x, q.y, q.z);
+            Vector3 t = 2f * Vector3.Cross(u, v);
+            return v + q.w * t + Vector3.Cross(u, t);
+        }
+        public static bool operator ==(Quaternion a, Quaternion b) => Math.Abs(Dot(a, b)) > 0.999999f;
+        public static bool operator !=(Quaternion a, Quaternion b) => !(a == b);
+        public bool Equals(Quaternion o) => x == o.x && y == o.y && z == o.z && w == o.w;
+        public override bool Equals(object o) => o is Quaternion q && Equals(q);
+        public override int GetHashCode() => HashCode.Combine(x, y, z, w);
+        public override string ToString() => string.Format(CultureInfo.InvariantCulture, "({0:F5}, {1:F5}, {2:F5}, {3:F5})", x, y, z, w);
+
+        public static float Dot(Quaternion a, Quaternion b) => a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w;
+        public static Quaternion Inverse(Quaternion q) { float n = Dot(q, q); return n == 0f ? identity : new Quaternion(-q.x / n, -q.y / n, -q.z / n, q.w / n); }
+        public Quaternion normalized { get { float m = (float)Math.Sqrt(Dot(this, this)); return m < 1e-6f ? identity : new Quaternion(x / m, y / m, z / m, w / m); } }
+        public static Quaternion Normalize(Quaternion q) => q.normalized;
+
+        public static Quaternion AngleAxis(float angle, Vector3 axis)
+        {
+            Vector3 n = axis.normalized; float h = angle * Rad * 0.5f; float s = (float)Math.Sin(h);
+            return new Quaternion(n.x * s, n.y * s, n.z * s, (float)Math.Cos(h));
+        }
+        /// <summary>Unity's order: Z, then X, then Y.</summary>
+        public static Quaternion Euler(float ex, float ey, float ez) =>
+            AngleAxis(ey, Vector3.up) * AngleAxis(ex, Vector3.right) * AngleAxis(ez, Vector3.forward);
+        public static Quaternion Euler(Vector3 e) => Euler(e.x, e.y, e.z);
+
+        public Vector3 eulerAngles
+        {
+            get
+            {
+                float sinX = 2f * (w * x - y * z);
+                float ex = Math.Abs(sinX) >= 1f ? Math.Sign(sinX) * 90f : (float)Math.Asin(sinX) / Rad;
+                float ey = (float)Math.Atan2(2f * (w * y + x * z), 1f - 2f * (x * x + y * y)) / Rad;
+                float ez = (float)Math.Atan2(2f * (w * z + x * y), 1f - 2f * (x * x + z * z)) / Rad;
+                return new Vector3(Wrap(ex), Wrap(ey), Wrap(ez));
+            }
+            set => this = Euler(value);
+        }
+        static float Wrap(float a) { a %= 360f; return a < 0f ? a + 360f : a; }
+
+        public static Quaternion LookRotation(Vector3 forward) => LookRotation(forward, Vector3.up);
+        public static Quaternion LookRotation(Vector3 forward, Vector3 up)
+        {
+            Vector3 f = forward.normalized;
+            if (f.sqrMagnitude < 1e-10f) return identity;
+            Vector3 r = Vector3.Cross(up, f);
+            if (r.sqrMagnitude < 1e-10f) r = Vector3.Cross(Vector3.forward, f);
+            r = r.normalized;
+            Vector3 u = Vector3.Cross(f, r);
+            float m00 = r.x, m01 = u.x, m02 = f.x, m10 = r.y, m11 = u.y, m12 = f.y, m20 = r.z, m21 = u.z, m22 = f.z;
+            float tr = m00 + m11 + m22;
+            Quaternion q;
+            if (tr > 0f) { float s = (float)Math.Sqrt(tr + 1f) * 2f; q = new Quaternion((m21 - m12) / s, (m02 - m20) / s, (m10 - m01) / s, 0.25f * s); }
+            else if (m00 > m11 && m00 > m22) { float s = (float)Math.Sqrt(1f + m00 - m11 - m22) * 2f; q = new Quaternion(0.25f * s, (m01 + m10) / s, (m02 + m20) / s, (m21 - m12) / s); }
+            else if (m11 > m22) { float s = (float)Math.Sqrt(1f + m11 - m00 - m22) * 2f; q = new Quaternion((m01 + m10) / s, 0.25f * s, (m12 + m21) / s, (m02 - m20) / s); }
+            else { float s = (float)Math.Sqrt(1f + m22 - m00 - m11) * 2f; q = new Quaternion((m02 + m20) / s, (m12 + m21) / s, 0.25f * s, (m10 - m01) / s); }
+            return q.normalized;
+        }
+        public static Quaternion FromToRotation(Vector3 from, Vector3 to)
+        {
+            Vector3 a = from.normalized, b = to.normalized;
+            float d = Vector3.Dot(a, b);
+            if (d < -0.999999f)
+            {
+                Vector3 axis = Vector3.Cross(Vector3.right, a);
+                if (axis.sqrMagnitude < 1e-6f) axis = Vector3.Cross(Vector3.up, a);
+                return AngleAxis(180f, axis);
+            }
+            Vector3 c = Vector3.Cross(a, b);
+            return new Quaternion(c.x, c.y, c.z, 1f + d).normalized;
+        }
+        public static float Angle(Quaternion a, Quaternion b)
+        {
+            float d = Math.Min(Math.Abs(Dot(a, b)), 1f);
+            return d > 0.999999f ? 0f : (float)Math.Acos(d) * 2f / Rad;
+        }
+        public static Quaternion Lerp(Quaternion a, Quaternion b, float t) => Slerp(a, b, t);
+        public static Quaternion Slerp(Quaternion a, Quaternion b, float t) => SlerpUnclamped(a, b, Mathf.Clamp01(t));
+        public static Quaternion SlerpUnclamped(Quaternion a, Quaternion b, float t)
+        {
+            float d = Dot(a, b);
+            if (d < 0f) { b = new Quaternion(-b.x, -b.y, -b.z, -b.w); d = -d; }
+            if (d > 0.9995f) return new Quaternion(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t, a.w + (b.w - a.w) * t).normalized;
+            float th = (float)Math.Acos(d), s = (float)Math.Sin(th);
+            float wa = (float)Math.Sin((1 - t) * th) / s, wb = (float)Math.Sin(t * th) / s;
+            return new Quaternion(a.x * wa + b.x * wb, a.y * wa + b.y * wb, a.z * wa + b.z * wb, a.w * wa + b.w * wb);
+        }
+        public static Quaternion RotateTowards(Quaternion from, Quaternion to, float maxDegrees)
+        {
+            float angle = Angle(from, to);
+            return angle == 0f ? to : SlerpUnclamped(from, to, Math.Min(1f, maxDegrees / angle));
+        }
+    }
+
+    public static partial class Mathf
+    {
+        public const float PI = (float)Math.PI;
+        public const float Infinity = float.PositiveInfinity;
+        public const float NegativeInfinity = float.NegativeInfinity;
+        public const float Deg2Rad = PI / 180f;
+        public const float Rad2Deg = 180f / PI;
+        public const float Epsilon = float.Epsilon;
+        public static float Sin(float f) => (float)Math.Sin(f);
+        public static float Cos(float f) => (float)Math.Cos(f);
+        public static float Tan(float f) => (float)Math.Tan(f);
+        public static float Asin(float f) => (float)Math.Asin(f);
+        public static float Acos(float f) => (float)Math.Acos(f);
+        public static float Atan(float f) => (float)Math.Atan(f);
+        public static float Atan2(float y, float x) => (float)Math.Atan2(y, x);
+        public static float Sqrt(float f) => (float)Math.Sqrt(f);
+        public static float Abs(float f) => Math.Abs(f);
+        public static int Abs(int v) => Math.Abs(v);
+        public static float Min(float a, float b) => a < b ? a : b;
+        public static float Min(params float[] v) { float m = v[0]; foreach (float f in v) m = Math.Min(m, f); return m; }
+        public static int Min(int a, int b) => a < b ? a : b;
+        public static float Max(float a, float b) => a > b ? a : b;
+        public static float Max(params float[] v) { float m = v[0]; foreach (float f in v) m = Math.Max(m, f); return m; }
+        public static int Max(int a, int b) => a > b ? a : b;
+        public static float Pow(float f, float p) => (float)Math.Pow(f, p);
+        public static float Exp(float p) => (float)Math.Exp(p);
+        public static float Log(float f) => (float)Math.Log(f);
+        public static float Log(float f, float p) => (float)Math.Log(f, p);
+        public static float Log10(float f) => (float)Math.Log10(f);
+        public static float Ceil(float f) => (float)Math.Ceiling(f);
+        public static float Floor(float f) => (float)Math.Floor(f);
+        public static float Round(float f) => (float)Math.Round(f, MidpointRounding.ToEven);
+        public static int CeilToInt(float f) => (int)Math.Ceiling(f);
+        public static int FloorToInt(float f) => (int)Math.Floor(f);
+        public static int RoundToInt(float f) => (int)Math.Round(f, MidpointRounding.ToEven);
+        public static float Sign(float f) => f >= 0f ? 1f : -1f;
+        public static float Clamp(float v, float min, float max) => v < min ? min : v > max ? max : v;
+        public static int Clamp(int v, int min, int max) => v < min ? min : v > max ? max : v;
+        public static float Clamp01(float v) => Clamp(v, 0f, 1f);
+        public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
+        public static float LerpUnclamped(float a, float b, float t) => a + (b - a) * t;
+        public static float InverseLerp(float a, float b, float v) => a != b ? Clamp01((v - a) / (b - a)) : 0f;
+        public static float LerpAngle(float a, float b, float t) { float d = Repeat(b - a, 360f); if (d > 180f) d -= 360f; return a + d * Clamp01(t); }
+        public static float MoveTowards(float cur, float target, float maxDelta) => Math.Abs(target - cur) <= maxDelta ? target : cur + Math.Sign(target - cur) * maxDelta;
+        public static float Repeat(float t, float length) => Clamp(t - Floor(t / length) * length, 0f, length);
+        public static float PingPong(float t, float length) { t = Repeat(t, length * 2f); return length - Math.Abs(t - length); }
+        public static float DeltaAngle(float cur, float target) { float d = Repeat(target - cur, 360f); return d > 180f ? d - 360f : d; }
+        public static bool Approximately(float a, float b) => Math.Abs(b - a) < Math.Max(1e-6f * Math.Max(Math.Abs(a), Math.Abs(b)), 1e-6f);
+        public static float SmoothStep(float from, float to, float t) { t = Clamp01(t); t = -2f * t * t * t + 3f * t * t; return to * t + from * (1f - t); }
+        public static float SmoothDamp(float cur, float target, ref float velocity, float smoothTime, float maxSpeed = Infinity) => SmoothDamp(cur, target, ref velocity, smoothTime, maxSpeed, Time.deltaTime);
+        public static float SmoothDamp(float cur, float target, ref float velocity, float smoothTime, float maxSpeed, float deltaTime)
+        {
+            smoothTime = Max(0.0001f, smoothTime);
+            float omega = 2f / smoothTime, x = omega * deltaTime;
+            float exp = 1f / (1f + x + 0.48f * x * x + 0.235f * x * x * x);
+            float change = cur - target, orig = target, maxChange = maxSpeed * smoothTime;
+            change = Clamp(change, -maxChange, maxChange);
+            target = cur - change;
+            float temp = (velocity + omega * change) * deltaTime;
+            velocity = (velocity - omega * temp) * exp;
+            float output = target + (change + temp) * exp;
+            if (orig - cur > 0f == output > orig) { output = orig; velocity = (output - orig) / deltaTime; }
+            return output;
+        }
+        public static float SmoothDampAngle(float cur, float target, ref float velocity, float smoothTime, float maxSpeed = Infinity) =>
+            SmoothDamp(cur, cur + DeltaAngle(cur, target), ref velocity, smoothTime, maxSpeed, Time.deltaTime);
+        public static float PerlinNoise(float x, float y) => (Sin(x * 12.9898f + y * 78.233f) + 1f) * 0.5f;
+        public static bool IsPowerOfTwo(int v) => v > 0 && (v & (v - 1)) == 0;
+    }
+
+    [Serializable]
+    public partial struct Color : IEquatable<Color>
+    {
+        public float r, g, b, a;
+        public Color(float r, float g, float b, float a = 1f) { this.r = r; this.g = g; this.b = b; this.a = a; }
+        public float this[int i]
+        {
+            get => i == 0 ? r : i == 1 ? g : i == 2 ? b : i == 3 ? a : throw new IndexOutOfRangeException();
+            set { if (i == 0) r = value; else if (i == 1) g = value; else if (i == 2) b = value; else if (i == 3) a = value; else throw new IndexOutOfRangeException(); }
+        }
+        public static Color white => new Color(1, 1, 1);
+        public static Color black => new Color(0, 0, 0);
+        public static Color red => new Color(1, 0, 0);
+        public static Color green => new Color(0, 1, 0);
+        public static Color blue => new Color(0, 0, 1);
+        public static Color yellow => new Color(1, 0.92156863f, 0.015686275f);
+        public static Color cyan => new Color(0, 1, 1);
+        public static Color magenta => new Color(1, 0, 1);
+        public static Color gray => new Color(0.5f, 0.5f, 0.5f);
+        public static Color grey => gray;
+        public static Color clear => new Color(0, 0, 0, 0);
+        public static Color operator *(Color c, float d) => new Color(c.r * d, c.g * d, c.b * d, c.a * d);
+        public static Color operator *(Color a, Color b) => new Color(a.r * b.r, a.g * b.g, a.b * b.b, a.a * b.a);
+        public static Color operator +(Color a, Color b) => new Color(a.r + b.r, a.g + b.g, a.b + b.b, a.a + b.a);
+        public static bool operator ==(Color a, Color b) => a.Equals(b);
+        public static bool operator !=(Color a, Color b) => !a.Equals(b);
+        public static Color Lerp(Color a, Color b, float t) { t = Mathf.Clamp01(t); return new Color(a.r + (b.r - a.r) * t, a.g + (b.g - a.g) * t, a.b + (b.b - a.b) * t, a.a + (b.a - a.a) * t); }
+        public static implicit operator Color(Color32 c) => new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f);
+        public static implicit operator Vector4(Color c) => new Vector4(c.r, c.g, c.b, c.a);
+        public bool Equals(Color o) => r == o.r && g == o.g && b == o.b && a == o.a;
+        public override bool Equals(object o) => o is Color c && Equals(c);
+        public override int GetHashCode() => HashCode.Combine(r, g, b, a);
+        public override string ToString() => string.Format(CultureInfo.InvariantCulture, "RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a);
+        public static Color HSVToRGB(float h, float s, float v)
+        {
+            float c = v * s, hp = (h % 1f) * 6f, x = c * (1 - Math.Abs(hp % 2 - 1)), m = v - c;
+            (float r1, float g1, float b1) = hp < 1 ? (c, x, 0f) : hp < 2 ? (x, c, 0f) : hp < 3 ? (0f, c, x) : hp < 4 ? (0f, x, c) : hp < 5 ? (x, 0f, c) : (c, 0f, x);
+            return new Color(r1 + m, g1 + m, b1 + m);
+        }
+    }
+
+    [Serializable]
+    public struct Color32
+    {
+        public byte r, g, b, a;
+        public Color32(byte r, byte g, byte b, byte a) { this.r = r; this.g = g; this.b = b; this.a = a; }
+        static byte B(float f) => (byte)Math.Round(Mathf.Clamp01(f) * 255f);
+        public static implicit operator Color32(Color c) => new Color32(B(c.r), B(c.g), B(c.b), B(c.a));
+        public override string ToString() => $"RGBA({r}, {g}, {b}, {a})";
+    }
+
+    public static class ColorUtility
+    {
+        public static bool TryParseHtmlString(string s, out Color color)
+        {
+            color = Color.black;
+            if (string.IsNullOrEmpty(s)) return false;
+            if (s[0] != '#')
+            {
+                var p = typeof(Color).GetProperty(s.ToLowerInvariant());
+                if (p == null) return false;
+                color = (Color)p.GetValue(null);
+                return true;
+            }
+            string h = s.Substring(1);
+            if (h.Length == 3 || h.Length == 4) h = string.Concat(System.Linq.Enumerable.Select(h, ch => new string(ch, 2)));
+            if ((h.Length != 6 && h.Length != 8) || !uint.TryParse(h, NumberStyles.HexNumber, CultureInfo.InvariantCulture, out uint v)) return false;
+            if (h.Length == 6) v = (v << 8) | 0xFF;
+            color = new Color32((byte)(v >> 24), (byte)(v >> 16), (byte)(v >> 8), (byte)v);
+            return true;
+        }
+        public static string ToHtmlStringRGB(Color c) { Color32 k = c; return $"{k.r:X2}{k.g:X2}{k.b:X2}"; }
+        public static string ToHtmlStringRGBA(Color c) { Color32 k = c; return $"{k.r:X2}{k.g:X2}{k.b:X2}{k.a:X2}"; }
+    }
+
+    [Serializable]
+    public partial struct Rect
+    {
+        public float x, y, width, height;
+        public Rect(float x, float y, float width, float height) { this.x = x; this.y = y; this.width = width; this.height = height; }
+        public Rect(Vector2 position, Vector2 size) : this(position.x, position.y, size.x, size.y) { }
+        public static Rect zero => new Rect(0, 0, 0, 0);
+        public Vector2 position { get => new Vector2(x, y); set { x = value.x; y = value.y; } }
+        public Vector2 size { get => new Vector2(width, height); set { width = value.x; height = value.y; } }
+        public Vector2 center => new Vector2(x + width / 2f, y + height / 2f);
+        public Vector2 min => new Vector2(xMin, yMin);
+        public Vector2 max => new Vector2(xMax, yMax);
+        public float xMin { get => x; set { width += x - value; x = value; } }
+        public float yMin { get => y; set { height += y - value; y = value; } }
+        public float xMax { get => x + width; set => width = value - x; }
+        public float yMax { get => y + height; set => height = value - y; }
+        public bool Contains(Vector2 p) => p.x >= xMin && p.x < xMax && p.y >= yMin && p.y < yMax;
+        public bool Contains(Vector3 p) => Contains((Vector2)p);
+        public bool Overlaps(Rect o) => o.xMax > xMin && o.xMin < xMax && o.yMax > yMin && o.yMin < yMax;
+        public override string ToString() => string.Format(CultureInfo.InvariantCulture, "(x:{0:F2}, y:{1:F2}, width:{2:F2}, height:{3:F2})", x, y, width, height);
+    }
+
+    [Serializable]
+    public partial struct Bounds
+    {
+        public Vector3 center { get; set; }
+        public Vector3 extents { get; set; }
+        public Bounds(Vector3 center, Vector3 size) { this.center = center; extents = size * 0.5f; }
+        public Vector3 size { get => extents * 2f; set => extents = value * 0.5f; }
+        public Vector3 min => center - extents;
+        public Vector3 max => center + extents;
+        public void Encapsulate(Vector3 p) { Vector3 mn = Vector3.Min(min, p), mx = Vector3.Max(max, p); center = (mn + mx) * 0.5f; extents = (mx - mn) * 0.5f; }
+        public void Encapsulate(Bounds b) { Encapsulate(b.min); Encapsulate(b.max); }
+        public bool Contains(Vector3 p) => p.x >= min.x && p.x <= max.x && p.y >= min.y && p.y <= max.y && p.z >= min.z && p.z <= max.z;
+        public bool Intersects(Bounds b) => min.x <= b.max.x && max.x >= b.min.x && min.y <= b.max.y && max.y >= b.min.y && min.z <= b.max.z && max.z >= b.min.z;
+        public Vector3 ClosestPoint(Vector3 p) => Vector3.Min(Vector3.Max(p, min), max);
+    }
+
+    public struct Ray
+    {
+        public Vector3 origin { get; set; }
+        Vector3 dir;
+        public Vector3 direction { get => dir; set => dir = value.normalized; }
+        public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; dir = direction.normalized; }
+        public Vector3 GetPoint(float distance) => origin + dir * distance;
+    }
+
+    [Serializable]
+    public struct LayerMask
+    {
+        public int value { get; set; }
+        public static implicit operator int(LayerMask m) => m.value;
+        public static implicit operator LayerMask(int v) => new LayerMask { value = v };
+        static readonly string[] names = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI" };
+        public static int NameToLayer(string name) { int i = Array.IndexOf(names, name); return i >= 0 ? i : Math.Abs(name.GetHashCode() % 24) + 8; }
+        public static string LayerToName(int layer) => layer < names.Length ? names[layer] : "";
+        public static int GetMask(params string[] layerNames) { int m = 0; foreach (string n in layerNames) m |= 1 << NameToLayer(n); return m; }
+    }
+
+    public partial struct Matrix4x4
+    {
+        public float m00, m01, m02, m03, m10, m11, m12, m13, m20, m21, m22, m23, m30, m31, m32, m33;
+        public static Matrix4x4 identity => new Matrix4x4 { m00 = 1, m11 = 1, m22 = 1, m33 = 1 };
+        public static Matrix4x4 TRS(Vector3 p, Quaternion q, Vector3 s)
+        {
+            Vector3 x = q * new Vector3(s.x, 0, 0), y = q * new Vector3(0, s.y, 0), z = q * new Vector3(0, 0, s.z);
+            return new Matrix4x4 { m00 = x.x, m10 = x.y, m20 = x.z, m01 = y.x, m11 = y.y, m21 = y.z, m02 = z.x, m12 = z.y, m22 = z.z, m03 = p.x, m13 = p.y, m23 = p.z, m33 = 1 };
+        }
+        public Vector3 MultiplyPoint(Vector3 v) => MultiplyPoint3x4(v);
+        public Vector3 MultiplyPoint3x4(Vector3 v) => new Vector3(m00 * v.x + m01 * v.y + m02 * v.z + m03, m10 * v.x + m11 * v.y + m12 * v.z + m13, m20 * v.x + m21 * v.y + m22 * v.z + m23);
+        public Vector3 MultiplyVector(Vector3 v) => new Vector3(m00 * v.x + m01 * v.y + m02 * v.z, m10 * v.x + m11 * v.y + m12 * v.z, m20 * v.x + m21 * v.y + m22 * v.z);
+        public Matrix4x4 inverse
+        {
+            get
+            {
+                // affine inverse: transpose-inverse of the 3x3 part, then the translation
+                var a = new System.Numerics.Matrix4x4(m00, m10, m20, m30, m01, m11, m21, m31, m02, m12, m22, m32, m03, m13, m23, m33);
+                System.Numerics.Matrix4x4.Invert(a, out var i);
+                return new Matrix4x4 { m00 = i.M11, m10 = i.M12, m20 = i.M13, m30 = i.M14, m01 = i.M21, m11 = i.M22, m21 = i.M23, m31 = i.M24, m02 = i.M31, m12 = i.M32, m22 = i.M33, m32 = i.M34, m03 = i.M41, m13 = i.M42, m23 = i.M43, m33 = i.M44 };
+            }
+        }
+    }
+
+    public static class Random
+    {
+        static System.Random rng = new System.Random();
+        public static void InitState(int seed) => rng = new System.Random(seed);
+        /// <summary>Float range is inclusive of max, int range excludes max, as in Unity.</summary>
+        public static float Range(float min, float max) => min + (float)rng.NextDouble() * (max - min);
+        public static int Range(int min, int max) => max <= min ? min : rng.Next(min, max);
+        public static float value => (float)rng.NextDouble();
+        public static Vector3 insideUnitSphere { get { Vector3 v; do v = new Vector3(Range(-1f, 1f), Range(-1f, 1f), Range(-1f, 1f)); while (v.sqrMagnitude > 1f); return v; } }
+        public static Vector2 insideUnitCircle { get { Vector2 v; do v = new Vector2(Range(-1f, 1f), Range(-1f, 1f)); while (v.sqrMagnitude > 1f); return v; } }
+        public static Vector3 onUnitSphere => insideUnitSphere.normalized;
+        public static Quaternion rotation => Quaternion.Euler(Range(0f, 360f), Range(0f, 360f), Range(0f, 360f));
+        public static Color ColorHSV() => Color.HSVToRGB(value, value, value);
+    }
+}

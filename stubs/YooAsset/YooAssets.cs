@@ -1,0 +1,121 @@
+// Stand-in for YooAsset: packages and the static entry points; assets come from the engine's Resources stand-in.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+namespace YooAsset
+{
+    public enum EPlayMode { EditorSimulateMode, OfflinePlayMode, HostPlayMode, WebPlayMode }
+
+    public abstract class InitializeParameters { }
+    public class EditorSimulateModeParameters : InitializeParameters { public string SimulateManifestFilePath; }
+    public class OfflinePlayModeParameters : InitializeParameters { }
+    public class HostPlayModeParameters : InitializeParameters { }
+    public class WebPlayModeParameters : InitializeParameters { }
+
+    /// <summary>A named asset package. Loads complete on the next engine frame (sync loads at once).</summary>
+    public class ResourcePackage
+    {
+        InitializationOperation initOp;
+
+        internal ResourcePackage(string name) => PackageName = name;
+
+        public string PackageName { get; }
+        public EPlayMode PlayMode { get; private set; }
+        public EOperationStatus InitializeStatus => initOp?.Status ?? EOperationStatus.None;
+
+        public InitializationOperation InitializeAsync(InitializeParameters parameters)
+        {
+            if (initOp != null) return initOp;
+            PlayMode = parameters is HostPlayModeParameters ? EPlayMode.HostPlayMode
+                : parameters is WebPlayModeParameters ? EPlayMode.WebPlayMode
+                : parameters is EditorSimulateModeParameters ? EPlayMode.EditorSimulateMode
+                : EPlayMode.OfflinePlayMode;
+            initOp = new InitializationOperation();
+            InitializationOperation op = initOp;
+            EngineLoop.Delay(0f, () => op.Finish(null));
+            return op;
+        }
+
+        void CheckInitialized()
+        {
+            if (initOp == null) throw new Exception("Package initialize not completed : " + PackageName);
+        }
+
+        public AssetHandle LoadAssetAsync<TObject>(string location) where TObject : UnityEngine.Object => LoadAssetAsync(location, typeof(TObject));
+        public AssetHandle LoadAssetAsync(string location, Type type)
+        {
+            CheckInitialized();
+            var handle = new AssetHandle(location, type);
+            EngineLoop.Delay(0f, handle.Load);
+            return handle;
+        }
+
+        public AssetHandle LoadAssetSync<TObject>(string location) where TObject : UnityEngine.Object => LoadAssetSync(location, typeof(TObject));
+        public AssetHandle LoadAssetSync(string location, Type type)
+        {
+            CheckInitialized();
+            var handle = new AssetHandle(location, type);
+            handle.Load();
+            return handle;
+        }
+
+        public SceneHandle LoadSceneAsync(string location, LoadSceneMode mode = LoadSceneMode.Single)
+        {
+            CheckInitialized();
+            var handle = new SceneHandle(location);
+            AsyncOperation op = SceneManager.LoadSceneAsync(location, mode);
+            op.Completed += _ =>
+            {
+                handle.SceneObject = SceneManager.GetSceneByName(location);
+                handle.Finish(handle.SceneObject.IsValid() ? null : "Failed to load scene : " + location);
+            };
+            return handle;
+        }
+    }
+
+    public static class YooAssets
+    {
+        static readonly Dictionary<string, ResourcePackage> packages = new Dictionary<string, ResourcePackage>();
+        static ResourcePackage defaultPackage;
+
+        public static bool Initialized { get; private set; }
+
+        public static void Initialize() => Initialized = true;
+
+        public static ResourcePackage CreatePackage(string packageName)
+        {
+            if (packages.ContainsKey(packageName)) throw new Exception("Package " + packageName + " already existed !");
+            var p = new ResourcePackage(packageName);
+            packages[packageName] = p;
+            return p;
+        }
+
+        public static ResourcePackage GetPackage(string packageName) =>
+            packages.TryGetValue(packageName, out ResourcePackage p) ? p : throw new Exception("Can not found package : " + packageName);
+        public static ResourcePackage TryGetPackage(string packageName) => packages.TryGetValue(packageName, out ResourcePackage p) ? p : null;
+        public static bool ContainsPackage(string packageName) => packages.ContainsKey(packageName);
+        public static void SetDefaultPackage(ResourcePackage package) => defaultPackage = package;
+
+        /// <summary>The default package; if the code never set one up, an offline one is made on first use.</summary>
+        static ResourcePackage Default
+        {
+            get
+            {
+                if (defaultPackage != null) return defaultPackage;
+                Initialized = true;
+                ResourcePackage p = TryGetPackage("DefaultPackage") ?? CreatePackage("DefaultPackage");
+                p.InitializeAsync(new OfflinePlayModeParameters());
+                defaultPackage = p;
+                return p;
+            }
+        }
+
+        public static AssetHandle LoadAssetAsync<TObject>(string location) where TObject : UnityEngine.Object => Default.LoadAssetAsync<TObject>(location);
+        public static AssetHandle LoadAssetAsync(string location, Type type) => Default.LoadAssetAsync(location, type);
+        public static AssetHandle LoadAssetSync<TObject>(string location) where TObject : UnityEngine.Object => Default.LoadAssetSync<TObject>(location);
+        public static AssetHandle LoadAssetSync(string location, Type type) => Default.LoadAssetSync(location, type);
+        public static SceneHandle LoadSceneAsync(string location, LoadSceneMode mode = LoadSceneMode.Single) => Default.LoadSceneAsync(location, mode);
+    }
+}
