@@ -1398,10 +1398,6 @@ public class ServerSpaceDataRequester
                 var respText = www.downloadHandler.text;
                 if (respText.Contains("{\"status\":200") && !respText.Contains("{\"status\":2001"))
                 {
-                    JObject jo = JObject.Parse(respText);
-                    // The cast requires "data" to be a scalar; anything else throws and skips the
-                    // callback.
-                    string data = ((JValue)jo["data"]).ToString();
                     AroundSpacesId aroundSpacesId = JsonConvert.DeserializeObject<AroundSpacesId>(respText);
                     GetPlayerAroundSpacesDataCallBack.Invoke(aroundSpacesId);
                 }

@@ -188,11 +188,16 @@ namespace TexasHoldemPoker
             return new List<string>(userIds);
         }
 
-        /// <summary>After leaving the table: a moment for the loading screen, then the world's map.</summary>
+        /// <summary>
+        /// After leaving the table: the world's map loads (asynchronously, behind the loading screen).
+        /// The load starts before the first wait, so it goes on when the panel that started this
+        /// coroutine is closed.
+        /// </summary>
         public static IEnumerator Wait()
         {
-            yield return new WaitForSeconds(1f);
-            SceneManager.LoadScene("PlayerMaps");
+            AsyncOperation load = SceneManager.LoadSceneAsync("PlayerMaps");
+            yield return load;
+            Debugger.Log("返回世界地图");
         }
     }
 }

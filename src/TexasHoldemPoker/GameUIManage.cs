@@ -62,7 +62,6 @@ namespace TexasHoldemPoker
             sOpenPanels.Remove(panelName);
             if (go == null) return;
             Debugger.Log("关闭面板 " + panelName);
-            go.SetActive(false);
             Object.Destroy(go);
         }
 
@@ -86,9 +85,7 @@ namespace TexasHoldemPoker
             }
             for (int i = root.childCount - 1; i >= 0; i--)
             {
-                GameObject child = root.GetChild(i).gameObject;
-                child.SetActive(false);
-                Object.Destroy(child);
+                Object.Destroy(root.GetChild(i).gameObject);
             }
         }
 

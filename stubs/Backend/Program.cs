@@ -27,6 +27,12 @@ namespace Backend
 
         public static void Main(string[] args)
         {
+            Build(args).Run();
+        }
+
+        /// <summary>Builds the server without running it (the tests start it in their own process).</summary>
+        public static WebApplication Build(string[] args)
+        {
             WebApplicationBuilder builder = WebApplication.CreateBuilder(args);
             string urls = builder.Configuration["urls"];
             if (string.IsNullOrEmpty(urls))
@@ -64,7 +70,7 @@ namespace Backend
                 app.Lifetime.ApplicationStopped.Register(() => Directory.Delete(files, true));
             }
             Console.WriteLine($"Backend stand-in on {urls}, files in {files}");
-            app.Run();
+            return app;
         }
 
         static async Task Handle(HttpContext ctx, Dictionary<string, Func<Req, Reply>> routes)

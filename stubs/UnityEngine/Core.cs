@@ -263,6 +263,8 @@ namespace UnityEngine
         {
             if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
             {
+                // A networked object is spawned, never a placeholder child; the code finds it at run time.
+                for (Type t = type; t != null; t = t.BaseType) if (t.FullName == "Mirror.NetworkBehaviour") return null;
                 if (type.IsAbstract && type != typeof(Component)) type = ConcreteFor(type);
                 if (type == null) return null;
                 var child = new GameObject(fieldName);
