@@ -1069,14 +1069,14 @@ public class ArtContent : MonoBehaviour
     {
         try
         {
-            string serverUrl = "https://www.artspace.example/api/v1/game/ebook/userEBookInfo?" + "userId="
+            string serverUrl = GameStart.BaseURI + "/api/v1/game/ebook/userEBookInfo?" + "userId="
                                + GameStart.CurrentUserId + "&sessionId=" + GameStart.SessionId;
             Debugger.Log("getAllEooks  serverUrl :" + serverUrl.Split('&')[0]);
             string requestJosn = "";
             try
             {
                 string str1 = serverUrl;
-                ServicePointManager.SecurityProtocol = SecurityProtocolType.Ssl3 | SecurityProtocolType.Tls |
+                ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls |
                                                        SecurityProtocolType.Tls11 | SecurityProtocolType.Tls12;
                 ServicePointManager.ServerCertificateValidationCallback = CheckValidationResult;
                 HttpWebRequest webrequest = (HttpWebRequest)WebRequest.Create(str1);
@@ -1127,14 +1127,14 @@ public class ArtContent : MonoBehaviour
     {
         try
         {
-            string serverUrl = "https://www.artspace.example/api/v1/game/ebook/ebookInfo?" + "userId="
+            string serverUrl = GameStart.BaseURI + "/api/v1/game/ebook/ebookInfo?" + "userId="
                                + GameStart.CurrentUserId + "&sessionId=" + GameStart.SessionId + "&guid=" +guid;
             Debugger.Log("getBookImages  serverUrl :" + serverUrl.Split('&')[0]);
             string requestJosn = "";
             try
             {
                 string str1 = serverUrl;
-                ServicePointManager.SecurityProtocol = SecurityProtocolType.Ssl3 | SecurityProtocolType.Tls |
+                ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls |
                                                        SecurityProtocolType.Tls11 | SecurityProtocolType.Tls12;
                 ServicePointManager.ServerCertificateValidationCallback = CheckValidationResult;
                 HttpWebRequest webrequest = (HttpWebRequest)WebRequest.Create(str1);
@@ -1283,7 +1283,7 @@ public class ArtContent : MonoBehaviour
 
         calriNia_tex.name = guid;
 
-        if (LocalData.currSelectedObj.GetComponent<ObjectCtrl>().objectType==ObjectType.PhotoBooth)
+        if (LocalData.currSelectedObj.GetComponent<ObjectCtrl>()?.objectType==ObjectType.PhotoBooth)
         {
             if (!listTexture.Exists(te=>te.name== guid))
             {

@@ -85,7 +85,7 @@ public static class LocalData
     public static string currSpaceId = "";
     public static int gameType = 0;
     public static TemplateData currTemplateData = new TemplateData();
-    public static NewSpaceData currNewSpaceData;
+    public static NewSpaceData currNewSpaceData = new NewSpaceData();
     public static NewSpaceData currReEditNewSpaceData;
     public static Vector3 spaceCreatePos = Vector3.zero;
     public static GameObject currCreatedSpaceObj;

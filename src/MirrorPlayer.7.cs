@@ -131,7 +131,7 @@ public partial class MirrorPlayer : NetworkBehaviour
     /// <summary>
     /// 切换到PlaySpecifyAnim【服务端权威模式】
     /// </summary>
-    public void SwitchToPlaySpecifyAnimByName(Transform target, Transform parent, Vector3 scale, Vector3 pos, Vector3 eulerAngles, string animName)
+    public void SwitchToPlaySpecifyAnimByName(Transform target, Transform parent, Vector3 pos, Vector3 eulerAngles, Vector3 scale, string animName)
     {
         ResetSitState();
         // Runs only when the clone is hidden. A second call while an animation is playing does

@@ -99,7 +99,7 @@ public class ModelViewTrigger : MonoBehaviour
     {
         foreach (var item in videoPlayers)
         {
-            if (item.source == VideoSource.VideoClip && item.clip != null)
+            if (item.clip != null)
             {
                 string url = "https://www.geoverse.example/api/v1/game/abVideo/delete";
                 List<IMultipartFormSection> paramters = new List<IMultipartFormSection>

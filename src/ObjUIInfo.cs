@@ -136,7 +136,7 @@ public class ObjUIInfo : MonoBehaviour
         {
             return;
         }
-        string serverUrl = "https://www.metaspace.example/api/v1/game/product/getProductInfo?userId=" + GameStart.CurrentUserId + "&sessionId=" + GameStart.SessionId + "&materialId=" + fileId;
+        string serverUrl = GameStart.BaseURI + "/api/v1/game/product/getProductInfo?userId=" + GameStart.CurrentUserId + "&sessionId=" + GameStart.SessionId + "&materialId=" + fileId;
 
         Debugger.Log("SetPictObjInfo  materialId :" + fileId);
         string requestJosn = "";

@@ -790,6 +790,7 @@ public class ObjectInfo : MonoBehaviour
                                 }
                             }
                         }
+                        objectCtrl = currSelectedObj.GetComponent<ObjectCtrl>(); // the object's own again, after its art child's
                     }
 
                     newData.isAllowUploadMedia = toggleAllowUploadMedia.isOn;
@@ -804,7 +805,7 @@ public class ObjectInfo : MonoBehaviour
                 GlobalObjectsInWorldNetData globalObjectsInWorldNetData = null;
                 if (LocalData.GlobalObjectInWorldManagerCom.TypeOfAllGlobalObjects == null ||
                     LocalData.GlobalObjectInWorldManagerCom.TypeOfAllGlobalObjects[objectCtrl] ==
-                    ObjectInWorldType.UnDeployed)
+                    ObjectInWorldType.Deployed)
                 {
                     if (objectCtrl.objectType ==  ObjectType.ThreeDLibrary)
                     {
@@ -1567,7 +1568,7 @@ public class ObjectInfo : MonoBehaviour
                 if (LocalData.GlobalObjectInWorldManagerCom.TypeOfAllGlobalObjects.ContainsKey(objectCtrl) == true)
                 {
                     if (LocalData.GlobalObjectInWorldManagerCom.TypeOfAllGlobalObjects[objectCtrl] ==
-                        ObjectInWorldType.UnDeployed)
+                        ObjectInWorldType.Deployed)
                     {
                         if (objectCtrl.objectType == ObjectType.ThreeDLibrary || objectCtrl.objectType == ObjectType.PhotoBooth)
                         {

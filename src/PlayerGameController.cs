@@ -110,9 +110,18 @@ public class PlayerGameController : NetworkBehaviour
             battleMgr.enemyPlayersList.Add(gameObject);
         }
 
+        SetPlayerNameAndHpColor(isOurSide ? Color.cyan : Color.red);
+        AddBattlePlayerItem(isOurSide);
+    }
+
+    /// <summary>
+    /// Gives this player its icon in its side's team panel; the battle HUD calls it again for the
+    /// players who joined before it was shown.
+    /// </summary>
+    public void AddBattlePlayerItem(bool isOurSide)
+    {
         BattlePlayers panel = isOurSide ? (BattlePlayers)FindObjectOfType<OurSidePlayers>(true) : FindObjectOfType<EnemyPlayers>(true);
         Color color = isOurSide ? Color.cyan : Color.red;
-        SetPlayerNameAndHpColor(color);
         if (panel == null || panel.iconsContentTf == null)
         {
             return;

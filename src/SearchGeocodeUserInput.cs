@@ -1,11 +1,13 @@
 using System;
 using System.Globalization;
+using CesiumForUnity;
 using MS;
 using Unity.Mathematics;
+using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// The place search field of the map: entering "longitude,latitude[,height]" raises
+/// The place search field of the map: entering "longitude,latitude[,height]" flies there and raises
 /// FlyToPlaceEvent with that place (x longitude, y latitude, z height), which the local player
 /// listens to. Text that is no such coordinate is refused with a tip.
 /// </summary>
@@ -22,6 +24,23 @@ public class SearchGeocodeUserInput : SingletonMono<SearchGeocodeUserInput>
         {
             inputSearch.onEndEdit.AddListener(Search);
         }
+        // The space search and the page's deep link send a place as "latitude,longitude,height".
+        EventMgr.Ins.AddEvent(EventTypes.BtnInputSearchGeocode, FlyToLatLng);
+        EventMgr.Ins.AddEvent(EventTypes.WebClickAutoTransferAddress, FlyToLatLng);
+    }
+
+    protected override void OnDestroy()
+    {
+        base.OnDestroy();
+        EventMgr.Ins.RemoveEvent(EventTypes.BtnInputSearchGeocode);
+        EventMgr.Ins.RemoveEvent(EventTypes.WebClickAutoTransferAddress);
+    }
+
+    /// <summary>Flies to a place given as "latitude,longitude[,height]" (the order the space search and the deep link send).</summary>
+    public void FlyToLatLng(object place)
+    {
+        string[] parts = (place as string ?? "").Split(',');
+        Search(parts.Length < 2 ? "" : parts[1] + "," + parts[0] + (parts.Length > 2 ? "," + parts[2] : ""));
     }
 
     /// <summary>Parses the entered place and raises FlyToPlaceEvent for it.</summary>
@@ -40,6 +59,21 @@ public class SearchGeocodeUserInput : SingletonMono<SearchGeocodeUserInput>
             return;
         }
         Debugger.Log("Fly to place: " + lon + "," + lat + "," + height);
+        // The camera goes to the place and lets go of the drone; PlayerMapsMgr then drops the player
+        // below it, as after a scene load.
+        Camera cam = Camera.main;
+        CesiumGlobeAnchor anchor = cam != null ? cam.GetComponent<CesiumGlobeAnchor>() : null;
+        if (anchor != null)
+        {
+            anchor.longitudeLatitudeHeight = new double3(lon, lat, height);
+            DroneCamera droneCamera = cam.GetComponent<DroneCamera>();
+            if (droneCamera != null)
+            {
+                droneCamera.pickedMyDrone = false;
+                droneCamera.ourDrone = null;
+            }
+            LocalData.isRaySetDropPos = true;
+        }
         FlyToPlaceEvent?.Invoke(this, new double3(lon, lat, height));
     }
 }

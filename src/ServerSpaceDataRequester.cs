@@ -1271,7 +1271,7 @@ public class ServerSpaceDataRequester
                 if (respText.Contains("{\"status\":200") && !respText.Contains("{\"status\":2001"))
                 {
                     JObject jo = JObject.Parse(respText);
-                    string data =  ((JValue)jo["data"]).ToString();
+                    string data = jo["data"].ToString();
                     Debugger.Log("data========" + data);
                     // The converted copy is built field by field. A field added to the server
                     // reply reaches the callback only if it is copied here too.

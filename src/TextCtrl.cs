@@ -21,7 +21,7 @@ public class TextCtrl : MonoBehaviour
 
     [System.NonSerialized] public GameObject addTextObj;
     [System.NonSerialized] public GameObject targetObj;
-    [System.NonSerialized] public string describe;
+    [System.NonSerialized] public string describe = "";
     [System.NonSerialized] public bool isNeedCreateAddTextObj = true;
 
     private Vector3 startPos;

@@ -200,7 +200,7 @@ public class UIABObjMessageBoard : UIBase
 
             if (inputFieldABObjMessage.text.Length > 10000)
             {
-                string tempContent = inputFieldABObjMessage.text.Substring(0, 10000);
+                inputFieldABObjMessage.text = inputFieldABObjMessage.text.Substring(0, 10000);
             }
             // The input is not cleared here. IECreateMessageBoardItem reads it as the content of
             // the local copy once the server returns the new id.

@@ -14,6 +14,8 @@ public class UIMain : UIBase
     public Button btnSetBrandName;
     public Button btnAddCustomImg;
     public Button btnSaveCustomImg;
+    public Button btnSelectVehicle;
+    public Button btnSelectCar;
 
     // Buttons shown by the code when the current space or mode allows them
     public Button btnCreateNewSpace;
@@ -57,8 +59,12 @@ public class UIMain : UIBase
         foreach (var (btn, type) in new[] { (btnSearchSpace, UIType.UISearchSpace), (btnSpaces, UIType.UIMySpaces),
             (btnSetBrandName, UIType.UISetBrandName), (btnAddCustomImg, UIType.UIAddCustomImg), (btnSaveCustomImg, UIType.UISaveCustomImg) })
         {
-            btn.onClick.AddListener(() => { AudioMgr.Ins.PlayClickAudio("Click"); UIMgr.Ins.Open2DUI(type); });
+            btn.onClick.AddListener(() => { AudioMgr.Ins.PlayClickAudio("Click"); UIMgr.Ins.Open2DUI(type, OpenArgs(type)); });
         }
+
+        // The vehicle and car pickers open while their flag allows it; the panel sets the flag back when it closes.
+        btnSelectVehicle.onClick.AddListener(() => { if (isOpenSelectVehicleWin) { isOpenSelectVehicleWin = false; UIMgr.Ins.Open2DUI(UIType.UISelectVehicle); } });
+        btnSelectCar.onClick.AddListener(() => { if (isOpenSelectCarWin) { isOpenSelectCarWin = false; UIMgr.Ins.Open2DUI(UIType.UISelectCar); } });
 
         btnShowOrHidePlayer.onClick.AddListener(OnShowOrHidePlayer);
         btnDroneOverlook.onClick.AddListener(OnDroneOverlook);
@@ -74,6 +80,20 @@ public class UIMain : UIBase
         {
             go.SetActive(false);
         }
+    }
+
+    /// <summary>
+    /// The name tag panel opens on the saved tag (name, size, colour hex without '#'), read as the
+    /// player's DelaySetBrandName reads it; the other panels take no arguments.
+    /// </summary>
+    private static object[] OpenArgs(UIType type)
+    {
+        if (type != UIType.UISetBrandName)
+        {
+            return null;
+        }
+        return new object[] { PlayerPrefs.GetString(LocalData.currBrandNamePre, ""), PlayerPrefs.GetString(LocalData.currBrandNameSizePre, "1"),
+            PlayerPrefs.GetString(LocalData.currBrandNameColorHtmlPre, "A80000") };
     }
 
     protected override void OnEnable()

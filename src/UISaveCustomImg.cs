@@ -30,6 +30,7 @@ public class UISaveCustomImg : UIBase
             string spaceId = currSpaceTemplate.spaceId;     
 
             ObjectCtrl[] allCustomImgObj = LocalData.currEnterSpaceObj.GetComponentsInChildren<ObjectCtrl>();
+            currSpaceTemplate.templateData.customImg.Clear();
             if (allCustomImgObj.Length > 0)
             {
                 for (int i = 0; i < allCustomImgObj.Length; i++)
@@ -63,7 +64,7 @@ public class UISaveCustomImg : UIBase
                             customImgData.productPrice = allCustomImgObj[i].productPrice;
                         }
 
-                        // Appended to the template's own list, which is later serialized in full.
+                        // The template's own list, rebuilt from the space's images and then serialized in full.
                         currSpaceTemplate.templateData.customImg.Add(customImgData);
                     }
                 }

@@ -272,7 +272,7 @@ public class UISearchYoutubeVideoByUrl : UIBase
                                 {
                                     if (UIMgr.Ins.GetUI<UISetSpaceInfo>().uIYoutubeVideoContent.gameObject.activeSelf)
                                     {
-                                        UIMgr.Ins.GetUI<UISetSpaceInfo>().uIYoutubeVideoContent.CreateUIArtItem(fileInfo.fileType, youtubeVideoData, dataValue, fileInfo.texture2D);
+                                        UIMgr.Ins.GetUI<UISetSpaceInfo>().uIYoutubeVideoContent.CreateUIArtItem(fileInfo.fileType, youtubeVideoData, uploadFileData.id, fileInfo.texture2D);
                                     }
                                 }
                             }

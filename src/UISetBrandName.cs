@@ -68,6 +68,8 @@ public class UISetBrandName : UIBase
     {
         base.Awake();
 
+        Saturation.GetComponent<ColorPickClick>().onClick.AddListener(OnStaurationClick);
+        Hue.GetComponent<ColorPickClick>().onClick.AddListener(OnHueClick);
         sliderSetSize.onValueChanged.AddListener(OnSliderChangeSize);
         inputSetSize.onValueChanged.AddListener(OnInputFieldChangeSize);
 
@@ -382,7 +384,7 @@ public class UISetBrandName : UIBase
     {
         y = Mathf.Clamp01(y);
         //分段
-        int index = (int)(y / segmentLength);
+        int index = Mathf.Min((int)(y / segmentLength), hues.Length - 1);
         //获取这段颜色的控制参数
         int h = hues[index];
         //获取颜色

@@ -66,6 +66,7 @@ public class UISetSpaceInfo : UIBase
         for (int i = 0; i < artTypeToggles.Length; i++)
         {
             int temp = i;
+            artTypeToggles[i].onValueChanged.AddListener(isOn => artContents[temp].gameObject.SetActive(isOn));
             artTypeToggles[i].onValueChanged.AddListener((isOn) =>
             {
                 if (isOn && artTypeToggles[temp].isOn)

@@ -249,7 +249,7 @@ public class UpdateABObjItem : MonoBehaviour
             UnityWebRequest request;
             // The indexer needs currObjectCtrl to be a key of TypeOfAllGlobalObjects whenever that
             // table exists; otherwise it throws here, outside the try.
-            if (LocalData.GlobalObjectInWorldManagerCom.TypeOfAllGlobalObjects == null || LocalData.GlobalObjectInWorldManagerCom.TypeOfAllGlobalObjects[currObjectCtrl] == ObjectInWorldType.NotDeployed)
+            if (LocalData.GlobalObjectInWorldManagerCom.TypeOfAllGlobalObjects == null || LocalData.GlobalObjectInWorldManagerCom.TypeOfAllGlobalObjects[currObjectCtrl] == ObjectInWorldType.Deployed)
             {
                 try
                 {

@@ -17,39 +17,66 @@ namespace Start
         {
             SceneManager.ClearRegistrations();
             Resources.PrefabBuilders["MirrorPlayer"] = MirrorPlayerPrefab;
+            WorldPrefabs.Register();
+            Resources.PrefabBuilders["PlayerUIScreen"] = PlayerUIScreenPrefab;
+            Panels.Register();
+            Boards.Register();
+            PlayerPrefabs.Register();
+            PokerScene.Register();
+            TexasHoldemPoker.TexasPokerHttpController.ServerUrl = o.Poker;
             LocalData.isHost = o.Mode == "host";
             LocalData.isServer = o.Mode == "server";
-            LocalData.isClient = false;
+            LocalData.isClient = o.Mode == "client";
+            // The page's deep link: a space id or a place, which PlayerMapsMgr jumps to once the player is placed.
+            if (o.Link != null) GameStart.CurrentSpaceId = o.Link;
 
             SceneManager.Register("Login", () =>
             {
                 // GameMgr lives on the GameStart object, which GameStart keeps across scenes.
-                new GameObject("GameStart", typeof(GameStart), typeof(NetworkIdentity), typeof(GameMgr));
+                var gameStart = new GameObject("GameStart", typeof(GameStart), typeof(NetworkIdentity), typeof(GameMgr));
+                // The emoji pictures that GameMgr's inspector list holds.
+                gameStart.GetComponent<GameMgr>().emojiSpritesList.AddRange(Boards.EmojiSprites());
+                // GameMgr finds the local player at run time.
+                Placeholders.LeaveEmpty(gameStart.GetComponent<GameMgr>(), "player", "mirrorPlayer");
                 // What the login panel does once a host signs in: load the map scene.
                 if (o.Mode == "host") new GameObject("HostLogin", typeof(HostLogin));
+                // The loading help overlay: kept across the scene load until the map has initialised.
+                new GameObject("HelpUI", typeof(HelpUI));
             });
             Action map = () =>
             {
                 var camera = new GameObject("Main Camera", typeof(Camera), typeof(AudioListener), typeof(CesiumGlobeAnchor),
-                    typeof(DroneCamera), typeof(ThirdPersonCamera.CameraController), typeof(ThirdPersonCamera.FreeForm), typeof(CamFollowPlayer));
+                    typeof(DroneCamera), typeof(ThirdPersonCamera.CameraController), typeof(ThirdPersonCamera.FreeForm), typeof(CamFollowPlayer),
+                    typeof(FreedomCam));
                 camera.tag = "MainCamera";
                 camera.GetComponent<CamFollowPlayer>().enabled = false;
+                // The free camera waits until the settings bar turns it on.
+                camera.GetComponent<FreedomCam>().enabled = false;
 
                 var georeference = new GameObject("CesiumGeoreference", typeof(CesiumGeoreference));
                 string[] latLng = GameStart.InitCoordinate.Split(',');
                 georeference.GetComponent<CesiumGeoreference>().SetOriginLongitudeLatitudeHeight(
                     double.Parse(latLng[1], System.Globalization.CultureInfo.InvariantCulture),
                     double.Parse(latLng[0], System.Globalization.CultureInfo.InvariantCulture), 0);
+                // The globe's terrain around the start: the ground layer (3) that the height probe and double-click travel hit.
+                var terrain = new GameObject("Terrain", typeof(BoxCollider)) { layer = 3, tag = "Groud" };
+                terrain.GetComponent<BoxCollider>().size = new Vector3(20000f, 1f, 20000f);
+                terrain.GetComponent<BoxCollider>().center = new Vector3(0f, -0.5f, 0f);
                 new GameObject("SpaceParent");
                 new GameObject("RuntimeSceneComponent", typeof(Battlehub.RTHandles.RuntimeSceneComponent));
                 new GameObject("GlobalObjectInWorldManager", typeof(GlobalObjectInWorldManager));
-                new GameObject("Screenshot", typeof(Screenshot));
+                // The brand name's own canvas, which the screenshot camera renders for the drone.
+                new GameObject("Screenshot", typeof(RectTransform), typeof(Canvas), typeof(Screenshot));
+                // Holds the grid cell prefab that SetGridFloor lays over a space's grid floor.
+                new GameObject("PutFloorOnGridMgr", typeof(PutFloorOnGridMgr));
 
                 var network = new GameObject("NetworkManager");
                 network.SetActive(false);
                 var manager = network.AddComponent<MyNetworkManager>();
                 manager.authenticator = network.AddComponent<ChatAuthenticator>();
                 manager.playerPrefab = Resources.Load<GameObject>("MirrorPlayer");
+                // A dedicated server's scene also starts the server from StreamingAssets/config.txt.
+                if (o.Mode == "server") network.AddComponent<MirrorServerConfig>();
                 network.SetActive(true);
                 new GameObject("MyNetworkServer", typeof(NetworkIdentity), typeof(MyNetworkServer));
                 new GameObject("BattleMgr", typeof(NetworkIdentity), typeof(BattleMgr));
@@ -71,30 +98,70 @@ namespace Start
             var player = new GameObject("MirrorPlayer", typeof(NetworkIdentity), typeof(Rigidbody), typeof(CapsuleCollider),
                 typeof(CharacterController), typeof(Animator), typeof(NetworkAnimator), typeof(NetPlayerControl), typeof(DroneMovement),
                 typeof(DronePropelers), typeof(WarjetController), typeof(HoverThrusters), typeof(PlayerVehicleController),
-                typeof(DriveDragonManager_Elvinix));
+                typeof(DriveDragonManager_Elvinix), typeof(PlayerGameController));
+            // The player's layer, which the ground probes under a treasure chest look through.
+            player.layer = 8;
+            // One child per movement mode; the drone comes first (OnStartLocalPlayer takes child 0 as the current mode),
+            // the others start hidden until their mode is switched on.
+            GameObject Mode(string name, Type script)
+            {
+                var child = script == null ? new GameObject(name) : new GameObject(name, script);
+                child.transform.SetParent(player.transform, false);
+                child.SetActive(name == "PlayerFly");
+                return child;
+            }
+            var fly = Mode("PlayerFly", null);
+            var drone = new GameObject("Drone", typeof(MeshFilter), typeof(MeshRenderer));
+            drone.transform.SetParent(fly.transform, false);
+            var dragon = Mode("DriveDragon", typeof(DriveDragon));
+            var car = Mode("DriveCar", typeof(DriveCar));
+            var warjet = Mode("DriveWarjet", typeof(DriveWarjet));
+            var helicopter = Mode("DriveHelicopter", typeof(DriveHelicopter));
             foreach (string child in new[] { "Body", "Child Point" }) new GameObject(child).transform.SetParent(player.transform, false);
             var nameTag = new GameObject("playerNameTf");
             nameTag.transform.SetParent(player.transform, false);
             new GameObject("Name", typeof(TextMesh)).transform.SetParent(nameTag.transform, false);
-            // One child per movement mode, each carrying its script.
-            GameObject Mode(string name, Type script)
-            {
-                var child = new GameObject(name, script);
-                child.transform.SetParent(player.transform, false);
-                return child;
-            }
-            var fly = Mode("PlayerFly", typeof(PlayerFly));
-            var drone = new GameObject("Drone", typeof(MeshFilter), typeof(MeshRenderer));
-            drone.transform.SetParent(fly.transform, false);
+
             var mirrorPlayer = player.AddComponent<MirrorPlayer>();
             mirrorPlayer.playerNameTf = nameTag.transform;
             mirrorPlayer.droneObj = drone;
             mirrorPlayer.currentFlyPlayer = fly;
-            mirrorPlayer.currentDriveDragon = Mode("DriveDragon", typeof(DriveDragon));
-            mirrorPlayer.currentDriveCar = Mode("DriveCar", typeof(DriveCar));
-            mirrorPlayer.currentDriveWarjet = Mode("DriveWarjet", typeof(DriveWarjet));
-            mirrorPlayer.currentDriveHelicopter = Mode("DriveHelicopter", typeof(DriveHelicopter));
+            mirrorPlayer.currentDriveDragon = dragon;
+            mirrorPlayer.currentDriveCar = car;
+            mirrorPlayer.currentDriveWarjet = warjet;
+            mirrorPlayer.currentDriveHelicopter = helicopter;
+            mirrorPlayer.currPlayerStateObj = fly;
+            mirrorPlayer.rigidbody = player.GetComponent<Rigidbody>();
+            mirrorPlayer.capsuleCollider = player.GetComponent<CapsuleCollider>();
+            mirrorPlayer.netPlayerControl = player.GetComponent<NetPlayerControl>();
+            mirrorPlayer.playerVehicleController = player.GetComponent<PlayerVehicleController>();
+            mirrorPlayer.warjetController = player.GetComponent<WarjetController>();
+            mirrorPlayer.hoverThrusters = player.GetComponent<HoverThrusters>();
+            // Made at run time: the avatar and its clones, the car controller, the lon/lat point, the entered space.
+            Placeholders.LeaveEmpty(mirrorPlayer, "currentRunPlayer", "clonePlayerObj", "rCCP_CarController", "playerLonLatPointObj", "spaceObj");
+
+            var driveCar = car.GetComponent<DriveCar>();
+            driveCar.hoverThrusters = player.GetComponent<HoverThrusters>();
+            driveCar.rigbody = player.GetComponent<Rigidbody>();
+            driveCar.capsuleCollider = player.GetComponent<CapsuleCollider>();
+            // The car's body, its parts and the driver clone come with the car; the local player is found in Update.
+            Placeholders.LeaveEmpty(driveCar, "rCCP_CarController", "bodyObj", "clonePlayerObj", "player", "carCtrl");
+            Placeholders.LeaveEmpty(helicopter.GetComponent<DriveHelicopter>(), "clonePlayerObj", "player");
+            Placeholders.LeaveEmpty(warjet.GetComponent<DriveWarjet>(), "bodyObj");
+            // The single-player avatar control stays off (NetPlayerControl walks this player); its trigger zones
+            // (NPC, treasure, coin, elevator, water) still hear the player's contacts, as Unity tells disabled scripts.
+            player.AddComponent<LocalPlayerControl>().enabled = false;
             return player;
+        }
+
+        /// <summary>The name plate: its container fades through a CanvasGroup.</summary>
+        static GameObject PlayerUIScreenPrefab()
+        {
+            var plate = new GameObject("PlayerUIScreen", typeof(PlayerUIScreen));
+            var container = new GameObject("rectContainerTf", typeof(RectTransform), typeof(CanvasGroup));
+            container.transform.SetParent(plate.transform, false);
+            plate.GetComponent<PlayerUIScreen>().rectContainerTf = (RectTransform)container.transform;
+            return plate;
         }
     }
 
@@ -103,6 +170,10 @@ namespace Start
     {
         void Start()
         {
+            // The sign-in answers the account's id: the sample data's player 1, whose spaces and objects these are.
+            GameStart.CurrentUserId = "1";
+            // The page's parameters name the signed-in user's avatar model (GameStart.Awake reads them as "userId;model").
+            GameStart.AvatarSkin = GameStart.CurrentUserId + ";" + GameStart.CurrrentPlayerModleName;
             SceneManager.LoadScene(GameStart.isMapbox ? "PlayerMapsMapBox" : "PlayerMaps");
         }
     }

@@ -1,5 +1,9 @@
 using System;
+using System.Collections;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Reflection;
 using Start;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -12,8 +16,10 @@ namespace Tests
     /// <summary>Starts the program as the start does, in a fresh engine and a fresh data folder.</summary>
     public static class World
     {
-        public const string BackendUrl = "http://127.0.0.1:5181";
+        public static readonly string BackendUrl = "http://127.0.0.1:" + (Environment.GetEnvironmentVariable("WORLD_BACKEND_PORT") ?? "5181");
         static Microsoft.AspNetCore.Builder.WebApplication backend;
+        /// <summary>The poker server address the next Start hands the program (the start's --poker).</summary>
+        public static string PokerUrl = new Options().Poker;
 
         /// <summary>The stand-in backend in this process, filled from its sample data once per run.</summary>
         public static void EnsureBackend()
@@ -24,10 +30,42 @@ namespace Tests
             backend.StartAsync().GetAwaiter().GetResult();
         }
 
+        /// <summary>The program's static fields as they were before the first start (values and collection contents).</summary>
+        static List<(FieldInfo field, object value, object[] items)> statics;
+
+        /// <summary>Puts the program's static state back as it was before the first start.</summary>
+        static void RestoreStatics()
+        {
+            if (statics == null)
+            {
+                statics = typeof(GameStart).Assembly.GetTypes().Where(t => !t.IsGenericTypeDefinition)
+                    .SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    .Where(f => !f.IsLiteral && !f.IsInitOnly && !f.FieldType.ContainsGenericParameters)
+                    .Select(f => { object v = f.GetValue(null); return (f, v, Items(v)); })
+                    .ToList();
+                return;
+            }
+            foreach (var (field, value, items) in statics)
+            {
+                field.SetValue(null, value);
+                if (value is IDictionary d) { d.Clear(); foreach (DictionaryEntry e in items) d[e.Key] = e.Value; }
+                else if (value is IList l && !l.IsFixedSize) { l.Clear(); foreach (object e in items) l.Add(e); }
+            }
+        }
+
+        static object[] Items(object v)
+        {
+            if (v is IDictionary d) { var entries = new List<object>(); foreach (DictionaryEntry e in d) entries.Add(e); return entries.ToArray(); }
+            return v is ICollection c ? c.Cast<object>().ToArray() : null;
+        }
+
         public static Options Start(string scene = "Login", string mode = "host")
         {
             EnsureBackend();
             EngineLoop.Reset();
+            RestoreStatics();
+            // The network state is static: a previous start's host would still be running.
+            Mirror.NetworkManager.ResetStatics();
             Input.ResetAll();
             var o = new Options
             {
@@ -35,6 +73,7 @@ namespace Tests
                 Realtime = false,
                 Root = Path.Combine(Path.GetTempPath(), "world-tests", Guid.NewGuid().ToString("N")),
                 Backend = BackendUrl,
+                Poker = PokerUrl,
             };
             Boot.Setup(o);
             SceneManager.LoadScene(scene);

@@ -49,6 +49,7 @@ namespace TexasHoldemPoker
             }
 
             TexasDesk.instance.TakeOverTable(joinGameResp);
+            TexasDesk.instance.ShowTableCards(joinGameResp);
             TexasDesk.instance.GameCrashed = GameCrashed.NormalTermination;
             if (MessageReceivingScript.instance != null) MessageReceivingScript.instance.DealPlayerCardInitGlobalControlList();
         }

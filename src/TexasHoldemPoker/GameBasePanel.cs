@@ -101,8 +101,9 @@ namespace TexasHoldemPoker
             mRaiseButton.onClick.AddListener(() =>
             {
                 if (mOperation || RaisePanel.Instance == null) return;
-                RaisePanel.Instance.Show();
+                // Buttons reset first: showing the panel then disables raise when only all-in is left.
                 RaisePanel.Instance.ResetButtons();
+                RaisePanel.Instance.Show();
             });
             mOperatingRecordButton.onClick.AddListener(() =>
             {

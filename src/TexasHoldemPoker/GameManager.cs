@@ -110,6 +110,7 @@ namespace TexasHoldemPoker
 
             LoadPlayerInfoQueue.Enqueue(joinGameResp);
             await GameControl.instance.LoadPlayerAvawtar(GamePlayerDis);
+            if (TexasDesk.instance != null && GameControl.instance.HandId == joinGameResp.HandId) TexasDesk.instance.ShowTableCards(joinGameResp);
         }
 
         /// <summary>

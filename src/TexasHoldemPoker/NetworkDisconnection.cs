@@ -186,10 +186,11 @@ namespace TexasHoldemPoker
 
                 // 关键：重连阻塞，等待新socket赋值
                 yield return WaitForWebSocketAndStart();
-                // The new socket opens asynchronously, so success is judged once it is no longer
-                // connecting (five seconds at most).
+                // The new socket opens asynchronously, so success is judged once the link is normal
+                // again or the socket has failed (five seconds at most).
                 float openDeadline = Time.time + 5f;
-                yield return new WaitUntil(() => MessageSendScript.Controller._webSocket == null || MessageSendScript.Controller._webSocket.State != WebSocketStates.Connecting || Time.time > openDeadline);
+                yield return new WaitUntil(() => MessageReceivingScript.instance.NetworkDisconnectionAction == NetworkDisconnectionAction.LinkNormal
+                    || MessageSendScript.Controller._webSocket == null || MessageSendScript.Controller._webSocket.State == WebSocketStates.Closed || Time.time > openDeadline);
 
                 // 检查网络是否重新正常
                 if (MessageReceivingScript.instance.NetworkDisconnectionAction

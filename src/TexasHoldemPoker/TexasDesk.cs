@@ -222,6 +222,38 @@ namespace TexasHoldemPoker
             mLastBot.mCurrentMaxBetAmount = max;
         }
 
+        /// <summary>
+        /// The hole cards of the hand in progress, laid in the seats' slots without dealing: the local
+        /// player's faces as the table sends them, the others face down.
+        /// </summary>
+        public void ShowTableCards(JoinGameResp joinGameResp)
+        {
+            if (string.IsNullOrEmpty(joinGameResp.HandId) || !GameInfoConfig.GetBool(joinGameResp.IsStartGame)) return;
+            foreach (PlayerInfo info in joinGameResp.PlayerInfo.Values)
+            {
+                if (info.RoleAssignment == 0 || GameInfoConfig.GetBool(info.IsFold)) continue;
+                Chair chair = GetUserChair(info.UserId);
+                if (chair == null) continue;
+                for (int c = 0; c < 2; c++)
+                {
+                    PokerLayout layout = chair.PlayerCardPool.GetPokerLayout((Layout)c);
+                    if (layout == null || layout.CardPrefab != null) continue;
+                    Card card = null;
+                    foreach (Card own in info.Card)
+                    {
+                        if (own.CardIndex == c) card = own;
+                    }
+                    if (card == null) card = new Card { CardIndex = c };
+                    CardPrefab cardPrefab = PlayingCardsPool.instance.TakeCard(card, layout.transform);
+                    PlayerCardInfo cardInfo = new PlayerCardInfo { mUserId = info.UserId, mCard = card, mShow = true };
+                    cardPrefab.PlayerCardInfo(cardInfo);
+                    cardPrefab.transform.localPosition = Vector3.zero;
+                    if (GameBasePanel.instance != null) GameBasePanel.instance.SetBestUICard(cardInfo);
+                }
+                chair.PlayerCardPool.LookCard();
+            }
+        }
+
         #endregion
 
         #region Hand

@@ -438,11 +438,5 @@ namespace Backend
             u["integral"] = (long)(D(u, "integral") + add);
             return Reply.Ok(Grade(u));
         }
-
-        public static Reply PersonalGrade(Req r)
-        {
-            JObject u = St.Users.FirstOrDefault(x => S(x, "id") == r["userId"]);
-            return u == null ? Reply.Fail(404, "user not found: " + r["userId"]) : Reply.Ok(Grade(u));
-        }
     }
 }

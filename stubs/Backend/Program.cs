@@ -41,7 +41,13 @@ namespace Backend
                 builder.WebHost.UseUrls(urls);
             }
             builder.Logging.SetMinimumLevel(LogLevel.Warning);
-            builder.WebHost.ConfigureKestrel(o => o.Limits.MaxRequestBodySize = null);
+            builder.WebHost.ConfigureKestrel(o =>
+            {
+                o.Limits.MaxRequestBodySize = null;
+                // comments travel in the query string, up to 10000 characters percent-encoded
+                o.Limits.MaxRequestLineSize = 1 << 20;
+                o.Limits.MaxRequestHeadersTotalSize = 1 << 20;
+            });
             builder.Services.Configure<FormOptions>(o =>
             {
                 o.MultipartBodyLengthLimit = long.MaxValue;

@@ -62,7 +62,6 @@
 //                                         {spaceId,description,spaceHeight,dayTicket,monthTicket,seasonTicket,anualTicket,lifetimeTicke,payTicketType,payTime}
 //   (paying a ticket)                POST /api/v1/game/editor/space/ticketpay ?spaceId                -> data true
 //   ToolMgr.AddIntegralValue         POST /api/v1/game/integral/addIntegralValue ?integral=N          -> data {id,userId,integral,exp,grade,propportion}
-//   (reading the points)             GET  /api/v1/game/integral/personalGrade                          -> same data
 //   ToolMgr.CreatePlaylist           POST /api/v1/game/editor/space/createplaylist, JSON body [MusicModel] (or musicIds=a,b) -> data playlistId
 //   ToolMgr.DownloadBindSpaceSingleMusic / DownloadSpaceAllMusics
 //                                    GET  /api/v1/game/editor/space/music/download ?spaceId&id        -> bytes of the music file
@@ -141,7 +140,6 @@ namespace Backend
             Add(G + "abVideo/delete", MaterialApi.VideoDelete);
             Add(G + "abVideo/download", MaterialApi.VideoDownload);
             Add(G + "integral/addIntegralValue", MaterialApi.AddIntegral);
-            Add(G + "integral/personalGrade", MaterialApi.PersonalGrade);
             return r;
         }
     }

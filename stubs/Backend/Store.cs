@@ -374,7 +374,8 @@ namespace Backend
                 ["posZ"] = S(s, "posZ") == "" ? "0" : S(s, "posZ"),
                 ["scale"] = S(s, "scale") == "" ? "1" : S(s, "scale"),
                 ["rotaY"] = S(s, "rotaY") == "" ? "0" : S(s, "rotaY"),
-                ["status"] = S(s, "status") == "" ? "1" : S(s, "status"),
+                // A space stored with an empty status is not placed on the globe; one stored without any is.
+                ["status"] = s["status"] == null ? "1" : S(s, "status"),
                 ["createTime"] = S(s, "createTime"),
                 ["likes"] = LikeCount("space:" + id, s).ToString(CultureInfo.InvariantCulture),
                 ["views"] = ((long)D(s, "views")).ToString(CultureInfo.InvariantCulture),

@@ -43,10 +43,20 @@ namespace DG.Tweening
         {
             if (!active) return false;
             if (TargetGone) { active = false; return false; }
-            if (!started) { started = true; Begin(); }
             elapsed = Math.Min(duration, elapsed + dt);
             float k = duration <= 0f ? 1f : elapsed / duration;
-            Apply(EaseCurve.Evaluate(ease, k), k);
+            try
+            {
+                if (!started) { started = true; Begin(); }
+                Apply(EaseCurve.Evaluate(ease, k), k);
+            }
+            catch (Exception ex)
+            {
+                // DOTween's safe mode: a tween whose target fails is logged and killed.
+                UnityEngine.Debug.LogException(ex);
+                active = false;
+                return false;
+            }
             if (k < 1f) return true;
             active = false;
             onComplete?.Invoke();

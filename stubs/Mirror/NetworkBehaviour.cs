@@ -1,6 +1,7 @@
 // Stand-in for Mirror: NetworkBehaviour, the base of networked components (state from its NetworkIdentity, start/stop callbacks, SyncVar helpers).
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
 
 namespace Mirror
@@ -80,6 +81,10 @@ namespace Mirror
             T oldValue = field;
             field = value;
             SetSyncVarDirtyBit(dirtyBit);
+            if (OnChanged != null)
+            {
+                SawHookedValue(OnChanged.Method.Name, value);
+            }
             bool dedicatedServer = NetworkServer.active && !NetworkServer.activeHost;
             if (OnChanged != null && !dedicatedServer && (syncVarHookGuard & dirtyBit) == 0)
             {
@@ -91,6 +96,63 @@ namespace Mirror
                 finally
                 {
                     syncVarHookGuard &= ~dirtyBit;
+                }
+            }
+        }
+
+        // ---- hooks after a plain assignment: the weaver would have turned it into the setter ----
+
+        static readonly Dictionary<Type, (FieldInfo field, MethodInfo hook)[]> hookedFields = new Dictionary<Type, (FieldInfo, MethodInfo)[]>();
+        Dictionary<FieldInfo, object> hookSeen;
+
+        static (FieldInfo field, MethodInfo hook)[] HookedFields(Type type)
+        {
+            if (hookedFields.TryGetValue(type, out var list)) return list;
+            var found = new List<(FieldInfo, MethodInfo)>();
+            for (Type t = type; t != null && t != typeof(NetworkBehaviour); t = t.BaseType)
+            {
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    string hook = f.GetCustomAttribute<SyncVarAttribute>()?.hook;
+                    if (string.IsNullOrEmpty(hook)) continue;
+                    MethodInfo m = type.GetMethod(hook, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, new[] { f.FieldType, f.FieldType }, null);
+                    if (m != null) found.Add((f, m));
+                }
+            }
+            return hookedFields[type] = found.ToArray();
+        }
+
+        /// <summary>The values the hooks have seen, taken when the host's client sees the object spawn.</summary>
+        internal void SnapshotSyncVarHooks()
+        {
+            hookSeen = new Dictionary<FieldInfo, object>();
+            foreach (var (field, _) in HookedFields(GetType())) hookSeen[field] = field.GetValue(this);
+        }
+
+        void SawHookedValue(string hook, object value)
+        {
+            if (hookSeen == null) return;
+            foreach (var (field, m) in HookedFields(GetType()))
+                if (m.Name == hook) hookSeen[field] = value;
+        }
+
+        /// <summary>Once a frame on the host's client: a hooked SyncVar changed by plain assignment gets its hook (old, new).</summary>
+        internal void CheckSyncVarHooks()
+        {
+            if (hookSeen == null || destroyed) return;
+            foreach (var (field, hook) in HookedFields(GetType()))
+            {
+                object now = field.GetValue(this);
+                hookSeen.TryGetValue(field, out object old);
+                if (Equals(old, now)) continue;
+                hookSeen[field] = now;
+                try
+                {
+                    hook.Invoke(this, new[] { old, now });
+                }
+                catch (TargetInvocationException e)
+                {
+                    Debug.LogException(e.InnerException, this);
                 }
             }
         }

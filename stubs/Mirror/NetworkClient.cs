@@ -226,6 +226,9 @@ namespace Mirror
                 localPlayer = identity;
                 connection.identity = identity;
             }
+            identity.InvokeAll(b => b.SnapshotSyncVarHooks());
+            EngineLoop.BeforeFrame -= CheckSyncVarHooks;
+            EngineLoop.BeforeFrame += CheckSyncVarHooks;
             identity.InvokeAll(b => b.OnStartClient());
             if (owned)
             {
@@ -234,6 +237,18 @@ namespace Mirror
             if (identity.isLocalPlayer)
             {
                 identity.InvokeAll(b => b.OnStartLocalPlayer());
+            }
+        }
+
+        /// <summary>Each frame: hooks of SyncVars that the code set by plain assignment (see NetworkBehaviour).</summary>
+        static void CheckSyncVarHooks()
+        {
+            foreach (NetworkIdentity identity in spawned.Values.ToList())
+            {
+                if (identity != null && identity.isClient)
+                {
+                    identity.InvokeAll(b => b.CheckSyncVarHooks());
+                }
             }
         }
 

@@ -235,6 +235,19 @@ namespace Mirror
             }
         }
 
+        /// <summary>As Mirror does when the application quits: the client stops first, then the server.</summary>
+        public virtual void OnApplicationQuit()
+        {
+            if (NetworkClient.isConnected)
+            {
+                StopClient();
+            }
+            if (NetworkServer.active)
+            {
+                StopServer();
+            }
+        }
+
         /// <summary>Stand-in helper for tests: stops whatever runs and forgets the singleton and all network state.</summary>
         public static void ResetStatics()
         {

@@ -27,6 +27,12 @@ namespace PokerServer
         public static int SmallBlind = 10, BigBlind = 20, BuyIn = 2000, Seats = 9, BotTime = 20;
         public static double StartDelay = 3, DealWait = 6, BoardWait = 4, StepWait = 3, ShowWait = 6, NextHandDelay = 3;
         public static double GlobalInterval = 3, ReconnectGrace = 30;
+        /// <summary>House players seated in every room from the highest chair down (a lone client has someone to
+        /// play against); each checks or calls HouseWait seconds into its turn and buys in again when short.</summary>
+        public static int HousePlayers;
+        public static double HouseWait = 1;
+        /// <summary>Milliseconds between the rooms' timer checks.</summary>
+        public static int TickMs = 100;
         public static string MatchName = "Texas Hold'em", TimeZone = "UK";
         public static DateTime StartTime = DateTime.UtcNow, OverTime = DateTime.UtcNow.AddDays(1);
         public static bool Quiet;
@@ -48,6 +54,9 @@ namespace PokerServer
             NextHandDelay = c.GetValue("NextHandDelay", NextHandDelay);
             GlobalInterval = c.GetValue("GlobalInterval", GlobalInterval);
             ReconnectGrace = c.GetValue("ReconnectGrace", ReconnectGrace);
+            HousePlayers = c.GetValue("HousePlayers", HousePlayers);
+            HouseWait = c.GetValue("HouseWait", HouseWait);
+            TickMs = c.GetValue("TickMs", TickMs);
             MatchName = c["MatchName"] ?? MatchName;
             TimeZone = c["TimeZone"] ?? TimeZone;
             Quiet = c.GetValue("Quiet", false);
@@ -82,6 +91,12 @@ namespace PokerServer
     {
         public static void Main(string[] args)
         {
+            Build(args).Run();
+        }
+
+        /// <summary>Builds the server without running it (the tests start it in their own process).</summary>
+        public static WebApplication Build(string[] args)
+        {
             var builder = WebApplication.CreateBuilder(args);
             builder.Logging.SetMinimumLevel(LogLevel.Warning);
             Cfg.Load(builder.Configuration);
@@ -106,7 +121,7 @@ namespace PokerServer
                 Console.WriteLine("poker stand-in listening on " + string.Join(", ", app.Urls.Select(u => u.Replace("http://", "ws://"))));
                 Task.Run(Hub.TickLoop);
             });
-            app.Run();
+            return app;
         }
     }
 
@@ -182,7 +197,7 @@ namespace PokerServer
         {
             while (true)
             {
-                await Task.Delay(100);
+                await Task.Delay(Cfg.TickMs);
                 lock (Sync)
                 {
                     foreach (var r in Rooms.Values.ToList())

@@ -11,7 +11,7 @@ namespace PokerServer
     {
         public PlayerInfo Info;             // who the client said it is: name, model, chair, action
         public int Stack;
-        public bool InHand, Folded, AllIn, Acted, Short, Left;
+        public bool InHand, Folded, AllIn, Acted, Short, Left, House;
         public int RoundBet, HandBet, Blind, Role, Actions, Won;
         public List<Card> Cards = new List<Card>();
         public DateTime GoneAt = DateTime.MaxValue;
@@ -54,7 +54,20 @@ namespace PokerServer
         readonly Dictionary<string, int> mTurnSent = new Dictionary<string, int>();
         bool mSent117;
 
-        public Room(string id) { Id = id; }
+        DateTime mHouseAt;
+
+        public Room(string id)
+        {
+            Id = id;
+            for (int i = 0; i < Cfg.HousePlayers && i < Cfg.Seats; i++)
+            {
+                string uid = "house" + (i + 1);
+                var info = new PlayerInfo { UserId = uid, NikeName = "House " + (i + 1), PlayerChair = Cfg.Seats - i, PlayerAction = 2, WatchCardGame = "no", PlayerAvatar = "DefaultAvatar_Male" };
+                Players[uid] = new Player { Info = info, Stack = Cfg.BuyIn, House = true };
+                mRecs[uid] = new Rec { Name = info.NikeName, BoughtIn = Cfg.BuyIn, Stack = Cfg.BuyIn };
+            }
+            if (Players.Count >= 2) mNextHand = DateTime.UtcNow.AddSeconds(Cfg.StartDelay);
+        }
 
         string Stage { get { return StageNames[mStage]; } }
         int Pot { get { return mHand.Sum(p => p.HandBet); } }
@@ -371,7 +384,11 @@ namespace PokerServer
             {
                 case Phase.Idle: if (now >= mNextHand && Players.Count >= 2) StartHand(); break;
                 case Phase.Deal: if (now >= mDeadline || Acked(Live, 2)) BeginRound(); break;
-                case Phase.Betting: if (now >= mDeadline) TimeOut(); break;
+                case Phase.Betting:
+                    Player house = mHand.FirstOrDefault(p => p.House && p.Id == mTurn);
+                    if (house != null && now >= mHouseAt) Apply(house, 2, 0, false, true);
+                    else if (now >= mDeadline) TimeOut();
+                    break;
                 case Phase.WaitBoard: if (now >= mDeadline) DealBoard(); break;
                 case Phase.Board: if (now >= mDeadline || Acked(Live, mNewCards)) BeginRound(); break;
                 case Phase.WaitSettle: if (now >= mDeadline) Settle(); break;
@@ -400,6 +417,11 @@ namespace PokerServer
         void StartHand()
         {
             var seated = Seated;
+            foreach (var p in seated.Where(p => p.House && p.Stack < Cfg.BigBlind))
+            {
+                mRecs[p.Id].BoughtIn += Cfg.BuyIn - p.Stack;
+                p.Stack = mRecs[p.Id].Stack = Cfg.BuyIn;
+            }
             foreach (var p in seated.Where(p => p.Stack < Cfg.BigBlind && !p.Short))
             {
                 p.Short = true;
@@ -542,6 +564,7 @@ namespace PokerServer
             mTurn = p.Id;
             mTurnSerial++;
             mDeadline = DateTime.UtcNow.AddSeconds(Cfg.BotTime + 1);
+            mHouseAt = DateTime.UtcNow.AddSeconds(Cfg.HouseWait);
             Cfg.Log("-> 122 turn " + p.Id + " " + Stage + " to call " + (mCurrentBet - p.RoundBet) + " stack " + p.Stack);
             foreach (var uid in Members) SendTurn(uid);
         }

@@ -55,7 +55,8 @@ namespace UnityEngine
         /// <summary>Set by the start to the folder of shipped data files.</summary>
         public static string StreamingAssetsRoot;
         public static string streamingAssetsPath => StreamingAssetsRoot ?? Path.Combine(RootPath, "StreamingAssets");
-        public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
+        /// <summary>The desktop player the program is built for (its AssetBundles come per platform: windows, macos, ...).</summary>
+        public static RuntimePlatform platform => RuntimePlatform.WindowsPlayer;
         public static bool isEditor => false;
         public static bool isPlaying => true;
         public static bool isMobilePlatform => false;
@@ -241,14 +242,30 @@ namespace UnityEngine
             return behaviourTypes.TryGetValue(name, out Type type) ? type : null;
         }
 
+        static readonly System.Runtime.CompilerServices.ConditionalWeakTable<Component, HashSet<string>> leftEmpty =
+            new System.Runtime.CompilerServices.ConditionalWeakTable<Component, HashSet<string>>();
+
+        /// <summary>Fields that the prefab or scene leaves empty on purpose (the code fills them at run time): no placeholder.</summary>
+        public static void LeaveEmpty(Component c, params string[] fields)
+        {
+            foreach (string f in fields) leftEmpty.GetOrCreateValue(c).Add(f);
+        }
+
+        /// <summary>A copy leaves the same fields empty as its original.</summary>
+        internal static void CopyLeftEmpty(Component original, Component copy)
+        {
+            if (leftEmpty.TryGetValue(original, out HashSet<string> fields)) LeaveEmpty(copy, fields.ToArray());
+        }
+
         public static void Fill(Component c, int depth)
         {
             if (c == null || c.destroyed || depth > 2) return;
+            leftEmpty.TryGetValue(c, out HashSet<string> empty);
             for (Type t = c.GetType(); t != null && t.Assembly != typeof(Object).Assembly; t = t.BaseType)
             {
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (!Object.IsSerialized(f)) continue;
+                    if (!Object.IsSerialized(f) || (empty != null && empty.Contains(f.Name))) continue;
                     object v = f.GetValue(c);
                     Type ft = f.FieldType;
                     if (ft.IsArray && v == null) { f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0)); continue; }

@@ -27,7 +27,7 @@ namespace UnityEngine
         static readonly Dictionary<(Type, string), MethodInfo> methodCache = new Dictionary<(Type, string), MethodInfo>();
         static int deferDepth;
         static bool deferFill;
-        static readonly MainThreadContext context = new MainThreadContext();
+        static MainThreadContext context = new MainThreadContext();
         static readonly Stopwatch clock = Stopwatch.StartNew();
 
         /// <summary>Seconds of game time per frame.</summary>
@@ -244,6 +244,7 @@ namespace UnityEngine
                 if (!s.started && !mb.destroyed && mb.isActiveAndEnabled) { s.started = true; Call(mb, "Start"); }
             }
             Each("FixedUpdate");
+            Physics.SendContacts();
             Each("Update");
             BeforeFrame?.Invoke();
             foreach (Coroutine co in coroutines.ToList()) if (!co.done) Step(co, false);
@@ -256,7 +257,11 @@ namespace UnityEngine
                 MethodInfo m = Find(inv.mb.GetType(), inv.method);
                 try { m?.Invoke(inv.mb, null); } catch (TargetInvocationException ex) { Debug.LogException(ex.InnerException); }
             }
-            foreach (var t in timers.Where(t => Time.time >= t.at).ToList()) { timers.Remove(t); t.action(); }
+            foreach (var t in timers.Where(t => Time.time >= t.at).ToList())
+            {
+                timers.Remove(t);
+                try { t.action(); } catch (Exception ex) { Debug.LogException(ex); }
+            }
             Each("LateUpdate");
             foreach (Coroutine co in coroutines.ToList()) if (!co.done && co.waitFor is WaitForEndOfFrame) Step(co, true);
             context.Pump();
@@ -281,14 +286,17 @@ namespace UnityEngine
 
         public static void RunFrames(int n) { for (int i = 0; i < n; i++) Frame(); }
         public static void RunSeconds(float seconds) { float end = Time.time + seconds; while (Time.time < end - 1e-4f) Frame(); }
-        /// <summary>Runs frames until the condition holds; false if it didn't within maxSeconds of game time.</summary>
+        /// <summary>
+        /// Runs frames until the condition holds; false if it didn't within maxSeconds of game time (while web
+        /// requests are in flight that limit waits for them, up to the wall-clock limit).
+        /// </summary>
         public static bool RunUntil(Func<bool> condition, float maxSeconds = 30f)
         {
             float end = Time.time + maxSeconds;
             double realEnd = RealSeconds + Math.Max(maxSeconds, 10f);
             while (!condition())
             {
-                if (Time.time >= end && RealSeconds >= Math.Min(realEnd, RealSeconds)) return false;
+                if (Time.time >= end && PendingAsyncWork <= 0) return false;
                 if (RealSeconds > realEnd) return false;
                 Frame();
             }
@@ -301,7 +309,11 @@ namespace UnityEngine
             foreach (GameObject go in GameObject.AllLive().Where(g => g.transform.parent == null).ToList()) Object.DestroyNow(go);
             coroutines.Clear(); invokes.Clear(); timers.Clear(); destroyQueue.Clear(); deferred.Clear(); behaviours.Clear();
             deferDepth = 0;
+            Physics.ResetContacts();
             context.Pump();
+            // Async work still pending (a Task.Delay's continuation, a socket's event) would run in the next start's
+            // scene: it goes to this context, which is no longer pumped.
+            context = new MainThreadContext();
         }
 
         sealed class MainThreadContext : SynchronizationContext

@@ -82,7 +82,7 @@ namespace UnityEngine
             if (type == typeof(RectTransform)) { ReplaceTransformWithRect(); return transform; }
             if (type == typeof(Transform)) return transform;
             if (type.IsAbstract) throw new ArgumentException("Cannot add abstract component " + type.Name);
-            var c = (Component)Activator.CreateInstance(type);
+            var c = (Component)Activator.CreateInstance(type, true);
             c.BindTo(this);
             components.Add(c);
             foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true))

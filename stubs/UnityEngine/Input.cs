@@ -64,7 +64,7 @@ namespace UnityEngine
         }
         /// <summary>Sets an axis ("Horizontal", "Vertical", "Mouse X", ...) until changed.</summary>
         public static void SetAxis(string name, float value) => axes[name] = value;
-        public static void ResetAll() { held.Clear(); down.Clear(); up.Clear(); axes.Clear(); }
+        public static void ResetAll() { held.Clear(); down.Clear(); up.Clear(); axes.Clear(); mousePosition = new Vector3(960, 540, 0); mouseScrollDelta = Vector2.zero; }
 
         public static bool GetKey(KeyCode key) => held.Contains(key);
         public static bool GetKeyDown(KeyCode key) => Current(down, downFrame).Contains(key);

@@ -106,7 +106,11 @@ namespace UnityEngine
                 copy = CloneHierarchy(srcGo, map);
                 copy.name = srcGo.name + "(Clone)";
                 foreach (var pair in map)
-                    if (pair.Key is Component src && !(src is Transform)) CopyFields(src, pair.Value, map);
+                    if (pair.Key is Component src && !(src is Transform))
+                    {
+                        CopyFields(src, pair.Value, map);
+                        Placeholders.CopyLeftEmpty(src, (Component)pair.Value);
+                    }
                 copy.transform.SetParent(parent, worldPositionStays);
                 copy.transform.localPosition = srcGo.transform.localPosition;
                 copy.transform.localRotation = srcGo.transform.localRotation;
@@ -119,6 +123,7 @@ namespace UnityEngine
         static GameObject CloneHierarchy(GameObject src, Dictionary<Object, Object> map)
         {
             var go = new GameObject(src.name) { tag = src.tag, layer = src.layer };
+            if (src.transform is RectTransform) go.ReplaceTransformWithRect();
             go.SetActiveSilently(src.activeSelf);
             map[src] = go;
             map[src.transform] = go.transform;
@@ -143,6 +148,11 @@ namespace UnityEngine
         /// <summary>Copies the serialized fields (public or [SerializeField]) of src to dst, remapping references inside the copy.</summary>
         internal static void CopyFields(object src, object dst, Dictionary<Object, Object> map)
         {
+            // An engine component (a collider, renderer, light, ...) keeps its state in properties: copied as well.
+            if (src is Component && !(src is MonoBehaviour) && src.GetType().Assembly == typeof(Object).Assembly)
+                for (Type t = src.GetType(); t != null && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
+                    foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                        if (!f.IsInitOnly && IsStateValue(f.FieldType)) f.SetValue(dst, CopyValue(f.GetValue(src), map));
             for (Type t = src.GetType(); t != null && t != typeof(Object) && t != typeof(object); t = t.BaseType)
             {
                 if (t.Assembly == typeof(Object).Assembly && t.Namespace == "UnityEngine" && t != src.GetType()) break;
@@ -152,6 +162,13 @@ namespace UnityEngine
                     f.SetValue(dst, CopyValue(f.GetValue(src), map));
                 }
             }
+        }
+
+        static bool IsStateValue(Type t)
+        {
+            if (t.IsArray) return IsStateValue(t.GetElementType());
+            if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return IsStateValue(t.GetGenericArguments()[0]);
+            return t.IsValueType || t == typeof(string) || typeof(Object).IsAssignableFrom(t);
         }
 
         internal static bool IsSerialized(FieldInfo f) =>

@@ -174,6 +174,8 @@ namespace UnityEngine
         {
             hit = default;
             Bounds b = c.bounds;
+            // As in Unity, a collider the ray starts inside is not hit.
+            if (b.Contains(ray.origin)) return false;
             float tmin = 0f, tmax = maxDistance;
             Vector3 o = ray.origin, d = ray.direction, n = Vector3.zero;
             for (int i = 0; i < 3; i++)

@@ -28,6 +28,7 @@ namespace YoutubePlayer
             VideoPlayer player = GetComponent<VideoPlayer>();
             if (player != null)
             {
+                player.source = VideoSource.Url;
                 player.url = url;
                 player.Prepare();
             }

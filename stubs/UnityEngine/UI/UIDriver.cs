@@ -22,13 +22,21 @@ namespace UnityEngine.UI
             EngineLoop.BeforeFrame += ExpireHover;
         }
 
-        /// <summary>The UI object under the script's pointer: the last clicked one, through the frame after the click.</summary>
+        /// <summary>
+        /// The UI object under the script's pointer: the last clicked one, through the frame after the click, also when
+        /// the click hid it (the code reading the mouse button that frame saw it pressed on the UI, as in Unity).
+        /// An object under a canvas counts when it or a parent is a graphic or a control.
+        /// </summary>
         public static GameObject PointerOverUI
         {
             get
             {
-                if (hovered == null || !hovered.activeInHierarchy || Time.frameCount > hoverUntilFrame) return null;
-                return hovered.GetComponentInParent<Canvas>() != null ? hovered : null;
+                if (hovered == null || Time.frameCount > hoverUntilFrame) return null;
+                // Only what the UI raycast hits counts: a graphic or a control; a collider-only object (a 3D button under the
+                // canvas, clicked through physics) does not.
+                bool ui = hovered.GetComponentInParent<Canvas>() != null
+                    && (hovered.GetComponentInParent<Graphic>() != null || hovered.GetComponentInParent<Selectable>() != null);
+                return ui ? hovered : null;
             }
         }
 
@@ -221,7 +229,10 @@ namespace UnityEngine.UI
                 Debug.LogWarning("UIDriver.Type: the field at '" + path + "' is not editable");
                 return false;
             }
-            if (field != null) field.PressEnter(); else tmp.PressEnter();
+            // The Enter key is held while the field ends editing, as code reading the keyboard in onEndEdit sees it.
+            Input.Press(KeyCode.Return);
+            try { if (field != null) field.PressEnter(); else tmp.PressEnter(); }
+            finally { Input.Release(KeyCode.Return); }
             return true;
         }
 
