@@ -39,7 +39,6 @@ namespace Start
             Resources.PrefabBuilders["CustomImgPrefab"] = CustomImgPrefab;
             Resources.PrefabBuilders["Bench"] = BenchPrefab;
             Resources.PrefabBuilders["SpotLight"] = () => LightPrefab("SpotLight", LightType.Spot);
-            Resources.PrefabBuilders["PointLight"] = () => LightPrefab("PointLight", LightType.Point);
             Resources.PrefabBuilders["AIRobot"] = AIRolePrefab;
             Resources.PrefabBuilders["FloorTile"] = FloorTilePrefab;
             foreach (string board in new[] { "DrawBoardPrefab1", "DrawBoardPrefab2", "DrawBoardPrefab3" })
@@ -135,11 +134,14 @@ namespace Start
             ctrl.artCtrlsList.Add(ArtSlot(root, "ArtCtrl1", new Vector3(2, 2, 0.2f)));
             // A caption slot under the pictures.
             var caption = Child(root, "TextCtrl0", typeof(BoxCollider), typeof(ExposeToEditor));
-            caption.transform.localPosition = new Vector3(0, 0.5f, 0.2f);
+            caption.transform.localPosition = new Vector3(0, -1.5f, 0.2f);
             Child(caption, "Art", typeof(MeshFilter), typeof(MeshRenderer));
             Child(caption, "ArtRoot");
             ctrl.textCtrlsList.Add(caption.AddComponent<TextCtrl>());
-            root.AddComponent<SetObjLength>();
+            // The slots a longer wall adds along its length are copies of an art slot asset.
+            var length = root.AddComponent<SetObjLength>();
+            var slotAsset = new GameObject("ArtCtrlPrefab");
+            length.artCtrlPrefab = ArtSlot(slotAsset, "ArtCtrl", Vector3.zero).gameObject;
             return root;
         }
 

@@ -144,7 +144,7 @@ namespace Tests
         }
 
         [Fact]
-        public void W3_ATicketedSpaceStaysClosedToThoseWhoHaveNotPaid()
+        public void W3_ATicketedSpaceStaysClosedUntilItsTicketIsPaid()
         {
             MirrorPlayer player = Boot();
             SpaceTemplate park = WaitSpace("PRK002");
@@ -158,6 +158,20 @@ namespace Tests
             Assert.False(Logged(from, "Player into space success!"));
             Assert.NotEqual("PRK002", LocalData.currSpaceId);
             Assert.False(park.GetComponent<BoxCollider>().isTrigger);
+            UITicketPayInfo ticket = UIMgr.Ins.GetUI<UITicketPayInfo>();
+            Assert.True(ticket != null && ticket.IsOpen);
+            Assert.Equal("Entry to the pavilion", ticket.txtDescription.text);
+            Assert.StartsWith("Day: 1.5  Month: 10", ticket.txtPrices.text);
+
+            // Once paid, the next try gets in.
+            Assert.True(UIDriver.Click(PathOf(ticket.btnPay.gameObject)));
+            Assert.True(EngineLoop.RunUntil(() => UIMgr.Ins.GetUI<UIAnimTip2D>()?.currTip == "Ticket paid, welcome in!", 3));
+            Assert.False(ticket.IsOpen);
+            Assert.True(UIDriver.Click(PathOf(park.spaceLikesAndViews.btnEnterOrExitSpace.gameObject)));
+            EngineLoop.RunSeconds(1);
+            Assert.True(UIDriver.Click(PathOf(park.spaceLikesAndViews.btnEnterOrExitSpace.gameObject)));
+            Assert.True(EngineLoop.RunUntil(() => Logged(from, "Player into space success!"), 5));
+            Assert.Equal("PRK002", LocalData.currSpaceId);
         }
 
         static T Tip<T>() where T : UIBase => UIMgr.Ins.GetUI<T>();
@@ -225,7 +239,7 @@ namespace Tests
             Assert.True(UIDriver.Click(PathOf(overlay.btnABObjMessageBoard.gameObject)));
             Assert.True(EngineLoop.RunUntil(() => UIMgr.Ins.GetUI<UIABObjMessageBoard>() != null && UIMgr.Ins.GetUI<UIABObjMessageBoard>().IsOpen, 3));
         }
-    
+
         /// <summary>The editing mode, as the mode switch sets it.</summary>
         static void EditMode()
         {
@@ -279,7 +293,7 @@ namespace Tests
             Assert.True(text != null && text.IsOpen);
             Assert.Same(caption.gameObject, text.currSelectedObj);
         }
-    
+
         /// <summary>The world object the stand-in backend holds under that id, as the nearby search answers it; null when gone.</summary>
         static Newtonsoft.Json.Linq.JObject BackendObject(string id, string coordinate)
         {
@@ -315,7 +329,7 @@ namespace Tests
             Assert.True(bench == null);
             Assert.Null(BackendObject("300009", "-74.0451,40.7004,2"));
         }
-    
+
         [Fact]
         public void W8_ReplaceAnAssetBundleModelFromMyLibrary()
         {
@@ -331,14 +345,10 @@ namespace Tests
             UIUpdateABObj list = UIMgr.Ins.GetUI<UIUpdateABObj>();
             Assert.True(list != null && list.IsOpen);
             UpdateABObjItem Item(string fileId) => list.contentTf.GetComponentsInChildren<UpdateABObjItem>().FirstOrDefault(i => i.fileId == fileId);
-            bool listed = EngineLoop.RunUntil(() => Item("100104") != null && Item("100105") != null, 5);
-            lock (Debug.Lines) System.IO.File.WriteAllLines("/tmp/worlda/w8.log", Debug.Lines.Where(l => l.Length < 600));
-            Assert.True(listed, string.Join(",", list.contentTf.GetComponentsInChildren<Transform>(true).Select(t => t.name)));
+            Assert.True(EngineLoop.RunUntil(() => Item("100104") != null && Item("100105") != null, 5));
             Assert.Equal("Statue", Item("100104").txtFileName.text);
             ClickApart(Item("100104").toggle.gameObject);
-            bool updated = EngineLoop.RunUntil(() => UIMgr.Ins.GetUI<UIAnimTip2D>()?.currTip == "Update GlobalObject Successfully !", 5);
-            lock (Debug.Lines) System.IO.File.WriteAllLines("/tmp/worlda/w8.log", Debug.Lines.Where(l => l.Length < 600));
-            Assert.True(updated);
+            Assert.True(EngineLoop.RunUntil(() => UIMgr.Ins.GetUI<UIAnimTip2D>()?.currTip == "Update GlobalObject Successfully !", 5));
             var saved = Newtonsoft.Json.Linq.JObject.Parse((string)BackendObject("300010", "-74.0466,40.7016,2")["json"]);
             Assert.Equal("100104", (string)saved["singleObjectsData"][0]["fileID"]);
             Assert.True(EngineLoop.RunUntil(() => fountain == null, 2));
@@ -348,7 +358,7 @@ namespace Tests
             Assert.Equal("100104", statue.GetComponent<ObjectCtrl>().fileID);
             Assert.NotNull(statue.transform.Find("Statue_Mesh"));
         }
-    
+
         [Fact]
         public void W9_FloatingPanelOfAPhotoWallPictureOpensItsWindows()
         {
@@ -385,7 +395,7 @@ namespace Tests
             EngineLoop.RunFrames(2);
             Assert.True(UIMgr.Ins.GetUI<UIPlayMedia>()?.IsOpen == true);
         }
-    
+
         [Fact]
         public void W10_ArtSlotOpensTheMediaLibraryWhichSortsAndAssigns()
         {
@@ -430,7 +440,7 @@ namespace Tests
             Assert.Equal("100108", slot.fileID);
             Assert.Equal(ArtType.Painting, slot.artType);
         }
-    
+
         /// <summary>The HTTP status the stand-in backend answers for an uploaded video of that uuid.</summary>
         static int VideoStatus(string uuid)
         {
@@ -458,7 +468,7 @@ namespace Tests
             // Deleting the object deletes its uploaded video too.
             Assert.True(EngineLoop.RunUntil(() => VideoStatus("_harbor_loop") == 404, 3));
         }
-    
+
         [Fact]
         public void W6_InsideASpaceAnNFTOpensItsLinkAndAnEBookItsReader()
         {
@@ -487,6 +497,112 @@ namespace Tests
             Assert.Equal("EBook_1_page-2", reader.imgPage.texture.name);
             Assert.True(UIDriver.Click(PathOf(reader.btnClose.gameObject)));
             Assert.False(reader.IsOpen);
+        }
+
+        [Fact]
+        public void W2_ObjectsTheSearchNoLongerReturnsAreUnloadedOnceFarAway()
+        {
+            MirrorPlayer player = Boot();
+            GameObject statue = WaitWorldObject("300007");
+            // The player flies 20 km east: the nearby search there finds nothing, and what was loaded here goes.
+            player.transform.position += new Vector3(20000, 0, 0);
+            Assert.True(EngineLoop.RunUntil(() => statue == null, 15));
+            Assert.False(GameMgr.Ins.objsInWorldDict.ContainsKey("300007"));
+            Assert.False(LocalData.GlobalObjectInWorldManagerCom.SrvPlayerNearbyGlobalsWithID.ContainsKey("300007"));
+        }
+
+        [Fact]
+        public void Rules_PanelsAndOverlaysShowTheirOwnTipsForWhatIsMissing()
+        {
+            MirrorPlayer player = Boot();
+            SpaceTemplate space = WaitSpace("HBR001");
+            // A space without an id can't be copied.
+            space.spaceLikesAndViews.spaceId = "";
+            Assert.True(UIDriver.Click(PathOf(space.spaceLikesAndViews.btnCopy.gameObject)));
+            Assert.Equal("This space ID is empty or does not exist, unable to copy.", UIMgr.Ins.GetUI<UIAnimTip2D>().currTip);
+
+            // A book with no pages gathered opens no reader.
+            UIMgr.Ins.Open2DUI(UIType.UIEBookControl, "EB-9999");
+            Assert.False(UIMgr.Ins.GetUI<UIEBookControl>().IsOpen);
+            Assert.Equal("This e-book has no pages yet.", UIMgr.Ins.GetUI<UIAnimTip2D>().currTip);
+
+            // An item's info without a link says so when the link is asked for.
+            LocalData.currPictDescribeAndUrlData = new PictDescribeAndUrlData { describe = "A bench", url = "", productPrice = "" };
+            var info = (UIShowPictDescribeAndUrl)UIMgr.Ins.Open2DUI(UIType.UIShowPictDescribeAndUrl, "");
+            Assert.Equal("", info.txtPrice.text);
+            Assert.True(UIDriver.Click(PathOf(info.btnOpenUrl.gameObject)));
+            Assert.Equal("There is no link for this item.", UIMgr.Ins.GetUI<UIAnimTip2D>().currTip);
+            UIMgr.Ins.Close(UIType.UIShowPictDescribeAndUrl);
+
+            // The info of a picture placed in the world asks for the space it names ("0000"), which the server doesn't
+            // know: no window opens.
+            GameObject bench = WaitWorldObject("300004");
+            ObjectCtrl painting = bench.transform.Find("ArtRoot/ArtPrefab").GetComponent<ObjectCtrl>();
+            Face(player, bench);
+            Assert.True(EngineLoop.RunUntil(() => painting.uIInfoObj != null && painting.uIInfoObj.activeInHierarchy, 8));
+            painting.uIInfoObj.name = "BenchPaintingInfo";
+            int from = Mark();
+            ClickApart(painting.uIInfoObj.GetComponent<ObjUIInfo>().showInfoObj);
+            Assert.True(EngineLoop.RunUntil(() => Logged(from, "spaceId=0000"), 2));
+            EngineLoop.RunSeconds(0.5f);
+            Assert.False(info.IsOpen);
+        }
+
+        [Fact]
+        public void Rules_EditingFollowsTheModeAndWhoOwnsWhat()
+        {
+            MirrorPlayer player = Boot();
+            GameObject lamp = WaitWorldObject("300006", 25);
+            GameObject statue = WaitWorldObject("300007");
+
+            // In the running mode a click on one's own object opens nothing.
+            ClickInWorld(player, lamp);
+            Assert.Null(UIMgr.Ins.GetUI<UISetSpaceInfo>());
+
+            EditMode();
+            // Someone else's object, closed to uploads, opens no settings.
+            ClickInWorld(player, statue);
+            Assert.Null(UIMgr.Ins.GetUI<UISetSpaceInfo>());
+            // Nor does the caption of someone else's photo wall.
+            GameObject wall = WaitWorldObject("300002");
+            ClickInWorld(player, wall.GetComponent<ObjectCtrl>().textCtrlsList[0].gameObject);
+            Assert.Null(UIMgr.Ins.GetUI<UISetObjTextContent>());
+
+            // One's own object does; its fields keep to their ranges.
+            ClickInWorld(player, lamp);
+            ObjectInfo info = UIMgr.Ins.GetUI<UISetSpaceInfo>().objectInfo;
+            Assert.Same(lamp, info.currSelectedObj);
+            Assert.True(UIDriver.Type(PathOf(info.inputFieldScale.gameObject), "25"));
+            Assert.Equal(10f, lamp.transform.localScale.x, 3);
+            Assert.True(UIDriver.Type(PathOf(info.inputFieldRotate.gameObject), "-400"));
+            Assert.Equal(359.99f, lamp.transform.localEulerAngles.y, 1);
+        }
+    
+        [Fact]
+        public void W7_APhotoWallGrowsSlotsWithItsLengthAndSavesItAndItsUploadRight()
+        {
+            MirrorPlayer player = Boot();
+            GameObject wall = WaitWorldObject("300008");
+            EditMode();
+            ClickInWorld(player, wall);
+            ObjectInfo info = UIMgr.Ins.GetUI<UISetSpaceInfo>().objectInfo;
+            Assert.Same(wall, info.currSelectedObj);
+            Assert.True(info.allowUploadMediaObj.activeSelf);
+
+            // Six times as long: the wall adds the slots along its new length.
+            Assert.True(UIDriver.Type(PathOf(info.inputFieldScaleX.gameObject), "6"));
+            Assert.Equal(6f, wall.transform.GetChild(0).localScale.x, 3);
+            SetObjLength length = wall.GetComponent<SetObjLength>();
+            Assert.True(EngineLoop.RunUntil(() => length.createdArtCtrlsDict.Count == 16, 2));
+            Assert.NotNull(length.createdArtCtrlsDict.Values.First().artRootObj);
+
+            Assert.True(UIDriver.Click(PathOf(info.toggleAllowUploadMedia.gameObject)));
+            Assert.True(wall.GetComponent<ObjectCtrl>().isAllowUploadMedia);
+            ClickApart(info.save_duplicate.gameObject);
+            Assert.True(EngineLoop.RunUntil(() => UIMgr.Ins.GetUI<UIAnimTip2D>()?.currTip == "Update GlobalObject Successfully !", 5));
+            var saved = Newtonsoft.Json.Linq.JObject.Parse((string)BackendObject("300008", "-74.0463,40.7002,2")["json"])["singleObjectsData"][0];
+            Assert.Equal(6f, (float)saved["wallScaleX"], 3);
+            Assert.True((bool)saved["isAllowUploadMedia"]);
         }
     }
 }
