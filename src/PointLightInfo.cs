@@ -16,9 +16,9 @@ public class PointLightInfo : MonoBehaviour
     [System.NonSerialized]
     public GameObject currSelectedObj;
 
-    private Light currLight;
+    protected Light currLight;
 
-    void Awake()
+    protected virtual void Awake()
     {
         sliderRange.minValue = 0;
         sliderRange.maxValue = 100;
@@ -36,7 +36,7 @@ public class PointLightInfo : MonoBehaviour
         });
     }
 
-    public void SetCurrSelectedObj(GameObject selectedObj)
+    public virtual void SetCurrSelectedObj(GameObject selectedObj)
     {
         currSelectedObj = selectedObj;
         currLight = null;

@@ -2,67 +2,34 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// The spot-light page of the object settings panel: sliders for the selected light's range, cone
-/// angle (0 to 180) and brightness (0 to 8). The sliders show the light's values when it is selected
-/// and change the light as they move.
+/// The spot-light page of the object settings panel: the point-light page's range and brightness sliders
+/// plus the cone angle (0 to 180), shown from the selected light and applied to it as it moves.
 /// </summary>
-public class SpotLightInfo : MonoBehaviour
+public class SpotLightInfo : PointLightInfo
 {
-    public Slider sliderRange;
     public Slider sliderSpotAngle;
-    public Slider sliderIntensity;
-    public Text txtRange;
     public Text txtSpotAngle;
-    public Text txtIntensity;
 
-    [System.NonSerialized]
-    public GameObject currSelectedObj;
-
-    private Light currLight;
-
-    void Awake()
+    protected override void Awake()
     {
-        sliderRange.minValue = 0;
-        sliderRange.maxValue = 100;
+        base.Awake();
         sliderSpotAngle.minValue = 0;
         sliderSpotAngle.maxValue = 180;
-        sliderIntensity.minValue = 0;
-        sliderIntensity.maxValue = 8;
-        sliderRange.onValueChanged.AddListener((value) =>
-        {
-            if (currLight != null) currLight.range = value;
-            txtRange.text = value.ToString("0.0");
-        });
         sliderSpotAngle.onValueChanged.AddListener((value) =>
         {
             if (currLight != null) currLight.spotAngle = value;
             txtSpotAngle.text = value.ToString("0");
         });
-        sliderIntensity.onValueChanged.AddListener((value) =>
-        {
-            if (currLight != null) currLight.intensity = value;
-            txtIntensity.text = value.ToString("0.0");
-        });
     }
 
-    public void SetCurrSelectedObj(GameObject selectedObj)
+    public override void SetCurrSelectedObj(GameObject selectedObj)
     {
-        currSelectedObj = selectedObj;
-        currLight = null;
-        if (selectedObj != null)
-        {
-            ObjectCtrl objectCtrl = selectedObj.GetComponent<ObjectCtrl>();
-            currLight = objectCtrl != null && objectCtrl.spaceLight != null ? objectCtrl.spaceLight : selectedObj.GetComponentInChildren<Light>();
-        }
+        base.SetCurrSelectedObj(selectedObj);
         if (currLight == null)
         {
             return;
         }
-        sliderRange.SetValueWithoutNotify(currLight.range);
         sliderSpotAngle.SetValueWithoutNotify(currLight.spotAngle);
-        sliderIntensity.SetValueWithoutNotify(currLight.intensity);
-        txtRange.text = currLight.range.ToString("0.0");
         txtSpotAngle.text = currLight.spotAngle.ToString("0");
-        txtIntensity.text = currLight.intensity.ToString("0.0");
     }
 }
