@@ -1,4 +1,5 @@
-// The input script: `wait S`, `key K`, `click PATH`, `type PATH TEXT`, `dump`, one command a line.
+// The input script: `wait S`, `key K`, `hold K S`, `click PATH`, `type PATH TEXT`, `open PANEL [TEXT]`, `playmode MODE`, `dump`,
+// one command a line.
 using System;
 using System.Globalization;
 using UnityEngine;
@@ -28,6 +29,13 @@ namespace Start
                         Input.Release(key);
                         EngineLoop.Frame();
                         break;
+                    case "hold":
+                        var held = (KeyCode)Enum.Parse(typeof(KeyCode), parts[1], true);
+                        Input.Press(held);
+                        EngineLoop.RunSeconds(float.Parse(parts[2], CultureInfo.InvariantCulture));
+                        Input.Release(held);
+                        EngineLoop.Frame();
+                        break;
                     case "click":
                         UIDriver.Click(line.Substring(6).Trim());
                         EngineLoop.Frame();
@@ -36,8 +44,27 @@ namespace Start
                         UIDriver.Type(parts[1], parts.Length > 2 ? parts[2] : "");
                         EngineLoop.Frame();
                         break;
+                    case "open":
+                        // What the parts of the program outside this code open by the panel's UIType, with an optional text argument.
+                        var panel = (UIType)Enum.Parse(typeof(UIType), parts[1]);
+                        if (parts.Length > 2) MS.SingletonMono<MS.UIMgr>.Ins.Open2DUI(panel, parts[2]);
+                        else MS.SingletonMono<MS.UIMgr>.Ins.Open2DUI(panel);
+                        EngineLoop.Frame();
+                        break;
+                    case "playmode":
+                        // The editor's mode switch, which is outside this code: Run, Edit, Look or Mapbuilding.
+                        LocalData.currPlayMode = (PlayMapsMode)Enum.Parse(typeof(PlayMapsMode), parts[1], true);
+                        break;
                     case "dump":
                         Console.WriteLine(UIDriver.Dump());
+                        // The local player as the screen shows it: where it is and which of its parts are shown.
+                        Transform player = PlayerRolesMaster.Ins != null ? PlayerRolesMaster.Ins.localPlayer : null;
+                        if (player != null)
+                        {
+                            var shown = new System.Collections.Generic.List<string>();
+                            foreach (Transform child in player) if (child.gameObject.activeSelf) shown.Add(child.name);
+                            Console.WriteLine("(local player at " + player.position + ", showing " + string.Join(", ", shown) + ")");
+                        }
                         break;
                     default:
                         Console.WriteLine("unknown command: " + parts[0]);

@@ -35,6 +35,7 @@ namespace Start
             Resources.PrefabBuilders["statue"] = StatuePrefab;
             Resources.PrefabBuilders["fountain"] = FountainPrefab;
             Resources.PrefabBuilders["screen"] = ScreenPrefab;
+            Resources.PrefabBuilders["horse"] = HorsePrefab;
             Resources.PrefabBuilders["PicturePrefab"] = PicturePrefab;
             Resources.PrefabBuilders["CustomImgPrefab"] = CustomImgPrefab;
             Resources.PrefabBuilders["Bench"] = BenchPrefab;
@@ -101,7 +102,10 @@ namespace Start
             box.size = new Vector3(40, 20, 40);
             box.center = new Vector3(0, 10, 0);
             var template = root.AddComponent<SpaceTemplate>();
-            template.foundationObj = Child(root, "Foundation", typeof(MeshFilter), typeof(MeshRenderer));
+            // The floor that players inside walk on.
+            template.foundationObj = Child(root, "Foundation", typeof(MeshFilter), typeof(MeshRenderer), typeof(BoxCollider));
+            template.foundationObj.GetComponent<BoxCollider>().size = new Vector3(40, 0.2f, 40);
+            template.foundationObj.GetComponent<BoxCollider>().center = new Vector3(0, -0.1f, 0);
             template.playerEnterPointTf = Child(root, "PlayerEnterPoint").transform;
             template.playerEnterPointTf.localPosition = new Vector3(0, 1, 0);
             template.playerExitPointTf = Child(root, "PlayerExitPoint").transform;
@@ -109,9 +113,26 @@ namespace Start
             template.terrainToMeshObj = Child(root, "TerrainMesh", typeof(MeshCollider));
             var boards = Child(root, "DrawingBoards");
             template.drawingBoardObjs.Add(ArtSlot(boards, "DrawingBoard0", new Vector3(0, 2, 19)).gameObject);
-            template.enterObjs.Add(Child(root, "EnterSign"));
-            template.exitObjs.Add(Child(root, "ExitSign"));
+            template.enterObjs.Add(Zone(Child(root, "EnterSign", typeof(EnterOrExit)), "Enter", new Vector3(0, 1, -25)).transform.parent.gameObject);
+            template.exitObjs.Add(Zone(Child(root, "ExitSign", typeof(EnterOrExit)), "Exit", new Vector3(0, 1, -11)).transform.parent.gameObject);
+            // The door at the exit point, and a lift a few steps behind the enter point, on the way to the exit.
+            Child(Zone(root, "Door", new Vector3(0, 1, -40)), "DoorLeaf", typeof(DoorCtrl));
+            Zone(root, "Elevetor", new Vector3(0, 1, -5));
             return root;
+        }
+
+        /// <summary>A trigger volume that the player walks into, tagged with what it does.</summary>
+        static GameObject Zone(GameObject parent, string tag, Vector3 localPos)
+        {
+            var zone = Child(parent, tag, typeof(BoxCollider));
+            zone.tag = tag;
+            // On the Ignore Raycast layer, as trigger volumes are.
+            zone.layer = 2;
+            zone.transform.localPosition = localPos;
+            var box = zone.GetComponent<BoxCollider>();
+            box.isTrigger = true;
+            box.size = new Vector3(4, 3, 4);
+            return zone;
         }
 
         /// <summary>The holder a 3D library model loads into.</summary>
@@ -182,6 +203,8 @@ namespace Start
             Child(root, "Model", typeof(MeshFilter), typeof(MeshRenderer));
             var seat = Child(root, "SitPoint", typeof(BoxCollider), typeof(SitPointCtrl));
             seat.tag = "Sit";
+            // Seats lie on layer 21, the one the double-click probe looks at.
+            seat.layer = 21;
             seat.transform.localPosition = new Vector3(0, 0.5f, 0);
             var artRoot = Child(root, "ArtRoot");
             artRoot.transform.localPosition = new Vector3(0, 1.2f, 0);
@@ -521,6 +544,19 @@ namespace Start
             System.IO.File.WriteAllText(clipFile, "stand-in clip: the harbor at night");
             player.source = VideoSource.VideoClip;
             player.clip = new VideoClip { name = "harbor_loop", originalPath = clipFile };
+            return root;
+        }
+
+        /// <summary>
+        /// The model in the sample horse AssetBundle: an animated horse whose skinned body has its bones below it,
+        /// the third one the saddle that a rider sits on.
+        /// </summary>
+        static GameObject HorsePrefab()
+        {
+            var root = new GameObject("horse");
+            Solid(Child(root, "Horse_Mesh", typeof(MeshFilter), typeof(MeshRenderer), typeof(BoxCollider)), new Vector3(1, 2, 2.5f));
+            var body = Child(Child(root, "Horse", typeof(Animator)), "Body", typeof(SkinnedMeshRenderer));
+            foreach (string bone in new[] { "Hips", "Spine", "Saddle" }) Child(body, bone);
             return root;
         }
 

@@ -252,18 +252,22 @@ namespace Tests
             Assert.True(player.isCanCtrlUser);
         }
 
+        /// <summary>The sample world's object of that id, once the nearby search has placed it.</summary>
+        static GameObject WorldObject(string id)
+        {
+            Assert.True(EngineLoop.RunUntil(() => GameMgr.Ins.objsInWorldDict.TryGetValue(id, out GameObject go) && go != null, 15), id);
+            return GameMgr.Ins.objsInWorldDict[id];
+        }
+
         [Fact]
         public void DoubleClickingASeatSitsAndAMoveKeyStandsUp()
         {
             MirrorPlayer player = Ready();
             Key(KeyCode.G);
-            Transform cam = Camera.main.transform;
-            var chair = new GameObject("Chair");
-            var seat = new GameObject("Seat", typeof(BoxCollider), typeof(SitPointCtrl)) { layer = 21, tag = "Sit" };
-            seat.transform.SetParent(chair.transform, false);
-            seat.transform.position = cam.position + cam.forward * 4;
-
-            DoubleClick();
+            // The bench ahead of the start, as the start's script double-clicks it.
+            GameObject seat = WorldObject("300012").transform.Find("SitPoint").gameObject;
+            Click(UIDriver.PathOf(seat));
+            Click(UIDriver.PathOf(seat));
             Assert.True(EngineLoop.RunUntil(() => player.isSitDown, 3));
             Assert.Equal("Sit", player.playerAnimState);
             Assert.Equal(seat.transform.position, player.transform.position);
@@ -280,33 +284,19 @@ namespace Tests
         {
             MirrorPlayer player = Ready();
             Key(KeyCode.G);
-            // An object holding a horse whose skinned body has bones; its overlay with the ride button.
-            var model = new GameObject("HorseObj", typeof(BoxCollider));
-            var horse = new GameObject("Horse", typeof(Animator));
-            horse.transform.SetParent(model.transform, false);
-            var body = new GameObject("Body", typeof(SkinnedMeshRenderer));
-            body.transform.SetParent(horse.transform, false);
-            foreach (string bone in new[] { "Hips", "Spine", "Saddle" }) new GameObject(bone).transform.SetParent(body.transform, false);
-            ABObjLikesAndViews overlay;
-            using (EngineLoop.DeferAwake(true))
-            {
-                var go = new GameObject("ABObjLikesAndViews", typeof(RectTransform), typeof(ABObjLikesAndViews));
-                overlay = go.GetComponent<ABObjLikesAndViews>();
-                overlay.btnPlaySpecifyAnim = new GameObject("btnPlaySpecifyAnim", typeof(RectTransform), typeof(Image), typeof(Button)).GetComponent<Button>();
-                overlay.btnPlaySpecifyAnim.transform.SetParent(go.transform, false);
-                new GameObject("Icon", typeof(RectTransform), typeof(Image)).transform.SetParent(overlay.btnPlaySpecifyAnim.transform, false);
-            }
-            overlay.SetABObjLikesAndViewsInfo(model, player.gameObject, "300009", "100109", "Horse", "", "", "", "0", "0", "0", "1", 0, 0);
-            overlay.animObj = horse;
-            overlay.animName = "Ride";
+            // The horse ahead of the start: its overlay offers the ride.
+            GameObject horse = WorldObject("300013");
+            Assert.True(EngineLoop.RunUntil(() => GameMgr.Ins.ABObjLikesAndViewsObjsDict.ContainsKey("300013"), 8));
+            ABObjLikesAndViews overlay = GameMgr.Ins.ABObjLikesAndViewsObjsDict["300013"].GetComponent<ABObjLikesAndViews>();
+            Assert.Equal("Ride", overlay.animName);
+            Click(UIDriver.PathOf(overlay.btnPlaySpecifyAnim.gameObject));
+            EngineLoop.Frame();
 
-            overlay.btnPlaySpecifyAnim.onClick.Invoke();
-            EngineLoop.RunFrames(2);
             GameObject clone = player.clonePlayerObj;
             Assert.True(clone.activeSelf);
             Assert.False(player.currentRunPlayer.activeSelf);
             Assert.Equal("FollowTarget", clone.transform.parent.name);
-            Assert.Same(body.transform.GetChild(2), clone.transform.parent.parent);
+            Assert.Same(horse.transform.Find("Horse/Body/Saddle"), clone.transform.parent.parent);
             // The call hands position, angles and scale in that order.
             Assert.Equal(new Vector3(1.76f, 1.66f, 1.82f), clone.transform.localPosition);
             Assert.True(clone.GetComponent<Animator>().GetBool("Ride"));

@@ -279,6 +279,8 @@ namespace Tests
             Assert.Same(bench, info.objectInfo.currSelectedObj);
 
             SpaceTemplate space = WaitSpace("HBR001");
+            // The spaces share their template's name; this one is told apart for the click.
+            space.name = "HarborGallery";
             ClickInWorld(player, space.gameObject);
             UISetSpaceGoData goData = UIMgr.Ins.GetUI<UISetSpaceGoData>();
             Assert.True(goData != null && goData.IsOpen);
@@ -600,7 +602,7 @@ namespace Tests
             Assert.True(wall.GetComponent<ObjectCtrl>().isAllowUploadMedia);
             ClickApart(info.save_duplicate.gameObject);
             Assert.True(EngineLoop.RunUntil(() => UIMgr.Ins.GetUI<UIAnimTip2D>()?.currTip == "Update GlobalObject Successfully !", 5));
-            var saved = Newtonsoft.Json.Linq.JObject.Parse((string)BackendObject("300008", "-74.0463,40.7002,2")["json"])["singleObjectsData"][0];
+            var saved = Newtonsoft.Json.Linq.JObject.Parse((string)BackendObject("300008", "-74.0461,40.7019,2")["json"])["singleObjectsData"][0];
             Assert.Equal(6f, (float)saved["wallScaleX"], 3);
             Assert.True((bool)saved["isAllowUploadMedia"]);
         }

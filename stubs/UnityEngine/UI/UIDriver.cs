@@ -42,16 +42,31 @@ namespace UnityEngine.UI
 
         /// <summary>
         /// Finds an object as GameObject.Find does (a path of names from a root, or a bare name), also when the
-        /// path starts below the root; inactive objects count only when includeInactive is set.
+        /// path starts below the root; inactive objects count only when includeInactive is set. Of several scene
+        /// objects at one path, the first that the main camera sees is taken, as the user points at what is shown.
         /// </summary>
         public static GameObject Find(string path, bool includeInactive = false)
         {
             if (string.IsNullOrEmpty(path)) return null;
             string p = path.Trim().TrimStart('/');
             var all = GameObject.AllLive().Where(g => includeInactive || g.activeInHierarchy).ToList();
-            if (!p.Contains('/')) return all.FirstOrDefault(g => g.name == p);
-            GameObject exact = all.FirstOrDefault(g => PathOf(g) == p);
-            return exact ?? all.FirstOrDefault(g => PathOf(g).EndsWith("/" + p, StringComparison.Ordinal));
+            if (!p.Contains('/')) return Seen(all.Where(g => g.name == p));
+            var exact = all.Where(g => PathOf(g) == p).ToList();
+            return Seen(exact.Count > 0 ? exact : all.Where(g => PathOf(g).EndsWith("/" + p, StringComparison.Ordinal)));
+        }
+
+        static GameObject Seen(IEnumerable<GameObject> matches)
+        {
+            var list = matches.ToList();
+            Camera main = Camera.main;
+            if (list.Count < 2 || main == null) return list.FirstOrDefault();
+            bool InView(GameObject g)
+            {
+                if (g.transform is RectTransform) return false;
+                Vector3 s = main.WorldToScreenPoint(g.transform.position);
+                return s.z > 0 && s.x >= 0 && s.x <= Screen.width && s.y >= 0 && s.y <= Screen.height;
+            }
+            return list.FirstOrDefault(InView) ?? list[0];
         }
 
         /// <summary>The path of names from the root, as Click and Type take it.</summary>
