@@ -116,7 +116,11 @@ namespace Start
             template.enterObjs.Add(Zone(Child(root, "EnterSign", typeof(EnterOrExit)), "Enter", new Vector3(0, 1, -25)).transform.parent.gameObject);
             template.exitObjs.Add(Zone(Child(root, "ExitSign", typeof(EnterOrExit)), "Exit", new Vector3(0, 1, -11)).transform.parent.gameObject);
             // The door at the exit point, and a lift a few steps behind the enter point, on the way to the exit.
-            Child(Zone(root, "Door", new Vector3(0, 1, -40)), "DoorLeaf", typeof(DoorCtrl));
+            var door = Zone(root, "Door", new Vector3(0, 1, -40));
+            Child(door, "DoorLeaf", typeof(DoorCtrl));
+            // The door's zone reaches down to the ground under a raised space, where the player lands.
+            door.GetComponent<BoxCollider>().size = new Vector3(4, 24, 4);
+            door.GetComponent<BoxCollider>().center = new Vector3(0, -9, 0);
             Zone(root, "Elevetor", new Vector3(0, 1, -5));
             return root;
         }

@@ -417,23 +417,24 @@ namespace Tests
             Assert.False(coin.GetComponent<Collider>().enabled);
             Assert.Same(player.transform, coin.GetComponent<CoinItem>().player);
 
-            // A door swings in for a player outside a space and shuts behind it.
-            GameObject door = Zone("Door", typeof(BoxCollider));
-            var leaf = new GameObject("Leaf", typeof(DoorCtrl));
-            leaf.transform.SetParent(door.transform, false);
-            EngineLoop.RunSeconds(1);
-            Assert.Equal(90f, leaf.transform.localEulerAngles.y, 1);
-            door.transform.position += Vector3.right * 100;
-            EngineLoop.RunSeconds(1);
-            Assert.Equal(0f, leaf.transform.localEulerAngles.y, 1);
-
-            // Near a lift the lift is the current one, until the player leaves.
-            GameObject lift = Zone("Elevetor", typeof(BoxCollider));
-            EngineLoop.RunFrames(2);
-            Assert.Same(lift, LocalData.currEnterElevetorObj);
-            lift.transform.position += Vector3.right * 100;
-            EngineLoop.RunFrames(2);
+            // In the space by the start: a few steps back from the enter point stand the lift, then the exit,
+            // which puts the player out at the door; the door swings in and shuts once the player walks on.
+            GameObject space = null;
+            Assert.True(EngineLoop.RunUntil(() => LocalData.allAroundSpacesDict.TryGetValue("HBR001", out space) && space != null
+                && space.GetComponent<SpaceTemplate>().spaceLikesAndViews != null, 15));
+            Click(UIDriver.PathOf(space.GetComponent<SpaceTemplate>().spaceLikesAndViews.btnEnterOrExitSpace.gameObject));
+            Assert.True(EngineLoop.RunUntil(() => player.isEnterSpace, 3));
+            Input.Press(KeyCode.S);
+            Assert.True(EngineLoop.RunUntil(() => LocalData.currEnterElevetorObj == space.transform.Find("Elevetor").gameObject, 3));
+            Assert.True(EngineLoop.RunUntil(() => !player.isEnterSpace, 3));
+            Input.Release(KeyCode.S);
+            Transform leaf = space.transform.Find("Door/DoorLeaf");
             Assert.Null(LocalData.currEnterElevetorObj);
+            EngineLoop.RunSeconds(1);
+            Assert.Equal(90f, leaf.localEulerAngles.y, 1);
+            Hold(KeyCode.S, 2);
+            EngineLoop.RunSeconds(1);
+            Assert.Equal(0f, leaf.localEulerAngles.y, 1);
         }
 
         // ---- the rules the jobs rest on ----
