@@ -38,119 +38,19 @@ namespace TMPro
     /// <summary>TextMeshPro text in the 3D world.</summary>
     public class TextMeshPro : TMP_Text { }
 
-    public class TMP_InputField : Selectable, IPointerClickHandler, ISubmitHandler
+    public class TMP_InputField : TextInputBase
     {
-        public enum ContentType { Standard, Autocorrected, IntegerNumber, DecimalNumber, Alphanumeric, Name, EmailAddress, Password, Pin, Custom }
-        public enum LineType { SingleLine, MultiLineSubmit, MultiLineNewline }
-
-        [Serializable]
-        public class SubmitEvent : UnityEvent<string> { }
-        [Serializable]
-        public class OnChangeEvent : UnityEvent<string> { }
-
         [SerializeField] protected TMP_Text m_TextComponent;
-        [SerializeField] protected Graphic m_Placeholder;
-        [SerializeField] ContentType m_ContentType = ContentType.Standard;
-        [SerializeField] LineType m_LineType = LineType.SingleLine;
-        [SerializeField] int m_CharacterLimit;
-        [SerializeField] bool m_ReadOnly;
-        [SerializeField] protected string m_Text = "";
-        [SerializeField] SubmitEvent m_OnEndEdit = new SubmitEvent();
-        [SerializeField] SubmitEvent m_OnSubmit = new SubmitEvent();
-        [SerializeField] OnChangeEvent m_OnValueChanged = new OnChangeEvent();
-
-        bool focused;
 
         public TMP_Text textComponent { get => m_TextComponent; set { m_TextComponent = value; UpdateLabel(); } }
-        public Graphic placeholder { get => m_Placeholder; set { m_Placeholder = value; UpdateLabel(); } }
-        public ContentType contentType { get => m_ContentType; set { m_ContentType = value; SetText(m_Text, true); } }
-        public LineType lineType { get => m_LineType; set { m_LineType = value; SetText(m_Text, true); } }
-        public int characterLimit { get => m_CharacterLimit; set { m_CharacterLimit = Math.Max(0, value); SetText(m_Text, true); } }
-        public bool readOnly { get => m_ReadOnly; set => m_ReadOnly = value; }
-        public SubmitEvent onEndEdit { get => m_OnEndEdit; set => m_OnEndEdit = value; }
-        public SubmitEvent onSubmit { get => m_OnSubmit; set => m_OnSubmit = value; }
-        public OnChangeEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
-        public bool isFocused => focused && isActiveAndEnabled;
 
-        public string text { get => m_Text; set => SetText(value, true); }
-
-        void SetText(string value, bool sendCallback)
+        protected override void ShowText(string shown)
         {
-            string v = InputRules.Apply(value, m_ContentType.ToString(), m_CharacterLimit, m_LineType == LineType.SingleLine);
-            if (v == m_Text) { UpdateLabel(); return; }
-            m_Text = v;
-            UpdateLabel();
-            if (sendCallback) m_OnValueChanged.Invoke(v);
-        }
-
-        void UpdateLabel()
-        {
-            if (m_TextComponent != null)
-                m_TextComponent.text = m_ContentType == ContentType.Password || m_ContentType == ContentType.Pin ? new string('*', m_Text.Length) : m_Text;
-            if (m_Placeholder != null) m_Placeholder.enabled = m_Text.Length == 0;
-        }
-
-        protected override void OnEnable()
-        {
-            base.OnEnable();
-            UpdateLabel();
-        }
-
-        protected override void OnDisable()
-        {
-            DeactivateInputField();
-            base.OnDisable();
-        }
-
-        public void ActivateInputField()
-        {
-            if (!isActiveAndEnabled || !IsInteractable()) return;
-            EventSystem es = EventSystem.current;
-            if (es != null && es.currentSelectedGameObject != gameObject && !es.alreadySelecting) es.SetSelectedGameObject(gameObject);
-            focused = true;
-        }
-
-        /// <summary>Ends editing; onEndEdit gets the text if the field had focus.</summary>
-        public void DeactivateInputField(bool clearSelection = false)
-        {
-            if (!focused) return;
-            focused = false;
-            m_OnEndEdit.Invoke(m_Text);
-        }
-
-        public override void OnSelect(BaseEventData eventData)
-        {
-            base.OnSelect(eventData);
-            ActivateInputField();
-        }
-
-        public override void OnDeselect(BaseEventData eventData)
-        {
-            DeactivateInputField();
-            base.OnDeselect(eventData);
-        }
-
-        public virtual void OnPointerClick(PointerEventData eventData)
-        {
-            if (eventData.button == PointerEventData.InputButton.Left) ActivateInputField();
-        }
-
-        public virtual void OnSubmit(BaseEventData eventData)
-        {
-            if (IsActive() && IsInteractable() && !isFocused) ActivateInputField();
-        }
-
-        /// <summary>Typing: the text replaced as if the user selected all and typed it; false if it can't be edited.</summary>
-        internal bool TypeText(string value)
-        {
-            if (!IsActive() || !IsInteractable() || m_ReadOnly) return false;
-            if (!isFocused) ActivateInputField();
-            text = value;
-            return true;
+            if (m_TextComponent != null) m_TextComponent.text = shown;
         }
 
         /// <summary>The Enter key: submits (unless a newline field) and ends editing.</summary>
-        internal void PressEnter()
+        internal override void PressEnter()
         {
             if (m_LineType != LineType.MultiLineNewline) m_OnSubmit.Invoke(m_Text);
             DeactivateInputField();

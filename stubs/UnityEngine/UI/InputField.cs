@@ -37,7 +37,11 @@ namespace UnityEngine.UI
         }
     }
 
-    public class InputField : Selectable, IPointerClickHandler, ISubmitHandler
+    /// <summary>
+    /// What InputField and TMP_InputField share: the text filtered by content type, line type and limit, the label
+    /// and placeholder, focus, the edit events and typing. Each field shows the text on its own kind of label.
+    /// </summary>
+    public abstract class TextInputBase : Selectable, IPointerClickHandler, ISubmitHandler
     {
         public enum ContentType { Standard, Autocorrected, IntegerNumber, DecimalNumber, Alphanumeric, Name, EmailAddress, Password, Pin, Custom }
         public enum LineType { SingleLine, MultiLineSubmit, MultiLineNewline }
@@ -47,21 +51,19 @@ namespace UnityEngine.UI
         [Serializable]
         public class OnChangeEvent : UnityEvent<string> { }
 
-        [SerializeField] protected Text m_TextComponent;
         [SerializeField] protected Graphic m_Placeholder;
         [SerializeField] ContentType m_ContentType = ContentType.Standard;
-        [SerializeField] LineType m_LineType = LineType.SingleLine;
+        [SerializeField] protected LineType m_LineType = LineType.SingleLine;
         [SerializeField] int m_CharacterLimit;
         [SerializeField] bool m_ReadOnly;
         [SerializeField] protected string m_Text = "";
         [SerializeField] SubmitEvent m_OnEndEdit = new SubmitEvent();
-        [SerializeField] SubmitEvent m_OnSubmit = new SubmitEvent();
+        [SerializeField] protected SubmitEvent m_OnSubmit = new SubmitEvent();
         [SerializeField] OnChangeEvent m_OnValueChanged = new OnChangeEvent();
 
         bool focused;
         int caret;
 
-        public Text textComponent { get => m_TextComponent; set { m_TextComponent = value; UpdateLabel(); } }
         public Graphic placeholder { get => m_Placeholder; set { m_Placeholder = value; UpdateLabel(); } }
         public ContentType contentType { get => m_ContentType; set { m_ContentType = value; SetText(m_Text, true); } }
         public LineType lineType { get => m_LineType; set { m_LineType = value; SetText(m_Text, true); } }
@@ -86,11 +88,13 @@ namespace UnityEngine.UI
             if (sendCallback) m_OnValueChanged.Invoke(v);
         }
 
+        /// <summary>Puts the shown text (masked for passwords) on the field's label.</summary>
+        protected abstract void ShowText(string shown);
+
         /// <summary>Shows the text (masked for passwords) and the placeholder only while it is empty.</summary>
-        void UpdateLabel()
+        protected void UpdateLabel()
         {
-            if (m_TextComponent != null)
-                m_TextComponent.text = m_ContentType == ContentType.Password || m_ContentType == ContentType.Pin ? new string('*', m_Text.Length) : m_Text;
+            ShowText(m_ContentType == ContentType.Password || m_ContentType == ContentType.Pin ? new string('*', m_Text.Length) : m_Text);
             if (m_Placeholder != null) m_Placeholder.enabled = m_Text.Length == 0;
         }
 
@@ -117,7 +121,7 @@ namespace UnityEngine.UI
         }
 
         /// <summary>Ends editing; onEndEdit gets the text if the field had focus.</summary>
-        public void DeactivateInputField()
+        public void DeactivateInputField(bool clearSelection = false)
         {
             if (!focused) return;
             focused = false;
@@ -158,8 +162,23 @@ namespace UnityEngine.UI
             return true;
         }
 
+        /// <summary>The Enter key.</summary>
+        internal abstract void PressEnter();
+    }
+
+    public class InputField : TextInputBase
+    {
+        [SerializeField] protected Text m_TextComponent;
+
+        public Text textComponent { get => m_TextComponent; set { m_TextComponent = value; UpdateLabel(); } }
+
+        protected override void ShowText(string shown)
+        {
+            if (m_TextComponent != null) m_TextComponent.text = shown;
+        }
+
         /// <summary>The Enter key: a single-line or submit field ends editing and submits; a newline field just ends.</summary>
-        internal void PressEnter()
+        internal override void PressEnter()
         {
             bool submit = m_LineType != LineType.MultiLineNewline;
             DeactivateInputField();

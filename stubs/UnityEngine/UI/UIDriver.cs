@@ -222,9 +222,7 @@ namespace UnityEngine.UI
         {
             GameObject go = Target("Type", path);
             if (go == null) return false;
-            InputField field = go.GetComponentInParent<InputField>() ?? go.GetComponentInChildren<InputField>();
-            TMP_InputField tmp = field == null ? go.GetComponentInParent<TMP_InputField>() ?? go.GetComponentInChildren<TMP_InputField>() : null;
-            Selectable sel = (Selectable)field ?? tmp;
+            TextInputBase sel = go.GetComponentInParent<TextInputBase>() ?? go.GetComponentInChildren<TextInputBase>();
             if (sel == null)
             {
                 Debug.LogWarning("UIDriver.Type: '" + path + "' has no input field");
@@ -238,7 +236,7 @@ namespace UnityEngine.UI
             }
             EventSystem es = EventSystem.current;
             if (es != null && sel.IsInteractable()) es.SetSelectedGameObject(sel.gameObject);
-            bool typed = field != null ? field.TypeText(text) : tmp.TypeText(text);
+            bool typed = sel.TypeText(text);
             if (!typed)
             {
                 Debug.LogWarning("UIDriver.Type: the field at '" + path + "' is not editable");
@@ -246,7 +244,7 @@ namespace UnityEngine.UI
             }
             // The Enter key is held while the field ends editing, as code reading the keyboard in onEndEdit sees it.
             Input.Press(KeyCode.Return);
-            try { if (field != null) field.PressEnter(); else tmp.PressEnter(); }
+            try { sel.PressEnter(); }
             finally { Input.Release(KeyCode.Return); }
             return true;
         }
@@ -305,8 +303,7 @@ namespace UnityEngine.UI
                     case Toggle tg: sb.Append(" [Toggle ").Append(tg.isOn ? "on" : "off").Append(tg.IsInteractable() ? "]" : " disabled]"); break;
                     case Slider s: sb.Append(" [Slider ").Append(Num(s.value)).Append(s.IsInteractable() ? "]" : " disabled]"); break;
                     case Scrollbar s: sb.Append(" [Scrollbar ").Append(Num(s.value)).Append(']'); break;
-                    case InputField f: sb.Append(" [InputField ").Append(Quote(f.text)).Append(f.isFocused ? " focused" : "").Append(f.IsInteractable() ? "]" : " disabled]"); break;
-                    case TMP_InputField f: sb.Append(" [InputField ").Append(Quote(f.text)).Append(f.isFocused ? " focused" : "").Append(f.IsInteractable() ? "]" : " disabled]"); break;
+                    case TextInputBase f: sb.Append(" [InputField ").Append(Quote(f.text)).Append(f.isFocused ? " focused" : "").Append(f.IsInteractable() ? "]" : " disabled]"); break;
                     case CanvasGroup g when g.alpha <= 0f: sb.Append(" (alpha 0)"); break;
                 }
             }
