@@ -252,20 +252,13 @@ namespace Tests
             Assert.True(player.isCanCtrlUser);
         }
 
-        /// <summary>The sample world's object of that id, once the nearby search has placed it.</summary>
-        static GameObject WorldObject(string id)
-        {
-            Assert.True(EngineLoop.RunUntil(() => GameMgr.Ins.objsInWorldDict.TryGetValue(id, out GameObject go) && go != null, 15), id);
-            return GameMgr.Ins.objsInWorldDict[id];
-        }
-
         [Fact]
         public void DoubleClickingASeatSitsAndAMoveKeyStandsUp()
         {
             MirrorPlayer player = Ready();
             Key(KeyCode.G);
             // The bench ahead of the start, as the start's script double-clicks it.
-            GameObject seat = WorldObject("300012").transform.Find("SitPoint").gameObject;
+            GameObject seat = World.WaitWorldObject("300012", 15).transform.Find("SitPoint").gameObject;
             Click(UIDriver.PathOf(seat));
             Click(UIDriver.PathOf(seat));
             Assert.True(EngineLoop.RunUntil(() => player.isSitDown, 3));
@@ -285,7 +278,7 @@ namespace Tests
             MirrorPlayer player = Ready();
             Key(KeyCode.G);
             // The horse ahead of the start: its overlay offers the ride.
-            GameObject horse = WorldObject("300013");
+            GameObject horse = World.WaitWorldObject("300013", 15);
             Assert.True(EngineLoop.RunUntil(() => GameMgr.Ins.ABObjLikesAndViewsObjsDict.ContainsKey("300013"), 8));
             ABObjLikesAndViews overlay = GameMgr.Ins.ABObjLikesAndViewsObjsDict["300013"].GetComponent<ABObjLikesAndViews>();
             Assert.Equal("Ride", overlay.animName);
@@ -419,9 +412,7 @@ namespace Tests
 
             // In the space by the start: a few steps back from the enter point stand the lift, then the exit,
             // which puts the player out at the door; the door swings in and shuts once the player walks on.
-            GameObject space = null;
-            Assert.True(EngineLoop.RunUntil(() => LocalData.allAroundSpacesDict.TryGetValue("HBR001", out space) && space != null
-                && space.GetComponent<SpaceTemplate>().spaceLikesAndViews != null, 15));
+            GameObject space = World.WaitSpace("HBR001").gameObject;
             Click(UIDriver.PathOf(space.GetComponent<SpaceTemplate>().spaceLikesAndViews.btnEnterOrExitSpace.gameObject));
             Assert.True(EngineLoop.RunUntil(() => player.isEnterSpace, 3));
             Input.Press(KeyCode.S);

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using MS;
 using Start;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -79,6 +80,23 @@ namespace Tests
             SceneManager.LoadScene(scene);
             EngineLoop.Frame();
             return o;
+        }
+
+        /// <summary>The nearby space of that id once its model, content roots and overlay are in place.</summary>
+        public static SpaceTemplate WaitSpace(string spaceId, float seconds = 15)
+        {
+            SpaceTemplate Find() =>
+                LocalData.allAroundSpacesDict.TryGetValue(spaceId, out GameObject go) && go != null ? go.GetComponent<SpaceTemplate>() : null;
+            Assert.True(EngineLoop.RunUntil(() => Find() != null && Find().spaceLikesAndViews != null, seconds), "space " + spaceId + " not loaded");
+            return Find();
+        }
+
+        /// <summary>The world object of that id once the nearby search has spawned it.</summary>
+        public static GameObject WaitWorldObject(string objInWorldId, float seconds = 20)
+        {
+            Assert.True(EngineLoop.RunUntil(() => GameMgr.Ins.objsInWorldDict.TryGetValue(objInWorldId, out GameObject go) && go != null, seconds),
+                "world object " + objInWorldId + " not spawned");
+            return GameMgr.Ins.objsInWorldDict[objInWorldId];
         }
     }
 }

@@ -34,22 +34,6 @@ namespace Tests
             return PlayerRolesMaster.Ins.localPlayer.GetComponent<MirrorPlayer>();
         }
 
-        /// <summary>The nearby space of that id once its model, content roots and overlay are in place.</summary>
-        static SpaceTemplate WaitSpace(string spaceId, float seconds = 15)
-        {
-            SpaceTemplate Find() =>
-                LocalData.allAroundSpacesDict.TryGetValue(spaceId, out GameObject go) && go != null ? go.GetComponent<SpaceTemplate>() : null;
-            Assert.True(EngineLoop.RunUntil(() => Find() != null && Find().spaceLikesAndViews != null, seconds), "space " + spaceId + " not loaded");
-            return Find();
-        }
-
-        static GameObject WaitWorldObject(string objInWorldId, float seconds = 20)
-        {
-            Assert.True(EngineLoop.RunUntil(() => GameMgr.Ins.objsInWorldDict.TryGetValue(objInWorldId, out GameObject go) && go != null, seconds),
-                "world object " + objInWorldId + " not spawned");
-            return GameMgr.Ins.objsInWorldDict[objInWorldId];
-        }
-
         static string PathOf(GameObject go) => UIDriver.PathOf(go);
 
         /// <summary>The player turns to face the target: flying, as the J/L keys turn the drone; on foot, as the mouse turns the camera.</summary>
@@ -67,7 +51,7 @@ namespace Tests
         public void W1_NearbySpacesLoadWithTheirSavedContent()
         {
             Boot();
-            SpaceTemplate space = WaitSpace("HBR001");
+            SpaceTemplate space = World.WaitSpace("HBR001");
             // The e-books are the last of the space's content.
             Assert.True(EngineLoop.RunUntil(() => space.picturesRootObj.transform.Find("EBookPrefab") != null, 5));
 
@@ -85,7 +69,7 @@ namespace Tests
             Assert.Equal("1", space.spaceLikesAndViews.txtLikesNum.text);
 
             // The park pavilion nearby sells tickets and belongs to someone else: its volume is solid.
-            SpaceTemplate park = WaitSpace("PRK002");
+            SpaceTemplate park = World.WaitSpace("PRK002");
             Assert.False(park.GetComponent<BoxCollider>().isTrigger);
             Assert.True(space.GetComponent<BoxCollider>().isTrigger);
             // The studio in Paris is beyond the search range.
@@ -97,13 +81,13 @@ namespace Tests
         {
             Boot();
             // A custom model is downloaded on one pass and loaded from the cache on a later one.
-            GameObject lamp = WaitWorldObject("300006", 25);
+            GameObject lamp = World.WaitWorldObject("300006", 25);
             Assert.Equal(ObjectType.Stuff, lamp.GetComponent<ObjectCtrl>().objectType);
             Assert.True(System.IO.File.Exists(ConstDef.DownloadTempFilePath + "/UserCahceData/1/Model3D_Stuff/lamp.obj"));
-            GameObject statue = WaitWorldObject("300007");
+            GameObject statue = World.WaitWorldObject("300007");
             Assert.Equal(ObjectType.AssetBundle, statue.GetComponent<ObjectCtrl>().objectType);
 
-            GameObject library = WaitWorldObject("300001");
+            GameObject library = World.WaitWorldObject("300001");
             Assert.True(EngineLoop.RunUntil(() => library.transform.Find("chair") != null, 5));
             GameObject wall = GameMgr.Ins.photoBoothObjsInWorldDict["300002"];
             ObjectCtrl slotArt = wall.GetComponent<ObjectCtrl>().artCtrlsList[0].targetObj.GetComponent<ObjectCtrl>();
@@ -111,9 +95,9 @@ namespace Tests
             Assert.NotNull(slotArt.transform.GetChild(0).GetComponent<MeshRenderer>().material.mainTexture);
 
             // A built-in bench carries its painting, another one its e-book.
-            GameObject paintingBench = WaitWorldObject("300004");
+            GameObject paintingBench = World.WaitWorldObject("300004");
             Assert.Equal(ObjectType.Painting, paintingBench.transform.Find("ArtRoot/ArtPrefab").GetComponent<ObjectCtrl>().objectType);
-            GameObject bookBench = WaitWorldObject("300005");
+            GameObject bookBench = World.WaitWorldObject("300005");
             Assert.True(EngineLoop.RunUntil(() => bookBench.transform.Find("ArtRoot/EBookPrefab") != null, 5));
             // The chair in Paris is out of range.
             Assert.False(GameMgr.Ins.objsInWorldDict.ContainsKey("300003"));
@@ -123,7 +107,7 @@ namespace Tests
         public void W3_EnterAndLeaveASpaceFromItsOverlay()
         {
             MirrorPlayer player = Boot();
-            SpaceTemplate space = WaitSpace("HBR001");
+            SpaceTemplate space = World.WaitSpace("HBR001");
             int views = int.Parse(space.spaceLikesAndViews.txtViewsNum.text);
             int from = Mark();
 
@@ -147,7 +131,7 @@ namespace Tests
         public void W3_ATicketedSpaceStaysClosedUntilItsTicketIsPaid()
         {
             MirrorPlayer player = Boot();
-            SpaceTemplate park = WaitSpace("PRK002");
+            SpaceTemplate park = World.WaitSpace("PRK002");
             // Two overlays share a name; this one is told apart for the click.
             park.spaceLikesAndViews.name = "ParkOverlay";
             int from = Mark();
@@ -180,7 +164,7 @@ namespace Tests
         public void W4_SpaceOverlayLikesCopiesAndOpensItsBoard()
         {
             Boot();
-            SpaceTemplate space = WaitSpace("HBR001");
+            SpaceTemplate space = World.WaitSpace("HBR001");
             SpaceLikesAndViews overlay = space.spaceLikesAndViews;
             string likes = overlay.txtLikesNum.text;
 
@@ -206,7 +190,7 @@ namespace Tests
         public void W5_ObjectOverlayLikesCountsAViewOnApproachAndUnmutes()
         {
             MirrorPlayer player = Boot();
-            GameObject statue = WaitWorldObject("300007");
+            GameObject statue = World.WaitWorldObject("300007");
             const string at = "-74.0449,40.7019,2";
             int likes = (int)BackendObject("300007", at)["likes"];
             Face(player, statue);
@@ -269,7 +253,7 @@ namespace Tests
         public void W6_SelectingAnObjectOrASpaceOpensItsPanel()
         {
             MirrorPlayer player = Boot();
-            GameObject bench = WaitWorldObject("300004");
+            GameObject bench = World.WaitWorldObject("300004");
             EditMode();
 
             ClickInWorld(player, bench);
@@ -278,7 +262,7 @@ namespace Tests
             Assert.True(info.objectInfo.gameObject.activeSelf);
             Assert.Same(bench, info.objectInfo.currSelectedObj);
 
-            SpaceTemplate space = WaitSpace("HBR001");
+            SpaceTemplate space = World.WaitSpace("HBR001");
             // The spaces share their template's name; this one is told apart for the click.
             space.name = "HarborGallery";
             ClickInWorld(player, space.gameObject);
@@ -308,7 +292,7 @@ namespace Tests
         public void W7_ObjectSettingsRotateSaveAndDeleteAgainstTheWorld()
         {
             MirrorPlayer player = Boot();
-            GameObject bench = WaitWorldObject("300009");
+            GameObject bench = World.WaitWorldObject("300009");
             EditMode();
             ClickInWorld(player, bench);
             ObjectInfo info = UIMgr.Ins.GetUI<UISetSpaceInfo>().objectInfo;
@@ -336,7 +320,7 @@ namespace Tests
         public void W8_ReplaceAnAssetBundleModelFromMyLibrary()
         {
             MirrorPlayer player = Boot();
-            GameObject fountain = WaitWorldObject("300010", 25);
+            GameObject fountain = World.WaitWorldObject("300010", 25);
             EditMode();
             ClickInWorld(player, fountain);
             ObjectInfo info = UIMgr.Ins.GetUI<UISetSpaceInfo>().objectInfo;
@@ -356,7 +340,7 @@ namespace Tests
             Assert.True(EngineLoop.RunUntil(() => fountain == null, 2));
 
             // The next nearby pass brings the object back with its new model.
-            GameObject statue = WaitWorldObject("300010", 15);
+            GameObject statue = World.WaitWorldObject("300010", 15);
             Assert.Equal("100104", statue.GetComponent<ObjectCtrl>().fileID);
             Assert.NotNull(statue.transform.Find("Statue_Mesh"));
         }
@@ -366,7 +350,7 @@ namespace Tests
         {
             MirrorPlayer player = Boot();
             // The photo wall is complete once it is registered with its pictures in their slots.
-            GameObject wall = WaitWorldObject("300002");
+            GameObject wall = World.WaitWorldObject("300002");
             GameObject picture = wall.GetComponent<ObjectCtrl>().artCtrlsList[0].targetObj;
             Face(player, wall);
             ObjectCtrl pictureCtrl = picture.GetComponent<ObjectCtrl>();
@@ -402,7 +386,7 @@ namespace Tests
         public void W10_ArtSlotOpensTheMediaLibraryWhichSortsAndAssigns()
         {
             MirrorPlayer player = Boot();
-            GameObject wall = WaitWorldObject("300008");
+            GameObject wall = World.WaitWorldObject("300008");
             EditMode();
             ArtCtrl slot = wall.GetComponent<ObjectCtrl>().artCtrlsList[0];
             // The empty slot shows its "add art" hint when in view.
@@ -454,7 +438,7 @@ namespace Tests
         public void W11_EmbeddedVideoIsUploadedPlayedAndDeletedWithItsObject()
         {
             MirrorPlayer player = Boot();
-            GameObject screen = WaitWorldObject("300011", 25);
+            GameObject screen = World.WaitWorldObject("300011", 25);
             UnityEngine.Video.VideoPlayer video = screen.GetComponentInChildren<UnityEngine.Video.VideoPlayer>(true);
             // The clip built into the model is uploaded, then played from its address on the server.
             Assert.True(EngineLoop.RunUntil(() => video.url.Contains("abVideo/download?uuid="), 5));
@@ -475,7 +459,7 @@ namespace Tests
         public void W6_InsideASpaceAnNFTOpensItsLinkAndAnEBookItsReader()
         {
             MirrorPlayer player = Boot();
-            SpaceTemplate space = WaitSpace("HBR001");
+            SpaceTemplate space = World.WaitSpace("HBR001");
             Assert.True(EngineLoop.RunUntil(() => space.picturesRootObj.transform.Find("EBookPrefab") != null, 5));
             Assert.True(UIDriver.Click(PathOf(space.spaceLikesAndViews.btnEnterOrExitSpace.gameObject)));
             Assert.True(EngineLoop.RunUntil(() => player.isEnterSpace, 3));
@@ -505,7 +489,7 @@ namespace Tests
         public void W2_ObjectsTheSearchNoLongerReturnsAreUnloadedOnceFarAway()
         {
             MirrorPlayer player = Boot();
-            GameObject statue = WaitWorldObject("300007");
+            GameObject statue = World.WaitWorldObject("300007");
             // The player flies 20 km east: the nearby search there finds nothing, and what was loaded here goes.
             player.transform.position += new Vector3(20000, 0, 0);
             Assert.True(EngineLoop.RunUntil(() => statue == null, 15));
@@ -517,7 +501,7 @@ namespace Tests
         public void Rules_PanelsAndOverlaysShowTheirOwnTipsForWhatIsMissing()
         {
             MirrorPlayer player = Boot();
-            SpaceTemplate space = WaitSpace("HBR001");
+            SpaceTemplate space = World.WaitSpace("HBR001");
             // A space without an id can't be copied.
             space.spaceLikesAndViews.spaceId = "";
             Assert.True(UIDriver.Click(PathOf(space.spaceLikesAndViews.btnCopy.gameObject)));
@@ -538,7 +522,7 @@ namespace Tests
 
             // The info of a picture placed in the world asks for the space it names ("0000"), which the server doesn't
             // know: no window opens.
-            GameObject bench = WaitWorldObject("300004");
+            GameObject bench = World.WaitWorldObject("300004");
             ObjectCtrl painting = bench.transform.Find("ArtRoot/ArtPrefab").GetComponent<ObjectCtrl>();
             Face(player, bench);
             Assert.True(EngineLoop.RunUntil(() => painting.uIInfoObj != null && painting.uIInfoObj.activeInHierarchy, 8));
@@ -554,8 +538,8 @@ namespace Tests
         public void Rules_EditingFollowsTheModeAndWhoOwnsWhat()
         {
             MirrorPlayer player = Boot();
-            GameObject lamp = WaitWorldObject("300006", 25);
-            GameObject statue = WaitWorldObject("300007");
+            GameObject lamp = World.WaitWorldObject("300006", 25);
+            GameObject statue = World.WaitWorldObject("300007");
 
             // In the running mode a click on one's own object opens nothing.
             ClickInWorld(player, lamp);
@@ -566,7 +550,7 @@ namespace Tests
             ClickInWorld(player, statue);
             Assert.Null(UIMgr.Ins.GetUI<UISetSpaceInfo>());
             // Nor does the caption of someone else's photo wall.
-            GameObject wall = WaitWorldObject("300002");
+            GameObject wall = World.WaitWorldObject("300002");
             ClickInWorld(player, wall.GetComponent<ObjectCtrl>().textCtrlsList[0].gameObject);
             Assert.Null(UIMgr.Ins.GetUI<UISetObjTextContent>());
 
@@ -584,7 +568,7 @@ namespace Tests
         public void W7_APhotoWallGrowsSlotsWithItsLengthAndSavesItAndItsUploadRight()
         {
             MirrorPlayer player = Boot();
-            GameObject wall = WaitWorldObject("300008");
+            GameObject wall = World.WaitWorldObject("300008");
             EditMode();
             ClickInWorld(player, wall);
             ObjectInfo info = UIMgr.Ins.GetUI<UISetSpaceInfo>().objectInfo;
