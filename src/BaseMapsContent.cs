@@ -15,7 +15,7 @@ public class BaseMapsContent : MonoBehaviour
             {
                 return;
             }
-            item.SetInfo(groundName, ObjectType.None, groundName, null, null);
+            item.SetInfo(groundName, null);
         }
     }
 }

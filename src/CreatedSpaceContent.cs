@@ -48,7 +48,7 @@ public class CreatedSpaceContent : MonoBehaviour
                 return;
             }
             string label = string.IsNullOrEmpty(space.name) ? space.spaceId : space.name;
-            item.SetInfo(label, ObjectType.None, space.spaceId, null, null);
+            item.SetInfo(label, null);
         }
     }
 }

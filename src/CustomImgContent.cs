@@ -25,9 +25,7 @@ public class CustomImgContent : MonoBehaviour
                     icon = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), new Vector2(0.5f, 0.5f));
                 }
             }
-            item.SetInfo(img.customImgName, img.objectType, img.customImgID, null, icon);
-            item.imgURL = img.imgURL;
-            item.openSeaURL = img.openSeaURL;
+            item.SetInfo(img.customImgName, icon);
         }
     }
 }

@@ -1,5 +1,3 @@
-// Enums of the global namespace, each with the members its callers name.
-
 /// <summary>
 /// Kind of a placed object. Every ArtType name is also a member here, because callers map an
 /// ArtType onto ObjectType with Enum.Parse of its name.
@@ -27,6 +25,7 @@ public enum ObjectType
     AssetBundle,
     AddAssetBundle,
     ThreeDLibrary,
+    Event,
 
     // Pictures and documents
     Picture,
@@ -72,7 +71,6 @@ public enum FileType
     Model3D_Chair,
     AssetBundle,
     EBook,
-    Event,
 }
 
 /// <summary>

@@ -438,6 +438,7 @@ public partial class MirrorPlayer : NetworkBehaviour
                     }
                     break;
                 case ObjectType.AssetBundle:
+                case ObjectType.Event:
 
                     {
                         // The preview file is written to the same source folder under the item's

@@ -40,7 +40,7 @@ public class ObjectContent : MonoBehaviour
             {
                 return;
             }
-            item.SetInfo(string.IsNullOrEmpty(file.name) ? file.fileName : file.name, objectType, file.id, file, null);
+            item.SetInfo(string.IsNullOrEmpty(file.name) ? file.fileName : file.name, null);
             itemsDict.Add(file.id, item);
         }
     }
@@ -63,9 +63,7 @@ public class ObjectContent : MonoBehaviour
             {
                 return;
             }
-            item.SetInfo(nft.name, ObjectType.ObjNFTPict, nft.name, null, null);
-            item.imgURL = nft.image_url;
-            item.openSeaURL = nft.OpenSeaNFTBuyUrl;
+            item.SetInfo(nft.name, null);
             itemsDict.Add(nft.name, item);
         }
     }

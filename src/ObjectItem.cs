@@ -3,30 +3,19 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// One entry of an object list (catalog, library page, space or object list): icon, label and
-/// the data it stands for; obj is the world object created from it, if any.
+/// One entry of an object list (catalog, library page, space or object list): icon and label;
+/// obj is the world object created from it, if any.
 /// </summary>
 public class ObjectItem : MonoBehaviour
 {
     public Image imgObjectIcon;
     public Text txtObjectName;
 
-    public string objectName;
-    public string fileId;
-    public ObjectType objectType;
-    public FileData fileData;
-    public string imgURL = "";
-    public string openSeaURL = "";
-
     // The world object made from this entry; cleared when that object is handed over or removed.
     public GameObject obj;
 
-    public void SetInfo(string objectName, ObjectType objectType, string fileId, FileData fileData, Sprite icon)
+    public void SetInfo(string objectName, Sprite icon)
     {
-        this.objectName = objectName;
-        this.objectType = objectType;
-        this.fileId = fileId;
-        this.fileData = fileData;
         txtObjectName.text = objectName;
         if (icon != null)
         {

@@ -13,9 +13,6 @@ public class ReadyPlayerAvatarLoader : MonoBehaviour
     [System.NonSerialized]
     public GameObject mainAvatar;
 
-    [System.NonSerialized]
-    public byte[] avatarBytes;
-
     public async UniTask LoadLodAvatar(string url)
     {
         mainAvatar = null;
@@ -31,7 +28,6 @@ public class ReadyPlayerAvatarLoader : MonoBehaviour
                 Debugger.Log("ReadyPlayerAvatarLoader failed: " + url + " " + request.error);
                 return;
             }
-            avatarBytes = request.downloadHandler.data;
         }
 
         string avatarId = Path.GetFileNameWithoutExtension(url.Split('?')[0]);

@@ -1398,6 +1398,10 @@ public class ServerSpaceDataRequester
                 var respText = www.downloadHandler.text;
                 if (respText.Contains("{\"status\":200") && !respText.Contains("{\"status\":2001"))
                 {
+                    JObject jo = JObject.Parse(respText);
+                    // "data" is read as text whatever its JSON kind; the callback reads the whole
+                    // reply.
+                    string data = jo["data"].ToString();
                     AroundSpacesId aroundSpacesId = JsonConvert.DeserializeObject<AroundSpacesId>(respText);
                     GetPlayerAroundSpacesDataCallBack.Invoke(aroundSpacesId);
                 }

@@ -75,7 +75,7 @@ public class ThreeDLibraryContent : MonoBehaviour
                 break;
             }
             FileData file = files[i];
-            item.SetInfo(string.IsNullOrEmpty(file.name) ? file.fileName : file.name, ObjectType.ThreeDLibrary, file.id, file, null);
+            item.SetInfo(string.IsNullOrEmpty(file.name) ? file.fileName : file.name, null);
         }
         UIObjectModule module = GetComponentInParent<UIObjectModule>(true);
         if (module != null && module.currThreeDLibraryContent == this)

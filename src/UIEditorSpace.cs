@@ -376,6 +376,7 @@ public class UIEditorSpace : UIBase
         }
         else
         {
+            SingletonMono<UIMgr>.Ins.Close(UIType.UIPlayMusic);
             LocalData.isSupportTips = isOn;
 
         }

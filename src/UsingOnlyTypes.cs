@@ -1,4 +1,3 @@
-// Types that the code names only in using lines (an alias and a using static); nothing uses their members.
 namespace MS
 {
     public static class Messenger { }

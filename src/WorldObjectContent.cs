@@ -29,7 +29,7 @@ public class WorldObjectContent : MonoBehaviour
             {
                 SingleObjectInWorld data = pair.Value;
                 string label = string.IsNullOrEmpty(data.displayName) ? data.fileName : data.displayName;
-                Add(label, pair.Key, null);
+                Add(label, pair.Key);
             }
             return;
         }
@@ -46,7 +46,7 @@ public class WorldObjectContent : MonoBehaviour
                 continue;
             }
             string label = ctrl != null && !string.IsNullOrEmpty(ctrl.spaceObjName) ? ctrl.spaceObjName : pair.Value.name;
-            ObjectItem item = Add(label, pair.Key, ctrl);
+            ObjectItem item = Add(label, pair.Key);
             if (item != null)
             {
                 item.obj = pair.Value;
@@ -54,7 +54,7 @@ public class WorldObjectContent : MonoBehaviour
         }
     }
 
-    private ObjectItem Add(string label, string objInWorldId, ObjectCtrl ctrl)
+    private ObjectItem Add(string label, string objInWorldId)
     {
         if (objectItemInWorldsDict.ContainsKey(objInWorldId))
         {
@@ -63,7 +63,7 @@ public class WorldObjectContent : MonoBehaviour
         ObjectItem item = ObjectItem.Create(transform);
         if (item != null)
         {
-            item.SetInfo(label, ctrl != null ? ctrl.objectType : ObjectType.AssetBundle, objInWorldId, null, null);
+            item.SetInfo(label, null);
             objectItemInWorldsDict.Add(objInWorldId, item.gameObject);
         }
         return item;

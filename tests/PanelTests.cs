@@ -358,9 +358,9 @@ namespace Tests
             var spaces = UIMgr.Ins.GetUI<UIMySpaces>();
             Assert.True(EngineLoop.RunUntil(() => spaces.myDeployedContent.GetComponentsInChildren<ObjectItem>().Length == 2, 5));
             Assert.Equal(new[] { "Park Pavilion", "River Studio" },
-                spaces.myDeployedContent.GetComponentsInChildren<ObjectItem>().Select(i => i.objectName).OrderBy(n => n).ToArray());
+                spaces.myDeployedContent.GetComponentsInChildren<ObjectItem>().Select(i => i.txtObjectName.text).OrderBy(n => n).ToArray());
             Assert.True(EngineLoop.RunUntil(() => spaces.myUndeployedContent.GetComponentsInChildren<ObjectItem>().Length > 0, 5));
-            Assert.Equal("Draft Loft", Assert.Single(spaces.myUndeployedContent.GetComponentsInChildren<ObjectItem>()).objectName);
+            Assert.Equal("Draft Loft", Assert.Single(spaces.myUndeployedContent.GetComponentsInChildren<ObjectItem>()).txtObjectName.text);
         }
 
         [Fact]

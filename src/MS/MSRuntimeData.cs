@@ -7,12 +7,8 @@ namespace MS
     {
         public static MSRuntimeData Ins => Singleton<MSRuntimeData>.Ins;
 
-        /// <summary>True once the local MirrorPlayer has started.</summary>
-        public bool IsMirrorPlayerInited { get; private set; }
-
         public void MirrorPlayerInited()
         {
-            IsMirrorPlayerInited = true;
             Debugger.Log("MirrorPlayer inited");
         }
     }

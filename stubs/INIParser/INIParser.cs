@@ -1,9 +1,7 @@
+// Stand-in for the INI Parser asset (class INIParser): reads [Section] headers and key=value lines; ';' and '#' start comments.
 using System.Collections.Generic;
 using System.IO;
 
-/// <summary>
-/// Reads an INI file: [Section] headers and key=value lines; ';' and '#' start comments.
-/// </summary>
 public class INIParser
 {
     private readonly Dictionary<string, Dictionary<string, string>> sections = new Dictionary<string, Dictionary<string, string>>();
