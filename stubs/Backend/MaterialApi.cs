@@ -182,10 +182,6 @@ namespace Backend
                     w[k] = r[k];
                 }
             }
-            if (r["loginUserId"] != "")
-            {
-                w["updatedBy"] = r["loginUserId"];
-            }
             w["updateTime"] = TimeText();
             return IdAndUser(w);
         }

@@ -97,7 +97,6 @@ namespace Backend
             {
                 lock (Store.Gate)
                 {
-                    Store.Keep(req);
                     try
                     {
                         reply = handler(req);
@@ -125,7 +124,6 @@ namespace Backend
         public string Method;
         public string Path;
         public string BaseUrl;
-        public string Auth = "";
         public string Body = "";
         public JToken Json;
         public Dictionary<string, string> Values = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
@@ -161,14 +159,6 @@ namespace Backend
             foreach (KeyValuePair<string, Microsoft.Extensions.Primitives.StringValues> q in h.Query)
             {
                 r.Put(q.Key, q.Value.ToString());
-            }
-            // the auth header is kept whatever its product prefix ("X-...-Auth")
-            foreach (KeyValuePair<string, Microsoft.Extensions.Primitives.StringValues> hd in h.Headers)
-            {
-                if (hd.Key.EndsWith("-Auth", StringComparison.OrdinalIgnoreCase) || hd.Key == "Authorization")
-                {
-                    r.Auth = hd.Value.ToString();
-                }
             }
             if (h.HasFormContentType)
             {

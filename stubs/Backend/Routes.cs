@@ -3,8 +3,8 @@
 // Every answer is the envelope {"status":200,"message":...,"timestamp":...,"data":...} (status first, compact,
 // as the callers search the text for {"status":200), except the downloads, which answer raw bytes (HTTP 404
 // when the id is unknown). Paths match case-insensitively; any method is accepted except on editor/material,
-// where GET lists and DELETE deletes. userId/sessionId (query or form) and the X-...-Auth header are kept per
-// user, never checked.
+// where GET lists and DELETE deletes. userId/sessionId (query or form) and the X-...-Auth header are never
+// checked.
 //
 // Paths the first commit spells out (method as the code sends it):
 //   POST /app/game/login, JSON body {email,password}         -> data {id, username, sessionId, skin, ...}; 2004/2005 on bad email/password

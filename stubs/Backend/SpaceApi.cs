@@ -79,7 +79,6 @@ namespace Backend
         {
             return WithSpace(r, s =>
             {
-                s["editingBy"] = r["userId"];
                 s["editTime"] = TimeText();
                 return Reply.Ok(S(s, "spaceId"));
             });
@@ -245,7 +244,7 @@ namespace Backend
 
         // ---- lottery, AI calls, tickets, detail ----
 
-        /// <summary>Draws the next pending winner, or (drawFromPresent) a player now inside a space; else nobody.</summary>
+        /// <summary>Draws the next pending winner; else nobody.</summary>
         public static Reply Lottery(Req r)
         {
             JObject win = null;
@@ -253,11 +252,6 @@ namespace Backend
             {
                 win = St.LotteryPending[0];
                 St.LotteryPending.RemoveAt(0);
-            }
-            else if (St.LotteryFromPresent && St.Presence.Count > 0)
-            {
-                KeyValuePair<string, string> p = St.Presence.ElementAt(Random.Shared.Next(St.Presence.Count));
-                win = new JObject { ["userId"] = p.Key, ["spaceId"] = p.Value };
             }
             if (win == null)
             {
@@ -269,7 +263,6 @@ namespace Backend
             {
                 win["username"] = St.UserName(S(win, "userId"));
             }
-            St.LotteryHistory.Add(win);
             return Reply.Ok(win);
         }
 

@@ -33,8 +33,6 @@ namespace Backend
         public List<JObject> Playlists = new List<JObject>();
         public List<JObject> AiDocs = new List<JObject>();
         public List<JObject> LotteryPending = new List<JObject>();
-        public List<JObject> LotteryHistory = new List<JObject>();
-        public bool LotteryFromPresent;
         public double RangeMeters = 5000;
         public double SpaceSearchMeters = 5000;
         public int CallLimit = 3;
@@ -49,8 +47,6 @@ namespace Backend
         public Dictionary<string, HashSet<string>> TicketsPaid = new Dictionary<string, HashSet<string>>();
         // "user:space" -> AI calls made
         public Dictionary<string, int> Calls = new Dictionary<string, int>();
-        // user id -> { sessionId, auth, path, seen }: kept, never checked
-        public Dictionary<string, JObject> Sessions = new Dictionary<string, JObject>();
 
         public Store(string filesDir)
         {
@@ -123,7 +119,6 @@ namespace Backend
             if (root["lottery"] is JObject lot)
             {
                 LotteryPending = List(lot, "pending");
-                LotteryFromPresent = B(lot, "drawFromPresent");
             }
             RangeMeters = D(root, "rangeMeters", RangeMeters);
             SpaceSearchMeters = D(root, "spaceSearchMeters", SpaceSearchMeters);
@@ -226,24 +221,6 @@ namespace Backend
                 text = Encoding.UTF8.GetString(Convert.FromBase64String(text));
             }
             return JObject.Parse(text);
-        }
-
-        // ---- sessions ----
-
-        public void Keep(Req r)
-        {
-            string user = r["userId"];
-            if (user == "")
-            {
-                return;
-            }
-            Sessions[user] = new JObject
-            {
-                ["sessionId"] = r["sessionId"],
-                ["auth"] = r.Auth,
-                ["path"] = r.Path,
-                ["seen"] = Now()
-            };
         }
 
         public string UserName(string userId)

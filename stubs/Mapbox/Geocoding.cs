@@ -1,6 +1,5 @@
 // Stand-in for the Mapbox Unity SDK: reverse-geocoding response shapes (Mapbox.Geocoding). No geocoding service is called.
 using System.Collections.Generic;
-using Mapbox.Utils;
 using Newtonsoft.Json;
 
 namespace Mapbox.Geocoding
@@ -18,9 +17,5 @@ namespace Mapbox.Geocoding
     {
         [JsonProperty("place_name")]
         public string PlaceName { get; set; }
-
-        /// <summary>Written as [lon, lat] by the Vector2d converter.</summary>
-        [JsonProperty("center")]
-        public Vector2d Center { get; set; }
     }
 }

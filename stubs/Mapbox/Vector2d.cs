@@ -50,7 +50,5 @@ namespace Mapbox.Utils
     [Serializable]
     public struct Vector2dBounds
     {
-        public Vector2d SouthWest;
-        public Vector2d NorthEast;
     }
 }

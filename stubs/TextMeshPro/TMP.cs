@@ -1,8 +1,5 @@
-// Stand-in for the TextMeshPro package (namespace TMPro): TMP_Text, TextMeshProUGUI, TextMeshPro and TMP_InputField.
-using System;
+// Stand-in for the TextMeshPro package (namespace TMPro): TMP_Text, TextMeshProUGUI and TextMeshPro.
 using UnityEngine;
-using UnityEngine.Events;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 namespace TMPro
@@ -37,23 +34,4 @@ namespace TMPro
 
     /// <summary>TextMeshPro text in the 3D world.</summary>
     public class TextMeshPro : TMP_Text { }
-
-    public class TMP_InputField : TextInputBase
-    {
-        [SerializeField] protected TMP_Text m_TextComponent;
-
-        public TMP_Text textComponent { get => m_TextComponent; set { m_TextComponent = value; UpdateLabel(); } }
-
-        protected override void ShowText(string shown)
-        {
-            if (m_TextComponent != null) m_TextComponent.text = shown;
-        }
-
-        /// <summary>The Enter key: submits (unless a newline field) and ends editing.</summary>
-        internal override void PressEnter()
-        {
-            if (m_LineType != LineType.MultiLineNewline) m_OnSubmit.Invoke(m_Text);
-            DeactivateInputField();
-        }
-    }
 }

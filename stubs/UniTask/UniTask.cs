@@ -29,8 +29,6 @@ namespace Cysharp.Threading.Tasks
             : task.IsFaulted ? UniTaskStatus.Faulted
             : UniTaskStatus.Pending;
 
-        public Task AsTask() => task ?? Task.CompletedTask;
-
         public Awaiter GetAwaiter() => new Awaiter(task);
 
         /// <summary>Completes on the next engine frame.</summary>

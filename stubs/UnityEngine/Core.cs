@@ -15,7 +15,6 @@ namespace UnityEngine
     {
         /// <summary>Every line logged, for the tests; the console gets them too.</summary>
         public static readonly List<string> Lines = new List<string>();
-        public static bool isDebugBuild => true;
         public static event Action<string, LogType> Logged;
         static void Write(LogType type, object message)
         {
@@ -26,30 +25,22 @@ namespace UnityEngine
         }
         public static void Log(object message) => Write(LogType.Log, message);
         public static void Log(object message, Object context) => Write(LogType.Log, message);
-        public static void LogFormat(string format, params object[] args) => Write(LogType.Log, string.Format(format, args));
         public static void LogWarning(object message) => Write(LogType.Warning, message);
         public static void LogWarning(object message, Object context) => Write(LogType.Warning, message);
-        public static void LogWarningFormat(string format, params object[] args) => Write(LogType.Warning, string.Format(format, args));
         public static void LogError(object message) => Write(LogType.Error, message);
         public static void LogError(object message, Object context) => Write(LogType.Error, message);
-        public static void LogErrorFormat(string format, params object[] args) => Write(LogType.Error, string.Format(format, args));
         public static void LogException(Exception ex) => Write(LogType.Exception, ex);
         public static void LogException(Exception ex, Object context) => Write(LogType.Exception, ex);
         public static void Assert(bool condition, object message = null) { if (!condition) Write(LogType.Assert, message ?? "Assertion failed"); }
         public static void DrawRay(Vector3 start, Vector3 dir, Color color = default, float duration = 0f) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color = default, float duration = 0f) { }
-        public static void Break() { }
     }
 
     public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16, WebGLPlayer = 17 }
-    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
-    public enum SystemLanguage { Chinese = 6, English = 10, ChineseSimplified = 40, ChineseTraditional = 41, Unknown = 42 }
 
     public static partial class Application
     {
         /// <summary>The folder that the start sets; the other paths lie under it.</summary>
         public static string RootPath = Path.Combine(Path.GetTempPath(), "world-app");
-        public static string dataPath => Path.Combine(RootPath, "Data");
         public static string persistentDataPath => Ensure(Path.Combine(RootPath, "Persistent"));
         public static string temporaryCachePath => Ensure(Path.Combine(RootPath, "Cache"));
         /// <summary>Set by the start to the folder of shipped data files.</summary>
@@ -57,23 +48,14 @@ namespace UnityEngine
         public static string streamingAssetsPath => StreamingAssetsRoot ?? Path.Combine(RootPath, "StreamingAssets");
         /// <summary>The desktop player the program is built for (its AssetBundles come per platform: windows, macos, ...).</summary>
         public static RuntimePlatform platform => RuntimePlatform.WindowsPlayer;
-        public static bool isEditor => false;
         public static bool isPlaying => true;
-        public static bool isMobilePlatform => false;
         public static bool isFocused => true;
-        public static bool runInBackground { get; set; }
         public static int targetFrameRate { get; set; } = -1;
         public static string version => "1.0";
         public static string productName => "World";
-        public static string companyName => "";
-        public static string identifier => "world";
-        public static string absoluteURL => "";
-        public static SystemLanguage systemLanguage => SystemLanguage.English;
-        public static NetworkReachability internetReachability => NetworkReachability.ReachableViaLocalAreaNetwork;
         public static readonly List<string> OpenedUrls = new List<string>();
         public static event Action quitting;
         public static bool QuitRequested { get; private set; }
-        public static event Action<string, string, LogType> logMessageReceived;
         public static void OpenURL(string url) { OpenedUrls.Add(url); Debug.Log("OpenURL " + url); }
         public static void Quit(int exitCode = 0)
         {
@@ -103,12 +85,9 @@ namespace UnityEngine
         public static void SetString(string key, string value) { V[key] = value; Save(); }
         public static string GetString(string key, string defaultValue = "") => V.TryGetValue(key, out string v) ? v : defaultValue;
         public static void SetInt(string key, int value) => SetString(key, value.ToString());
-        public static int GetInt(string key, int defaultValue = 0) => V.TryGetValue(key, out string v) && int.TryParse(v, out int i) ? i : defaultValue;
         public static void SetFloat(string key, float value) => SetString(key, value.ToString(System.Globalization.CultureInfo.InvariantCulture));
         public static float GetFloat(string key, float defaultValue = 0f) => V.TryGetValue(key, out string v) && float.TryParse(v, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float f) ? f : defaultValue;
-        public static bool HasKey(string key) => V.ContainsKey(key);
         public static void DeleteKey(string key) { V.Remove(key); Save(); }
-        public static void DeleteAll() { V.Clear(); Save(); }
         public static void Save()
         {
             Directory.CreateDirectory(Application.RootPath);
@@ -163,8 +142,6 @@ namespace UnityEngine
             if (dir == null || !Directory.Exists(dir)) return new T[0];
             return Directory.GetFiles(dir).Select(f => Load<T>(Path.Combine(path, Path.GetFileNameWithoutExtension(f)))).Where(x => x != null).ToArray();
         }
-        public static void UnloadAsset(Object o) { }
-        public static AsyncOperation UnloadUnusedAssets() { var op = new AsyncOperation(); op.Complete(); return op; }
 
         static string FindFile(string path)
         {
@@ -313,19 +290,14 @@ namespace UnityEngine
 
     public enum FullScreenMode { ExclusiveFullScreen, FullScreenWindow, MaximizedWindow, Windowed }
     public enum ScreenOrientation { Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, AutoRotation = 5 }
-    public struct Resolution { public int width, height; public int refreshRate; }
 
     public static partial class Screen
     {
         public static int width { get; set; } = 1920;
         public static int height { get; set; } = 1080;
-        public static float dpi => 96f;
         public static bool fullScreen { get; set; }
         public static FullScreenMode fullScreenMode { get; set; } = FullScreenMode.Windowed;
         public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
-        public static int sleepTimeout { get; set; }
-        public static Resolution currentResolution => new Resolution { width = width, height = height, refreshRate = 60 };
-        public static Rect safeArea => new Rect(0, 0, width, height);
         public static void SetResolution(int w, int h, bool full) { width = w; height = h; fullScreen = full; }
         public static void SetResolution(int w, int h, FullScreenMode mode) { width = w; height = h; fullScreenMode = mode; }
         public static void SetResolution(int w, int h, bool full, int refreshRate) => SetResolution(w, h, full);
@@ -348,7 +320,6 @@ namespace UnityEngine
         };
         public static T FromJson<T>(string json) => Newtonsoft.Json.JsonConvert.DeserializeObject<T>(json, Settings);
         public static object FromJson(string json, Type type) => Newtonsoft.Json.JsonConvert.DeserializeObject(json, type, Settings);
-        public static void FromJsonOverwrite(string json, object target) => Newtonsoft.Json.JsonConvert.PopulateObject(json, target, Settings);
         public static string ToJson(object obj, bool pretty = false) => Newtonsoft.Json.JsonConvert.SerializeObject(obj, pretty ? Newtonsoft.Json.Formatting.Indented : Newtonsoft.Json.Formatting.None, Settings);
 
         sealed class FieldResolver : Newtonsoft.Json.Serialization.DefaultContractResolver

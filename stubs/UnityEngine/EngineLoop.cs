@@ -340,15 +340,9 @@ namespace UnityEngine
         public static float unscaledTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
         public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float fixedTime => time;
-        public static float fixedUnscaledDeltaTime => fixedDeltaTime;
-        public static float smoothDeltaTime => deltaTime;
         public static float timeScale { get; set; } = 1f;
         public static int frameCount { get; private set; }
-        public static float timeSinceLevelLoad => time - levelLoadTime;
         public static float realtimeSinceStartup => (float)EngineLoop.RealSeconds;
-        public static double realtimeSinceStartupAsDouble => EngineLoop.RealSeconds;
-        public static double timeAsDouble => time;
         static float levelLoadTime;
         internal static void LevelLoaded() => levelLoadTime = time;
         internal static void Advance(float dt)
@@ -416,8 +410,6 @@ namespace UnityEngine
         bool doneFlag;
         public virtual bool isDone { get => doneFlag; internal set { doneFlag = value; if (value) completed?.Invoke(this); } }
         public virtual float progress => isDone ? 1f : 0f;
-        public bool allowSceneActivation { get; set; } = true;
-        public int priority { get; set; }
         event Action<AsyncOperation> completed;
         public event Action<AsyncOperation> Completed
         {

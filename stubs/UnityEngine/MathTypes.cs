@@ -1,5 +1,5 @@
-// Stand-in for the Unity engine: Quaternion, Mathf, Color(32), ColorUtility, Rect, Bounds, Ray, LayerMask,
-// Matrix4x4 and Random, with real arithmetic.
+// Stand-in for the Unity engine: Quaternion, Mathf, Color(32), ColorUtility, Rect, Bounds, Ray, LayerMask
+// and Random, with real arithmetic.
 using System;
 using System.Globalization;
 
@@ -143,11 +143,8 @@ namespace UnityEngine
         public static float Log(float f) => (float)Math.Log(f);
         public static float Log(float f, float p) => (float)Math.Log(f, p);
         public static float Log10(float f) => (float)Math.Log10(f);
-        public static float Ceil(float f) => (float)Math.Ceiling(f);
         public static float Floor(float f) => (float)Math.Floor(f);
         public static float Round(float f) => (float)Math.Round(f, MidpointRounding.ToEven);
-        public static int CeilToInt(float f) => (int)Math.Ceiling(f);
-        public static int FloorToInt(float f) => (int)Math.Floor(f);
         public static int RoundToInt(float f) => (int)Math.Round(f, MidpointRounding.ToEven);
         public static float Sign(float f) => f >= 0f ? 1f : -1f;
         public static float Clamp(float v, float min, float max) => v < min ? min : v > max ? max : v;
@@ -155,7 +152,6 @@ namespace UnityEngine
         public static float Clamp01(float v) => Clamp(v, 0f, 1f);
         public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
         public static float LerpUnclamped(float a, float b, float t) => a + (b - a) * t;
-        public static float InverseLerp(float a, float b, float v) => a != b ? Clamp01((v - a) / (b - a)) : 0f;
         public static float LerpAngle(float a, float b, float t) { float d = Repeat(b - a, 360f); if (d > 180f) d -= 360f; return a + d * Clamp01(t); }
         public static float MoveTowards(float cur, float target, float maxDelta) => Math.Abs(target - cur) <= maxDelta ? target : cur + Math.Sign(target - cur) * maxDelta;
         public static float Repeat(float t, float length) => Clamp(t - Floor(t / length) * length, 0f, length);
@@ -180,8 +176,6 @@ namespace UnityEngine
         }
         public static float SmoothDampAngle(float cur, float target, ref float velocity, float smoothTime, float maxSpeed = Infinity) =>
             SmoothDamp(cur, cur + DeltaAngle(cur, target), ref velocity, smoothTime, maxSpeed, Time.deltaTime);
-        public static float PerlinNoise(float x, float y) => (Sin(x * 12.9898f + y * 78.233f) + 1f) * 0.5f;
-        public static bool IsPowerOfTwo(int v) => v > 0 && (v & (v - 1)) == 0;
     }
 
     [Serializable]
@@ -201,10 +195,7 @@ namespace UnityEngine
         public static Color blue => new Color(0, 0, 1);
         public static Color yellow => new Color(1, 0.92156863f, 0.015686275f);
         public static Color cyan => new Color(0, 1, 1);
-        public static Color magenta => new Color(1, 0, 1);
         public static Color gray => new Color(0.5f, 0.5f, 0.5f);
-        public static Color grey => gray;
-        public static Color clear => new Color(0, 0, 0, 0);
         public static Color operator *(Color c, float d) => new Color(c.r * d, c.g * d, c.b * d, c.a * d);
         public static Color operator *(Color a, Color b) => new Color(a.r * b.r, a.g * b.g, a.b * b.b, a.a * b.a);
         public static Color operator +(Color a, Color b) => new Color(a.r + b.r, a.g + b.g, a.b + b.b, a.a + b.a);
@@ -217,12 +208,6 @@ namespace UnityEngine
         public override bool Equals(object o) => o is Color c && Equals(c);
         public override int GetHashCode() => HashCode.Combine(r, g, b, a);
         public override string ToString() => string.Format(CultureInfo.InvariantCulture, "RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a);
-        public static Color HSVToRGB(float h, float s, float v)
-        {
-            float c = v * s, hp = (h % 1f) * 6f, x = c * (1 - Math.Abs(hp % 2 - 1)), m = v - c;
-            (float r1, float g1, float b1) = hp < 1 ? (c, x, 0f) : hp < 2 ? (x, c, 0f) : hp < 3 ? (0f, c, x) : hp < 4 ? (0f, x, c) : hp < 5 ? (x, 0f, c) : (c, 0f, x);
-            return new Color(r1 + m, g1 + m, b1 + m);
-        }
     }
 
     [Serializable]
@@ -255,7 +240,6 @@ namespace UnityEngine
             color = new Color32((byte)(v >> 24), (byte)(v >> 16), (byte)(v >> 8), (byte)v);
             return true;
         }
-        public static string ToHtmlStringRGB(Color c) { Color32 k = c; return $"{k.r:X2}{k.g:X2}{k.b:X2}"; }
         public static string ToHtmlStringRGBA(Color c) { Color32 k = c; return $"{k.r:X2}{k.g:X2}{k.b:X2}{k.a:X2}"; }
     }
 
@@ -277,7 +261,6 @@ namespace UnityEngine
         public float yMax { get => y + height; set => height = value - y; }
         public bool Contains(Vector2 p) => p.x >= xMin && p.x < xMax && p.y >= yMin && p.y < yMax;
         public bool Contains(Vector3 p) => Contains((Vector2)p);
-        public bool Overlaps(Rect o) => o.xMax > xMin && o.xMin < xMax && o.yMax > yMin && o.yMin < yMax;
         public override string ToString() => string.Format(CultureInfo.InvariantCulture, "(x:{0:F2}, y:{1:F2}, width:{2:F2}, height:{3:F2})", x, y, width, height);
     }
 
@@ -314,46 +297,15 @@ namespace UnityEngine
         public static implicit operator LayerMask(int v) => new LayerMask { value = v };
         static readonly string[] names = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI" };
         public static int NameToLayer(string name) { int i = Array.IndexOf(names, name); return i >= 0 ? i : Math.Abs(name.GetHashCode() % 24) + 8; }
-        public static string LayerToName(int layer) => layer < names.Length ? names[layer] : "";
-        public static int GetMask(params string[] layerNames) { int m = 0; foreach (string n in layerNames) m |= 1 << NameToLayer(n); return m; }
-    }
-
-    public partial struct Matrix4x4
-    {
-        public float m00, m01, m02, m03, m10, m11, m12, m13, m20, m21, m22, m23, m30, m31, m32, m33;
-        public static Matrix4x4 identity => new Matrix4x4 { m00 = 1, m11 = 1, m22 = 1, m33 = 1 };
-        public static Matrix4x4 TRS(Vector3 p, Quaternion q, Vector3 s)
-        {
-            Vector3 x = q * new Vector3(s.x, 0, 0), y = q * new Vector3(0, s.y, 0), z = q * new Vector3(0, 0, s.z);
-            return new Matrix4x4 { m00 = x.x, m10 = x.y, m20 = x.z, m01 = y.x, m11 = y.y, m21 = y.z, m02 = z.x, m12 = z.y, m22 = z.z, m03 = p.x, m13 = p.y, m23 = p.z, m33 = 1 };
-        }
-        public Vector3 MultiplyPoint(Vector3 v) => MultiplyPoint3x4(v);
-        public Vector3 MultiplyPoint3x4(Vector3 v) => new Vector3(m00 * v.x + m01 * v.y + m02 * v.z + m03, m10 * v.x + m11 * v.y + m12 * v.z + m13, m20 * v.x + m21 * v.y + m22 * v.z + m23);
-        public Vector3 MultiplyVector(Vector3 v) => new Vector3(m00 * v.x + m01 * v.y + m02 * v.z, m10 * v.x + m11 * v.y + m12 * v.z, m20 * v.x + m21 * v.y + m22 * v.z);
-        public Matrix4x4 inverse
-        {
-            get
-            {
-                // affine inverse: transpose-inverse of the 3x3 part, then the translation
-                var a = new System.Numerics.Matrix4x4(m00, m10, m20, m30, m01, m11, m21, m31, m02, m12, m22, m32, m03, m13, m23, m33);
-                System.Numerics.Matrix4x4.Invert(a, out var i);
-                return new Matrix4x4 { m00 = i.M11, m10 = i.M12, m20 = i.M13, m30 = i.M14, m01 = i.M21, m11 = i.M22, m21 = i.M23, m31 = i.M24, m02 = i.M31, m12 = i.M32, m22 = i.M33, m32 = i.M34, m03 = i.M41, m13 = i.M42, m23 = i.M43, m33 = i.M44 };
-            }
-        }
     }
 
     public static class Random
     {
         static System.Random rng = new System.Random();
-        public static void InitState(int seed) => rng = new System.Random(seed);
         /// <summary>Float range is inclusive of max, int range excludes max, as in Unity.</summary>
         public static float Range(float min, float max) => min + (float)rng.NextDouble() * (max - min);
         public static int Range(int min, int max) => max <= min ? min : rng.Next(min, max);
         public static float value => (float)rng.NextDouble();
-        public static Vector3 insideUnitSphere { get { Vector3 v; do v = new Vector3(Range(-1f, 1f), Range(-1f, 1f), Range(-1f, 1f)); while (v.sqrMagnitude > 1f); return v; } }
-        public static Vector2 insideUnitCircle { get { Vector2 v; do v = new Vector2(Range(-1f, 1f), Range(-1f, 1f)); while (v.sqrMagnitude > 1f); return v; } }
-        public static Vector3 onUnitSphere => insideUnitSphere.normalized;
         public static Quaternion rotation => Quaternion.Euler(Range(0f, 360f), Range(0f, 360f), Range(0f, 360f));
-        public static Color ColorHSV() => Color.HSVToRGB(value, value, value);
     }
 }

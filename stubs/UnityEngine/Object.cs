@@ -8,7 +8,6 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-    public enum HideFlags { None = 0, HideInHierarchy = 1, DontSave = 52, HideAndDontSave = 61 }
 
     public partial class Object
     {
@@ -18,7 +17,6 @@ namespace UnityEngine
         string objName;
 
         public virtual string name { get => objName ?? GetType().Name; set => objName = value; }
-        public HideFlags hideFlags { get; set; }
         public int GetInstanceID() => instanceId;
         public override string ToString() => name + " (" + GetType().Name + ")";
         public override int GetHashCode() => instanceId;

@@ -27,16 +27,8 @@ namespace UnityEngine
         public Texture2D(int width, int height, TextureFormat format, bool mipChain) : this(width, height) => this.format = format;
         public Texture2D(int width, int height, TextureFormat format, bool mipChain, bool linear) : this(width, height) => this.format = format;
         public TextureFormat format { get; private set; } = TextureFormat.RGBA32;
-        public static Texture2D whiteTexture => new Texture2D(4, 4);
-        public static Texture2D blackTexture => new Texture2D(4, 4);
         public bool Resize(int w, int h) { width = Math.Max(1, w); height = Math.Max(1, h); pixels = new Color32[width * height]; return true; }
-        public bool Reinitialize(int w, int h) => Resize(w, h);
         public void SetPixel(int x, int y, Color c) { if (x >= 0 && y >= 0 && x < width && y < height) pixels[y * width + x] = c; }
-        public Color GetPixel(int x, int y) => pixels[Math.Clamp(y, 0, height - 1) * width + Math.Clamp(x, 0, width - 1)];
-        public Color[] GetPixels() => pixels.Select(p => (Color)p).ToArray();
-        public void SetPixels(Color[] colors) { for (int i = 0; i < Math.Min(colors.Length, pixels.Length); i++) pixels[i] = colors[i]; }
-        public Color32[] GetPixels32() => (Color32[])pixels.Clone();
-        public void SetPixels32(Color32[] colors) => Array.Copy(colors, pixels, Math.Min(colors.Length, pixels.Length));
         public void ReadPixels(Rect source, int destX, int destY) { }
         public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps) { }
         public void Apply() { }
@@ -60,10 +52,7 @@ namespace UnityEngine
             }
             return true;
         }
-        public bool LoadRawTextureData(byte[] data) { EncodedData = data; return true; }
         public byte[] EncodeToPNG() => EncodedData ?? PngOf(this);
-        public byte[] EncodeToJPG(int quality = 75) => EncodeToPNG();
-        public byte[] GetRawTextureData() => pixels.SelectMany(p => new[] { p.r, p.g, p.b, p.a }).ToArray();
 
         /// <summary>A minimal valid PNG of the texture's size (stored, uncompressed).</summary>
         static byte[] PngOf(Texture2D t)
@@ -126,7 +115,6 @@ namespace UnityEngine
     public class Shader : Object
     {
         public static Shader Find(string name) => new Shader { name = name };
-        public static int PropertyToID(string name) => name.GetHashCode();
     }
 
     public partial class Material : Object
@@ -138,9 +126,6 @@ namespace UnityEngine
         public Shader shader { get; set; }
         public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
         public Texture mainTexture { get => GetTexture("_MainTex"); set => SetTexture("_MainTex", value); }
-        public Vector2 mainTextureScale { get; set; } = Vector2.one;
-        public Vector2 mainTextureOffset { get; set; }
-        public int renderQueue { get; set; }
         public void SetColor(string n, Color c) => props[n] = c;
         public Color GetColor(string n) => props.TryGetValue(n, out object v) ? (Color)v : Color.white;
         public void SetTexture(string n, Texture t) => props[n] = t;
@@ -150,12 +135,6 @@ namespace UnityEngine
         public void SetFloat(int id, float f) => props[id.ToString()] = f;
         public float GetFloat(string n) => props.TryGetValue(n, out object v) ? (float)v : 0f;
         public void SetInt(string n, int i) => props[n] = (float)i;
-        public void SetVector(string n, Vector4 v) => props[n] = v;
-        public bool HasProperty(string n) => true;
-        public void EnableKeyword(string k) { }
-        public void DisableKeyword(string k) { }
-        public void SetTextureScale(string n, Vector2 s) => mainTextureScale = s;
-        public void SetTextureOffset(string n, Vector2 o) => mainTextureOffset = o;
     }
 
     public partial class Mesh : Object
@@ -163,23 +142,11 @@ namespace UnityEngine
         public Vector3[] vertices { get; set; } = new Vector3[0];
         public int[] triangles { get; set; } = new int[0];
         public Vector2[] uv { get; set; } = new Vector2[0];
-        public Vector3[] normals { get; set; } = new Vector3[0];
         public Color[] colors { get; set; } = new Color[0];
         public Bounds bounds { get; set; } = new Bounds(Vector3.zero, Vector3.one);
-        public int vertexCount => vertices.Length;
         public void Clear() { vertices = new Vector3[0]; triangles = new int[0]; uv = new Vector2[0]; }
-        public void RecalculateNormals() { }
-        public void RecalculateBounds()
-        {
-            if (vertices.Length == 0) return;
-            var b = new Bounds(vertices[0], Vector3.zero);
-            foreach (Vector3 v in vertices) b.Encapsulate(v);
-            bounds = b;
-        }
-        public void SetVertices(List<Vector3> v) => vertices = v.ToArray();
         public void SetTriangles(List<int> t, int submesh) => triangles = t.ToArray();
         public void SetTriangles(int[] t, int submesh) => triangles = t;
-        public void SetUVs(int channel, List<Vector2> u) => uv = u.ToArray();
     }
 
     public partial class AudioClip : Object
@@ -190,7 +157,6 @@ namespace UnityEngine
         public int frequency { get; set; } = 44100;
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream) =>
             new AudioClip { name = name, samples = lengthSamples, channels = channels, frequency = frequency, length = (float)lengthSamples / frequency };
-        public bool SetData(float[] data, int offsetSamples) => true;
         public bool GetData(float[] data, int offsetSamples) => true;
     }
 
@@ -198,15 +164,12 @@ namespace UnityEngine
     {
         Material[] mats = { new Material() };
         public bool enabled { get; set; } = true;
-        public bool isVisible => enabled && gameObject.activeInHierarchy;
         public Material material { get => mats.Length > 0 ? mats[0] : null; set => mats = new[] { value }; }
         public Material sharedMaterial { get => material; set => material = value; }
         public Material[] materials { get => mats; set => mats = value ?? new Material[0]; }
         public Material[] sharedMaterials { get => mats; set => mats = value ?? new Material[0]; }
         public Bounds bounds => new Bounds(transform.position, transform.lossyScale);
         public int sortingOrder { get; set; }
-        public Rendering.ShadowCastingMode shadowCastingMode { get; set; }
-        public bool receiveShadows { get; set; }
     }
     public class MeshRenderer : Renderer { }
     public class SkinnedMeshRenderer : Renderer { public Mesh sharedMesh { get; set; } = new Mesh(); }
@@ -218,25 +181,15 @@ namespace UnityEngine
         public Mesh sharedMesh { get => m; set => m = value; }
     }
 
-    public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
     public partial class Camera : Behaviour
     {
         public static Camera main => FindObjectsOfType<Camera>().FirstOrDefault(c => c.enabled && c.CompareTag("MainCamera"));
         public static Camera current => main;
-        public static Camera[] allCameras => FindObjectsOfType<Camera>();
         public float fieldOfView { get; set; } = 60f;
         public float nearClipPlane { get; set; } = 0.3f;
         public float farClipPlane { get; set; } = 1000f;
-        public bool orthographic { get; set; }
-        public float orthographicSize { get; set; } = 5f;
         public float depth { get; set; }
-        public int cullingMask { get; set; } = -1;
-        public Color backgroundColor { get; set; }
-        public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
         public RenderTexture targetTexture { get; set; }
-        public float aspect => (float)Screen.width / Screen.height;
-        public int pixelWidth => Screen.width;
-        public int pixelHeight => Screen.height;
         public Rect rect { get; set; } = new Rect(0, 0, 1, 1);
         public void Render() { }
 
@@ -249,27 +202,17 @@ namespace UnityEngine
             return new Vector3(Screen.width / 2f + local.x * f / z, Screen.height / 2f + local.y * f / z, local.z);
         }
         public Vector3 WorldToViewportPoint(Vector3 p) { Vector3 s = WorldToScreenPoint(p); return new Vector3(s.x / Screen.width, s.y / Screen.height, s.z); }
-        public Vector3 ScreenToWorldPoint(Vector3 s)
-        {
-            Ray r = ScreenPointToRay(s);
-            return r.origin + r.direction * s.z;
-        }
-        public Vector3 ViewportToWorldPoint(Vector3 v) => ScreenToWorldPoint(new Vector3(v.x * Screen.width, v.y * Screen.height, v.z));
-        public Vector3 ScreenToViewportPoint(Vector3 s) => new Vector3(s.x / Screen.width, s.y / Screen.height, s.z);
-        public Vector3 ViewportToScreenPoint(Vector3 v) => new Vector3(v.x * Screen.width, v.y * Screen.height, v.z);
         public Ray ScreenPointToRay(Vector3 s)
         {
             float f = Screen.height / 2f / Mathf.Tan(fieldOfView * Mathf.Deg2Rad / 2f);
             var dir = new Vector3(s.x - Screen.width / 2f, s.y - Screen.height / 2f, f);
             return new Ray(transform.position, transform.rotation * dir);
         }
-        public Ray ViewportPointToRay(Vector3 v) => ScreenPointToRay(ViewportToScreenPoint(v));
     }
 }
 
 namespace UnityEngine.Rendering
 {
-    public enum ShadowCastingMode { Off, On, TwoSided, ShadowsOnly }
 }
 
 namespace System.IO.Hashing
@@ -312,7 +255,6 @@ namespace UnityEngine
         public string text { get; set; } = "";
         public Color color { get; set; } = Color.white;
         public int fontSize { get; set; }
-        public float characterSize { get; set; } = 1f;
     }
 
     public partial class Rigidbody

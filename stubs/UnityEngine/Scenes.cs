@@ -15,7 +15,6 @@ namespace UnityEngine.SceneManagement
         public bool isLoaded { get; internal set; }
         public int buildIndex { get; internal set; }
         public bool IsValid() => handle != 0;
-        public int rootCount => GetRootGameObjects().Length;
         public GameObject[] GetRootGameObjects()
         {
             int h = handle;
@@ -39,9 +38,6 @@ namespace UnityEngine.SceneManagement
 
         public static event Action<Scene, LoadSceneMode> sceneLoaded;
         public static event Action<Scene> sceneUnloaded;
-        public static event Action<Scene, Scene> activeSceneChanged;
-        public static int sceneCount => loaded.Count;
-        public static int sceneCountInBuildSettings => order.Count;
 
         /// <summary>The start registers each scene by name with a builder that creates its objects.</summary>
         public static void Register(string name, Action build)
@@ -52,9 +48,7 @@ namespace UnityEngine.SceneManagement
         public static void ClearRegistrations() { builders.Clear(); order.Clear(); loaded.Clear(); active = default; }
 
         public static Scene GetActiveScene() => active;
-        public static bool SetActiveScene(Scene s) { Scene old = active; active = s; activeSceneChanged?.Invoke(old, s); return true; }
         public static Scene GetSceneByName(string name) => loaded.FirstOrDefault(s => s.name == name);
-        public static Scene GetSceneAt(int index) => loaded[index];
 
         public static void LoadScene(int index, LoadSceneMode mode = LoadSceneMode.Single) => LoadScene(order[index], mode);
         public static void LoadScene(string name, LoadSceneMode mode = LoadSceneMode.Single)
@@ -119,7 +113,6 @@ namespace UnityEngine.Events
     [Serializable]
     public abstract class UnityEventBase
     {
-        public virtual int GetPersistentEventCount() => 0;
         public abstract void RemoveAllListeners();
     }
 

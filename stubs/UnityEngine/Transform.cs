@@ -16,7 +16,6 @@ namespace UnityEngine
         public Vector3 localPosition { get; set; }
         public Quaternion localRotation { get; set; } = Quaternion.identity;
         public Vector3 localScale { get; set; } = Vector3.one;
-        public bool hasChanged { get; set; }
 
         internal void CopyFrom(Transform t)
         {
@@ -70,8 +69,6 @@ namespace UnityEngine
         public Vector3 forward { get => rotation * Vector3.forward; set => rotation = Quaternion.LookRotation(value); }
         public Vector3 right { get => rotation * Vector3.right; set => rotation = Quaternion.FromToRotation(Vector3.right, value); }
         public Vector3 up { get => rotation * Vector3.up; set => rotation = Quaternion.FromToRotation(Vector3.up, value); }
-        public Matrix4x4 localToWorldMatrix => Matrix4x4.TRS(position, rotation, lossyScale);
-        public Matrix4x4 worldToLocalMatrix => localToWorldMatrix.inverse;
 
         public Vector3 TransformPoint(Vector3 p)
         {
@@ -140,9 +137,6 @@ namespace UnityEngine
             }
             return t;
         }
-        public Transform FindChild(string path) => Find(path);
-        public bool IsChildOf(Transform p) { for (Transform t = this; t != null; t = t.parent) if (t == p) return true; return false; }
-        public void DetachChildren() { foreach (Transform c in children.ToList()) c.SetParent(null); }
         public int GetSiblingIndex() => parentTransform == null ? 0 : parentTransform.children.IndexOf(this);
         public void SetSiblingIndex(int index)
         {
@@ -159,32 +153,19 @@ namespace UnityEngine
     public partial class RectTransform : Transform
     {
         public enum Axis { Horizontal, Vertical }
-        public enum Edge { Left, Right, Top, Bottom }
         public Vector2 anchoredPosition { get => new Vector2(localPosition.x, localPosition.y); set => localPosition = new Vector3(value.x, value.y, localPosition.z); }
-        public Vector3 anchoredPosition3D { get => localPosition; set => localPosition = value; }
         public Vector2 sizeDelta { get; set; } = new Vector2(100f, 100f);
         public Vector2 anchorMin { get; set; } = new Vector2(0.5f, 0.5f);
         public Vector2 anchorMax { get; set; } = new Vector2(0.5f, 0.5f);
         public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
-        public Vector2 offsetMin { get; set; }
-        public Vector2 offsetMax { get; set; }
         public Rect rect => new Rect(-sizeDelta.x * pivot.x, -sizeDelta.y * pivot.y, sizeDelta.x, sizeDelta.y);
         public void SetSizeWithCurrentAnchors(Axis axis, float size) =>
             sizeDelta = axis == Axis.Horizontal ? new Vector2(size, sizeDelta.y) : new Vector2(sizeDelta.x, size);
-        public void SetInsetAndSizeFromParentEdge(Edge edge, float inset, float size) =>
-            SetSizeWithCurrentAnchors(edge == Edge.Left || edge == Edge.Right ? Axis.Horizontal : Axis.Vertical, size);
         public void GetWorldCorners(Vector3[] corners)
         {
             Rect r = rect;
             corners[0] = TransformPoint(new Vector3(r.xMin, r.yMin)); corners[1] = TransformPoint(new Vector3(r.xMin, r.yMax));
             corners[2] = TransformPoint(new Vector3(r.xMax, r.yMax)); corners[3] = TransformPoint(new Vector3(r.xMax, r.yMin));
         }
-        public void GetLocalCorners(Vector3[] corners)
-        {
-            Rect r = rect;
-            corners[0] = new Vector3(r.xMin, r.yMin); corners[1] = new Vector3(r.xMin, r.yMax);
-            corners[2] = new Vector3(r.xMax, r.yMax); corners[3] = new Vector3(r.xMax, r.yMin);
-        }
-        public void ForceUpdateRectTransforms() { }
     }
 }

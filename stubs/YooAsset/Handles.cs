@@ -49,7 +49,6 @@ namespace YooAsset
     {
         public string Location { get; }
         public bool IsValid { get; private set; } = true;
-        public string LastError => Error;
 
         protected HandleBase(string location) => Location = location;
 
@@ -105,7 +104,6 @@ namespace YooAsset
     {
         internal SceneHandle(string location) : base(location) { }
 
-        public string SceneName => Location;
         public Scene SceneObject { get; internal set; }
 
         event Action<SceneHandle> completed;

@@ -23,7 +23,6 @@ namespace YooAsset
 
         public string PackageName { get; }
         public EPlayMode PlayMode { get; private set; }
-        public EOperationStatus InitializeStatus => initOp?.Status ?? EOperationStatus.None;
 
         public InitializationOperation InitializeAsync(InitializeParameters parameters)
         {
@@ -92,11 +91,7 @@ namespace YooAsset
             return p;
         }
 
-        public static ResourcePackage GetPackage(string packageName) =>
-            packages.TryGetValue(packageName, out ResourcePackage p) ? p : throw new Exception("Can not found package : " + packageName);
         public static ResourcePackage TryGetPackage(string packageName) => packages.TryGetValue(packageName, out ResourcePackage p) ? p : null;
-        public static bool ContainsPackage(string packageName) => packages.ContainsKey(packageName);
-        public static void SetDefaultPackage(ResourcePackage package) => defaultPackage = package;
 
         /// <summary>The default package; if the code never set one up, an offline one is made on first use.</summary>
         static ResourcePackage Default

@@ -26,12 +26,10 @@ namespace UnityEngine
         public float frameRate { get; set; } = 60f;
         public WrapMode wrapMode { get; set; }
         public bool isLooping { get; set; }
-        public bool legacy { get; set; }
     }
 
     public class Avatar : Object
     {
-        public bool isHuman { get; set; } = true;
         public bool isValid => true;
     }
 
@@ -73,17 +71,6 @@ namespace UnityEngine
         public override List<AnimatorControllerParameter> Parameters => runtimeAnimatorController?.Parameters ?? base.Parameters;
     }
 
-    public struct AnimatorStateInfo
-    {
-        internal string stateName;
-        public int shortNameHash { get; internal set; }
-        public float normalizedTime { get; internal set; }
-        public float length { get; internal set; }
-        public float speed { get; internal set; }
-        /// <summary>True for the state's short name or its "Layer.State" path.</summary>
-        public bool IsName(string name) => stateName != null && (name == stateName || name.EndsWith("." + stateName));
-    }
-
     public class Animator : Behaviour
     {
         [SerializeField] RuntimeAnimatorController m_Controller;
@@ -102,9 +89,6 @@ namespace UnityEngine
         public bool applyRootMotion { get => m_ApplyRootMotion; set => m_ApplyRootMotion = value; }
         public float speed { get; set; } = 1f;
         public bool isInitialized => m_Controller != null && isActiveAndEnabled;
-
-        public static int StringToHash(string name) =>
-            name == null ? 0 : (int)System.IO.Hashing.Crc32Compat.Compute(Encoding.UTF8.GetBytes(name));
 
         // ---- parameters -------------------------------------------------------------------------------
         /// <summary>The controller's declared parameters, then any others that were set.</summary>
@@ -149,11 +133,8 @@ namespace UnityEngine
         public void SetFloat(string name, float value) => Set(name, AnimatorControllerParameterType.Float, value);
         public void SetFloat(string name, float value, float dampTime, float deltaTime) => SetFloat(name, value);
         public float GetFloat(string name) => Get(name);
-        public void SetInteger(string name, int value) => Set(name, AnimatorControllerParameterType.Int, value);
-        public int GetInteger(string name) => (int)Get(name);
         /// <summary>A trigger stays set until ResetTrigger (no state machine consumes it here).</summary>
         public void SetTrigger(string name) => Set(name, AnimatorControllerParameterType.Trigger, 1f);
-        public void ResetTrigger(string name) => Set(name, AnimatorControllerParameterType.Trigger, 0f);
 
         // ---- states -----------------------------------------------------------------------------------
         public void Play(string stateName) => Play(stateName, -1, 0f);
@@ -175,22 +156,6 @@ namespace UnityEngine
             return c != null && c.length > 0f ? c.length : 1f;
         }
 
-        /// <summary>The state last played on the layer ("" before any).</summary>
-        public string CurrentState(int layer = 0) => layers.TryGetValue(layer, out var s) ? s.state : "";
-
-        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
-        {
-            if (!layers.TryGetValue(layerIndex, out var s)) return new AnimatorStateInfo { speed = speed, length = 1f };
-            float len = ClipLength(s.state);
-            return new AnimatorStateInfo
-            {
-                stateName = s.state,
-                shortNameHash = StringToHash(s.state),
-                normalizedTime = (Time.time - s.started) * speed / len,
-                length = len,
-                speed = speed,
-            };
-        }
     }
 
     /// <summary>The legacy Animation component: clips by name; a played clip ends after its length unless it loops.</summary>

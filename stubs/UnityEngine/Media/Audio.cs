@@ -84,10 +84,6 @@ namespace UnityEngine
             playing = false;
             paused = true;
         }
-        public void UnPause()
-        {
-            if (paused) Play();
-        }
         public void PlayOneShot(AudioClip clip) => PlayOneShot(clip, 1f);
         public void PlayOneShot(AudioClip clip, float volumeScale)
         {
@@ -100,7 +96,6 @@ namespace UnityEngine
     public class AudioListener : Behaviour
     {
         public static float volume { get; set; } = 1f;
-        public static bool pause { get; set; }
     }
 
     /// <summary>AudioClips made from downloaded bytes: a WAV header gives the real length; other formats keep the defaults.</summary>

@@ -2,7 +2,6 @@
 namespace UnityEngine
 {
     public enum LightType { Spot = 0, Directional = 1, Point = 2, Area = 3, Disc = 4 }
-    public enum LightShadows { None = 0, Hard = 1, Soft = 2 }
 
     public class Light : Behaviour
     {
@@ -11,13 +10,11 @@ namespace UnityEngine
         [SerializeField] float m_Intensity = 1f;
         [SerializeField] float m_Range = 10f;
         [SerializeField] float m_SpotAngle = 30f;
-        [SerializeField] LightShadows m_Shadows;
 
         public LightType type { get => m_Type; set => m_Type = value; }
         public Color color { get => m_Color; set => m_Color = value; }
         public float intensity { get => m_Intensity; set => m_Intensity = value; }
         public float range { get => m_Range; set => m_Range = value; }
         public float spotAngle { get => m_SpotAngle; set => m_SpotAngle = value; }
-        public LightShadows shadows { get => m_Shadows; set => m_Shadows = value; }
     }
 }

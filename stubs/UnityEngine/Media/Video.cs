@@ -11,7 +11,6 @@ namespace UnityEngine.Video
     public enum VideoSource { VideoClip = 0, Url = 1 }
     public enum VideoRenderMode { CameraFarPlane = 0, CameraNearPlane = 1, RenderTexture = 2, MaterialOverride = 3, APIOnly = 4 }
     public enum VideoAspectRatio { NoScaling = 0, FitVertically = 1, FitHorizontally = 2, FitInside = 3, FitOutside = 4, Stretch = 5 }
-    public enum VideoAudioOutputMode { None = 0, AudioSource = 1, Direct = 2, APIOnly = 3 }
 
     public class VideoClip : Object
     {
@@ -21,7 +20,6 @@ namespace UnityEngine.Video
         public double frameRate { get; set; } = 30.0;
         public uint width { get; set; } = 1920;
         public uint height { get; set; } = 1080;
-        public ushort audioTrackCount { get; set; } = 1;
     }
 
     public sealed class VideoPlayer : Behaviour
@@ -37,7 +35,6 @@ namespace UnityEngine.Video
         [SerializeField] VideoAspectRatio m_AspectRatio = VideoAspectRatio.FitHorizontally;
         [SerializeField] bool m_Looping;
         [SerializeField] float m_PlaybackSpeed = 1f;
-        [SerializeField] VideoAudioOutputMode m_AudioOutputMode = VideoAudioOutputMode.Direct;
 
         readonly Dictionary<ushort, bool> mutes = new Dictionary<ushort, bool>();
         readonly Dictionary<ushort, float> volumes = new Dictionary<ushort, float>();
@@ -59,13 +56,8 @@ namespace UnityEngine.Video
         public RenderTexture targetTexture { get => m_TargetTexture; set => m_TargetTexture = value; }
         public VideoAspectRatio aspectRatio { get => m_AspectRatio; set => m_AspectRatio = value; }
         public bool isLooping { get => m_Looping; set { m_Looping = value; if (playing && prepared) Schedule(); } }
-        public float playbackSpeed { get => m_PlaybackSpeed; set { double t = time; m_PlaybackSpeed = value; if (playing) { offset = t; startedAt = Time.time; if (prepared) Schedule(); } } }
-        public VideoAudioOutputMode audioOutputMode { get => m_AudioOutputMode; set => m_AudioOutputMode = value; }
-        public ushort controlledAudioTrackCount { get; set; } = 1;
 
-        public bool isPrepared => prepared;
         public bool isPlaying => playing && isActiveAndEnabled;
-        public bool isPaused => paused;
 
         VideoClip Clip => m_DataSource == VideoSource.VideoClip ? m_VideoClip : null;
         public double length => Clip?.length ?? 0.0;
@@ -112,8 +104,6 @@ namespace UnityEngine.Video
 
         public void SetDirectAudioMute(ushort trackIndex, bool mute) => mutes[trackIndex] = mute;
         public bool GetDirectAudioMute(ushort trackIndex) => mutes.TryGetValue(trackIndex, out bool m) && m;
-        public void SetDirectAudioVolume(ushort trackIndex, float volume) => volumes[trackIndex] = Mathf.Clamp01(volume);
-        public float GetDirectAudioVolume(ushort trackIndex) => volumes.TryGetValue(trackIndex, out float v) ? v : 1f;
 
         // ---- preparing and playing -------------------------------------------------------------------
         public void Prepare()

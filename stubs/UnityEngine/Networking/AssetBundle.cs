@@ -36,8 +36,6 @@ namespace UnityEngine
             this.assetNames = assetNames;
         }
 
-        public bool isStreamedSceneAssetBundle => false;
-
         // ---- loading bundles -------------------------------------------------------------------------
         public static AssetBundle LoadFromFile(string path) => LoadFromFile(path, 0u, 0ul);
         public static AssetBundle LoadFromFile(string path, uint crc) => LoadFromFile(path, crc, 0ul);
@@ -101,15 +99,7 @@ namespace UnityEngine
             return new List<string> { bundleName };
         }
 
-        public static IEnumerable<AssetBundle> GetAllLoadedAssetBundles() => loaded.Values.Where(b => b).ToList();
-        public static void UnloadAllAssetBundles(bool unloadAllObjects)
-        {
-            foreach (AssetBundle b in loaded.Values.ToList()) b.Unload(unloadAllObjects);
-        }
-
         // ---- assets ----------------------------------------------------------------------------------
-        public string[] GetAllAssetNames() => assetNames.Select(n => n.ToLowerInvariant()).ToArray();
-        public string[] GetAllScenePaths() => new string[0];
         public bool Contains(string assetName) => assetNames.Any(n => Matches(n, assetName));
 
         static bool Matches(string stored, string asked) =>
@@ -185,13 +175,6 @@ namespace UnityEngine
                 foreach (Object o in assets.Values) if (o) DestroyImmediate(o);
             assets.Clear();
             DestroyImmediate(this);
-        }
-        public AsyncOperation UnloadAsync(bool unloadAllLoadedObjects)
-        {
-            Unload(unloadAllLoadedObjects);
-            var op = new AsyncOperation();
-            op.Complete();
-            return op;
         }
     }
 }

@@ -167,7 +167,6 @@ namespace UnityEngine
         public override bool keepWaiting => !isDone;
         public float progress => request.downloadProgress;
         public float uploadProgress => request.uploadProgress;
-        public int bytesDownloaded => (int)request.downloadedBytes;
 
         /// <summary>Null when the transfer succeeded; otherwise the failure, e.g. "404 Not Found".</summary>
         public string error
@@ -193,7 +192,6 @@ namespace UnityEngine
                 return t;
             }
         }
-        public Texture2D textureNonReadable => texture;
         public void LoadImageIntoTexture(Texture2D tex)
         {
             byte[] b = bytes;

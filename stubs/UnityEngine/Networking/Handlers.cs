@@ -134,8 +134,6 @@ namespace UnityEngine.Networking
         }
         public DownloadHandlerAudioClip(Uri uri, AudioType audioType) : this(uri?.OriginalString, audioType) { }
 
-        public bool streamAudio { get; set; }
-        public bool compressed { get; set; }
         public AudioClip audioClip => clip;
 
         internal override string Process(bool failed)

@@ -1,11 +1,10 @@
 // Stand-in for the Unity engine: UnityWebRequest and its async operation, sent for real over HttpClient.
 //
 // Host redirect setting (no traffic leaves this machine):
-//   UnityEngine.Networking.HostRedirect.Rewrite  Func<string,string>, applied first to every URL (null: unchanged).
 //   UnityEngine.Networking.HostRedirect.BaseUri  e.g. "http://127.0.0.1:5080". Any http(s) URL whose host ends
 //                                                with ".example" is sent to BaseUri, keeping its path and query
 //                                                (BaseUri's own path, if any, is put in front).
-//   After both, a request may only go to a loopback host (127.x.x.x, ::1, localhost) or a file:// path; any other
+//   After that, a request may only go to a loopback host (127.x.x.x, ::1, localhost) or a file:// path; any other
 //   host fails with Result.ConnectionError ("Cannot resolve destination host") and nothing is sent. Redirects
 //   are followed by hand and pass through the same rules.
 // The transfer runs on a worker; its outcome is applied on the main thread (by the frame loop, or when isDone is
@@ -30,15 +29,12 @@ namespace UnityEngine.Networking
     {
         /// <summary>Base that every host ending in ".example" is sent to, e.g. "http://127.0.0.1:5080".</summary>
         public static string BaseUri;
-        /// <summary>Applied to every URL before the other rules.</summary>
-        public static Func<string, string> Rewrite;
 
         /// <summary>The URI actually requested, or null with the reason in error.</summary>
         public static Uri Resolve(string url, out string error)
         {
             error = null;
-            string mapped = Rewrite != null ? Rewrite(url) ?? url : url;
-            if (string.IsNullOrEmpty(mapped) || !Uri.TryCreate(mapped, UriKind.Absolute, out Uri uri))
+            if (string.IsNullOrEmpty(url) || !Uri.TryCreate(url, UriKind.Absolute, out Uri uri))
             {
                 error = "Cannot resolve destination host";
                 return null;
@@ -99,7 +95,6 @@ namespace UnityEngine.Networking
         public const string kHttpVerbHEAD = "HEAD";
         public const string kHttpVerbPOST = "POST";
         public const string kHttpVerbPUT = "PUT";
-        public const string kHttpVerbCREATE = "CREATE";
         public const string kHttpVerbDELETE = "DELETE";
 
         readonly Dictionary<string, string> requestHeaders = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
@@ -146,11 +141,6 @@ namespace UnityEngine.Networking
         public string error { get; private set; }
         public long responseCode { get; private set; }
         public bool isDone => applied;
-        public bool isNetworkError => result == Result.ConnectionError;
-        public bool isHttpError => result == Result.ProtocolError;
-        public bool isModifiable => operation == null;
-        public ulong downloadedBytes => (ulong)Interlocked.Read(ref received);
-        public ulong uploadedBytes => sent ? (ulong)(uploadHandler?.data?.Length ?? 0) : 0UL;
         public float downloadProgress
         {
             get
@@ -166,7 +156,6 @@ namespace UnityEngine.Networking
         public static UnityWebRequest Get(string uri) => new UnityWebRequest(uri, kHttpVerbGET, new DownloadHandlerBuffer(), null);
         public static UnityWebRequest Get(Uri uri) => Get(uri.OriginalString);
         public static UnityWebRequest Delete(string uri) => new UnityWebRequest(uri, kHttpVerbDELETE);
-        public static UnityWebRequest Head(string uri) => new UnityWebRequest(uri, kHttpVerbHEAD);
         public static UnityWebRequest Put(string uri, byte[] bodyData) =>
             new UnityWebRequest(uri, kHttpVerbPUT, new DownloadHandlerBuffer(), new UploadHandlerRaw(bodyData) { contentType = "application/octet-stream" });
         public static UnityWebRequest Put(string uri, string bodyData) =>
@@ -235,7 +224,6 @@ namespace UnityEngine.Networking
             if (operation != null) throw new InvalidOperationException("UnityWebRequest has already been sent; cannot modify headers");
             requestHeaders[name] = value ?? "";
         }
-        public string GetRequestHeader(string name) => requestHeaders.TryGetValue(name, out string v) ? v : "";
         public string GetResponseHeader(string name) =>
             responseHeaders != null && responseHeaders.TryGetValue(name, out string v) ? v : null;
         public Dictionary<string, string> GetResponseHeaders() =>

@@ -6,7 +6,7 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-    /// <summary>Filters typed text by content type and character limit (shared with the TMP field).</summary>
+    /// <summary>Filters typed text by content type and character limit.</summary>
     internal static class InputRules
     {
         public static string Apply(string value, string contentType, int characterLimit, bool singleLine)
@@ -37,11 +37,7 @@ namespace UnityEngine.UI
         }
     }
 
-    /// <summary>
-    /// What InputField and TMP_InputField share: the text filtered by content type, line type and limit, the label
-    /// and placeholder, focus, the edit events and typing. Each field shows the text on its own kind of label.
-    /// </summary>
-    public abstract class TextInputBase : Selectable, IPointerClickHandler, ISubmitHandler
+    public class InputField : Selectable, IPointerClickHandler, ISubmitHandler
     {
         public enum ContentType { Standard, Autocorrected, IntegerNumber, DecimalNumber, Alphanumeric, Name, EmailAddress, Password, Pin, Custom }
         public enum LineType { SingleLine, MultiLineSubmit, MultiLineNewline }
@@ -51,26 +47,22 @@ namespace UnityEngine.UI
         [Serializable]
         public class OnChangeEvent : UnityEvent<string> { }
 
-        [SerializeField] protected Graphic m_Placeholder;
+        [SerializeField] protected Text m_TextComponent;
         [SerializeField] ContentType m_ContentType = ContentType.Standard;
-        [SerializeField] protected LineType m_LineType = LineType.SingleLine;
+        [SerializeField] LineType m_LineType = LineType.SingleLine;
         [SerializeField] int m_CharacterLimit;
-        [SerializeField] bool m_ReadOnly;
         [SerializeField] protected string m_Text = "";
         [SerializeField] SubmitEvent m_OnEndEdit = new SubmitEvent();
-        [SerializeField] protected SubmitEvent m_OnSubmit = new SubmitEvent();
         [SerializeField] OnChangeEvent m_OnValueChanged = new OnChangeEvent();
 
         bool focused;
         int caret;
 
-        public Graphic placeholder { get => m_Placeholder; set { m_Placeholder = value; UpdateLabel(); } }
+        public Text textComponent { get => m_TextComponent; set { m_TextComponent = value; UpdateLabel(); } }
         public ContentType contentType { get => m_ContentType; set { m_ContentType = value; SetText(m_Text, true); } }
         public LineType lineType { get => m_LineType; set { m_LineType = value; SetText(m_Text, true); } }
         public int characterLimit { get => m_CharacterLimit; set { m_CharacterLimit = Math.Max(0, value); SetText(m_Text, true); } }
-        public bool readOnly { get => m_ReadOnly; set => m_ReadOnly = value; }
         public SubmitEvent onEndEdit { get => m_OnEndEdit; set => m_OnEndEdit = value; }
-        public SubmitEvent onSubmit { get => m_OnSubmit; set => m_OnSubmit = value; }
         public OnChangeEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
         public bool isFocused => focused && isActiveAndEnabled;
         public int caretPosition { get => Math.Min(caret, m_Text.Length); set => caret = Math.Clamp(value, 0, m_Text.Length); }
@@ -88,14 +80,11 @@ namespace UnityEngine.UI
             if (sendCallback) m_OnValueChanged.Invoke(v);
         }
 
-        /// <summary>Puts the shown text (masked for passwords) on the field's label.</summary>
-        protected abstract void ShowText(string shown);
-
-        /// <summary>Shows the text (masked for passwords) and the placeholder only while it is empty.</summary>
-        protected void UpdateLabel()
+        /// <summary>Shows the text (masked for passwords) on the label.</summary>
+        void UpdateLabel()
         {
-            ShowText(m_ContentType == ContentType.Password || m_ContentType == ContentType.Pin ? new string('*', m_Text.Length) : m_Text);
-            if (m_Placeholder != null) m_Placeholder.enabled = m_Text.Length == 0;
+            if (m_TextComponent != null)
+                m_TextComponent.text = m_ContentType == ContentType.Password || m_ContentType == ContentType.Pin ? new string('*', m_Text.Length) : m_Text;
         }
 
         protected override void OnEnable()
@@ -121,7 +110,7 @@ namespace UnityEngine.UI
         }
 
         /// <summary>Ends editing; onEndEdit gets the text if the field had focus.</summary>
-        public void DeactivateInputField(bool clearSelection = false)
+        public void DeactivateInputField()
         {
             if (!focused) return;
             focused = false;
@@ -155,34 +144,14 @@ namespace UnityEngine.UI
         /// <summary>Typing: the text replaced as if the user selected all and typed it; false if it can't be edited.</summary>
         internal bool TypeText(string value)
         {
-            if (!IsActive() || !IsInteractable() || m_ReadOnly) return false;
+            if (!IsActive() || !IsInteractable()) return false;
             if (!isFocused) ActivateInputField();
             text = value;
             caret = m_Text.Length;
             return true;
         }
 
-        /// <summary>The Enter key.</summary>
-        internal abstract void PressEnter();
-    }
-
-    public class InputField : TextInputBase
-    {
-        [SerializeField] protected Text m_TextComponent;
-
-        public Text textComponent { get => m_TextComponent; set { m_TextComponent = value; UpdateLabel(); } }
-
-        protected override void ShowText(string shown)
-        {
-            if (m_TextComponent != null) m_TextComponent.text = shown;
-        }
-
-        /// <summary>The Enter key: a single-line or submit field ends editing and submits; a newline field just ends.</summary>
-        internal override void PressEnter()
-        {
-            bool submit = m_LineType != LineType.MultiLineNewline;
-            DeactivateInputField();
-            if (submit) m_OnSubmit.Invoke(m_Text);
-        }
+        /// <summary>The Enter key: ends editing.</summary>
+        internal void PressEnter() => DeactivateInputField();
     }
 }

@@ -162,19 +162,7 @@ namespace UnityEngine.UI
         }
 
         public bool AnyTogglesOn() => toggles.Any(t => t != null && t.isOn);
-        public IEnumerable<Toggle> ActiveToggles() => toggles.Where(t => t != null && t.isOn).ToList();
 
-        public void SetAllTogglesOff(bool sendCallback = true)
-        {
-            bool was = m_AllowSwitchOff;
-            m_AllowSwitchOff = true;
-            foreach (Toggle t in toggles.ToList())
-            {
-                if (t == null) continue;
-                if (sendCallback) t.isOn = false; else t.SetIsOnWithoutNotify(false);
-            }
-            m_AllowSwitchOff = was;
-        }
     }
 
     public class Slider : Selectable

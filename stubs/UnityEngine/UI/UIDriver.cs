@@ -213,16 +213,15 @@ namespace UnityEngine.UI
         }
 
         /// <summary>
-        /// Types into the InputField or TMP_InputField at path (on the object, a parent or a child): selects and
-        /// focuses it, replaces its text (onValueChanged, after content type and limit), then presses Enter
-        /// (onEndEdit, and onSubmit unless it is a multi-line newline field). False, with a warning, if there is
-        /// no such field or it can't be edited.
+        /// Types into the InputField at path (on the object, a parent or a child): selects and focuses it,
+        /// replaces its text (onValueChanged, after content type and limit), then presses Enter (onEndEdit).
+        /// False, with a warning, if there is no such field or it can't be edited.
         /// </summary>
         public static bool Type(string path, string text)
         {
             GameObject go = Target("Type", path);
             if (go == null) return false;
-            TextInputBase sel = go.GetComponentInParent<TextInputBase>() ?? go.GetComponentInChildren<TextInputBase>();
+            InputField sel = go.GetComponentInParent<InputField>() ?? go.GetComponentInChildren<InputField>();
             if (sel == null)
             {
                 Debug.LogWarning("UIDriver.Type: '" + path + "' has no input field");
@@ -303,7 +302,7 @@ namespace UnityEngine.UI
                     case Toggle tg: sb.Append(" [Toggle ").Append(tg.isOn ? "on" : "off").Append(tg.IsInteractable() ? "]" : " disabled]"); break;
                     case Slider s: sb.Append(" [Slider ").Append(Num(s.value)).Append(s.IsInteractable() ? "]" : " disabled]"); break;
                     case Scrollbar s: sb.Append(" [Scrollbar ").Append(Num(s.value)).Append(']'); break;
-                    case TextInputBase f: sb.Append(" [InputField ").Append(Quote(f.text)).Append(f.isFocused ? " focused" : "").Append(f.IsInteractable() ? "]" : " disabled]"); break;
+                    case InputField f: sb.Append(" [InputField ").Append(Quote(f.text)).Append(f.isFocused ? " focused" : "").Append(f.IsInteractable() ? "]" : " disabled]"); break;
                     case CanvasGroup g when g.alpha <= 0f: sb.Append(" (alpha 0)"); break;
                 }
             }
