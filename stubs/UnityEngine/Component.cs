@@ -49,7 +49,6 @@ namespace UnityEngine
 
     public partial class MonoBehaviour : Behaviour
     {
-
         public Coroutine StartCoroutine(IEnumerator routine)
         {
             if (routine == null) throw new ArgumentNullException(nameof(routine));

@@ -8,7 +8,6 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-
     public partial class Object
     {
         static int nextId;

@@ -155,7 +155,6 @@ namespace UnityEngine
             AnimationClip c = m_Controller?.animationClips.FirstOrDefault(x => x != null && x.name == state);
             return c != null && c.length > 0f ? c.length : 1f;
         }
-
     }
 
     /// <summary>The legacy Animation component: clips by name; a played clip ends after its length unless it loops.</summary>

@@ -162,7 +162,6 @@ namespace UnityEngine.UI
         }
 
         public bool AnyTogglesOn() => toggles.Any(t => t != null && t.isOn);
-
     }
 
     public class Slider : Selectable
