@@ -13,8 +13,8 @@ public class ServerResRequester
     public event EventHandler<InfomationEventArgs> VisitSrvResouceEnd;
 
     /// <summary>
-    /// Asks whether the user may still call the space's AI (url is the callcheck address); when the
-    /// answer is no, the main panel's AI talk button is hidden.
+    /// Asks whether the user may still call the space's AI (url is the callcheck address); unless the
+    /// answer says yes, the main panel's AI talk button is hidden.
     /// </summary>
     public IEnumerator CheckAITalkTimes(string url)
     {
@@ -23,28 +23,31 @@ public class ServerResRequester
         www.SetRequestHeader("X-Calrinia-Auth", CommonFunction.RSAEncrypt(NetData.rsaKey, NetData.rsaKeyValue));
         yield return www.SendWebRequest();
 
+        bool allowed = false;
         try
         {
             if (www.result != UnityWebRequest.Result.Success)
             {
                 Debugger.Log("CheckAITalkTimes " + www.error);
-                yield break;
             }
-            string respText = www.downloadHandler.text;
-            Debugger.Log("CheckAITalkTimes " + respText);
-            if (respText.Contains("{\"status\":200") && !respText.Contains("{\"status\":2001"))
+            else
             {
-                bool allowed = bool.Parse(((JValue)JObject.Parse(respText)["data"]).ToString());
-                UIMain uiMain = UIMgr.Ins.GetUI<UIMain>();
-                if (!allowed && uiMain != null)
+                string respText = www.downloadHandler.text;
+                Debugger.Log("CheckAITalkTimes " + respText);
+                if (respText.Contains("{\"status\":200") && !respText.Contains("{\"status\":2001"))
                 {
-                    uiMain.btnAITalk.gameObject.SetActive(false);
+                    allowed = bool.Parse(((JValue)JObject.Parse(respText)["data"]).ToString());
                 }
             }
         }
         catch (Exception e)
         {
             Debugger.LogException(e);
+        }
+        UIMain uiMain = UIMgr.Ins.GetUI<UIMain>();
+        if (!allowed && uiMain != null)
+        {
+            uiMain.btnAITalk.gameObject.SetActive(false);
         }
     }
 

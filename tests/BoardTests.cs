@@ -9,8 +9,8 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// The message boards of jobs M1-M4 (space, photo booth, AssetBundle object), opened with the arguments their
-    /// overlay or panel button passes, against the comments the stand-in backend holds.
+    /// The message boards of jobs M1-M4 (space, photo booth, AssetBundle object), opened from the sample world's
+    /// overlays and photo-wall panel, against the comments the stand-in backend holds.
     /// </summary>
     public class BoardTests
     {
@@ -18,75 +18,66 @@ namespace Tests
         class Board
         {
             public string Name, Input, Key, Target, SeededId, Seeded, SeededReply;
-            public System.Action Open;
+            public System.Action Opener;
+
+            /// <summary>Opens the board as its button does, and waits until it is shown.</summary>
+            public void Open()
+            {
+                Opener();
+                Assert.True(EngineLoop.RunUntil(() => UIDriver.Find(Name) != null, 3), Name);
+            }
         }
 
-        // The space board as SpaceLikesAndViews opens it (btnSpaceMessageBoard).
+        static MirrorPlayer Player => PlayerRolesMaster.Ins.localPlayer.GetComponent<MirrorPlayer>();
+
+        // The sample space's board, from its overlay (btnSpaceMessageBoard).
         static readonly Board Space = new Board
         {
             Name = "UISpaceMessageBoard", Input = "inputFieldSpaceMessage",
             Key = "spaceId", Target = "HBR001", SeededId = "200001", Seeded = "Lovely view of the harbor!", SeededReply = "Thanks for visiting.",
-            Open = () =>
+            Opener = () =>
             {
-                var overlay = Hidden<SpaceLikesAndViews>();
-                overlay.spaceId = "HBR001";
-                overlay.describe = "A small gallery by the water.";
-                UIMgr.Ins.Open2DUI(UIType.UISpaceMessageBoard, overlay);
+                // The overlays share a name; this one is told apart for the click.
+                SpaceLikesAndViews overlay = World.WaitSpace("HBR001").spaceLikesAndViews;
+                overlay.name = "HarborOverlay";
+                Assert.True(UIDriver.Click(UIDriver.PathOf(overlay.btnSpaceMessageBoard.gameObject)));
             },
         };
 
-        // The photo-booth board as the floating panel's ShowMessageBoard button opens it for the booth's first photo.
+        // The photo wall's board, from the floating panel of its first photo in view (ShowMessageBoard).
         static readonly Board Photo = new Board
         {
             Name = "UIPhotoBoothMessageBoard", Input = "inputFieldPhotoBoothMessage",
             Key = "materialInfoId", Target = "100101", SeededId = "200004", Seeded = "What a [dawn]!", SeededReply = "Taken at six.",
-            Open = () =>
+            Opener = () =>
             {
-                var photo = Hidden<ObjectCtrl>();
-                // As the booth's loader sets its photo (fields of SetPhotoBoothInfo, the slot index and tag).
-                photo.objInWorldId = "300002";
-                photo.fileID = "100101";
-                photo.objectType = ObjectType.Picture;
-                photo.describe = "The harbor at dawn";
-                photo.photoBoothDescribe = "Dawn";
-                photo.photoBoothIntroduct = "First light over the harbor";
-                photo.artCtrlIndex = 0;
-                photo.artCtrlPointTag = "";
-                var panel = Hidden<ObjUIInfo>();
-                panel.targetObj = photo.gameObject;
-                panel.OnBtnShowMessageBoardClick();
+                GameObject wall = World.WaitWorldObject("300002");
+                ObjectCtrl photo = wall.GetComponent<ObjectCtrl>().artCtrlsList[0].targetObj.GetComponent<ObjectCtrl>();
+                WorldTests.Face(Player, wall);
+                Assert.True(EngineLoop.RunUntil(() => photo.uIInfoObj != null && photo.uIInfoObj.activeInHierarchy, 8));
+                photo.uIInfoObj.name = "WallPictureInfo";
+                WorldTests.ClickApart(photo.uIInfoObj.GetComponent<ObjUIInfo>().showMessageBoardObj);
             },
         };
 
-        // The object board as ABObjLikesAndViews opens it (btnABObjMessageBoard).
+        // The statue's board, from its overlay in view (btnABObjMessageBoard).
         static readonly Board AB = new Board
         {
             Name = "UIABObjMessageBoard", Input = "inputFieldABObjMessage",
             Key = "materialInfoId", Target = "300007", SeededId = "200006", Seeded = "The statue shines at night.", SeededReply = "It does!",
-            Open = () =>
+            Opener = () =>
             {
-                var overlay = Hidden<ABObjLikesAndViews>();
-                overlay.objInWorldId = "300007";
-                overlay.describe = "A harbor statue";
-                UIMgr.Ins.Open2DUI(UIType.UIABObjMessageBoard, overlay);
+                WorldTests.Face(Player, World.WaitWorldObject("300007"));
+                Assert.True(EngineLoop.RunUntil(() => GameMgr.Ins.ABObjLikesAndViewsObjsDict.ContainsKey("300007"), 8));
+                var overlay = GameMgr.Ins.ABObjLikesAndViewsObjsDict["300007"].GetComponent<ABObjLikesAndViews>();
+                overlay.name = "StatueOverlay";
+                Assert.True(UIDriver.Click(UIDriver.PathOf(overlay.btnABObjMessageBoard.gameObject)));
             },
         };
 
         static readonly Board[] All = { Space, Photo, AB };
 
-        /// <summary>A component on an object that stays inactive, so only the fields the board reads matter.</summary>
-        static T Hidden<T>() where T : Component
-        {
-            var go = new GameObject(typeof(T).Name);
-            go.SetActive(false);
-            return go.AddComponent<T>();
-        }
-
-        static void Boot()
-        {
-            World.Start();
-            Assert.True(EngineLoop.RunUntil(() => PlayerRolesMaster.Ins.localPlayer != null && UIMgr.Ins.GetUI<UIMain>() != null, 10));
-        }
+        static void Boot() => WorldTests.Boot();
 
         static void Click(string path) { Assert.True(UIDriver.Click(path), path); EngineLoop.Frame(); }
 
@@ -143,12 +134,13 @@ namespace Tests
 
                 // Someone else comments meanwhile; refresh lists it.
                 string other = "Seen from the ferry " + b.Name;
-                Backend.Program.Store.Comments.Add(new JObject
-                {
-                    ["id"] = Backend.Program.Store.NewId(), [b.Key] = b.Target, ["userId"] = "2", ["playerName"] = "Player Two",
-                    ["content"] = other, ["commentTime"] = "2024.6.1  12:0", ["parentId"] = "0",
-                    ["mediaIndexId"] = b == Photo ? "0" : "", ["fildedId"] = b == Photo ? "100101" : "",
-                });
+                lock (Backend.Program.Store.Gate)
+                    Backend.Program.Store.Comments.Add(new JObject
+                    {
+                        ["id"] = Backend.Program.Store.NewId(), [b.Key] = b.Target, ["userId"] = "2", ["playerName"] = "Player Two",
+                        ["content"] = other, ["commentTime"] = "2024.6.1  12:0", ["parentId"] = "0",
+                        ["mediaIndexId"] = b == Photo ? "0" : "", ["fildedId"] = b == Photo ? "100101" : "",
+                    });
                 Click(b.Name + "/btnRefresh");
                 WaitRow(b, other);
                 Assert.NotNull(Row(b, b.Seeded));
@@ -204,7 +196,7 @@ namespace Tests
             foreach (Board b in All)
             {
                 // Neither liked nor disliked yet.
-                reactions.Remove(b.SeededId);
+                lock (Backend.Program.Store.Gate) reactions.Remove(b.SeededId);
                 b.Open();
                 MessageBoardItem seeded = WaitRow(b, b.Seeded);
                 ClickRow(seeded, "btnReply");
@@ -294,8 +286,11 @@ namespace Tests
             // The player had disliked the space comment and liked its reply.
             string me = GameStart.CurrentUserId;
             var reactions = Backend.Program.Store.CommentReactions;
-            reactions["200001"] = new Dictionary<string, string> { [me] = "3" };
-            reactions["200002"] = new Dictionary<string, string> { [me] = "2", ["guest"] = "2" };
+            lock (Backend.Program.Store.Gate)
+            {
+                reactions["200001"] = new Dictionary<string, string> { [me] = "3" };
+                reactions["200002"] = new Dictionary<string, string> { [me] = "2", ["guest"] = "2" };
+            }
             Space.Open();
             MessageBoardItem comment = WaitRow(Space, Space.Seeded);
             Assert.Equal("3", comment.likeStatus);
@@ -336,7 +331,7 @@ namespace Tests
             WaitRow(Space, Space.Seeded);
             Post(Space, "Gone soon");
             MessageBoardItem mine = WaitRow(Space, "Gone soon");
-            Backend.Program.Store.Comments.Remove(Stored(Space, "Gone soon"));
+            lock (Backend.Program.Store.Gate) Backend.Program.Store.Comments.Remove(Stored(Space, "Gone soon"));
 
             int from = Debug.Lines.Count;
             ClickRow(mine, "btnLike");

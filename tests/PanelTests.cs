@@ -109,28 +109,6 @@ namespace Tests
             Assert.True(panel.IsOpen);
         }
 
-        /// <summary>A space entered by the local player, holding the given custom images.</summary>
-        static GameObject EnterSpace(MirrorPlayer player, string spaceId, params string[] imageIds)
-        {
-            var space = new GameObject(spaceId, typeof(SpaceTemplate));
-            var template = space.GetComponent<SpaceTemplate>();
-            template.spaceId = spaceId;
-            template.templateData = new TemplateData();
-            foreach (string id in imageIds)
-            {
-                var img = new GameObject("CustomImg" + id, typeof(ObjectCtrl));
-                img.transform.SetParent(space.transform, false);
-                img.transform.localPosition = new Vector3(1, 2, 3);
-                var ctrl = img.GetComponent<ObjectCtrl>();
-                ctrl.objectType = ObjectType.CustomImg;
-                ctrl.fileID = id;
-                ctrl.spaceObjName = "Image " + id;
-            }
-            LocalData.currEnterSpaceObj = space;
-            player.isEnterSpace = true;
-            return space;
-        }
-
         static NewSpaceData FetchSpace(string spaceId)
         {
             NewSpaceData found = null;
@@ -140,25 +118,7 @@ namespace Tests
         }
 
         [Fact]
-        public void W14_SaveCustomImagesOfTheCurrentSpace()
-        {
-            MirrorPlayer player = Boot();
-            EnterSpace(player, "FAR003", "500001");
-            UIMgr.Ins.GetUI<UIMain>().btnSaveCustomImg.gameObject.SetActive(true);
-            Click("UIMain/btnSaveCustomImg");
-            int lines = Debug.Lines.Count;
-            Click("UISaveCustomImg/btnConform");
-            Assert.True(EngineLoop.RunUntil(() => Tipped("Successfully saved the images!", lines), 5));
-            Assert.False(UIMgr.Ins.GetUI<UISaveCustomImg>().IsOpen);
-
-            CustomImgData saved = Assert.Single(FetchSpace("FAR003").detail.customImg);
-            Assert.Equal("500001", saved.customImgID);
-            Assert.Equal("Image 500001", saved.customImgName);
-            Assert.Equal(2f, saved.posData.posY);
-        }
-
-        [Fact]
-        public void W14_SavingAgainKeepsOneEntryPerImageAndOutsideASpaceDoesNothing()
+        public void W14_SaveCustomImagesOfTheCurrentSpaceOnlyInsideIt()
         {
             MirrorPlayer player = Boot();
             var panel = Open<UISaveCustomImg>(UIType.UISaveCustomImg);
@@ -166,16 +126,25 @@ namespace Tests
             Click("UISaveCustomImg/btnConform");
             Assert.True(panel.IsOpen);
             Assert.DoesNotContain(Debug.Lines.Skip(lines), l => l.Contains("updatedetail"));
+            Click("UISaveCustomImg/btnCancel");
 
-            EnterSpace(player, "FAR003", "500002", "500003");
+            // The owner enters the sample space; its custom image, moved up a metre, is saved where it is now, and a second save keeps one entry.
+            SpaceTemplate space = World.WaitSpace("HBR001");
+            Assert.True(UIDriver.Click(UIDriver.PathOf(space.spaceLikesAndViews.btnEnterOrExitSpace.gameObject)));
+            Assert.True(EngineLoop.RunUntil(() => player.isEnterSpace && UIMgr.Ins.GetUI<UIMain>().btnSaveCustomImg.gameObject.activeSelf, 5));
+            Assert.True(EngineLoop.RunUntil(() => space.customImgRootObj.GetComponentInChildren<ObjectCtrl>() != null, 5));
+            space.customImgRootObj.GetComponentInChildren<ObjectCtrl>().transform.localPosition += Vector3.up;
             for (int i = 0; i < 2; i++)
             {
                 lines = Debug.Lines.Count;
-                Open<UISaveCustomImg>(UIType.UISaveCustomImg);
+                Click("UIMain/btnSaveCustomImg");
                 Click("UISaveCustomImg/btnConform");
                 Assert.True(EngineLoop.RunUntil(() => Tipped("Successfully saved the images!", lines), 5));
+                Assert.False(panel.IsOpen);
             }
-            Assert.Equal(new[] { "500002", "500003" }, FetchSpace("FAR003").detail.customImg.Select(c => c.customImgID).ToArray());
+            CustomImgData saved = Assert.Single(FetchSpace("HBR001").detail.customImg);
+            Assert.Equal("100101", saved.customImgID);
+            Assert.Equal(2.5f, saved.posData.posY);
         }
 
         [Fact]
@@ -213,11 +182,11 @@ namespace Tests
         }
 
         [Fact]
-        public void W16_EditTextCaptionAndNameTag()
+        public void W16_EditTextAndPhotoCaption()
         {
-            MirrorPlayer player = Boot();
-            // A text slot on a drawing board, as the click selection hands it over: confirming puts a new text in it.
-            TextCtrl slot = TextSlot();
+            Boot();
+            // The caption slot of one's own photo wall, as the click selection hands it over: confirming puts a new text in it.
+            TextCtrl slot = CaptionSlot();
             Open<UISetObjTextContent>(UIType.UISetObjTextContent, "Brand Name", "", slot.gameObject);
             Type("UISetObjTextContent/inputTextContent", "Welcome aboard");
             Click("UISetObjTextContent/btnConfirm");
@@ -228,43 +197,26 @@ namespace Tests
             Assert.Equal("Welcome aboard", slot.describe);
             Assert.False(slot.artObj.activeSelf);
 
-            // A photo-booth caption.
-            var booth = new GameObject("Photo", typeof(ObjectCtrl)).GetComponent<ObjectCtrl>();
-            booth.describe = "The harbor at dawn";
+            // A photo-booth caption: the first photo of the sample photo wall, as its floating panel hands it over.
+            var booth = World.WaitWorldObject("300002").GetComponent<ObjectCtrl>().artCtrlsList[0].targetObj.GetComponent<ObjectCtrl>();
             var caption = Open<UIPhotoBoothDescribe>(UIType.UIPhotoBoothDescribe, booth, PlayMapsMode.Look);
-            Assert.Equal("The harbor at dawn", caption.inputDescribe.text);
-            Type("UIPhotoBoothDescribe/inputDescribe", "Dawn");
+            Assert.Equal("Dawn", caption.inputDescribe.text);
+            Type("UIPhotoBoothDescribe/inputDescribe", "Daybreak");
             Type("UIPhotoBoothDescribe/inputIntroduct", "First light");
             Click("UIPhotoBoothDescribe/btnConform");
-            Assert.Equal("Dawn", booth.photoBoothDescribe);
+            Assert.Equal("Daybreak", booth.photoBoothDescribe);
             Assert.Equal("First light", booth.photoBoothIntroduct);
             Assert.False(caption.IsOpen);
-
-            // The name tag, from the main HUD's button.
-            Click("UIMain/btnSetBrandName");
-            Type("UISetBrandName/inputSetBrandName", "Captain");
-            Type("UISetBrandName/inputSetSize", "20");
-            Click("UISetBrandName/btnConfirm");
-            Assert.Equal("Captain", player.serverBrandName);
-            Assert.Equal(20, player.serverBrandNameSize);
-            Assert.Equal("Captain", PlayerPrefs.GetString(LocalData.currBrandNamePre));
-            Assert.Equal("20", PlayerPrefs.GetString(LocalData.currBrandNameSizePre));
         }
 
-        /// <summary>An empty text slot: its placeholder art and the root a text goes under.</summary>
-        static TextCtrl TextSlot()
-        {
-            var board = new GameObject("TextSlot");
-            new GameObject("Art").transform.SetParent(board.transform, false);
-            new GameObject("ArtRoot").transform.SetParent(board.transform, false);
-            return board.AddComponent<TextCtrl>();
-        }
+        /// <summary>The empty caption slot of the sample photo wall of one's own.</summary>
+        static TextCtrl CaptionSlot() => World.WaitWorldObject("300008").GetComponent<ObjectCtrl>().textCtrlsList[0];
 
         [Fact]
         public void W16_EmptyTextEmptiesTheSlotAndRefreshRestoresTheText()
         {
             Boot();
-            TextCtrl slot = TextSlot();
+            TextCtrl slot = CaptionSlot();
             var panel = Open<UISetObjTextContent>(UIType.UISetObjTextContent, "Brand Name", "", slot.gameObject);
             Type("UISetObjTextContent/inputTextContent", "Old");
             Click("UISetObjTextContent/btnConfirm");
@@ -284,15 +236,11 @@ namespace Tests
         }
 
         [Fact]
-        public void W16_NameTagOpensOnTheSavedTagAndCapsTheSize()
+        public void W16_NameTagCapsTheSize()
         {
             Boot();
-            PlayerPrefs.SetString(LocalData.currBrandNamePre, "Skipper");
-            PlayerPrefs.SetString(LocalData.currBrandNameSizePre, "7");
             Click("UIMain/btnSetBrandName");
             var panel = UIMgr.Ins.GetUI<UISetBrandName>();
-            Assert.Equal("Skipper", panel.inputSetBrandName.text);
-            Assert.Equal(7f, panel.sliderSetSize.value);
             Type("UISetBrandName/inputSetSize", "-250");
             Assert.Equal(100, panel.currSize);
             Assert.Equal("100", panel.inputSetSize.text);

@@ -60,7 +60,6 @@
 //   ToolMgr.GetTicketPayInfo         GET  /api/v1/game/editor/space/ticketpayinfo ?spaceId            -> data true/false (paid, or owner)
 //   ToolMgr.GetTicketData            GET  /api/v1/game/editor/space/ticketdata ?spaceId               -> data the space's ticket
 //                                         {spaceId,description,spaceHeight,dayTicket,monthTicket,seasonTicket,anualTicket,lifetimeTicke,payTicketType,payTime}
-//   (paying a ticket)                POST /api/v1/game/editor/space/ticketpay ?spaceId                -> data true
 //   ToolMgr.AddIntegralValue         POST /api/v1/game/integral/addIntegralValue ?integral=N          -> data {id,userId,integral,exp,grade,propportion}
 //   ToolMgr.CreatePlaylist           POST /api/v1/game/editor/space/createplaylist, JSON body [MusicModel] (or musicIds=a,b) -> data playlistId
 //   ToolMgr.DownloadBindSpaceSingleMusic / DownloadSpaceAllMusics
@@ -102,7 +101,6 @@ namespace Backend
             Add(G + "editor/space/calladd", SpaceApi.CallAdd);
             Add(G + "editor/space/ticketpayinfo", SpaceApi.TicketPayInfo);
             Add(G + "editor/space/ticketdata", SpaceApi.TicketData);
-            Add(G + "editor/space/ticketpay", SpaceApi.TicketPay);
             Add(G + "editor/space/updatedetail", SpaceApi.UpdateDetail);
 
             foreach (string area in new[] { "editor/space/", "editor/materialInfo/" })

@@ -317,20 +317,6 @@ namespace Backend
             });
         }
 
-        public static Reply TicketPay(Req r)
-        {
-            return WithSpace(r, s =>
-            {
-                HashSet<string> paid;
-                if (!St.TicketsPaid.TryGetValue(S(s, "spaceId"), out paid))
-                {
-                    St.TicketsPaid[S(s, "spaceId")] = paid = new HashSet<string>();
-                }
-                paid.Add(r["userId"]);
-                return Reply.Ok(true);
-            });
-        }
-
         public static Reply UpdateDetail(Req r)
         {
             return WithSpace(r, s =>
