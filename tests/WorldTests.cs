@@ -195,6 +195,8 @@ namespace Tests
             Face(player, statue);
             Assert.True(EngineLoop.RunUntil(() => GameMgr.Ins.ABObjLikesAndViewsObjsDict.ContainsKey("300007"), 8));
             ABObjLikesAndViews overlay = GameMgr.Ins.ABObjLikesAndViewsObjsDict["300007"].GetComponent<ABObjLikesAndViews>();
+            // The overlays share a name; this one is told apart for the clicks.
+            overlay.name = "StatueOverlay";
             Assert.Contains("ID:</color>300007", overlay.txtABObjId.text);
 
             // The player turns away, then back to the statue nearby: one view is counted, and only one while it stays.
