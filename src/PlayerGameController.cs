@@ -12,15 +12,6 @@ public class PlayerGameController : NetworkBehaviour
     [SyncVar] public string campName = "";
     [SyncVar] public string battlePlayerName_Camp = "";
 
-    /// <summary>
-    /// Health and name overlay of this player, when one has been made for it.
-    /// </summary>
-    [System.NonSerialized]
-    public PlayerUIInfo playerUIInfo;
-
-    [System.NonSerialized]
-    public Color playerNameAndHpColor = Color.cyan;
-
     [System.NonSerialized]
     public GameObject battlePlayerItemObj;
 
@@ -197,15 +188,10 @@ public class PlayerGameController : NetworkBehaviour
     }
 
     /// <summary>
-    /// Colours this player's name tag and its health overlay.
+    /// Colours this player's name tag.
     /// </summary>
     public void SetPlayerNameAndHpColor(Color color)
     {
-        playerNameAndHpColor = color;
-        if (playerUIInfo != null && playerUIInfo.txtPlayerName != null && playerUIInfo.imgPlayerHp != null && playerUIInfo.imgTargetCrossHair != null)
-        {
-            playerUIInfo.SetColor(color);
-        }
         MirrorPlayer mirrorPlayer = GetComponent<MirrorPlayer>();
         if (mirrorPlayer != null && mirrorPlayer.playerNameTf != null)
         {

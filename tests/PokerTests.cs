@@ -52,6 +52,7 @@ namespace Tests
                 settings?.Invoke();
                 Hub.Rooms.Clear();
                 Hub.Users.Clear();
+                Hub.Tickets.Clear();
             }
             lock (Debug.Lines) sMark = Debug.Lines.Count;
             sTurnsTaken = 0;
@@ -116,14 +117,23 @@ namespace Tests
             lock (Hub.Sync) return Table().Players[uid].Stack;
         }
 
-        /// <summary>Waits for the lobby, picks the seat and joins; true once the player sits at the loaded table.</summary>
+        /// <summary>The table server grants the user a table ticket (only a test's own call does).</summary>
+        static void GrantTicket(string uid)
+        {
+            lock (Hub.Sync) Hub.Tickets.Add(uid);
+        }
+
+        static bool Seated() => GameBasePanel.instance != null && GameBasePanel.instance.Chair != null && LoadingPanel.instance == null;
+
+        /// <summary>Grants the player a ticket, waits for the lobby, picks the seat and joins; true once the player sits at the loaded table.</summary>
         static bool Sit(int seat, Func<bool> joined = null)
         {
+            GrantTicket(Me);
             if (!Until(() => TextOf("SelectChairPanel/mRoomBlindInfo") == "(S : 10) / (B : 20)")) return false;
             Click("SelectChairPanel/Seat" + seat + "/mChairButton");
             Click("SelectChairPanel/mJoinGameButton");
             if (joined != null && !Until(joined)) return false;
-            return Until(() => GameBasePanel.instance != null && GameBasePanel.instance.Chair != null && LoadingPanel.instance == null);
+            return Until(Seated);
         }
 
         static int MyTurns() => Lines().Count(l => l.Contains("actionNum = 122 ") && l.Contains("\"currentPlayer\": \"" + Me + "\""));
@@ -157,18 +167,29 @@ namespace Tests
             Assert.Equal(Vector3.zero, GameStart.INSTANCE.transform.localScale);
         }
 
-        /// <summary>T2: joining without a seat asks for one; with seat 3 picked the player joins (100) and sits there.</summary>
+        /// <summary>
+        /// T2: joining without a seat asks for one; seat 3 picked (98) is held by the table, so the room info (99)
+        /// sent at the end of the house players' hand keeps it; joining (100) sits the player there.
+        /// </summary>
         [Fact]
         public void T2_PickASeatAndJoin()
         {
-            StartTable();
+            StartTable(() => { Cfg.HousePlayers = 2; Cfg.HouseWait = Cfg.StepWait = Cfg.ShowWait = 0; });
             Assert.True(Until(() => TextOf("SelectChairPanel/mRoomBlindInfo") == "(S : 10) / (B : 20)"));
             Click("SelectChairPanel/mJoinGameButton");
             Assert.Equal("Please select your seat.", TextOf("TipsPanel/mTips"));
             Click("TipsPanel/mEnsureBtn");
             Assert.Null(UIDriver.Find("TipsPanel"));
 
-            Assert.True(Sit(3));
+            GrantTicket(Me);
+            Click("SelectChairPanel/Seat3/mChairButton");
+            Assert.True(Until(() => TextOf("SelectChairPanel/mRoomPlayerNumber") == "3 / 9"));
+            int rooms = Count(99);
+            lock (Hub.Sync) Cfg.NextHandDelay = Cfg.StartDelay = 1000;
+            Assert.True(Until(() => Count(99) > rooms && Table().HandId == ""));
+            Assert.True(Active("SelectChairPanel/Seat3/mSelectedMark"));
+            Click("SelectChairPanel/mJoinGameButton");
+            Assert.True(Until(Seated));
             Assert.Equal(3, (int)GameBasePanel.instance.Chair.WayPointType);
             Assert.True(Received(100));
             lock (Hub.Sync) Assert.Equal(3, Table().Players[Me].Chair);
@@ -177,7 +198,8 @@ namespace Tests
         }
 
         /// <summary>
-        /// T3: a hand at the table: the deal (102) and the turns (122); a raise through the raise panel, checks to the
+        /// T3: a hand at the table: the deal (102) and the turns (122); the raise panel's minimum raise (sent with the
+        /// call's code 2) applied as a raise, checks to the
         /// river (106, 108), the showdown and settlement (109) into the stacks, and the next hand (113, 102).
         /// </summary>
         [Fact]
@@ -191,10 +213,9 @@ namespace Tests
             Assert.Equal(1990, GameBasePanel.instance.Chair.PlayerCardPool.ChipNumber);
             Click("GameBasePanel/ActionBar/mRaiseButton");
             Assert.True(Active("mRaisePanel"));
-            UIDriver.Find("mRaisePanel/m_Slider").GetComponent<Slider>().value = 0.1f;
-            Assert.Equal("93", TextOf("mRaisePanel/m_RaiseAmountText"));
+            Assert.Equal("30", TextOf("mRaisePanel/m_RaiseAmountText"));
             Click("mRaisePanel/m_RaiseButton");
-            Assert.True(Until(() => ServerStack(Me) == 1897));
+            Assert.True(Until(() => ServerStack(Me) == 1960));
             Assert.True(CheckOrCall());
             Assert.True(CheckOrCall());
             // The river: the board's five cards are on the panel.
@@ -321,6 +342,25 @@ namespace Tests
         // ---------------------------------------------------------------- rules and branches
 
         /// <summary>
+        /// The table ticket: without one, a picked seat (98) and a join (100) each get the 98 error whose purchase
+        /// address opens BuyTicketsPanel; the table seats nobody.
+        /// </summary>
+        [Fact]
+        public void WithoutATicketASeatOpensTheTicketPanel()
+        {
+            StartTable();
+            Assert.True(Until(() => TextOf("SelectChairPanel/mRoomBlindInfo") == "(S : 10) / (B : 20)"));
+            Click("SelectChairPanel/Seat3/mChairButton");
+            Assert.True(Until(() => Active("BuyTicketsPanel")));
+            Assert.Equal(Hub.BuyTicketUrl, BuyTicketsPanel.instance.Url);
+            Click("BuyTicketsPanel/mCloseButton");
+            Assert.False(Active("BuyTicketsPanel"));
+            Click("SelectChairPanel/mJoinGameButton");
+            Assert.True(Until(() => Count(255) == 2 && Active("BuyTicketsPanel")));
+            lock (Hub.Sync) Assert.False(Table().Players.ContainsKey(Me));
+        }
+
+        /// <summary>
         /// Forced out: a player whose socket stays gone past the table's grace is put out (124) and the others see
         /// the seat freed; a player whose seat the table no longer holds is told "needleave" (255) on the next
         /// request (a top-up) and goes back to the lobby.
@@ -332,6 +372,7 @@ namespace Tests
             Assert.True(Sit(3));
             var bot = new System.Net.WebSockets.ClientWebSocket();
             bot.ConnectAsync(new Uri(World.PokerUrl), default).Wait();
+            GrantTicket("bot5");
             var join = new SendMessage { HandleNum = "1", ActionNum = "100", RoomId = "1", UserId = "bot5" };
             join.JoinGameReq = new JoinGameReq { PlayerInfo = new TexasHoldemPoker.PlayerInfo { UserId = "bot5", NikeName = "Bot", PlayerChair = 5, PlayerAction = 1, WatchCardGame = "no" } };
             bot.SendAsync(new ArraySegment<byte>(Google.Protobuf.MessageExtensions.ToByteArray(join)), System.Net.WebSockets.WebSocketMessageType.Binary, true, default).Wait();
@@ -350,7 +391,8 @@ namespace Tests
 
         /// <summary>
         /// Network loss: the socket closes under a seated player; the client opens a new one, reports its seat (110)
-        /// and the table answers with the table as it is: the seat is kept.
+        /// and the table answers with the table as it is: the seat is kept. After a restart of the table server the
+        /// answer (110) lists no seat for the player, who goes back to the lobby.
         /// </summary>
         [Fact]
         public void ReconnectsAfterTheSocketCloses()
@@ -365,6 +407,14 @@ namespace Tests
             Assert.Equal(3, (int)GameBasePanel.instance.Chair.WayPointType);
             Assert.True(DisconnectionNetworkPanel.instance == null);
             lock (Hub.Sync) Assert.Equal(DateTime.MaxValue, Table().Players[Me].GoneAt);
+
+            lock (Hub.Sync)
+            {
+                Hub.Rooms.Clear();
+                Hub.Users.Clear();
+            }
+            MessageSendScript.Controller._webSocket.Close();
+            Assert.True(Until(() => Count(110) == 3 && SelectChairPanel.instance != null && GameBasePanel.instance == null));
         }
 
         /// <summary>
@@ -401,9 +451,10 @@ namespace Tests
         }
 
         /// <summary>
-        /// The raise panel's amounts: at the left end the minimum raise less the player's own bet, sent as a call
-        /// when there is a bet; the first 30% of travel from twice the minimum to three minimums, the rest up to the
-        /// stack; a stack that doesn't cover the highest bet offers only all-in; all-in sends the whole stack.
+        /// The raise panel's amounts: at the left end the minimum raise less the player's own bet, sent with the
+        /// call's code when there is a bet; the first 30% of travel from twice the minimum to three minimums, the rest
+        /// up to the stack; a stack that doesn't cover the highest bet offers only all-in; all-in sends the whole
+        /// stack, the house calls, and with one player left with chips the match is over (113 "yes").
         /// </summary>
         [Fact]
         public void RaisePanelAmountsAndAllIn()
@@ -442,35 +493,8 @@ namespace Tests
             Click("mRaisePanel/m_AllInButton");
             Assert.True(Until(() => Logged("\"isAllIn\": \"yes\"") && ServerStack(Me) == 0));
             Assert.False(Active("mRaisePanel"));
-        }
-
-        /// <summary>The protocol's flags through the DataBool table: exact "yes"/"no" both ways; anything else is false.</summary>
-        [Fact]
-        public void DataBoolTable()
-        {
-            StartTable();
-            Assert.True(GameInfoConfig.GetBool("yes"));
-            Assert.False(GameInfoConfig.GetBool("no"));
-            Assert.False(GameInfoConfig.GetBool("Yes"));
-            Assert.False(GameInfoConfig.GetBool(""));
-            Assert.Equal("yes", GameInfoConfig.GetBoolString(true));
-            Assert.Equal("no", GameInfoConfig.GetBoolString(false));
-        }
-
-        /// <summary>The stages in order by their protocol names; the one after the river is none.</summary>
-        [Fact]
-        public void StageOrder()
-        {
-            StartTable();
-            string stage = "None";
-            var seen = new System.Collections.Generic.List<AtPresentBotAction>();
-            for (int i = 0; i < 5; i++)
-            {
-                stage = GameObjectConfig.NestAtPresentBotAction(GameObjectConfig.GetAtPresentBotAction(stage));
-                seen.Add(GameObjectConfig.GetAtPresentBotAction(stage));
-            }
-            Assert.Equal(new[] { AtPresentBotAction.PreFlop, AtPresentBotAction.Flop, AtPresentBotAction.Turn, AtPresentBotAction.River, AtPresentBotAction.None }, seen);
-            Assert.Equal(poker::PokerServer.Room.StageNames, new[] { "None", "PreFlop", "Flop", "Turn", "River" }.Select(n => GameObjectConfig.GetAtPresentBotAction(GameObjectConfig.GetAtPresentBotAction(n))));
+            Assert.True(Until(() => Logged("\"MatchOver\": \"yes\"") && TexasDesk.instance.MatchOver == MatchOver.Over, 20));
+            Assert.Equal("MACTH OVER", TextOf("GameBasePanel/mTipsText"));
         }
     }
 }

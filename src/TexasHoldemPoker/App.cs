@@ -89,10 +89,16 @@ namespace TexasHoldemPoker
         /// <summary>The local player's link; a lost link shows the disconnection icon on the own seat.</summary>
         public void UpdatePlayerNetworkAction(PlayerNetworkAction action)
         {
-            if (mPlayerNetworkAction == action) return;
+            if (mPlayerNetworkAction == action)
+            {
+                return;
+            }
             mPlayerNetworkAction = action;
             Debugger.Log("玩家网络状态 " + action);
-            if (GameControl.instance == null) return;
+            if (GameControl.instance == null)
+            {
+                return;
+            }
             PlayerControl control = GameControl.instance.GetPlayerControl(GameInfoManager.PlayerId);
             if (control != null && control.PlayerInit != null)
             {

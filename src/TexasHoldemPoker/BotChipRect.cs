@@ -22,7 +22,6 @@ namespace TexasHoldemPoker
 
         /// <summary>Seconds left in the running countdown (0 when none runs).</summary>
         public int Seconds => mSeconds;
-        public bool IsCounting => mCountDown != null;
 
         private void OnEnable()
         {
@@ -31,7 +30,10 @@ namespace TexasHoldemPoker
 
         public void CameraDirection(Camera camera)
         {
-            if (camera == null) return;
+            if (camera == null)
+            {
+                return;
+            }
             mCanvas.transform.rotation = Quaternion.LookRotation(camera.transform.forward, camera.transform.up);
         }
 

@@ -1,3 +1,4 @@
+using cmd;
 using Google.Protobuf;
 using UnityEngine;
 using UnityEngine.UI;

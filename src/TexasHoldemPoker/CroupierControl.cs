@@ -56,7 +56,10 @@ public class CroupierControl : MonoBehaviour
     {
         for (int i = 0; i < mPublicCardPosList.Count; i++)
         {
-            if (mPublicCardPosList[i] != null && mPublicCardPosList[i].PublicCardIndex == index) return mPublicCardPosList[i];
+            if (mPublicCardPosList[i] != null && mPublicCardPosList[i].PublicCardIndex == index)
+            {
+                return mPublicCardPosList[i];
+            }
         }
         return index >= 0 && index < mPublicCardPosList.Count ? mPublicCardPosList[index] : null;
     }
@@ -64,7 +67,10 @@ public class CroupierControl : MonoBehaviour
     /// <summary>A card reached the fold pile: it leaves the table.</summary>
     public void FindCard(CardPrefab cardPrefab)
     {
-        if (cardPrefab == null) return;
+        if (cardPrefab == null)
+        {
+            return;
+        }
         if (PlayingCardsPool.instance != null) PlayingCardsPool.instance.PutCard(cardPrefab.gameObject);
         else Destroy(cardPrefab.gameObject);
     }
@@ -93,9 +99,15 @@ public class CroupierControl : MonoBehaviour
                     if (c.CardIndex == round) card = c;
                 }
                 Chair chair = TexasDesk.instance.GetUserChair(playerCards[i].UserId);
-                if (card == null || chair == null) continue;
+                if (card == null || chair == null)
+                {
+                    continue;
+                }
                 PokerLayout layout = chair.PlayerCardPool.GetPokerLayout((Layout)card.CardIndex);
-                if (layout == null) continue;
+                if (layout == null)
+                {
+                    continue;
+                }
                 CardPrefab cardPrefab = PlayingCardsPool.instance.TakeCard(card, DealPosition);
                 cardPrefab.transform.position = DealPosition.position;
                 cardPrefab.PlayerCardInfo(new PlayerCardInfo { mUserId = playerCards[i].UserId, mCard = card, mShow = false });
@@ -150,9 +162,15 @@ public class CroupierControl : MonoBehaviour
     private void PlacePublicCard(Card card, bool deal)
     {
         PublicCardPos pos = GetPublicCardPos(card.CardIndex);
-        if (pos == null) return;
+        if (pos == null)
+        {
+            return;
+        }
         CardPrefab lying = pos.CardPrefab;
-        if (lying != null && lying.Card != null && lying.Card.CardNumber == card.CardNumber && lying.Card.Type == card.Type) return;
+        if (lying != null && lying.Card != null && lying.Card.CardNumber == card.CardNumber && lying.Card.Type == card.Type)
+        {
+            return;
+        }
         if (lying != null) PlayingCardsPool.instance.PutCard(lying.gameObject);
         CardPrefab cardPrefab = PlayingCardsPool.instance.TakeCard(card, DealPosition);
         cardPrefab.PublicCard(card, true, DealPosition);
@@ -184,7 +202,10 @@ public class CroupierControl : MonoBehaviour
                     return;
                 }
                 AtPresentBotAction nextStage = current + 1;
-                if (mRequestedStage == nextStage) return;
+                if (mRequestedStage == nextStage)
+                {
+                    return;
+                }
                 mRequestedStage = nextStage;
                 CollectRoundChips();
                 TexasDeskInfoManager.UpdateGameCollectChips(current, true);
@@ -204,7 +225,10 @@ public class CroupierControl : MonoBehaviour
     {
         set
         {
-            if (value == null) return;
+            if (value == null)
+            {
+                return;
+            }
             for (int i = 0; i < value.Count; i++)
             {
                 PlacePublicCard(value[i], false);
@@ -216,7 +240,10 @@ public class CroupierControl : MonoBehaviour
     public void CollectRoundChips()
     {
         mRoundBetChipListCount = 0;
-        if (TexasDesk.instance == null) return;
+        if (TexasDesk.instance == null)
+        {
+            return;
+        }
         for (int i = 0; i < TexasDesk.instance.ChairList.Count; i++)
         {
             PlayerCardPool pool = TexasDesk.instance.ChairList[i].PlayerCardPool;
@@ -274,7 +301,10 @@ public class CroupierControl : MonoBehaviour
     {
         for (int i = 0; i < mPublicCardPosList.Count; i++)
         {
-            if (mPublicCardPosList[i] == null) continue;
+            if (mPublicCardPosList[i] == null)
+            {
+                continue;
+            }
             Transform slot = mPublicCardPosList[i].transform;
             for (int c = slot.childCount - 1; c >= 0; c--)
             {

@@ -16,7 +16,10 @@ namespace TexasHoldemPoker
 
         public void SetDisconnectReconnect(JoinGameResp joinGameResp)
         {
-            if (joinGameResp == null || TexasDesk.instance == null) return;
+            if (joinGameResp == null || TexasDesk.instance == null)
+            {
+                return;
+            }
             mJoinGameResp = joinGameResp;
             Debugger.Log("断线重连 重建牌桌");
             GameInfoConfig.UpdateRoomPlayerInfo(joinGameResp);
@@ -29,7 +32,10 @@ namespace TexasHoldemPoker
                 GameManager.GamePlayerDis[info.UserId] = info;
                 if (info.UserId == GameInfoManager.PlayerId) GameManager.GamePlayerInfo = info;
                 Chair chair = TexasDesk.instance.GetUserChair(info.UserId);
-                if (chair == null) continue;
+                if (chair == null)
+                {
+                    continue;
+                }
                 chair.UpdatePlayerinfo(info);
                 if (info.CurrentBotChipNumber > 0)
                 {

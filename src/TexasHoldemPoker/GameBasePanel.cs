@@ -80,9 +80,6 @@ namespace TexasHoldemPoker
             }
         }
 
-        /// <summary>The amount the local player has to put in to call.</summary>
-        public int CallAmount => mCallAmount;
-
         private void Awake()
         {
             instance = this;
@@ -100,7 +97,10 @@ namespace TexasHoldemPoker
             mCheckButton.onClick.AddListener(() => SendBet(BotAction.Check, 0));
             mRaiseButton.onClick.AddListener(() =>
             {
-                if (mOperation || RaisePanel.Instance == null) return;
+                if (mOperation || RaisePanel.Instance == null)
+                {
+                    return;
+                }
                 // Buttons reset first: showing the panel then disables raise when only all-in is left.
                 RaisePanel.Instance.ResetButtons();
                 RaisePanel.Instance.Show();
@@ -231,7 +231,10 @@ namespace TexasHoldemPoker
         /// <summary>Sends one bet of the action bar (106), once per turn.</summary>
         private void SendBet(byte action, int amount)
         {
-            if (mOperation) return;
+            if (mOperation)
+            {
+                return;
+            }
             Operation = true;
             MessageSendScript.RequestBottomPour(action, amount);
         }
@@ -245,7 +248,10 @@ namespace TexasHoldemPoker
         /// <summary>A board card landed: its image on the panel shows it.</summary>
         public void UILightPublicCard(Card card)
         {
-            if (card == null) return;
+            if (card == null)
+            {
+                return;
+            }
             UICard slot = mPublicCardList.Find(s => s.CardIndex == card.CardIndex);
             if (slot == null && card.CardIndex >= 0 && card.CardIndex < mPublicCardList.Count) slot = mPublicCardList[card.CardIndex];
             if (slot != null) slot.CardSprite = card;
@@ -254,8 +260,14 @@ namespace TexasHoldemPoker
         /// <summary>One of the local player's hole cards landed: its image on the panel shows it.</summary>
         public void SetBestUICard(PlayerCardInfo playerCardInfo)
         {
-            if (playerCardInfo == null || playerCardInfo.mUserId != GameInfoManager.PlayerId || playerCardInfo.mCard == null) return;
-            if (playerCardInfo.mCard.CardNumber == 0) return;
+            if (playerCardInfo == null || playerCardInfo.mUserId != GameInfoManager.PlayerId || playerCardInfo.mCard == null)
+            {
+                return;
+            }
+            if (playerCardInfo.mCard.CardNumber == 0)
+            {
+                return;
+            }
             UICard slot = mHandCardList.Find(s => s.CardIndex == playerCardInfo.mCard.CardIndex);
             if (slot == null && playerCardInfo.mCard.CardIndex >= 0 && playerCardInfo.mCard.CardIndex < mHandCardList.Count) slot = mHandCardList[playerCardInfo.mCard.CardIndex];
             if (slot != null) slot.CardSprite = playerCardInfo.mCard;

@@ -42,14 +42,20 @@ namespace TexasHoldemPoker
         /// <summary>The server asks (254/108) for the current stage's board cards.</summary>
         public static void ServicePublicCard()
         {
-            if (TexasDesk.instance == null) return;
+            if (TexasDesk.instance == null)
+            {
+                return;
+            }
             MessageSendScript.RequestPublicCard(GameObjectConfig.GetAtPresentBotAction(TexasDesk.instance.AtPresentBotAction));
         }
 
         /// <summary>The server asks (254/109) for the showdown.</summary>
         public static void ServiceHaveShowdown()
         {
-            if (TexasDesk.instance == null) return;
+            if (TexasDesk.instance == null)
+            {
+                return;
+            }
             TexasDesk.instance.SetPlayerBotNextStop(GameInfoManager.PlayerId, NextStopAction.RequestSettle);
         }
 
@@ -96,7 +102,10 @@ namespace TexasHoldemPoker
         /// </summary>
         public static async Task SetJoinGameResp(JoinGameResp joinGameResp)
         {
-            if (joinGameResp == null) return;
+            if (joinGameResp == null)
+            {
+                return;
+            }
             mJoinGameResp = joinGameResp;
             mExitAction = ExitAction.None;
             PlayerInfo own;
@@ -119,7 +128,10 @@ namespace TexasHoldemPoker
         /// </summary>
         public static async void AddGameRoom(JoinGameResp joinGameResp, List<string> userIds)
         {
-            if (joinGameResp == null || GameControl.instance == null) return;
+            if (joinGameResp == null || GameControl.instance == null)
+            {
+                return;
+            }
             GameInfoConfig.UpdateRoomPlayerInfo(joinGameResp);
             bool load = false;
             for (int i = 0; i < userIds.Count; i++)
@@ -153,8 +165,14 @@ namespace TexasHoldemPoker
         /// </summary>
         public static bool DecideGameStart(GamblingPartyIDResp gamblingPartyIDResp)
         {
-            if (gamblingPartyIDResp == null || mJoinGameResp == null || GamePlayerInfo == null) return false;
-            if (TexasDesk.instance == null || GameControl.instance == null) return false;
+            if (gamblingPartyIDResp == null || mJoinGameResp == null || GamePlayerInfo == null)
+            {
+                return false;
+            }
+            if (TexasDesk.instance == null || GameControl.instance == null)
+            {
+                return false;
+            }
             return MessageReceivingScript.instance.NetworkDisconnectionAction == NetworkDisconnectionAction.LinkNormal;
         }
 
@@ -174,7 +192,10 @@ namespace TexasHoldemPoker
         /// <summary>Another player who had not sat down yet (action 1) left the room.</summary>
         public static void PlayerAction_1_ExitGameRoom(ExitUserResp exitUserResp)
         {
-            if (GameControl.instance == null) return;
+            if (GameControl.instance == null)
+            {
+                return;
+            }
             PlayerControl control = GameControl.instance.GetPlayerControl(exitUserResp.UserId);
             if (control != null)
             {

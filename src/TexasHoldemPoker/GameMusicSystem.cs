@@ -25,11 +25,17 @@ namespace TexasHoldemPoker
         /// <summary>Background music loops on the music source; anything else plays once on the sound source.</summary>
         public void PlayMusic(GameMusic gameMusic, AudioClip clip)
         {
-            if (clip == null) return;
+            if (clip == null)
+            {
+                return;
+            }
             switch (gameMusic)
             {
                 case GameMusic.BGMuice:
-                    if (mMusicSource.clip == clip && mMusicSource.isPlaying) return;
+                    if (mMusicSource.clip == clip && mMusicSource.isPlaying)
+                    {
+                        return;
+                    }
                     mMusicSource.clip = clip;
                     mMusicSource.loop = true;
                     mMusicSource.Play();
@@ -44,15 +50,14 @@ namespace TexasHoldemPoker
         public void UpdateAllAudioSourceVloume()
         {
             Backgroud set = GameInfoManager.SetResp != null ? GameInfoManager.SetResp.Backgroud : null;
-            if (set == null) return;
+            if (set == null)
+            {
+                return;
+            }
             mMusicSource.mute = !GameInfoConfig.GetBool(set.Music);
             mMusicSource.volume = set.MusicNumber / 100f;
             mSoundSource.mute = !GameInfoConfig.GetBool(set.Sound);
             mSoundSource.volume = set.SoundNumber / 100f;
         }
-
-        /// <summary>The music source's state, for the settings panel and tests.</summary>
-        public AudioSource MusicSource => mMusicSource;
-        public AudioSource SoundSource => mSoundSource;
     }
 }

@@ -41,7 +41,10 @@ namespace TexasHoldemPoker
             }
             for (int i = 0; i < playerRanks.Count; i++)
             {
-                if (prefab == null) break;
+                if (prefab == null)
+                {
+                    break;
+                }
                 GameObject row = Instantiate(prefab, mContent, false);
                 row.name = "Rank_" + playerRanks[i].Ranking;
                 RankInfoPerfab info = row.GetComponent<RankInfoPerfab>();

@@ -15,7 +15,10 @@ namespace TexasHoldemPoker
         public static GameObject GetPanel(PanelName panelName)
         {
             GameObject go;
-            if (sOpenPanels.TryGetValue(panelName, out go) && go != null) return go;
+            if (sOpenPanels.TryGetValue(panelName, out go) && go != null)
+            {
+                return go;
+            }
             sOpenPanels.Remove(panelName);
             return null;
         }
@@ -25,7 +28,10 @@ namespace TexasHoldemPoker
         /// </summary>
         public static GameObject ShowUIPanel(PanelName panelName)
         {
-            if (panelName == PanelName.None) return null;
+            if (panelName == PanelName.None)
+            {
+                return null;
+            }
             GameObject open = GetPanel(panelName);
             if (open != null)
             {
@@ -60,7 +66,10 @@ namespace TexasHoldemPoker
         {
             GameObject go = GetPanel(panelName);
             sOpenPanels.Remove(panelName);
-            if (go == null) return;
+            if (go == null)
+            {
+                return;
+            }
             Debugger.Log("关闭面板 " + panelName);
             Object.Destroy(go);
         }
@@ -78,7 +87,10 @@ namespace TexasHoldemPoker
         /// <summary>Closes the open panels under root and removes anything else placed there.</summary>
         public static void CloseLayer(Transform root)
         {
-            if (root == null) return;
+            if (root == null)
+            {
+                return;
+            }
             foreach (KeyValuePair<PanelName, GameObject> open in new List<KeyValuePair<PanelName, GameObject>>(sOpenPanels))
             {
                 if (open.Value != null && open.Value.transform.parent == root) DisPanel(open.Key);
@@ -91,7 +103,10 @@ namespace TexasHoldemPoker
 
         static Transform GetLayerRoot(PanelType type)
         {
-            if (App.instance == null) return null;
+            if (App.instance == null)
+            {
+                return null;
+            }
             switch (type)
             {
                 case PanelType.Pop:

@@ -30,12 +30,18 @@ public class GlobalManager
     /// <summary>Every seated avatar sits on its chair and shows its name plate.</summary>
     public void UpdatePlayerInfo()
     {
-        if (TexasDesk.instance == null || GameControl.instance == null) return;
+        if (TexasDesk.instance == null || GameControl.instance == null)
+        {
+            return;
+        }
         for (int i = 0; i < TexasDesk.instance.ChairList.Count; i++)
         {
             Chair chair = TexasDesk.instance.ChairList[i];
             TexasHoldemPoker.PlayerInfo info = chair.PlayerCardPool.PlayerInfo;
-            if (info == null) continue;
+            if (info == null)
+            {
+                continue;
+            }
             PlayerControl control = GameControl.instance.GetPlayerControl(info.UserId);
             if (control != null && control.SitDownAction == SitDownAction.Yes) chair.DecidePos();
         }
@@ -58,12 +64,18 @@ public class GlobalManager
     /// </summary>
     public async Task HandleGameStateUpdate(GlobalControl globalControl)
     {
-        if (globalControl == null || TexasDesk.instance == null) return;
+        if (globalControl == null || TexasDesk.instance == null)
+        {
+            return;
+        }
         List<Task> loads = new List<Task>();
         foreach (TexasHoldemPoker.PlayerInfo info in globalControl.PlayerInfoHashMap.Values)
         {
             Chair chair = TexasDesk.instance.GetUserChair(info.UserId);
-            if (chair == null) continue;
+            if (chair == null)
+            {
+                continue;
+            }
             PlayerCardPool pool = chair.PlayerCardPool;
             if (pool.BottomPourRespQueue.Count == 0 && pool.ChipNumber != info.DragInChip)
             {

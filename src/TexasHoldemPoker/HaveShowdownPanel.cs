@@ -19,10 +19,6 @@ namespace TexasHoldemPoker
         [SerializeField] private RectTransform mContent;
         [SerializeField] private Button mCloseButton;
 
-        private readonly List<SettleUesr> mSettleUesrs = new List<SettleUesr>();
-
-        public IReadOnlyList<SettleUesr> SettleUesrs => mSettleUesrs;
-
         private void Awake()
         {
             instance = this;
@@ -35,8 +31,6 @@ namespace TexasHoldemPoker
 
         public void SetHaveShowdown(List<SettleUesr> settleUesrs, bool whetherShowCards)
         {
-            mSettleUesrs.Clear();
-            mSettleUesrs.AddRange(settleUesrs);
             HaveShowdownContext context = GamePopUIConfig.GetHaveShowdownContext(settleUesrs.Count);
             if (context != null) mContent.sizeDelta = new Vector2(mContent.sizeDelta.x, context.mHaveShowdownContextHeight);
             mTitle.text = whetherShowCards ? "Showdown" : "Hand over";

@@ -29,11 +29,20 @@ namespace TexasHoldemPoker
         /// </summary>
         public static async Task GetReadyPlayerAvatar(PlayerInfo playerInfo, Transform parent)
         {
-            if (playerInfo == null || GameControl.instance == null) return;
-            if (GameControl.instance.PlayerDic.ContainsKey(playerInfo.UserId) && GameControl.instance.PlayerDic[playerInfo.UserId] != null) return;
+            if (playerInfo == null || GameControl.instance == null)
+            {
+                return;
+            }
+            if (GameControl.instance.PlayerDic.ContainsKey(playerInfo.UserId) && GameControl.instance.PlayerDic[playerInfo.UserId] != null)
+            {
+                return;
+            }
 
             GameObject go = await LoadGameObject(GameObjectConfig.LoadPlayerInfo(), parent);
-            if (go == null) return;
+            if (go == null)
+            {
+                return;
+            }
             go.name = "Player_" + playerInfo.UserId;
 
             PlayerControl control = go.GetComponent<PlayerControl>();

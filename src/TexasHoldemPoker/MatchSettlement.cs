@@ -35,10 +35,16 @@ namespace TexasHoldemPoker
                 if (row != null) Destroy(row);
             }
             mRows.Clear();
-            if (mMatchSettlementResp == null) return;
+            if (mMatchSettlementResp == null)
+            {
+                return;
+            }
             mMatchName.text = mMatchSettlementResp.MatchName;
             GameObject prefab = GameRankConfig.RankElement;
-            if (prefab == null) return;
+            if (prefab == null)
+            {
+                return;
+            }
             int count = mMatchSettlementResp.PlayerSettlement.Count;
             if (prefab.GetComponent<RectTransform>() != null)
             {

@@ -26,7 +26,10 @@ namespace TexasHoldemPoker
 
         public void SetMatchTime(MatchTimeResp matchTimeResp)
         {
-            if (matchTimeResp == null) return;
+            if (matchTimeResp == null)
+            {
+                return;
+            }
             mMatchName.text = matchTimeResp.Name;
             mTips.text = MatchConfig.GetMatchTips(matchTimeResp.Tips, matchTimeResp.StartTime);
             mStartTime.text = MatchConfig.GetGameTime(matchTimeResp.StartTime, StartAndEnd.Start, false);

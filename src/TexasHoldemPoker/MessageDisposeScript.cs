@@ -10,6 +10,7 @@ using UnityEngine.SceneManagement;
 using Mapbox.Map;
 using Org.BouncyCastle.Bcpg.OpenPgp;
 using Org.BouncyCastle.Utilities.Net;
+using UnityEngine.UIElements;
 using UnityEngine.Rendering;
 using Mapbox.Json;
 using System.Linq;

@@ -42,13 +42,15 @@ namespace TexasHoldemPoker
         public PlayerChipNumber PlayerChipNumber => mPlayerChipNumber;
         public BotChipRect BotChipRect => mBotChipRect;
         public Transform CoinArea => mCoinArea;
-        public Transform BetChipArea => mBetChipArea;
         /// <summary>The seated player's hidden chips pool (one per user id).</summary>
         public PlayerChipsPool PlayerChipsPool
         {
             get
             {
-                if (mPlayerInfo == null || HideChipsPool.instance == null) return null;
+                if (mPlayerInfo == null || HideChipsPool.instance == null)
+                {
+                    return null;
+                }
                 return HideChipsPool.instance.GetPlayerChipsPool(mPlayerInfo.UserId);
             }
         }
@@ -57,7 +59,10 @@ namespace TexasHoldemPoker
         {
             get
             {
-                if (mPlayerInfo == null || GameControl.instance == null) return null;
+                if (mPlayerInfo == null || GameControl.instance == null)
+                {
+                    return null;
+                }
                 return GameControl.instance.GetPlayerControl(mPlayerInfo.UserId);
             }
         }
@@ -74,14 +79,6 @@ namespace TexasHoldemPoker
         /// <summary>How many bets the player made in this hand.</summary>
         public int HowManyTimesbottomPour { get => mHowManyTimesbottomPour; set => mHowManyTimesbottomPour = value; }
         public LookCardAction LookCardAction => mLookCardAction;
-        public int BetChipCount
-        {
-            get
-            {
-                mBetChips.RemoveAll(c => c == null);
-                return mBetChips.Count;
-            }
-        }
 
         /// <summary>Seat shown again: no bet, no countdown, no cards, nothing queued.</summary>
         public void InitChildInfo()
@@ -119,7 +116,10 @@ namespace TexasHoldemPoker
         /// <summary>The stack as ChipNumber: the player's info and, for the local player, the main panel.</summary>
         public void UpdatePlayerChip()
         {
-            if (mPlayerInfo == null) return;
+            if (mPlayerInfo == null)
+            {
+                return;
+            }
             mPlayerInfo.DragInChip = mChipNumber;
             if (mPlayerInfo.UserId == GameInfoManager.PlayerId && GameBasePanel.instance != null)
             {
@@ -163,7 +163,10 @@ namespace TexasHoldemPoker
         /// </summary>
         public void PlaceBetChips(int amount)
         {
-            if (amount <= 0) return;
+            if (amount <= 0)
+            {
+                return;
+            }
             int count = Mathf.Clamp(amount / ROOM_INFO.CHIP_PERFAB_EQUICALENT_CHIP_NUMBER, 1, ROOM_INFO.SRACK_CHIPS_QUANTITY_CHIPS);
             PlayerChipsPool pool = PlayerChipsPool;
             Transform target = mBetChipArea != null ? mBetChipArea : transform;
@@ -208,7 +211,10 @@ namespace TexasHoldemPoker
         {
             for (int i = 0; i < mPokerLayoutList.Count; i++)
             {
-                if (mPokerLayoutList[i] != null && mPokerLayoutList[i].Layout == layout) return mPokerLayoutList[i];
+                if (mPokerLayoutList[i] != null && mPokerLayoutList[i].Layout == layout)
+                {
+                    return mPokerLayoutList[i];
+                }
             }
             int index = (int)layout;
             return index < mPokerLayoutList.Count ? mPokerLayoutList[index] : null;
@@ -220,7 +226,10 @@ namespace TexasHoldemPoker
             List<CardPrefab> cards = new List<CardPrefab>();
             for (int i = 0; i < mPokerLayoutList.Count; i++)
             {
-                if (mPokerLayoutList[i] == null) continue;
+                if (mPokerLayoutList[i] == null)
+                {
+                    continue;
+                }
                 CardPrefab card = mPokerLayoutList[i].CardPrefab;
                 if (card != null) cards.Add(card);
             }
@@ -233,8 +242,14 @@ namespace TexasHoldemPoker
         /// </summary>
         public void LookCard()
         {
-            if (mPlayerInfo == null || mIsFold) return;
-            if (mPlayerInfo.UserId != GameInfoManager.PlayerId) return;
+            if (mPlayerInfo == null || mIsFold)
+            {
+                return;
+            }
+            if (mPlayerInfo.UserId != GameInfoManager.PlayerId)
+            {
+                return;
+            }
             mLookCardAction = LookCardAction.Look;
             UpdateLookCardAction();
         }
@@ -252,12 +267,21 @@ namespace TexasHoldemPoker
         /// <summary>While the local player looks at the cards, each card in the slots is turned face up.</summary>
         public void UpdateLookCardAction()
         {
-            if (mLookCardAction != LookCardAction.Look || mIsFold) return;
+            if (mLookCardAction != LookCardAction.Look || mIsFold)
+            {
+                return;
+            }
             List<CardPrefab> cards = GetHandCards();
             for (int i = 0; i < cards.Count; i++)
             {
-                if (cards[i].Card == null || cards[i].Card.CardNumber == 0) continue;
-                if (cards[i].transform.eulerAngles.z > 90f) continue;
+                if (cards[i].Card == null || cards[i].Card.CardNumber == 0)
+                {
+                    continue;
+                }
+                if (cards[i].transform.eulerAngles.z > 90f)
+                {
+                    continue;
+                }
                 cards[i].DrawCard = cards[i].transform.parent;
             }
         }

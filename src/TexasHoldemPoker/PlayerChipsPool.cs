@@ -23,7 +23,10 @@ namespace TexasHoldemPoker
         /// <summary>Hides the chip under this pool for later use.</summary>
         public void PutChip(GameObject chip)
         {
-            if (chip == null) return;
+            if (chip == null)
+            {
+                return;
+            }
             chip.transform.DOKillSafe();
             chip.SetActive(false);
             chip.transform.SetParent(transform, false);

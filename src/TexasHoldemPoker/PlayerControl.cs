@@ -151,7 +151,10 @@ public class PlayerControl : MonoBehaviour
     private void SitDown(bool report)
     {
         Chair chair = GetChair();
-        if (chair == null) return;
+        if (chair == null)
+        {
+            return;
+        }
         mSitDownAction = SitDownAction.Yes;
         if (mPlayerInfo.PlayerAction < (int)PlayerState.ParticipationGame && !report) mPlayerInfo.PlayerAction = (int)PlayerState.ParticipationGame;
         transform.SetPositionAndRotation(new Vector3(chair.SitPosition.x, mSittingHeight, chair.SitPosition.z), Quaternion.Euler(0f, chair.Rotation, 0f));
@@ -169,9 +172,15 @@ public class PlayerControl : MonoBehaviour
     /// </summary>
     public void PleaseReceiveFollowingInfor()
     {
-        if (mPlayerInfo == null) return;
+        if (mPlayerInfo == null)
+        {
+            return;
+        }
         Chair chair = GetChair();
-        if (chair == null) return;
+        if (chair == null)
+        {
+            return;
+        }
         if (chair.PlayerCardPool.PlayerInfo == null || chair.PlayerCardPool.PlayerInfo.UserId != mPlayerInfo.UserId)
         {
             TexasDesk.instance.DecidePlayerSeat(mPlayerInfo);
@@ -189,7 +198,10 @@ public class PlayerControl : MonoBehaviour
     /// </summary>
     public void LeaveGame()
     {
-        if (mExitCoroutine != null) return;
+        if (mExitCoroutine != null)
+        {
+            return;
+        }
         if (GameControl.instance != null && mPlayerInfo != null && !GameControl.instance.LeavePlayerDic.ContainsKey(this))
         {
             GameControl.instance.LeavePlayerDic.Add(this, mPlayerInfo.UserId);
@@ -233,7 +245,10 @@ public class PlayerControl : MonoBehaviour
     /// <summary>The player stays after all: the walk-away stops and the avatar sits down again.</summary>
     public void StopExit()
     {
-        if (mExitCoroutine == null) return;
+        if (mExitCoroutine == null)
+        {
+            return;
+        }
         StopCoroutine(mExitCoroutine);
         mExitCoroutine = null;
         transform.DOKill();
@@ -245,8 +260,14 @@ public class PlayerControl : MonoBehaviour
     /// <summary>The chair whose seat number is the player's chair.</summary>
     private Chair GetChair()
     {
-        if (mPlayerInfo == null || TexasDesk.instance == null || mPlayerInfo.PlayerChair <= 0) return null;
-        if (GameInfoConfig.GetBool(mPlayerInfo.WatchCardGame)) return null;
+        if (mPlayerInfo == null || TexasDesk.instance == null || mPlayerInfo.PlayerChair <= 0)
+        {
+            return null;
+        }
+        if (GameInfoConfig.GetBool(mPlayerInfo.WatchCardGame))
+        {
+            return null;
+        }
         return TexasDesk.instance.GetChairBySeat(mPlayerInfo.PlayerChair);
     }
 }

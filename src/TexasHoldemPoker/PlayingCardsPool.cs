@@ -67,7 +67,10 @@ namespace TexasHoldemPoker
         /// <summary>Takes a card off the table: it waits inactive here for the next deal.</summary>
         public void PutCard(GameObject card)
         {
-            if (card == null) return;
+            if (card == null)
+            {
+                return;
+            }
             card.transform.DOKillSafe();
             CardPrefab prefab = card.GetComponent<CardPrefab>();
             string key = prefab != null ? Key(prefab.Card) : "back";

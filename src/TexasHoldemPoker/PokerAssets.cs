@@ -37,10 +37,16 @@ namespace TexasHoldemPoker
             foreach (KeyValuePair<string, Type> c in sConfigs)
             {
                 Object config = Resources.Load(c.Key, c.Value);
-                if (config == null || sBound.Contains(config)) continue;
+                if (config == null || sBound.Contains(config))
+                {
+                    continue;
+                }
                 sBound.Add(config);
                 TextAsset text = Resources.Load<TextAsset>(c.Key);
-                if (text == null || string.IsNullOrEmpty(text.text)) continue;
+                if (text == null || string.IsNullOrEmpty(text.text))
+                {
+                    continue;
+                }
                 try
                 {
                     Bind(config, JObject.Parse(text.text));
@@ -58,9 +64,15 @@ namespace TexasHoldemPoker
             {
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (f.IsInitOnly || f.IsNotSerialized || !(f.IsPublic || f.IsDefined(typeof(SerializeField), true))) continue;
+                    if (f.IsInitOnly || f.IsNotSerialized || !(f.IsPublic || f.IsDefined(typeof(SerializeField), true)))
+                    {
+                        continue;
+                    }
                     JToken token = json[f.Name];
-                    if (token == null) continue;
+                    if (token == null)
+                    {
+                        continue;
+                    }
                     object value = f.GetValue(target);
                     if (typeof(Object).IsAssignableFrom(f.FieldType))
                     {
@@ -85,8 +97,14 @@ namespace TexasHoldemPoker
         /// <summary>The named asset: a prefab for GameObject and component fields, else an asset of the field's type.</summary>
         static Object Load(string name, Type type)
         {
-            if (string.IsNullOrEmpty(name)) return null;
-            if (type == typeof(GameObject)) return Resources.Load<GameObject>(name);
+            if (string.IsNullOrEmpty(name))
+            {
+                return null;
+            }
+            if (type == typeof(GameObject))
+            {
+                return Resources.Load<GameObject>(name);
+            }
             if (typeof(Component).IsAssignableFrom(type))
             {
                 GameObject go = Resources.Load<GameObject>(name);

@@ -94,7 +94,10 @@ namespace TexasHoldemPoker
         {
             for (int i = 0; i < mChairList.Count; i++)
             {
-                if ((int)mChairList[i].WayPointType == seat) return mChairList[i];
+                if ((int)mChairList[i].WayPointType == seat)
+                {
+                    return mChairList[i];
+                }
             }
             return null;
         }
@@ -102,11 +105,17 @@ namespace TexasHoldemPoker
         /// <summary>The chair the user sits on, or null.</summary>
         public Chair GetUserChair(string userId)
         {
-            if (string.IsNullOrEmpty(userId)) return null;
+            if (string.IsNullOrEmpty(userId))
+            {
+                return null;
+            }
             for (int i = 0; i < mChairList.Count; i++)
             {
                 PlayerInfo info = mChairList[i].PlayerCardPool.PlayerInfo;
-                if (info != null && info.UserId == userId) return mChairList[i];
+                if (info != null && info.UserId == userId)
+                {
+                    return mChairList[i];
+                }
             }
             return null;
         }
@@ -120,7 +129,10 @@ namespace TexasHoldemPoker
 
         public void DestroyGameObject(GameObject go)
         {
-            if (go == null) return;
+            if (go == null)
+            {
+                return;
+            }
             go.transform.DOKillSafe();
             Destroy(go);
         }
@@ -140,14 +152,20 @@ namespace TexasHoldemPoker
         public string NestBotPlayer(string userId)
         {
             Chair chair = GetUserChair(userId);
-            if (chair == null) return string.Empty;
+            if (chair == null)
+            {
+                return string.Empty;
+            }
             List<Chair> order = new List<Chair>(mChairList);
             order.Sort((a, b) => ((int)a.WayPointType).CompareTo((int)b.WayPointType));
             int start = order.IndexOf(chair);
             for (int step = 1; step < order.Count; step++)
             {
                 Chair next = order[(start + step) % order.Count];
-                if (next.IsActivePlayer()) return next.PlayerCardPool.PlayerInfo.UserId;
+                if (next.IsActivePlayer())
+                {
+                    return next.PlayerCardPool.PlayerInfo.UserId;
+                }
             }
             return string.Empty;
         }
@@ -172,9 +190,15 @@ namespace TexasHoldemPoker
         /// <summary>The player takes the chair of its seat number (spectators take none).</summary>
         public void DecidePlayerSeat(PlayerInfo playerInfo)
         {
-            if (playerInfo == null || GameInfoConfig.GetBool(playerInfo.WatchCardGame)) return;
+            if (playerInfo == null || GameInfoConfig.GetBool(playerInfo.WatchCardGame))
+            {
+                return;
+            }
             Chair chair = GetChairBySeat(playerInfo.PlayerChair);
-            if (chair == null) return;
+            if (chair == null)
+            {
+                return;
+            }
             PlayerInfo current = chair.PlayerCardPool.PlayerInfo;
             if (current != null && current.UserId != playerInfo.UserId)
             {
@@ -204,7 +228,10 @@ namespace TexasHoldemPoker
         public void TakeOverTable(JoinGameResp joinGameResp)
         {
             mGameCrashed = GameCrashed.NormalTermination;
-            if (string.IsNullOrEmpty(joinGameResp.HandId) || !GameInfoConfig.GetBool(joinGameResp.IsStartGame)) return;
+            if (string.IsNullOrEmpty(joinGameResp.HandId) || !GameInfoConfig.GetBool(joinGameResp.IsStartGame))
+            {
+                return;
+            }
             mGamePlayerInfoList.Clear();
             foreach (PlayerInfo info in joinGameResp.PlayerInfo.Values)
             {
@@ -228,16 +255,28 @@ namespace TexasHoldemPoker
         /// </summary>
         public void ShowTableCards(JoinGameResp joinGameResp)
         {
-            if (string.IsNullOrEmpty(joinGameResp.HandId) || !GameInfoConfig.GetBool(joinGameResp.IsStartGame)) return;
+            if (string.IsNullOrEmpty(joinGameResp.HandId) || !GameInfoConfig.GetBool(joinGameResp.IsStartGame))
+            {
+                return;
+            }
             foreach (PlayerInfo info in joinGameResp.PlayerInfo.Values)
             {
-                if (info.RoleAssignment == 0 || GameInfoConfig.GetBool(info.IsFold)) continue;
+                if (info.RoleAssignment == 0 || GameInfoConfig.GetBool(info.IsFold))
+                {
+                    continue;
+                }
                 Chair chair = GetUserChair(info.UserId);
-                if (chair == null) continue;
+                if (chair == null)
+                {
+                    continue;
+                }
                 for (int c = 0; c < 2; c++)
                 {
                     PokerLayout layout = chair.PlayerCardPool.GetPokerLayout((Layout)c);
-                    if (layout == null || layout.CardPrefab != null) continue;
+                    if (layout == null || layout.CardPrefab != null)
+                    {
+                        continue;
+                    }
                     Card card = null;
                     foreach (Card own in info.Card)
                     {
@@ -272,7 +311,10 @@ namespace TexasHoldemPoker
         /// <summary>The hand is over on the server's word (254/113): this client reports it (113).</summary>
         public void GameOver()
         {
-            if (mGameOverAction == GameOverAction.Yes) return;
+            if (mGameOverAction == GameOverAction.Yes)
+            {
+                return;
+            }
             mGameOverAction = GameOverAction.Yes;
             MessageSendScript.RequsetCurrentGameOver(GameControl.instance.HandId);
         }
@@ -323,7 +365,10 @@ namespace TexasHoldemPoker
                     DecidePlayerSeat(playerInfos[i]);
                     chair = GetUserChair(playerInfos[i].UserId);
                 }
-                if (chair == null) continue;
+                if (chair == null)
+                {
+                    continue;
+                }
                 PlayerCardPool pool = chair.PlayerCardPool;
                 pool.UpdatePlayerInfo(playerInfos[i]);
                 pool.IsFold = false;
@@ -345,7 +390,10 @@ namespace TexasHoldemPoker
             {
                 BlindBottomPour blind = gamblingPartyIDResp.BlindBottomPour[i];
                 Chair chair = GetUserChair(blind.UserId);
-                if (chair == null) continue;
+                if (chair == null)
+                {
+                    continue;
+                }
                 PlayerCardPool pool = chair.PlayerCardPool;
                 pool.BlindInjection = true;
                 pool.BotChip = blind.CumulativeBetAmount;
@@ -397,7 +445,10 @@ namespace TexasHoldemPoker
                     break;
                 case NextStopAction.RequestSettle:
                     string handId = GameControl.instance != null ? GameControl.instance.HandId : string.Empty;
-                    if (string.IsNullOrEmpty(handId) || mSettleRequestedHand == handId) return;
+                    if (string.IsNullOrEmpty(handId) || mSettleRequestedHand == handId)
+                    {
+                        return;
+                    }
                     mSettleRequestedHand = handId;
                     mCroupierControl.CollectRoundChips();
                     TexasDeskInfoManager.UpdateGameCollectChips(mAtPresentBotAction, true);
@@ -412,7 +463,10 @@ namespace TexasHoldemPoker
         /// <summary>Whose turn it is (122): the seats show the countdown, the local player gets the buttons.</summary>
         public void CurrentPlayerBetting(NextBotPlayerResp nextBotPlayerResp)
         {
-            if (nextBotPlayerResp == null) return;
+            if (nextBotPlayerResp == null)
+            {
+                return;
+            }
             mCurrentPlayerID = nextBotPlayerResp.CurrentPlayer;
             for (int i = 0; i < mChairList.Count; i++)
             {
@@ -535,12 +589,18 @@ namespace TexasHoldemPoker
                 {
                     SettleUesr settle = settleUesrs[i];
                     Chair chair = GetUserChair(settle.UserId);
-                    if (chair == null || settle.PlayerCard == null) continue;
+                    if (chair == null || settle.PlayerCard == null)
+                    {
+                        continue;
+                    }
                     for (int c = 0; c < settle.PlayerCard.Card.Count; c++)
                     {
                         Card card = settle.PlayerCard.Card[c];
                         PokerLayout layout = chair.PlayerCardPool.GetPokerLayout((Layout)card.CardIndex);
-                        if (layout == null) continue;
+                        if (layout == null)
+                        {
+                            continue;
+                        }
                         CardPrefab lying = layout.CardPrefab;
                         if (lying != null && lying.Card != null && lying.Card.CardNumber == card.CardNumber && lying.Card.Type == card.Type)
                         {
@@ -645,7 +705,10 @@ namespace TexasHoldemPoker
         public async Task LeaveTexasDeskChair(Chair chair)
         {
             PlayerCardPool pool = chair.PlayerCardPool;
-            if (pool.PlayerInfo == null) return;
+            if (pool.PlayerInfo == null)
+            {
+                return;
+            }
             string userId = pool.PlayerInfo.UserId;
             foreach (CardPrefab card in pool.GetHandCards())
             {

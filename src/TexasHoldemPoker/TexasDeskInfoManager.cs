@@ -14,7 +14,6 @@ namespace TexasHoldemPoker
         private static readonly Dictionary<string, HaveShowdownAction> mHandRecords = new Dictionary<string, HaveShowdownAction>();
         private static readonly Dictionary<AtPresentBotAction, bool> mCollectChips = new Dictionary<AtPresentBotAction, bool>();
         private static readonly Dictionary<AtPresentBotAction, List<Card>> mPublicCards = new Dictionary<AtPresentBotAction, List<Card>>();
-        private static readonly Dictionary<string, List<Card>> mPlayerCards = new Dictionary<string, List<Card>>();
         private static string mPublicCardHandId = string.Empty;
 
         /// <summary>The last hand start kept (also one that could not be followed).</summary>
@@ -27,7 +26,6 @@ namespace TexasHoldemPoker
             mHandRecords.Clear();
             mCollectChips.Clear();
             mPublicCards.Clear();
-            mPlayerCards.Clear();
         }
 
         public static void SetGamblingPartyIDResp(GamblingPartyIDResp gamblingPartyIDResp)
@@ -41,8 +39,14 @@ namespace TexasHoldemPoker
         /// </summary>
         public static bool DecideStartGame(GamblingPartyIDResp gamblingPartyIDResp)
         {
-            if (gamblingPartyIDResp == null || string.IsNullOrEmpty(gamblingPartyIDResp.HandId)) return false;
-            if (gamblingPartyIDResp.HandId == mStartedHandId) return false;
+            if (gamblingPartyIDResp == null || string.IsNullOrEmpty(gamblingPartyIDResp.HandId))
+            {
+                return false;
+            }
+            if (gamblingPartyIDResp.HandId == mStartedHandId)
+            {
+                return false;
+            }
             mStartedHandId = gamblingPartyIDResp.HandId;
             GameControl.instance.HandId = gamblingPartyIDResp.HandId;
             return true;
@@ -56,22 +60,27 @@ namespace TexasHoldemPoker
             mPublicCards.Clear();
         }
 
-        /// <summary>New hand: no hole card has landed yet.</summary>
+        /// <summary>New hand: hole cards are kept on their seats, not here, so there is nothing to reset.</summary>
         public static void InitPlayerCardInfoDic()
         {
-            mPlayerCards.Clear();
         }
 
         /// <summary>Starts the hand's showdown record.</summary>
         public static void SetGamblingPartyID(string handId)
         {
-            if (string.IsNullOrEmpty(handId)) return;
+            if (string.IsNullOrEmpty(handId))
+            {
+                return;
+            }
             mHandRecords[handId] = HaveShowdownAction.None;
         }
 
         public static void SetHaveShowdownAction(string handId, HaveShowdownAction action)
         {
-            if (string.IsNullOrEmpty(handId)) return;
+            if (string.IsNullOrEmpty(handId))
+            {
+                return;
+            }
             mHandRecords[handId] = action;
         }
 
@@ -85,14 +94,16 @@ namespace TexasHoldemPoker
         /// <summary>The hand is over (113): its record is dropped; false when this client did not follow it.</summary>
         public static bool ClearRoomInfo(string handId)
         {
-            if (string.IsNullOrEmpty(handId)) return false;
+            if (string.IsNullOrEmpty(handId))
+            {
+                return false;
+            }
             bool known = mHandRecords.Remove(handId) || handId == mStartedHandId;
             if (handId == mPublicCardHandId)
             {
                 mCollectChips.Clear();
                 mPublicCards.Clear();
             }
-            mPlayerCards.Clear();
             return known;
         }
 
@@ -119,34 +130,22 @@ namespace TexasHoldemPoker
             if (list.Find(c => c.CardIndex == card.CardIndex) == null) list.Add(card);
         }
 
-        /// <summary>Keeps a hole card that landed on its seat.</summary>
-        public static void AddPlayerCard(string userId, Card card)
-        {
-            List<Card> list;
-            if (!mPlayerCards.TryGetValue(userId, out list))
-            {
-                list = new List<Card>();
-                mPlayerCards[userId] = list;
-            }
-            if (list.Find(c => c.CardIndex == card.CardIndex) == null) list.Add(card);
-        }
-
-        public static int PlayerCardCount(string userId)
-        {
-            List<Card> list;
-            return mPlayerCards.TryGetValue(userId, out list) ? list.Count : 0;
-        }
-
         /// <summary>
         /// Betting in a stage: every board card dealt up to this stage is lit on the main panel, also
         /// one whose landing this client missed.
         /// </summary>
         public static void UpdateLightPublicCard(AtPresentBotAction stage)
         {
-            if (GameBasePanel.instance == null) return;
+            if (GameBasePanel.instance == null)
+            {
+                return;
+            }
             foreach (KeyValuePair<AtPresentBotAction, List<Card>> pair in mPublicCards)
             {
-                if (pair.Key > stage) continue;
+                if (pair.Key > stage)
+                {
+                    continue;
+                }
                 for (int i = 0; i < pair.Value.Count; i++)
                 {
                     GameBasePanel.instance.UILightPublicCard(pair.Value[i]);
@@ -157,7 +156,10 @@ namespace TexasHoldemPoker
         /// <summary>The hand this client is in, as sent with its requests.</summary>
         public static string GetHandid()
         {
-            if (GameControl.instance != null && !string.IsNullOrEmpty(GameControl.instance.HandId)) return GameControl.instance.HandId;
+            if (GameControl.instance != null && !string.IsNullOrEmpty(GameControl.instance.HandId))
+            {
+                return GameControl.instance.HandId;
+            }
             return GameInfoConfig.HandId;
         }
     }

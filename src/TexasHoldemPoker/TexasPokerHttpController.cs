@@ -54,7 +54,10 @@ namespace TexasHoldemPoker
         /// <summary>Sends the message as one binary frame, or keeps it until the socket opens.</summary>
         public void SendMsg(SendMessage sendMessage)
         {
-            if (sendMessage == null) return;
+            if (sendMessage == null)
+            {
+                return;
+            }
             if (_webSocket != null && _webSocket.IsOpen)
             {
                 _webSocket.Send(sendMessage.ToByteArray());
@@ -70,7 +73,10 @@ namespace TexasHoldemPoker
             mPendingQueue.Clear();
             IsSocketOpened = false;
             _webSocket = null;
-            if (mOwnSocket == null) return;
+            if (mOwnSocket == null)
+            {
+                return;
+            }
             WebSocket old = mOwnSocket;
             mOwnSocket = null;
             mHasOpened = false;
@@ -85,7 +91,10 @@ namespace TexasHoldemPoker
 
         private void OnOpen(WebSocket ws)
         {
-            if (ws != mOwnSocket) return;
+            if (ws != mOwnSocket)
+            {
+                return;
+            }
             bool reconnect = mHasOpened;
             mHasOpened = true;
             IsSocketOpened = true;
@@ -103,7 +112,10 @@ namespace TexasHoldemPoker
 
         private void OnBinary(WebSocket ws, byte[] data)
         {
-            if (ws != mOwnSocket) return;
+            if (ws != mOwnSocket)
+            {
+                return;
+            }
             SendMessage message;
             byte action;
             try
@@ -124,7 +136,10 @@ namespace TexasHoldemPoker
                 return;
             }
 
-            if (MessageReceivingScript.instance == null) return;
+            if (MessageReceivingScript.instance == null)
+            {
+                return;
+            }
             Queue<KeyValuePair<byte, SendMessage>> queue = MessageReceivingScript.instance.SendMessageQueue;
             lock (queue)
             {
@@ -134,14 +149,20 @@ namespace TexasHoldemPoker
 
         private void OnClosed(WebSocket ws, ushort code, string reason)
         {
-            if (ws != mOwnSocket) return;
+            if (ws != mOwnSocket)
+            {
+                return;
+            }
             Debugger.Log("德州扑克连接关闭 " + code + " " + reason);
             LinkLost();
         }
 
         private void OnError(WebSocket ws, string reason)
         {
-            if (ws != mOwnSocket) return;
+            if (ws != mOwnSocket)
+            {
+                return;
+            }
             Debugger.LogError("德州扑克连接错误 " + reason);
             LinkLost();
         }

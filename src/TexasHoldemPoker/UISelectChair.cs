@@ -6,8 +6,9 @@ using UnityEngine.UI;
 namespace TexasHoldemPoker
 {
     /// <summary>
-    /// One seat on the seat panel. A free seat is chosen by clicking it (the panel joins on that
-    /// seat); a taken seat shows its player and clicking it offers to watch the table instead.
+    /// One seat on the seat panel. A free seat is chosen by clicking it: the choice goes to the server
+    /// (98), which holds the seat and lists the player there in the room info (99), and the panel joins
+    /// on that seat; a taken seat shows its player and clicking it offers to watch the table instead.
     /// </summary>
     public class UISelectChair : MonoBehaviour
     {
@@ -63,6 +64,8 @@ namespace TexasHoldemPoker
             {
                 sChairs[i].mSelectedMark.SetActive(sChairs[i] == this);
             }
+            GameInfoConfig.PlayerInfo = new PlayerInfo { UserId = App.instance.UserId, NikeName = App.instance.NikeName, PlayerAvatar = GameInfoManager.PlayerAvatar, PlayerChair = (int)mWayPointType, WatchCardGame = "no" };
+            MessageSendScript.RequsetChooseSeatRep();
         }
 
         /// <summary>Nobody sits here: the seat is free and unmarked.</summary>
@@ -74,7 +77,10 @@ namespace TexasHoldemPoker
             mChairText.text = "Seat " + (int)mWayPointType;
         }
 
-        /// <summary>Shows the player whose chair is this seat, or frees the seat when the room lists none.</summary>
+        /// <summary>
+        /// Shows the player whose chair is this seat, or frees the seat when the room lists none; the seat the
+        /// server holds for the local player's choice stays marked and chosen.
+        /// </summary>
         public void ChairActionUpdate(MapField<string, PlayerInfo> playerInfos)
         {
             PlayerInfo found = null;
@@ -86,12 +92,14 @@ namespace TexasHoldemPoker
                     break;
                 }
             }
-            if (found == null)
+            if (found == null || found.UserId == GameInfoManager.PlayerId)
             {
-                // Keep the local choice mark on a seat that is still free.
-                bool marked = mSelectedMark.activeSelf;
                 NoBadyPlayer();
-                mSelectedMark.SetActive(marked);
+                if (found != null)
+                {
+                    mSelectedMark.SetActive(true);
+                    SelectChairPanel.instance.SetWayPointType = mWayPointType;
+                }
                 return;
             }
             mPlayerInfo = found;

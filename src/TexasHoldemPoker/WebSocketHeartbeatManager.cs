@@ -25,13 +25,13 @@ namespace TexasHoldemPoker
             mWebSocket = webSocket;
         }
 
-        /// <summary>The last moment the socket was seen alive.</summary>
-        public DateTime LastAlive => mLastAlive;
-
         public void StartHeartbeat()
         {
             StopHeartbeat();
-            if (mWebSocket == null) return;
+            if (mWebSocket == null)
+            {
+                return;
+            }
             mLastAlive = DateTime.UtcNow;
             mWebSocket.OnBinary += OnFrame;
             mWebSocket.OnMessage += OnText;
@@ -41,7 +41,10 @@ namespace TexasHoldemPoker
 
         public void StopHeartbeat()
         {
-            if (mCts == null) return;
+            if (mCts == null)
+            {
+                return;
+            }
             mCts.Cancel();
             mCts = null;
             mWebSocket.OnBinary -= OnFrame;
@@ -70,7 +73,10 @@ namespace TexasHoldemPoker
                 {
                     return;
                 }
-                if (token.IsCancellationRequested) return;
+                if (token.IsCancellationRequested)
+                {
+                    return;
+                }
                 if (mWebSocket.IsOpen) mLastAlive = DateTime.UtcNow;
                 if ((DateTime.UtcNow - mLastAlive).TotalMilliseconds >= HeartbeatTimeoutMs)
                 {

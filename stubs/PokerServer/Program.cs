@@ -135,6 +135,10 @@ namespace PokerServer
         public static readonly Dictionary<string, Conn> Users = new Dictionary<string, Conn>();
         public static readonly Dictionary<string, Room> Rooms = new Dictionary<string, Room>();
         static readonly Dictionary<string, Backgroud> sSettings = new Dictionary<string, Backgroud>();
+        /// <summary>Users who hold a table ticket: empty at the start, and nothing in this server adds one.</summary>
+        public static readonly HashSet<string> Tickets = new HashSet<string>();
+        /// <summary>Where a user without a ticket buys one (sent in the 98 error).</summary>
+        public const string BuyTicketUrl = "https://tickets.example:9527/api/v1/land/buy?real=/api/v1/game/pokerticket/showpokerticket";
 
         /// <summary>
         /// One binary WebSocket message carries one SendMessage, in both directions.

@@ -38,6 +38,8 @@ namespace PokerServer
         public readonly string Id;
         public readonly Dictionary<string, Player> Players = new Dictionary<string, Player>();
         readonly Dictionary<string, PlayerInfo> mWatchers = new Dictionary<string, PlayerInfo>();
+        /// <summary>Seats chosen on the seat panel (98) by users not yet seated, by user id.</summary>
+        readonly Dictionary<string, PlayerInfo> mChosen = new Dictionary<string, PlayerInfo>();
         readonly Dictionary<string, Rec> mRecs = new Dictionary<string, Rec>();
         readonly List<string> mHandIds = new List<string>();
         readonly Dictionary<string, OperatingecordResp> mHistory = new Dictionary<string, OperatingecordResp>();
@@ -52,7 +54,7 @@ namespace PokerServer
         List<Player> mHand = new List<Player>();
         readonly HashSet<string> mAcks = new HashSet<string>();
         readonly Dictionary<string, int> mTurnSent = new Dictionary<string, int>();
-        bool mSent117;
+        bool mSent117, mMatchOver;
 
         DateTime mHouseAt;
 
@@ -149,6 +151,7 @@ namespace PokerServer
                 OverTime = Cfg.OverTime.ToString("yyyy-MM-dd'T'HH:mm:ss'Z'"), TimeZone = Cfg.TimeZone
             };
             foreach (var p in Players.Values) m.RoomInfoResp.PlayerInfo[p.Id] = Info(p, "");
+            foreach (var k in mChosen) m.RoomInfoResp.PlayerInfo[k.Key] = k.Value.Clone();
             c.Send(m);
         }
 
@@ -185,6 +188,20 @@ namespace PokerServer
             Cfg.Log("-> 255/" + action + " " + uid + ": " + log + " " + message);
         }
 
+        /// <summary>A seat (98) or a seat at the table (100) needs a table ticket; without one, the purchase address.</summary>
+        bool NoTicket(string uid)
+        {
+            if (Hub.Tickets.Contains(uid)) return false;
+            Error(uid, 98, Hub.BuyTicketUrl, "user need buy ticket, no ticket");
+            return true;
+        }
+
+        /// <summary>The chair is outside the table, or a player sits there, or another user has chosen it.</summary>
+        bool Taken(int chair, string uid)
+        {
+            return chair < 1 || chair > Cfg.Seats || Players.Values.Any(x => x.Chair == chair) || mChosen.Any(k => k.Key != uid && k.Value.PlayerChair == chair);
+        }
+
         // ---------------------------------------------------------------- requests
 
         public void Handle(Conn c, int code, SendMessage m)
@@ -195,6 +212,7 @@ namespace PokerServer
             if (p != null) p.GoneAt = DateTime.MaxValue;
             switch (code)
             {
+                case 98: Choose(c, m); break;
                 case 100: Join(c, m); break;
                 case 110: SatDown(m, p); break;
                 case 103:
@@ -233,6 +251,26 @@ namespace PokerServer
         }
 
         /// <summary>
+        /// 98: a seat chosen on the seat panel is held for the user, who is listed at that chair in the room
+        /// info (99) until joining or leaving; a chair that is not free is not held.
+        /// </summary>
+        void Choose(Conn c, SendMessage m)
+        {
+            string uid = m.UserId;
+            if (m.ChooseSeatRep == null || m.ChooseSeatRep.PlayerInfo == null || string.IsNullOrEmpty(uid) || Players.ContainsKey(uid) || NoTicket(uid)) return;
+            var info = m.ChooseSeatRep.PlayerInfo.Clone();
+            info.UserId = uid;
+            if (Taken(info.PlayerChair, uid))
+            {
+                SendRoomInfo(c);
+                return;
+            }
+            mChosen[uid] = info;
+            Cfg.Log("-> 99 " + uid + " holds chair " + info.PlayerChair);
+            LobbyInfo();
+        }
+
+        /// <summary>
         /// 100: take a seat (PlayerChair 1..Seats) or watch (WatchCardGame "yes" or chair 0). Each member
         /// gets 100 with the whole table; the envelope's UserId is the one who joined.
         /// </summary>
@@ -266,7 +304,8 @@ namespace PokerServer
             }
             else
             {
-                if (info.PlayerChair < 1 || info.PlayerChair > Cfg.Seats || Players.Values.Any(x => x.Chair == info.PlayerChair))
+                if (NoTicket(uid)) return;
+                if (Taken(info.PlayerChair, uid))
                 {
                     var f = Msg(101, uid);
                     f.EntryFailedResp = new EntryFailedResp { UserId = uid, SeatOccupied = "yes", HasAbandonedGameBeenCompletelyOver = "no", GameEnterError = "seat " + info.PlayerChair + " is not free" };
@@ -287,15 +326,26 @@ namespace PokerServer
                 if (mPhase == Phase.Idle) mNextHand = DateTime.UtcNow.AddSeconds(Cfg.StartDelay);
                 mSent117 = false;
             }
+            mChosen.Remove(uid);
             Cfg.Log("-> 100 " + uid + (watch ? " watches" : " sits at chair " + info.PlayerChair));
             ToAll(to => { var r = Msg(100, uid); r.JoinGameResp = JoinResp(to); return r; });
             LobbyInfo();
         }
 
-        /// <summary>110: the client says its avatar has sat down (PlayerAction); every member gets 110 with the table.</summary>
+        /// <summary>
+        /// 110: the client says its avatar has sat down (PlayerAction); every member gets 110 with the table. A user
+        /// the table doesn't seat (after a restart of this server) gets the table without itself.
+        /// </summary>
         void SatDown(SendMessage m, Player p)
         {
-            if (p == null || m.JoinGameReq == null || m.JoinGameReq.PlayerInfo == null) return;
+            if (m.JoinGameReq == null || m.JoinGameReq.PlayerInfo == null) return;
+            if (p == null)
+            {
+                var r = Msg(110, m.UserId);
+                r.JoinGameResp = JoinResp(m.UserId);
+                To(m.UserId, r);
+                return;
+            }
             p.Info.PlayerAction = m.JoinGameReq.PlayerInfo.PlayerAction;
             ToAll(to => { var r = Msg(110, m.UserId); r.JoinGameResp = JoinResp(to); return r; });
         }
@@ -352,10 +402,11 @@ namespace PokerServer
             LobbyInfo();
         }
 
-        /// <summary>The socket closed: spectators go now, seated players keep their seat for ReconnectGrace.</summary>
+        /// <summary>The socket closed: spectators and chosen seats go now, seated players keep their seat for ReconnectGrace.</summary>
         public void Gone(string uid)
         {
             mWatchers.Remove(uid);
+            if (mChosen.Remove(uid)) LobbyInfo();
             Player p;
             if (Players.TryGetValue(uid, out p)) p.GoneAt = DateTime.UtcNow;
         }
@@ -382,7 +433,7 @@ namespace PokerServer
                 Leave(p.Id, true);
             switch (mPhase)
             {
-                case Phase.Idle: if (now >= mNextHand && Players.Count >= 2) StartHand(); break;
+                case Phase.Idle: if (!mMatchOver && now >= mNextHand && Players.Count >= 2) StartHand(); break;
                 case Phase.Deal: if (now >= mDeadline || Acked(Live, 2)) BeginRound(); break;
                 case Phase.Betting:
                     Player house = mHand.FirstOrDefault(p => p.House && p.Id == mTurn);
@@ -623,6 +674,12 @@ namespace PokerServer
                     if (toCall > 0) return "cannot check: " + toCall + " to call";
                     break;
                 case 2:
+                    // More than the call (the raise panel's minimum raise) is that raise.
+                    if (amount > toCall)
+                    {
+                        type = 3;
+                        goto case 3;
+                    }
                     put = Math.Min(toCall, p.Stack);
                     if (toCall == 0) type = 4;
                     break;
@@ -779,19 +836,20 @@ namespace PokerServer
             return s;
         }
 
-        /// <summary>113: the hand is over; the next one starts after NextHandDelay.</summary>
+        /// <summary>113: the hand is over; the next one starts after NextHandDelay, unless only one seated player has chips (the match is over).</summary>
         void Finish()
         {
             mHandIds.Add(HandId);
             mHistory[HandId].OverTime = DateTime.UtcNow.ToString("yyyy-MM-dd'T'HH:mm:ss'Z'");
-            bool next = Players.Values.Count(p => p.Stack >= Cfg.BigBlind) >= 2;
-            Cfg.Log("-> 113 " + HandId + " next hand " + next);
+            mMatchOver = Players.Values.Count(p => p.Stack > 0) == 1;
+            bool next = !mMatchOver && Players.Values.Count(p => p.Stack >= Cfg.BigBlind) >= 2;
+            Cfg.Log("-> 113 " + HandId + " next hand " + next + (mMatchOver ? ", match over" : ""));
             ToAll(to =>
             {
                 Player p;
                 Players.TryGetValue(to, out p);
                 var r = Msg(113, to);
-                r.CurrentGameOverResp = new CurrentGameOverResp { UserId = to, IfNextGame = next ? "yes" : "no", IfSufficientChips = p == null || p.Stack >= Cfg.BigBlind ? "yes" : "no", MatchOver = "no" };
+                r.CurrentGameOverResp = new CurrentGameOverResp { UserId = to, IfNextGame = next ? "yes" : "no", IfSufficientChips = p == null || p.Stack >= Cfg.BigBlind ? "yes" : "no", MatchOver = mMatchOver ? "yes" : "no" };
                 r.CurrentGameOverResp.HandIdList.AddRange(mHandIds);
                 return r;
             });
