@@ -2,9 +2,9 @@
 // GameMgr's inspector list holds: the objects and components the boards' code looks up. Other serialized fields get
 // their blank placeholders as usual.
 using System;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
+using static Start.Parts;
 
 namespace Start
 {
@@ -29,19 +29,12 @@ namespace Start
             });
         }
 
+        /// <summary>A UI child of that size.</summary>
         static GameObject Child(Transform parent, string name, Vector2 size, params Type[] components)
         {
-            var go = new GameObject(name, components);
-            if (go.GetComponent<RectTransform>() == null) go.AddComponent<RectTransform>();
-            go.transform.SetParent(parent, false);
+            var go = UIChild(parent.gameObject, name, components);
             ((RectTransform)go.transform).sizeDelta = size;
             return go;
-        }
-
-        static T Field<T>(Component owner, string field, T value)
-        {
-            owner.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(owner, value);
-            return value;
         }
 
         /// <summary>
@@ -56,26 +49,26 @@ namespace Start
             Transform root = panel.transform;
             ((RectTransform)root).sizeDelta = new Vector2(560, 900);
 
-            Field(ui, "firstLevelMessBoardContentTf", Child(root, "firstLevelMessBoardContentTf", new Vector2(534, 0)).transform);
-            GameObject thread = Field(ui, "secondLevelMessBoardObj", Child(root, "secondLevelMessBoardObj", new Vector2(534, 900)));
-            Field(ui, "btnCloseSecondLevelWin", Child(thread.transform, "btnCloseSecondLevelWin", new Vector2(40, 40), typeof(Image), typeof(Button)).GetComponent<Button>());
-            Field(ui, "imgTargetMessagePlayerIcon", Child(thread.transform, "imgTargetMessagePlayerIcon", new Vector2(40, 40), typeof(Image)).GetComponent<Image>());
+            Set(ui, "firstLevelMessBoardContentTf", Child(root, "firstLevelMessBoardContentTf", new Vector2(534, 0)).transform);
+            GameObject thread = Set(ui, "secondLevelMessBoardObj", Child(root, "secondLevelMessBoardObj", new Vector2(534, 900)));
+            Set(ui, "btnCloseSecondLevelWin", Child(thread.transform, "btnCloseSecondLevelWin", new Vector2(40, 40), typeof(Image), typeof(Button)).GetComponent<Button>());
+            Set(ui, "imgTargetMessagePlayerIcon", Child(thread.transform, "imgTargetMessagePlayerIcon", new Vector2(40, 40), typeof(Image)).GetComponent<Image>());
             foreach (string text in new[] { "txtTargetMessagePlayerName", "txtTargetMessage", "txtCopyTargetMessage", "txtTargetMessageCommentTime" })
-                Field(ui, text, Child(thread.transform, text, new Vector2(300, 30), typeof(Text)).GetComponent<Text>());
-            Field(ui, "secondLevelMessBoardContentTf", Child(thread.transform, "secondLevelMessBoardContentTf", new Vector2(534, 0)).transform);
-            Field(ui, "secondLevelScrollbar", Child(thread.transform, "secondLevelScrollbar", new Vector2(20, 700), typeof(Image), typeof(Scrollbar)).GetComponent<Scrollbar>());
+                Set(ui, text, Child(thread.transform, text, new Vector2(300, 30), typeof(Text)).GetComponent<Text>());
+            Set(ui, "secondLevelMessBoardContentTf", Child(thread.transform, "secondLevelMessBoardContentTf", new Vector2(534, 0)).transform);
+            Set(ui, "secondLevelScrollbar", Child(thread.transform, "secondLevelScrollbar", new Vector2(20, 700), typeof(Image), typeof(Scrollbar)).GetComponent<Scrollbar>());
             thread.SetActive(false);
 
-            Button refresh = Field(ui, "btnRefresh", Child(root, "btnRefresh", new Vector2(40, 40), typeof(Image), typeof(Button), typeof(ObjRotate)).GetComponent<Button>());
+            Button refresh = Set(ui, "btnRefresh", Child(root, "btnRefresh", new Vector2(40, 40), typeof(Image), typeof(Button), typeof(ObjRotate)).GetComponent<Button>());
             refresh.GetComponent<ObjRotate>().enabled = false;
-            Button send = Field(ui, "btnSendMessage", Child(root, "btnSendMessage", new Vector2(80, 36), typeof(Image), typeof(Button)).GetComponent<Button>());
-            Button emoji = Field(ui, "btnEmoji", Child(root, "btnEmoji", new Vector2(36, 36), typeof(Image), typeof(Button)).GetComponent<Button>());
-            GameObject emojiWin = Field(ui, "emojiWinObj", Child(root, "emojiWinObj", new Vector2(315, 200), typeof(Image)));
-            Field(ui, "emojiContent", Child(emojiWin.transform, "emojiContent", new Vector2(315, 200)).transform);
+            Button send = Set(ui, "btnSendMessage", Child(root, "btnSendMessage", new Vector2(80, 36), typeof(Image), typeof(Button)).GetComponent<Button>());
+            Button emoji = Set(ui, "btnEmoji", Child(root, "btnEmoji", new Vector2(36, 36), typeof(Image), typeof(Button)).GetComponent<Button>());
+            GameObject emojiWin = Set(ui, "emojiWinObj", Child(root, "emojiWinObj", new Vector2(315, 200), typeof(Image)));
+            Set(ui, "emojiContent", Child(emojiWin.transform, "emojiContent", new Vector2(315, 200)).transform);
             emojiWin.SetActive(false);
 
             GameObject inputObj = Child(root, inputName, new Vector2(315, 36), typeof(Image), typeof(InputField), typeof(InputMessageBoard));
-            InputField input = Field(ui, inputName, inputObj.GetComponent<InputField>());
+            InputField input = Set(ui, inputName, inputObj.GetComponent<InputField>());
             input.textComponent = Child(inputObj.transform, "Text", new Vector2(305, 30), typeof(Text)).GetComponent<Text>();
             var grow = inputObj.GetComponent<InputMessageBoard>();
             grow.rectInputField = (RectTransform)inputObj.transform;
@@ -86,7 +79,7 @@ namespace Start
             grow.emojiObj = emoji.gameObject;
             grow.maskObj = Child(root, "mask", new Vector2(560, 900), typeof(Image));
             // The loading cover: moved to the front while the list loads.
-            Field(ui, "refreshObj", Child(root, "refreshObj", new Vector2(534, 700), typeof(Image)));
+            Set(ui, "refreshObj", Child(root, "refreshObj", new Vector2(534, 700), typeof(Image)));
             // The comment being answered is a row of the list, set at run time.
             Placeholders.LeaveEmpty(ui, "currReplyTargetMessageBoardItem");
             return panel;
@@ -113,7 +106,7 @@ namespace Start
                 var fit = text.GetComponent<ContentSizeFitter>();
                 fit.horizontalFit = ContentSizeFitter.FitMode.PreferredSize;
                 fit.verticalFit = ContentSizeFitter.FitMode.PreferredSize;
-                Field(item, name, text.GetComponent<Text>());
+                Set(item, name, text.GetComponent<Text>());
             }
             item.bottomTf = Child(root, "bottomTf", new Vector2(514, 30)).transform;
             item.txtCommentTime = Child(item.bottomTf, "txtCommentTime", new Vector2(150, 30), typeof(Text)).GetComponent<Text>();
@@ -123,7 +116,7 @@ namespace Start
             {
                 Button button = Child(item.bottomTf, name, new Vector2(30, 30), typeof(Image), typeof(Button)).GetComponent<Button>();
                 Child(button.transform, "imgOn", new Vector2(30, 30), typeof(Image)).transform.localScale = Vector3.zero;
-                Field(item, name, button);
+                Set(item, name, button);
             }
             item.btnDelete = Child(item.bottomTf, "btnDelete", new Vector2(30, 30), typeof(Image), typeof(Button)).GetComponent<Button>();
             return row;

@@ -1,4 +1,4 @@
-// The input script: `wait S`, `key K`, `hold K S`, `click PATH`, `type PATH TEXT`, `open PANEL [TEXT]`, `playmode MODE`, `dump`,
+// The input script: `wait S`, `key K`, `hold K S`, `click PATH`, `type PATH TEXT`, `open PANEL [TEXT]`, `playmode MODE`, `dump [PATH]`,
 // one command a line.
 using System;
 using System.Globalization;
@@ -55,6 +55,11 @@ namespace Start
                         // The editor's mode switch, which is outside this code: Run, Edit, Look or Mapbuilding.
                         LocalData.currPlayMode = (PlayMapsMode)Enum.Parse(typeof(PlayMapsMode), parts[1], true);
                         break;
+                    case "dump" when parts.Length > 1:
+                        GameObject found = UIDriver.Find(line.Substring(5).Trim(), true);
+                        if (found != null) Tree(found.transform, 0);
+                        else Console.WriteLine("no object at " + line.Substring(5).Trim());
+                        break;
                     case "dump":
                         Console.WriteLine(UIDriver.Dump());
                         // The local player as the screen shows it: where it is and which of its parts are shown.
@@ -71,6 +76,21 @@ namespace Start
                         break;
                 }
             }
+        }
+
+        /// <summary>An object and its children: where each is, where it faces, and what it carries.</summary>
+        static void Tree(Transform t, int depth)
+        {
+            string line = new string(' ', depth * 2) + t.name + (t.gameObject.activeSelf ? "" : " (inactive)")
+                + (t.tag != "Untagged" ? " tag " + t.tag : "") + (t.gameObject.layer != 0 ? " layer " + t.gameObject.layer : "")
+                + " at " + t.position + " facing " + t.forward;
+            foreach (Component c in t.GetComponents<Component>())
+            {
+                if (c is Transform) continue;
+                line += " [" + c.GetType().Name + (c is Renderer r ? " " + string.Join(",", Array.ConvertAll(r.sharedMaterials, m => m != null ? m.name : "none")) : "") + "]";
+            }
+            Console.WriteLine(line);
+            foreach (Transform child in t) Tree(child, depth + 1);
         }
     }
 }

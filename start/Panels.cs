@@ -6,6 +6,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Video;
 using YoutubePlayer;
+using static Start.Parts;
 
 namespace Start
 {
@@ -69,26 +70,18 @@ namespace Start
             return panel;
         }
 
-        static GameObject Child(GameObject parent, string name, params Type[] components)
-        {
-            var go = new GameObject(name, components);
-            if (go.GetComponent<RectTransform>() == null) go.AddComponent<RectTransform>();
-            go.transform.SetParent(parent.transform, false);
-            return go;
-        }
-
         /// <summary>Toggles "Toggle_{suffix}" in one group, the first on; each with its page (a child carrying pageTypes).</summary>
         static (Toggle[] toggles, GameObject[] pages) Tabs(GameObject panel, string[] suffixes, Func<int, Type[]> pageTypes)
         {
-            var group = Child(panel, "TabGroup", typeof(ToggleGroup)).GetComponent<ToggleGroup>();
+            var group = UIChild(panel, "TabGroup", typeof(ToggleGroup)).GetComponent<ToggleGroup>();
             var toggles = new Toggle[suffixes.Length];
             var pages = new GameObject[suffixes.Length];
             for (int i = 0; i < suffixes.Length; i++)
             {
-                toggles[i] = Child(group.gameObject, "Toggle_" + suffixes[i], typeof(Image), typeof(Toggle)).GetComponent<Toggle>();
+                toggles[i] = UIChild(group.gameObject, "Toggle_" + suffixes[i], typeof(Image), typeof(Toggle)).GetComponent<Toggle>();
                 toggles[i].isOn = i == 0;
                 toggles[i].group = group;
-                pages[i] = Child(panel, suffixes[i] + "Content", pageTypes(i));
+                pages[i] = UIChild(panel, suffixes[i] + "Content", pageTypes(i));
             }
             return (toggles, pages);
         }
@@ -97,8 +90,8 @@ namespace Start
         static GameObject EditorSpace()
         {
             var panel = Panel(out UIEditorSpace ui);
-            ui.btnSetScreen = Child(panel, "btnSetScreen", typeof(Image), typeof(Button)).GetComponent<Button>();
-            Child(ui.btnSetScreen.gameObject, "Icon", typeof(Image));
+            ui.btnSetScreen = UIChild(panel, "btnSetScreen", typeof(Image), typeof(Button)).GetComponent<Button>();
+            UIChild(ui.btnSetScreen.gameObject, "Icon", typeof(Image));
             return panel;
         }
 
@@ -140,7 +133,7 @@ namespace Start
             var (toggles, pages) = Tabs(panel, new[] { "CustomImg", "AITraingFiles" },
                 i => new[] { i == 0 ? typeof(CustomImgContent) : typeof(AITraingFilesContent) });
             for (int i = 0; i < toggles.Length; i++)
-                Child(toggles[i].gameObject, "ObjectTypeName", typeof(Text)).GetComponent<Text>().text = titles[i];
+                UIChild(toggles[i].gameObject, "ObjectTypeName", typeof(Text)).GetComponent<Text>().text = titles[i];
             ui.objectTypeToggles = toggles;
             ui.objectContentObjs = pages;
             ui.uICustomImgContent = pages[0].GetComponent<CustomImgContent>();
@@ -170,7 +163,7 @@ namespace Start
         static GameObject PlayDanceAnim()
         {
             var panel = Panel(out UIPlayDanceAnim ui);
-            ui.danceListContentObj = Child(panel, "danceListContentObj", typeof(ToggleGroup));
+            ui.danceListContentObj = UIChild(panel, "danceListContentObj", typeof(ToggleGroup));
             return panel;
         }
 
@@ -186,8 +179,8 @@ namespace Start
         static GameObject PlayGame()
         {
             var panel = Panel(out UIPlayGame ui);
-            Child(panel, "OurSidePlayers", typeof(OurSidePlayers));
-            Child(panel, "EnemyPlayers", typeof(EnemyPlayers));
+            UIChild(panel, "OurSidePlayers", typeof(OurSidePlayers));
+            UIChild(panel, "EnemyPlayers", typeof(EnemyPlayers));
             return panel;
         }
 
@@ -195,7 +188,7 @@ namespace Start
         static GameObject PlayChatMediaMessage()
         {
             var panel = Panel(out UIPlayChatMediaMessage ui);
-            ui.rawImgVideoPlayer = Child(panel, "rawImgVideoPlayer", typeof(RawImage), typeof(VideoPlayer)).GetComponent<RawImage>();
+            ui.rawImgVideoPlayer = UIChild(panel, "rawImgVideoPlayer", typeof(RawImage), typeof(VideoPlayer)).GetComponent<RawImage>();
             return panel;
         }
 
@@ -203,18 +196,18 @@ namespace Start
         static GameObject SetBrandName()
         {
             var panel = Panel(out UISetBrandName ui);
-            ui.sliderSetSize = Child(panel, "sliderSetSize", typeof(Slider)).GetComponent<Slider>();
+            ui.sliderSetSize = UIChild(panel, "sliderSetSize", typeof(Slider)).GetComponent<Slider>();
             ui.sliderSetSize.minValue = 1;
             ui.sliderSetSize.maxValue = 100;
             ui.sliderSetSize.wholeNumbers = true;
             // The saturation square and the hue strip are the color picker's click areas.
-            ui.Saturation = Child(panel, "Saturation", typeof(Image), typeof(ColorPickClick)).GetComponent<Image>();
-            ui.Hue = Child(panel, "Hue", typeof(Image), typeof(ColorPickClick)).GetComponent<Image>();
+            ui.Saturation = UIChild(panel, "Saturation", typeof(Image), typeof(ColorPickClick)).GetComponent<Image>();
+            ui.Hue = UIChild(panel, "Hue", typeof(Image), typeof(ColorPickClick)).GetComponent<Image>();
             ui.Saturation.rectTransform.sizeDelta = new Vector2(200, 200);
             ui.Hue.rectTransform.sizeDelta = new Vector2(20, 200);
             // Their markers are images, tinted when a point is picked.
-            ui.Point_Stauration = (RectTransform)Child(ui.Saturation.gameObject, "Point_Stauration", typeof(Image)).transform;
-            ui.Point_Hue = (RectTransform)Child(ui.Hue.gameObject, "Point_Hue", typeof(Image)).transform;
+            ui.Point_Stauration = (RectTransform)UIChild(ui.Saturation.gameObject, "Point_Stauration", typeof(Image)).transform;
+            ui.Point_Hue = (RectTransform)UIChild(ui.Hue.gameObject, "Point_Hue", typeof(Image)).transform;
             return panel;
         }
 
@@ -222,7 +215,7 @@ namespace Start
         static GameObject SearchYoutubeVideoByUrl()
         {
             var panel = Panel(out UISearchYoutubeVideoByUrl ui);
-            ui.rawImgYoutubeVideo = Child(panel, "rawImgYoutubeVideo", typeof(RawImage), typeof(VideoPlayer), typeof(SimpleYoutubeVideo)).GetComponent<RawImage>();
+            ui.rawImgYoutubeVideo = UIChild(panel, "rawImgYoutubeVideo", typeof(RawImage), typeof(VideoPlayer), typeof(SimpleYoutubeVideo)).GetComponent<RawImage>();
             ui.videoRenderTexture = new RenderTexture(1280, 720, 0) { name = "videoRenderTexture" };
             VideoPlayer player = ui.rawImgYoutubeVideo.GetComponent<VideoPlayer>();
             player.renderMode = VideoRenderMode.RenderTexture;

@@ -3,6 +3,7 @@
 using System;
 using UnityEngine;
 using UnityEngine.UI;
+using static Start.Parts;
 
 namespace Start
 {
@@ -24,15 +25,7 @@ namespace Start
             Resources.PrefabBuilders["UI/UISelectCar"] = SelectCar;
         }
 
-        static GameObject Child(GameObject parent, string name, params Type[] components)
-        {
-            var go = new GameObject(name, components);
-            if (parent.transform is RectTransform && go.GetComponent<RectTransform>() == null) go.AddComponent<RectTransform>();
-            go.transform.SetParent(parent.transform, false);
-            return go;
-        }
-
-        static Button NewButton(GameObject parent, string name) => Child(parent, name, typeof(Image), typeof(Button)).GetComponent<Button>();
+        static Button NewButton(GameObject parent, string name) => UIChild(parent, name, typeof(Image), typeof(Button)).GetComponent<Button>();
 
         /// <summary>The avatar skin: an animated model with its skinned mesh and its superhero flight (cape and wind zone).</summary>
         static GameObject Avatar(string name)
@@ -61,13 +54,13 @@ namespace Start
             var panel = new GameObject("UIMain", typeof(RectTransform), typeof(UIMain));
             var ui = panel.GetComponent<UIMain>();
             ui.btnDroneOverlook = NewButton(panel, "btnDroneOverlook");
-            foreach (string child in new[] { "Icon", "Off" }) Child(ui.btnDroneOverlook.gameObject, child, typeof(Image));
+            foreach (string child in new[] { "Icon", "Off" }) UIChild(ui.btnDroneOverlook.gameObject, child, typeof(Image));
             // The show-player button's second child is its "player shown" mark (PlayerMapsMgr scales it when an object is picked).
             ui.btnShowOrHidePlayer = NewButton(panel, "btnShowOrHidePlayer");
-            foreach (string child in new[] { "Icon", "Shown" }) Child(ui.btnShowOrHidePlayer.gameObject, child, typeof(Image));
-            var settings = Child(panel, "SettingsWin", typeof(SettingsWin)).GetComponent<SettingsWin>();
+            foreach (string child in new[] { "Icon", "Shown" }) UIChild(ui.btnShowOrHidePlayer.gameObject, child, typeof(Image));
+            var settings = UIChild(panel, "SettingsWin", typeof(SettingsWin)).GetComponent<SettingsWin>();
             settings.btnDescribeSwitch = NewButton(settings.gameObject, "btnDescribeSwitch");
-            Child(settings.btnDescribeSwitch.gameObject, "Hide", typeof(Image));
+            UIChild(settings.btnDescribeSwitch.gameObject, "Hide", typeof(Image));
             // The local player is found in Update.
             Placeholders.LeaveEmpty(settings, "player");
             return panel;
@@ -78,24 +71,24 @@ namespace Start
         {
             var panel = new GameObject("UISelectVehicle", typeof(RectTransform), typeof(UISelectVehicle));
             var ui = panel.GetComponent<UISelectVehicle>();
-            ui.scrollRect = Child(panel, "scrollRect", typeof(ScrollRect)).GetComponent<ScrollRect>();
-            var group = Child(panel, "TabGroup", typeof(ToggleGroup)).GetComponent<ToggleGroup>();
+            ui.scrollRect = UIChild(panel, "scrollRect", typeof(ScrollRect)).GetComponent<ScrollRect>();
+            var group = UIChild(panel, "TabGroup", typeof(ToggleGroup)).GetComponent<ToggleGroup>();
             var types = (VehicleType[])Enum.GetValues(typeof(VehicleType));
             ui.vehicleTypeToggles = new Toggle[types.Length];
             ui.vehicleContentObjs = new GameObject[types.Length];
             for (int i = 0; i < types.Length; i++)
             {
-                var toggle = Child(group.gameObject, "Toggle_" + types[i], typeof(Image), typeof(Toggle)).GetComponent<Toggle>();
+                var toggle = UIChild(group.gameObject, "Toggle_" + types[i], typeof(Image), typeof(Toggle)).GetComponent<Toggle>();
                 toggle.isOn = i == 0;
                 toggle.group = group;
                 ui.vehicleTypeToggles[i] = toggle;
-                var page = Child(ui.scrollRect.gameObject, types[i] + "Content");
+                var page = UIChild(ui.scrollRect.gameObject, types[i] + "Content");
                 ui.vehicleContentObjs[i] = page;
                 string[] names = types[i] == VehicleType.Car ? carNames
                     : new[] { types[i] == VehicleType.Helicopter ? "Helicopter-01" : types[i].ToString() };
                 foreach (string name in names)
                 {
-                    var item = Child(page, types[i] + "_" + name, typeof(VehicleItem)).GetComponent<VehicleItem>();
+                    var item = UIChild(page, types[i] + "_" + name, typeof(VehicleItem)).GetComponent<VehicleItem>();
                     item.vehicleType = types[i];
                     item.vehicleName = name;
                     item.btnSelectVehicle = NewButton(item.gameObject, "btnSelectVehicle");
@@ -110,10 +103,10 @@ namespace Start
         {
             var panel = new GameObject("UISelectCar", typeof(RectTransform), typeof(UISelectCar));
             var ui = panel.GetComponent<UISelectCar>();
-            ui.toggleGroup = Child(panel, "toggleGroup", typeof(ToggleGroup)).GetComponent<ToggleGroup>();
+            ui.toggleGroup = UIChild(panel, "toggleGroup", typeof(ToggleGroup)).GetComponent<ToggleGroup>();
             ui.carsToggles = Array.ConvertAll(carNames, name =>
             {
-                var toggle = Child(ui.toggleGroup.gameObject, "Car_" + name, typeof(Image), typeof(Toggle)).GetComponent<Toggle>();
+                var toggle = UIChild(ui.toggleGroup.gameObject, "Car_" + name, typeof(Image), typeof(Toggle)).GetComponent<Toggle>();
                 toggle.group = ui.toggleGroup;
                 return toggle;
             });

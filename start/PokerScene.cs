@@ -1,12 +1,12 @@
 // The Texas Hold'em table scene and the table prefabs whose contents the table's code reads.
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 using TexasHoldemPoker;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
+using static Start.Parts;
 
 namespace Start
 {
@@ -303,13 +303,6 @@ namespace Start
             return go;
         }
 
-        static GameObject Child(GameObject parent, string name, params Type[] types)
-        {
-            var go = new GameObject(name, types);
-            go.transform.SetParent(parent.transform, false);
-            return go;
-        }
-
         /// <summary>An empty point at a position relative to root, parented to parent (root when null).</summary>
         static Transform Place(GameObject root, string name, Vector3 localPosition, GameObject parent = null)
         {
@@ -319,19 +312,6 @@ namespace Start
             if (parent != null) go.transform.SetParent(parent.transform, true);
             return go.transform;
         }
-
-        /// <summary>Sets a serialized field, as the scene or prefab data would.</summary>
-        static void Set(object target, string field, object value)
-        {
-            for (Type t = target.GetType(); t != null; t = t.BaseType)
-            {
-                FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-                if (f == null) continue;
-                f.SetValue(target, value);
-                return;
-            }
-            throw new ArgumentException(target.GetType().Name + " has no field " + field);
-        }
     }
 
     /// <summary>The host start's sign-in (as HostLogin does it, without loading the map) when the table is the first scene.</summary>
@@ -339,8 +319,7 @@ namespace Start
     {
         void Awake()
         {
-            GameStart.CurrentUserId = "1";
-            GameStart.AvatarSkin = GameStart.CurrentUserId + ";" + GameStart.CurrrentPlayerModleName;
+            HostLogin.SignIn();
         }
     }
 }

@@ -40,8 +40,9 @@ namespace Start
                 Placeholders.LeaveEmpty(gameStart.GetComponent<GameMgr>(), "player", "mirrorPlayer");
                 // What the login panel does once a host signs in: load the map scene.
                 if (o.Mode == "host") new GameObject("HostLogin", typeof(HostLogin));
-                // The loading help overlay: kept across the scene load until the map has initialised.
-                new GameObject("HelpUI", typeof(HelpUI));
+                // The loading help overlay: kept across the scene load until the map has initialised; its help panel opens
+                // and closes by its two images.
+                new GameObject("HelpUI", typeof(RectTransform), typeof(Canvas), typeof(HelpUI), typeof(DoHelp));
             });
             Action map = () =>
             {
@@ -69,6 +70,12 @@ namespace Start
                 new GameObject("Screenshot", typeof(RectTransform), typeof(Canvas), typeof(Screenshot));
                 // Holds the grid cell prefab that SetGridFloor lays over a space's grid floor.
                 new GameObject("PutFloorOnGridMgr", typeof(PutFloorOnGridMgr));
+                // The frame-rate label, which counts the local player's frames.
+                new GameObject("SceneStats", typeof(RectTransform), typeof(Canvas), typeof(SceneStats));
+                // A water surface, tagged Water on the water layer, that puts itself just above the basin it lies in.
+                var water = new GameObject("Water");
+                water.transform.position = new Vector3(300f, 0f, 0f);
+                Parts.Child(water, "WaterSurface", typeof(MeshFilter), typeof(MeshRenderer), typeof(MeshCollider), typeof(WaterMesh));
 
                 var network = new GameObject("NetworkManager");
                 network.SetActive(false);
@@ -168,12 +175,19 @@ namespace Start
     /// <summary>Stands in for the login panel's sign-in in host mode: loads the map scene as the panel would.</summary>
     public class HostLogin : MonoBehaviour
     {
+        /// <summary>
+        /// The sign-in's answer: the account's id, the sample data's player 1 whose spaces and objects these are, and
+        /// the page's parameters naming the signed-in user's avatar model (GameStart.Awake reads them as "userId;model").
+        /// </summary>
+        public static void SignIn()
+        {
+            GameStart.CurrentUserId = "1";
+            GameStart.AvatarSkin = GameStart.CurrentUserId + ";" + GameStart.CurrrentPlayerModleName;
+        }
+
         void Start()
         {
-            // The sign-in answers the account's id: the sample data's player 1, whose spaces and objects these are.
-            GameStart.CurrentUserId = "1";
-            // The page's parameters name the signed-in user's avatar model (GameStart.Awake reads them as "userId;model").
-            GameStart.AvatarSkin = GameStart.CurrentUserId + ";" + GameStart.CurrrentPlayerModleName;
+            SignIn();
             SceneManager.LoadScene(GameStart.isMapbox ? "PlayerMapsMapBox" : "PlayerMaps");
         }
     }

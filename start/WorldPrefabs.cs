@@ -6,6 +6,7 @@ using CesiumForUnity;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Video;
+using static Start.Parts;
 
 namespace Start
 {
@@ -49,13 +50,6 @@ namespace Start
             }
         }
 
-        static GameObject Child(GameObject parent, string name, params Type[] types)
-        {
-            var go = new GameObject(name, types);
-            go.transform.SetParent(parent.transform, false);
-            return go;
-        }
-
         /// <summary>Adds the object's ObjectCtrl; the references it fills in at run time stay empty.</summary>
         static ObjectCtrl Ctrl(GameObject go)
         {
@@ -63,14 +57,6 @@ namespace Start
             Placeholders.LeaveEmpty(ctrl, "uIInfoObj", "touchArtCtrlObj", "artRootPar", "camViewDetectCubeObj", "ABObjLikesAndViewsObj",
                 "objectItem", "photBootDescribe", "spaceLight", "videoRenderTexture", "itemIcon");
             return ctrl;
-        }
-
-        static GameObject UIChild(GameObject parent, string name, params Type[] types)
-        {
-            var all = new Type[types.Length + 1];
-            all[0] = typeof(RectTransform);
-            types.CopyTo(all, 1);
-            return Child(parent, name, all);
         }
 
         /// <summary>An art slot: the "Art" placeholder frame and the "ArtRoot" that art hangs under.</summary>
@@ -91,7 +77,7 @@ namespace Start
 
         /// <summary>
         /// A space: its trigger volume tagged Space, the foundation, the points players are put at when they
-        /// enter and leave, a drawing board, and the signs shown at its entrance and exit.
+        /// enter and leave, a drawing board, the signs shown at its entrance and exit, and its grid floor.
         /// </summary>
         static GameObject SpaceTemplatePrefab(string name)
         {
@@ -122,6 +108,16 @@ namespace Start
             door.GetComponent<BoxCollider>().size = new Vector3(4, 24, 4);
             door.GetComponent<BoxCollider>().center = new Vector3(0, -9, 0);
             Zone(root, "Elevetor", new Vector3(0, 1, -5));
+            // The grid floor that floor tiles are laid on, where the code puts one when a template has none; its grid of
+            // 5-unit cells runs from its first corner along +x and +z, so the floor it centres is 10 units a side.
+            template.gridFloorRoot = Child(root, "GridFloorRoot", typeof(GridFloorRoot)).GetComponent<GridFloorRoot>();
+            template.gridFloorRoot.transform.localPosition = new Vector3(-5f, 0.015f, -5f);
+            foreach (Vector3 corner in new[] { Vector3.zero, new Vector3(10, 0, 0), new Vector3(10, 0, 10), new Vector3(0, 0, 10) })
+            {
+                var c = Child(template.gridFloorRoot.gameObject, "Corner" + template.gridFloorRoot.PlaneCornersList.Count);
+                c.transform.localPosition = corner;
+                template.gridFloorRoot.PlaneCornersList.Add(c.transform);
+            }
             return root;
         }
 
@@ -199,7 +195,7 @@ namespace Start
             return root;
         }
 
-        /// <summary>A built-in seat: its model, a seat point to sit on and an art root to hang a picture or book on.</summary>
+        /// <summary>A built-in seat: its model, a seat point to sit on, an art root to hang a picture or book on, and the seat's hint.</summary>
         static GameObject BenchPrefab()
         {
             var root = new GameObject("Bench", typeof(BoxCollider), typeof(ExposeToEditor));
@@ -213,6 +209,8 @@ namespace Start
             var artRoot = Child(root, "ArtRoot");
             artRoot.transform.localPosition = new Vector3(0, 1.2f, 0);
             Child(artRoot, "AddArt");
+            // The seat's hint effect above it, turned to face the player.
+            Child(root, "SitHint", typeof(SitHintCtrl)).transform.localPosition = new Vector3(0, 1.5f, 0);
             return root;
         }
 
@@ -431,15 +429,12 @@ namespace Start
             return root;
         }
 
-        /// <summary>One model of the list: its toggle, icon and name.</summary>
+        /// <summary>One model of the list (its toggle, icon and name are placeholders); what it stands for is set at run time.</summary>
         static GameObject UpdateABObjItemPrefab()
         {
             var root = new GameObject("UpdateABObjItem", typeof(RectTransform));
             var item = root.AddComponent<UpdateABObjItem>();
             Placeholders.LeaveEmpty(item, "obj", "currObjectCtrl", "player", "mirrorPlayer", "abPrefab");
-            item.toggle = UIChild(root, "Toggle", typeof(Image), typeof(Toggle)).GetComponent<Toggle>();
-            item.imgObjectIcon = UIChild(root, "imgObjectIcon", typeof(Image)).GetComponent<Image>();
-            item.txtFileName = UIChild(root, "txtFileName", typeof(Text)).GetComponent<Text>();
             return root;
         }
 

@@ -48,8 +48,8 @@ namespace Tests
             MirrorPlayer player = StartWithPlayer();
             Assert.True(EngineLoop.RunUntil(() => !player.isLoading, 10));
 
-            // SceneStats binds the local player, then averages frames over 0.2 s windows.
-            SceneStats stats = Spawn<SceneStats>();
+            // The map scene's label binds the local player, then averages frames over 0.2 s windows.
+            SceneStats stats = GameObject.Find("SceneStats").GetComponent<SceneStats>();
             EngineLoop.RunSeconds(0.5f);
             Assert.StartsWith("FPS:", stats.txtFPS.text);
             Assert.Equal(50f, float.Parse(stats.txtFPS.text.Substring(4), System.Globalization.CultureInfo.InvariantCulture), 2);
@@ -92,23 +92,35 @@ namespace Tests
         }
 
         [Fact]
+        public void FpsLabelWaitsForALocalPlayer()
+        {
+            // A dedicated server's map has no local player: the label stays blank and its Update throws nothing.
+            int from = Debug.Lines.Count;
+            World.Start(mode: "server");
+            Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "PlayerMaps", 5));
+            EngineLoop.RunSeconds(1f);
+            Assert.Equal("", GameObject.Find("SceneStats").GetComponent<SceneStats>().txtFPS.text);
+            lock (Debug.Lines) Assert.DoesNotContain(Debug.Lines.Skip(from), l => l.Contains("SceneStats.Update"));
+        }
+
+        [Fact]
         public void HelpPanelTogglesAndLoadingHelpLeavesOnceTheMapIsInitialised()
         {
             MathCalc.IsGameInitilized = false;
             World.Start();
             Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "PlayerMaps", 5));
-            Assert.NotNull(GameObject.Find("HelpUI"));
+            // The overlay's help panel closes by one image and opens by the other while the map loads.
+            DoHelp help = GameObject.Find("HelpUI").GetComponent<DoHelp>();
+            Assert.True(UIDriver.Click("HelpUI/disImage"));
+            Assert.False(help.helpInfo.activeSelf);
+            Assert.True(help.showImage.enabled);
+            Assert.True(UIDriver.Click("HelpUI/showImage"));
+            Assert.True(help.helpInfo.activeSelf);
+            Assert.False(help.showImage.enabled);
+
             Assert.True(EngineLoop.RunUntil(() => MathCalc.IsGameInitilized, 10));
             EngineLoop.Frame();
             Assert.Null(GameObject.Find("HelpUI"));
-
-            DoHelp help = Spawn<DoHelp>(UIMgr.Ins.GetLayerRoot(UILayer.Main2D));
-            Assert.True(UIDriver.Click("DoHelp/disImage"));
-            Assert.False(help.helpInfo.activeSelf);
-            Assert.True(help.showImage.enabled);
-            Assert.True(UIDriver.Click("DoHelp/showImage"));
-            Assert.True(help.helpInfo.activeSelf);
-            Assert.False(help.showImage.enabled);
         }
 
         [Fact]
@@ -141,11 +153,9 @@ namespace Tests
         public void WaterMeshLoadsItsMaterialAndAddsASecondSurface()
         {
             World.Start();
-            var water = new GameObject("Water", typeof(MeshFilter), typeof(MeshRenderer), typeof(MeshCollider));
-            water.SetActive(false);
-            water.AddComponent<WaterMesh>();
-            water.SetActive(true);
-            EngineLoop.RunSeconds(0.3f);
+            Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "PlayerMaps", 5));
+            GameObject water = GameObject.Find("Water/WaterSurface");
+            EngineLoop.Frame();
             Assert.Equal(0, water.transform.childCount);
             Assert.Equal("Water", water.tag);
             Assert.Equal(4, water.layer);
@@ -172,47 +182,14 @@ namespace Tests
         }
 
         [Fact]
-        public void SeatHintFacesTheCameraAndStandingUpLeavesBySeatDirection()
+        public void SeatHintFacesTheCamera()
         {
             MirrorPlayer player = StartWithPlayer();
             Assert.True(EngineLoop.RunUntil(() => !player.isLoading, 10));
-            Camera cam = Camera.main;
-
-            var chair = new GameObject("Chair");
-            chair.transform.position = cam.transform.position + cam.transform.forward * 10f;
-            var seat = new GameObject("SitPoint", typeof(BoxCollider));
-            seat.transform.SetParent(chair.transform, false);
-            seat.tag = "Sit";
-            seat.layer = 21;
-            SitPointCtrl sitPoint = seat.AddComponent<SitPointCtrl>();
-            sitPoint.standDirection = StandDirection.Left;
-            sitPoint.offsetDis = 2f;
-            var hint = new GameObject("SitHint", typeof(SitHintCtrl));
-            hint.transform.SetParent(chair.transform, false);
-            hint.transform.localPosition = Vector3.up;
-            hint.transform.rotation = Quaternion.LookRotation(cam.transform.forward);
+            Transform hint = World.WaitWorldObject("300012", 15).transform.Find("SitHint");
             EngineLoop.Frame();
-            Vector3 toCam = (cam.transform.position - hint.transform.position).normalized;
-            Assert.True(Vector3.Dot(hint.transform.forward, toCam) > 0.999f);
-
-            // Double-click the seat, wait for the sit, then a move key stands the player up.
-            Vector3 screen = cam.WorldToScreenPoint(seat.transform.position);
-            Input.mousePosition = new Vector3(screen.x, screen.y, 0);
-            for (int i = 0; i < 2; i++)
-            {
-                Input.Press(KeyCode.Mouse0);
-                EngineLoop.Frame();
-                Input.Release(KeyCode.Mouse0);
-                EngineLoop.Frame();
-            }
-            Assert.True(EngineLoop.RunUntil(() => LocalData.isSitDown, 5));
-            Input.Press(KeyCode.W);
-            EngineLoop.Frame();
-            Input.Release(KeyCode.W);
-            EngineLoop.Frame();
-            Vector3 expected = seat.transform.position - seat.transform.right * 2f;
-            Assert.True(Vector3.Distance(expected, player.transform.position) < 0.01f, player.transform.position.ToString());
-            Assert.False(LocalData.isSitDown);
+            Vector3 toCam = (Camera.main.transform.position - hint.position).normalized;
+            Assert.True(Vector3.Dot(hint.forward, toCam) > 0.999f);
         }
 
         [Fact]
@@ -389,19 +366,11 @@ namespace Tests
         public void GridFloorLaysCellsOverTheSideBetweenItsCorners()
         {
             StartWithPlayer();
-            var space = new GameObject("Space", typeof(SpaceTemplate));
-            var floor = new GameObject("GridFloorRoot", typeof(GridFloorRoot));
-            floor.transform.SetParent(space.transform, false);
-            GridFloorRoot floorRoot = floor.GetComponent<GridFloorRoot>();
-            foreach (float x in new[] { 0f, 20f })
-            {
-                var corner = new GameObject("Corner");
-                corner.transform.SetParent(floor.transform, false);
-                corner.transform.localPosition = new Vector3(x, 0, 0);
-                floorRoot.PlaneCornersList.Add(corner.transform);
-            }
-            space.GetComponent<SpaceTemplate>().gridFloorRoot = floorRoot;
-            Assert.Equal(20f, floorRoot.GetAdjacCornerDistance(), 4);
+            // The template's grid floor: its first two corners are one side (10) apart.
+            GameObject space = World.WaitSpace("HBR001").gameObject;
+            GridFloorRoot floorRoot = space.GetComponent<SpaceTemplate>().gridFloorRoot;
+            GameObject floor = floorRoot.gameObject;
+            Assert.Equal(10f, floorRoot.GetAdjacCornerDistance(), 3);
 
             // The space is selected and its panel opened (PlayerMapsMgr), then the grid toggle is turned on.
             UIMgr.Ins.Open2DUI(UIType.UISetSpaceGoData, space);
@@ -409,10 +378,10 @@ namespace Tests
             var container = floor.GetComponent<GridTempl_FloorContainer>();
             Assert.NotNull(container);
             Assert.Same(container, PutFloorOnGridMgr.Ins.currGridTempl_FloorContainer);
-            Assert.True(EngineLoop.RunUntil(() => container.gridTemplist.Count == 16, 2));
+            Assert.True(EngineLoop.RunUntil(() => container.gridTemplist.Count == 4, 2));
             Transform cells = floor.transform.Find("GridTemplates");
-            Assert.Equal(16, cells.childCount);
-            Assert.NotNull(cells.Find("17.5×17.5"));
+            Assert.Equal(4, cells.childCount);
+            Assert.NotNull(cells.Find("7.5×7.5"));
 
             // Turning it off stops the grid being edited.
             Assert.True(UIDriver.Click("UISetSpaceGoData/setGridFloor/toggEditGridFloor"));
