@@ -211,7 +211,7 @@ public class NetPlayerControl : MonoBehaviour
         groundY = 0;
         bool found = false;
         float nearest = float.MaxValue;
-        RaycastHit[] hits = Physics.RaycastAll(new Ray(pos + Vector3.up, Vector3.down), 50f);
+        RaycastHit[] hits = Physics.RaycastAll(new Ray(pos + Vector3.up, Vector3.down), Mathf.Infinity);
         for (int i = 0; i < hits.Length; i++)
         {
             Collider c = hits[i].collider;

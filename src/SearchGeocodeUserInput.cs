@@ -59,20 +59,29 @@ public class SearchGeocodeUserInput : SingletonMono<SearchGeocodeUserInput>
             return;
         }
         Debugger.Log("Fly to place: " + lon + "," + lat + "," + height);
-        // The camera goes to the place and lets go of the drone; PlayerMapsMgr then drops the player
-        // below it, as after a scene load.
+        // The camera goes to the place. In drone mode it lets go of the drone and PlayerMapsMgr then drops
+        // the player below it, as after a scene load; in the other modes the camera follows the player, so
+        // the player goes below it at once.
         Camera cam = Camera.main;
         CesiumGlobeAnchor anchor = cam != null ? cam.GetComponent<CesiumGlobeAnchor>() : null;
+        Transform player = PlayerRolesMaster.Ins.localPlayer;
         if (anchor != null)
         {
             anchor.longitudeLatitudeHeight = new double3(lon, lat, height);
             DroneCamera droneCamera = cam.GetComponent<DroneCamera>();
-            if (droneCamera != null)
+            if (player != null && !player.GetComponent<MirrorPlayer>().currentFlyPlayer.activeSelf)
             {
-                droneCamera.pickedMyDrone = false;
-                droneCamera.ourDrone = null;
+                player.position = cam.transform.position - Vector3.up * 2;
             }
-            LocalData.isRaySetDropPos = true;
+            else
+            {
+                if (droneCamera != null)
+                {
+                    droneCamera.pickedMyDrone = false;
+                    droneCamera.ourDrone = null;
+                }
+                LocalData.isRaySetDropPos = true;
+            }
         }
         FlyToPlaceEvent?.Invoke(this, new double3(lon, lat, height));
     }

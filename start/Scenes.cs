@@ -148,6 +148,11 @@ namespace Start
             Placeholders.LeaveEmpty(driveCar, "rCCP_CarController", "bodyObj", "clonePlayerObj", "player", "carCtrl");
             Placeholders.LeaveEmpty(helicopter.GetComponent<DriveHelicopter>(), "clonePlayerObj", "player");
             Placeholders.LeaveEmpty(warjet.GetComponent<DriveWarjet>(), "bodyObj");
+            // The dragon flies the player itself; its manager stays off until the dragon mode turns it on.
+            var dragonManager = player.GetComponent<DriveDragonManager_Elvinix>();
+            dragonManager.player = player.transform;
+            dragonManager.playerMovement = player.GetComponent<CharacterController>();
+            dragonManager.enabled = false;
             // The single-player avatar control stays off (NetPlayerControl walks this player); its trigger zones
             // (NPC, treasure, coin, elevator, water) still hear the player's contacts, as Unity tells disabled scripts.
             player.AddComponent<LocalPlayerControl>().enabled = false;

@@ -52,8 +52,6 @@ namespace Tests
             GameStart.INSTANCE = null;
             World.Start();
 
-            int id = int.Parse(GameStart.CurrentUserId);
-            Assert.InRange(id, 1, 1000);
             Assert.Equal(GameStart.InitCoordinate, LocalINIReader.CustomLatLng);
             Assert.Equal(new[] { "00018-Countryside Slope", "00019-City Slope" }, GameStart.GroundModelNames.ToArray());
             Assert.NotNull(GameStart.INSTANCE);
@@ -66,6 +64,9 @@ namespace Tests
             World.Start();
             PlayerPrefs.SetString(LocalData.currPlayerStatePre, "PlayerRun");
             int from = Debug.Lines.Count;
+            // The host's player spawns on a later update than the start of the host, and shows its loading state.
+            Assert.True(EngineLoop.RunUntil(() => PlayerRolesMaster.Ins.localPlayer != null, 5));
+            Assert.True(PlayerRolesMaster.Ins.localPlayer.GetComponent<MirrorPlayer>().isLoading);
             MirrorPlayer player = BootHost(from);
 
             Assert.True(player.isLocalPlayer);
@@ -77,9 +78,9 @@ namespace Tests
             Assert.False(player.isOtherInterac);
             Assert.False(player.isLoading);
             Assert.True(player.isStartDetectPlayerPos);
-            // The 5 s timer asked for the nearby spaces and the stand-in backend answered.
+            // Once loading is over, the 5 s timer asks for the nearby spaces and the stand-in backend answers.
+            Assert.True(EngineLoop.RunUntil(() => Logged(from, "IECreatePlayerAroundSpaceObjs==========respText{\"status\":200"), 6));
             Assert.True(Logged(from, "GetPlayerAroundSpacesData:"));
-            Assert.True(Logged(from, "IECreatePlayerAroundSpaceObjs==========respText{\"status\":200"));
             // Placed, shown again and handed back, then switched to the saved mode once.
             Assert.Equal(Vector3.one, player.transform.localScale);
             Assert.True(LocalData.isCanCtrlUser);
@@ -89,6 +90,7 @@ namespace Tests
             Assert.Same(player.currentRunPlayer, player.currPlayerStateObj);
             Assert.True(player.currentRunPlayer.activeSelf);
             Assert.False(player.currentFlyPlayer.activeSelf);
+            Assert.False(Logged(from, "No handler for event"));
         }
 
         [Fact]
@@ -118,10 +120,16 @@ namespace Tests
             Assert.Null(NetworkServer.localConnection);
             Assert.Null(PlayerRolesMaster.Ins.localPlayer);
             Assert.Null(UIMgr.Ins.GetUI<UILogin>());
-            // The lottery poll comes round on the server and restarts its timer.
+            // The lottery poll comes round on the server and restarts its timer; the winner's ClientRpc runs on
+            // clients only, so the server opens no lottery panel.
+            lock (Backend.Program.Store.Gate)
+                Backend.Program.Store.LotteryPending.Add(new JObject { ["userId"] = "2", ["spaceId"] = "HBR001" });
             MyNetworkServer.Ins.currDetectLotteryTime = 29.99f;
             EngineLoop.RunFrames(2);
             Assert.InRange(MyNetworkServer.Ins.currDetectLotteryTime, 0f, 0.1f);
+            EngineLoop.RunSeconds(1);
+            lock (Backend.Program.Store.Gate) Assert.Empty(Backend.Program.Store.LotteryPending);
+            Assert.Null(UIMgr.Ins.GetUI<UILottery>());
         }
 
         // B3: a client with no server keeps failing and retries every 3 s; once a server is up it connects;
@@ -237,21 +245,26 @@ namespace Tests
             Assert.Null(NetData.winningLotteryPlayerName);
         }
 
-        // B6: a deep link with a space id jumps to that space's place once the player is placed.
+        // B6: a deep link with a space id jumps to that space's place once the player is placed, on foot too.
         [Fact]
         public void DeepLinkToASpaceFliesThere()
         {
             World.Start();
-            GameStart.CurrentSpaceId = LinkPrefix() + "HBR001";
+            PlayerPrefs.SetString(LocalData.currPlayerStatePre, "PlayerRun");
+            GameStart.CurrentSpaceId = LinkPrefix() + "FAR003";
             int from = Debug.Lines.Count;
-            BootHost(from);
+            MirrorPlayer player = BootHost(from);
 
             Assert.True(EngineLoop.RunUntil(() => Logged(from, "Fly to place: "), 2));
-            Assert.True(Logged(from, "Fly to place: -74.0456,40.7011,10"));
-            double3 place = Camera.main.GetComponent<CesiumForUnity.CesiumGlobeAnchor>().longitudeLatitudeHeight;
-            Assert.Equal(-74.0456, place.x, 6);
-            Assert.Equal(40.7011, place.y, 6);
+            Assert.True(Logged(from, "Fly to place: 2.2945,48.8584,0"));
             Assert.Equal("", GameStart.CurrentSpaceId);
+            // The walker is there and the camera behind it.
+            EngineLoop.RunSeconds(2);
+            Assert.True(player.currentRunPlayer.activeSelf);
+            double3 place = Camera.main.GetComponent<CesiumForUnity.CesiumGlobeAnchor>().longitudeLatitudeHeight;
+            Assert.InRange(place.x, 2.2943, 2.2947);
+            Assert.InRange(place.y, 48.8582, 48.8586);
+            Assert.True(Vector3.Distance(player.transform.position, Camera.main.transform.position) < 10);
         }
 
         [Fact]

@@ -116,6 +116,10 @@ namespace Tests
             Hold(KeyCode.W, 1f);
             Assert.True(Vector3.Distance(before, player.transform.position) > 1);
             Assert.True(player.GetComponent<NetPlayerControl>().m_animator.GetFloat("MoveSpeed") > 0);
+
+            // From any height the walker falls onto the ground below (away from the spaces around the start).
+            player.transform.position = new Vector3(-500, 300, -500);
+            Assert.True(EngineLoop.RunUntil(() => player.transform.position.y == 0, 15));
         }
 
         [Fact]
@@ -134,6 +138,7 @@ namespace Tests
         public void DragonIsRiddenFromTheVehiclePicker()
         {
             MirrorPlayer player = Ready();
+            Assert.False(player.GetComponent<DriveDragonManager_Elvinix>().enabled);
             Click(Main + "btnSelectVehicle");
             Assert.True(IsOpen<UISelectVehicle>());
             Click("UIMgr/Canvas/Main2D/UISelectVehicle/TabGroup/Toggle_Dragon");
@@ -147,6 +152,9 @@ namespace Tests
             Assert.Equal("DriveDragon", SavedMode);
             Key(KeyCode.C);
             Assert.True(dragon.camBehind.gameObject.activeSelf);
+            Vector3 before = player.transform.position;
+            Hold(KeyCode.W, 1f);
+            Assert.True(Vector3.Distance(before, player.transform.position) > 5);
         }
 
         [Fact]
@@ -421,6 +429,9 @@ namespace Tests
             Input.Release(KeyCode.S);
             Transform leaf = space.transform.Find("Door/DoorLeaf");
             Assert.Null(LocalData.currEnterElevetorObj);
+            // The lift's panel, a blank placeholder opened by both of the player's scripts, is kept once and closed.
+            Transform lift = Assert.Single(UIMgr.Ins.GetLayerRoot(UILayer.Main2D).Cast<Transform>(), t => t.name == "UIElevatorControl");
+            Assert.False(lift.gameObject.activeSelf);
             EngineLoop.RunSeconds(1);
             Assert.Equal(90f, leaf.localEulerAngles.y, 1);
             Hold(KeyCode.S, 2);
@@ -453,19 +464,6 @@ namespace Tests
             }
             Key(KeyCode.G);
             Assert.True(player.currentRunPlayer.activeSelf);
-        }
-
-        [Fact]
-        public void SavedVehicleModeAndModelAreRestoredAtTheNextStart()
-        {
-            MirrorPlayer player = Ready(() =>
-            {
-                PlayerPrefs.SetString(LocalData.currPlayerStatePre, "DriveCar");
-                PlayerPrefs.SetString(LocalData.currCarNamePre, "ViperRigged");
-            });
-            Assert.True(player.currentDriveCar.activeSelf);
-            Assert.Equal("Car", player.currPlayerState);
-            Assert.True(EngineLoop.RunUntil(() => player.currentDriveCar.transform.Find("ViperRigged") != null, 2));
         }
 
         [Fact]

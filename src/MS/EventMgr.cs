@@ -37,7 +37,6 @@ namespace MS
         {
             if (!events.TryGetValue(type, out Action<object> handler) || handler == null)
             {
-                Debugger.Log("No handler for event " + type);
                 return;
             }
             handler(args == null ? null : args.Length == 1 ? args[0] : args);

@@ -59,8 +59,9 @@ namespace MS
                 ui = go.GetComponent<UIBase>();
                 if (ui == null)
                 {
+                    // A panel whose class is not in this code is kept with a plain UIBase, so that Close reaches it.
                     Debugger.LogError("UI prefab has no UIBase: " + type);
-                    return null;
+                    ui = go.AddComponent<UIBase>();
                 }
                 ui.uiType = type;
                 if (ui.layer != UILayer.Main2D) go.transform.SetParent(GetLayerRoot(ui.layer), false);

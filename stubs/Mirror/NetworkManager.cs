@@ -72,8 +72,8 @@ namespace Mirror
 
         /// <summary>
         /// Starts server and client in this process: OnStartServer, scene objects spawned, OnStartHost, OnStartClient,
-        /// then the local connection: OnServerConnect and OnClientConnect (after the authenticator accepts, if any),
-        /// whose default makes the client ready and adds its player (OnServerReady, OnServerAddPlayer).
+        /// then the local connection: OnServerConnect, and on a later update OnClientConnect (after the authenticator
+        /// accepts, if any), whose default makes the client ready and adds its player (OnServerReady, OnServerAddPlayer).
         /// </summary>
         public void StartHost()
         {
@@ -154,9 +154,10 @@ namespace Mirror
             RegisterClientMessages();
             NetworkClient.ConnectHost();
             OnStartClient();
-            // The server side of the local connection first, then the client side.
+            // The server side of the local connection first, then the client side on a later update, where the
+            // client gets ready and sends its add-player request through the local connection.
             NetworkServer.OnConnected(NetworkServer.localConnection);
-            NetworkClient.ConnectHostFinish();
+            EngineLoop.Delay(0f, NetworkClient.ConnectHostFinish);
         }
 
         void RegisterClientMessages()

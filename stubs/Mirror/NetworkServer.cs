@@ -30,6 +30,7 @@ namespace Mirror
         public static void Listen(int maxConns)
         {
             maxConnections = maxConns;
+            ClientRpcAttribute.Weave();
             if (!active)
             {
                 Transport.active?.ServerStart();
