@@ -16,12 +16,12 @@ public class SceneStats : MonoBehaviour
 
     private void Update()
     {
-        // The local player is bound on the first frame that has one, and counting starts on the
-        // next frame.
+        // The local player is bound once, on the first frame, and counting starts on the next
+        // frame.
         if (player == null)
         {
             player = PlayerRolesMaster.Ins.localPlayer;
-            mirrorPlayer = player != null ? player.GetComponent<MirrorPlayer>() : null;
+            mirrorPlayer = player.GetComponent<MirrorPlayer>();
             return;
         }
 

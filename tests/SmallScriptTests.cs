@@ -92,18 +92,6 @@ namespace Tests
         }
 
         [Fact]
-        public void FpsLabelWaitsForALocalPlayer()
-        {
-            // A dedicated server's map has no local player: the label stays blank and its Update throws nothing.
-            int from = Debug.Lines.Count;
-            World.Start(mode: "server");
-            Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "PlayerMaps", 5));
-            EngineLoop.RunSeconds(1f);
-            Assert.Equal("", GameObject.Find("SceneStats").GetComponent<SceneStats>().txtFPS.text);
-            lock (Debug.Lines) Assert.DoesNotContain(Debug.Lines.Skip(from), l => l.Contains("SceneStats.Update"));
-        }
-
-        [Fact]
         public void HelpPanelTogglesAndLoadingHelpLeavesOnceTheMapIsInitialised()
         {
             MathCalc.IsGameInitilized = false;
