@@ -4,7 +4,7 @@ using UnityEngine.UI;
 
 /// <summary>
 /// The AI training files tab of the add-custom-image window: asks for the documents uploaded for
-/// the current space's AI and shows the server's answer.
+/// the current space's AI and lists each file by name.
 /// </summary>
 public class AITraingFilesContent : MonoBehaviour
 {
@@ -20,9 +20,20 @@ public class AITraingFilesContent : MonoBehaviour
         txtFilesInfo.text = "Loading...";
         StartCoroutine(new ServerSpaceDataRequester().GetSpaceDocumentFiles(LocalData.currSpaceId, files =>
         {
-            if (this != null)
+            if (this == null)
             {
-                txtFilesInfo.text = files.message;
+                return;
+            }
+            ObjectItem.ClearItems(transform);
+            txtFilesInfo.text = files.data.Count == 0 ? "No AI training files in this space yet." : "";
+            foreach (FileData file in files.data)
+            {
+                ObjectItem item = ObjectItem.Create(transform);
+                if (item == null)
+                {
+                    return;
+                }
+                item.SetInfo(file.fileName, ObjectType.None, file.id, file, null);
             }
         }));
     }

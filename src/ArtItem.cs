@@ -4,7 +4,7 @@ using UnityEngine.UI;
 
 /// <summary>
 /// One entry of the media library in the object panel (a picture, video, YouTube video, NFT
-/// picture or e-book). A click assigns it to the selected art slot.
+/// picture or e-book). A click assigns it to the selected art slot; a photo wall's slot then shows it.
 /// </summary>
 public class ArtItem : MonoBehaviour
 {
@@ -70,5 +70,21 @@ public class ArtItem : MonoBehaviour
         }
         artCtrl.SetArtInfo(fileId, itemName, artType);
         Debugger.Log("ArtItem: " + itemName + " set on " + artCtrl.name);
+        // A photo wall's slot shows the media as the wall's saved slots do when it loads.
+        ObjectCtrl wall = artCtrl.GetComponentInParent<ObjectCtrl>();
+        if (wall != null && wall.objectType == ObjectType.PhotoBooth
+            && (artType == ArtType.Painting || artType == ArtType.Video || artType == ArtType.YoutubeVideo))
+        {
+            int index = wall.artCtrlsList.IndexOf(artCtrl);
+            PhotoBoothObjData data = new PhotoBoothObjData
+            {
+                userID = GameStart.CurrentUserId, fileID = fileId, fileName = fileData != null ? fileData.fileName : itemName,
+                fileSize = fileData != null ? fileData.fileSize : 0,
+                objectType = artType.ToString(), describe = fileData?.description, url = fileData?.url, seo = fileData?.seo, scale = 1,
+                artCtrlIndex = Mathf.Max(index, 0), artCtrlPointTag = index >= 0 ? "" : artCtrl.artCtrlPointTag,
+            };
+            MirrorPlayer player = PlayerRolesMaster.Ins.localPlayer.GetComponent<MirrorPlayer>();
+            player.StartCoroutine(player.IEBindPhotoBoothArt(wall.gameObject, wall, wall.objInWorldId, data, artType));
+        }
     }
 }

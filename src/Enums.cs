@@ -199,7 +199,6 @@ public enum PlayMapsMode
 public enum ObjectInWorldType
 {
     Deployed,
-    UnDeployed,
     NotDeployed,
 }
 

@@ -51,7 +51,7 @@ public class SpaceProduct
 }
 
 /// <summary>
-/// Reply of the AI document list of a space (read with JsonUtility). Nothing reads the list yet.
+/// Reply of the AI document list of a space (read with JsonUtility): the files uploaded for it.
 /// </summary>
 [Serializable]
 public class AIUploadToESFiles
@@ -59,6 +59,7 @@ public class AIUploadToESFiles
     public int status;
     public string message;
     public double timestamp;
+    public List<FileData> data = new List<FileData>();
 }
 
 /// <summary>

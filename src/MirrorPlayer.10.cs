@@ -404,6 +404,7 @@ public partial class MirrorPlayer : NetworkBehaviour
     private void PlayerIntoSpaceCallBack()
     {
         Debugger.Log("Player into space success!");
+        GameMgr.Ins.CmdCreatePlayerUIScreen(GameStart.CurrentUserId, GameStart.username);
     }
 
     private void PlayerLeftSpaceCallBack()

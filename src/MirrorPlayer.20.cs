@@ -577,7 +577,7 @@ public partial class MirrorPlayer : NetworkBehaviour
 
                                 if (newSpaceData.detail.isSupportPlayMusic)
                                 {
-                                    ToolMgr.Ins.CreatePlaylist(newSpaceData.detail.musicModels, CreatePlaylistCallBack);
+                                    ToolMgr.Ins.CreatePlaylist(newSpaceData.detail.musicModels, id => ToolMgr.Ins.SpaceBindPlayList(newSpaceData.spaceId, id, SpaceBindPlayListCallBack));
                                 }
 
 

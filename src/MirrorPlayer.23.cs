@@ -177,9 +177,6 @@ public partial class MirrorPlayer : NetworkBehaviour
                         continue;
                     }
 
-                    Texture mainTexture = null;
-                    string videoUrl = "";
-
                     // objectType must name an ArtType member. Painting, Video and YoutubeVideo
                     // take the media branch and Text takes the text branch. Any other type is only
                     // added to PhotoLoadedList.
@@ -187,6 +184,133 @@ public partial class MirrorPlayer : NetworkBehaviour
                     if (artType == ArtType.Painting || artType == ArtType.Video ||
                         artType == ArtType.YoutubeVideo)
                     {
+                        yield return IEBindPhotoBoothArt(spaceObj, spaceObjCtrl, objInWorldId, photoBoothObjData, artType);
+                    }
+
+                    if (artType == ArtType.Text)
+                    {
+                        string tmpPath = "TextPrefab";
+
+                        GameObject textSpaceObj = null;
+
+                        if (assetObjsDict.ContainsKey(tmpPath))
+                        {
+                            textSpaceObj = GameObject.Instantiate(assetObjsDict[tmpPath] as GameObject);
+                            textSpaceObj.name = assetObjsDict[tmpPath].name;
+                        }
+                        else
+                        {
+                            AssetHandle handle = YooAssets.LoadAssetAsync<GameObject>(tmpPath);
+                            yield return handle;
+                            if (!AssetMgr.Ins.assetObjsDict.ContainsKey(tmpPath))
+                            {
+                                AssetMgr.Ins.assetObjsDict.Add(tmpPath, handle.AssetObject);
+                            }
+
+                            textSpaceObj = GameObject.Instantiate(handle.AssetObject as GameObject);
+                            textSpaceObj.name = handle.AssetObject.name;
+
+                            handle = null;
+                        }
+
+                        if (textSpaceObj.GetComponent<Collider>() != null)
+                        {
+                            textSpaceObj.GetComponent<Collider>().enabled = false;
+                        }
+
+                        // textCtrlIndex must be within textCtrlsList.
+                        int index = photoBoothObjData.textCtrlIndex;
+                        spaceObjCtrl.textCtrlsList[index].targetObj = textSpaceObj;
+                        spaceObjCtrl.textCtrlsList[index].describe = photoBoothObjData.describe;
+                        spaceObjCtrl.textCtrlsList[index].artObj.SetActive(false);
+                        if (spaceObjCtrl.textCtrlsList[index].addTextObj != null)
+                        {
+                            spaceObjCtrl.textCtrlsList[index].addTextObj.SetActive(false);
+                        }
+
+                        textSpaceObj.transform.parent = spaceObjCtrl.textCtrlsList[index].artRootObj.transform;
+                        textSpaceObj.transform.localPosition = Vector3.zero;
+                        textSpaceObj.transform.localEulerAngles = Vector3.zero;
+                        textSpaceObj.transform.localScale = Vector3.one * photoBoothObjData.scale;
+
+                        string tp0 = artType.ToString();
+                        ObjectType type = (ObjectType)Enum.Parse(typeof(ObjectType), tp0);
+
+                        ObjectCtrl objCtrl = textSpaceObj.GetComponent<ObjectCtrl>();
+                        objCtrl.artRootPar = spaceObjCtrl.textCtrlsList[index].transform;
+
+                        Debugger.Log("SetSpaceObjInfo productPrice==============" + tp0);
+
+                        objCtrl.SetPhotoBoothInfo(
+                            photoBoothObjData.userID,
+                            objInWorldId,
+                            "",
+                            photoBoothObjData.fileID,
+                            photoBoothObjData.fileName,
+                            photoBoothObjData.fileSize.ToString(),
+                            photoBoothObjData.fileName,
+                            photoBoothObjData.describe,
+                            photoBoothObjData.scale,
+                            photoBoothObjData.url,
+                            photoBoothObjData.seo,
+                            photoBoothObjData.photoBoothDescribe,
+                            photoBoothObjData.photoBoothIntroduct,
+                            type);
+
+                        MText.Modular3DText txtObj3d = textSpaceObj.GetComponentInChildren<MText.Modular3DText>();
+                        // The 3D text shows the entry's describe field.
+                        txtObj3d.Text = photoBoothObjData.describe;
+
+                        GameObject curObj = textSpaceObj.transform.GetChild(0).gameObject;
+                    }
+
+                    // Every entry is marked as placed, including types that neither branch
+                    // handles.
+                    PhotoLoadedList.Add(photoBoothObjData);
+                }
+            }
+
+            // The real wall scale is applied only after all slots are filled.
+            spaceObj.transform.localScale = Vector3.one * scale;
+
+            if (GameMgr.Ins.objsInWorldDict.ContainsKey(objInWorldId) == false)
+            {
+                GameMgr.Ins.objsInWorldDict.Add(objInWorldId, spaceObj);
+            }
+        }
+        else if (GameMgr.Ins.objsInWorldDict.ContainsKey(objInWorldId))
+        {
+            Debugger.Log("从存储在大世界的图片墙物体字典里显示出来======" + fileID + "    " + fileName);
+
+            GameObject spaceObj = GameMgr.Ins.objsInWorldDict[objInWorldId];
+            ObjectCtrl spaceObjCtrl = spaceObj.GetComponent<ObjectCtrl>();
+            if (spaceObjCtrl.camViewDetectCubeObj != null)
+            {
+                CamViewDetectCube camViewDetectCube =
+                    spaceObjCtrl.camViewDetectCubeObj.GetComponent<CamViewDetectCube>();
+                camViewDetectCube.GetComponent<Renderer>().enabled = true;
+                camViewDetectCube.enabled = true;
+
+                if (GameMgr.Ins.deployedCamViewDetectCubesList.Contains(
+                            spaceObjCtrl.camViewDetectCubeObj) == false)
+                {
+                    GameMgr.Ins.deployedCamViewDetectCubesList.Add(
+                        spaceObjCtrl.camViewDetectCubeObj);
+                }
+            }
+        }
+    }
+
+    /// <summary>
+    /// Fills one slot of a photo wall with a picture, video or YouTube video: the art prefab under the slot's
+    /// artRootObj (by artCtrlIndex, or by artCtrlPointTag for a slot that SetObjLength added), its media and frame.
+    /// </summary>
+    public IEnumerator IEBindPhotoBoothArt(GameObject spaceObj, ObjectCtrl spaceObjCtrl, string objInWorldId,
+                                           PhotoBoothObjData photoBoothObjData, ArtType artType)
+    {
+        Dictionary<string, UnityEngine.Object> assetObjsDict = MS.AssetMgr.Ins.assetObjsDict;
+        Texture mainTexture = null;
+        string videoUrl = "";
                         // An empty fileID means built-in content. The video comes from
                         // StreamingAssets/DefaultVideo/<fileName>.mp4, and the texture is the
                         // sprite in pictSpritesList whose name equals fileName. If no sprite
@@ -711,120 +835,6 @@ public partial class MirrorPlayer : NetworkBehaviour
                         {
                             drawBoardPlane.transform.GetChild(0).transform.localEulerAngles = new Vector3(-90, 0, 0);
                         }
-                    }
-
-                    if (artType == ArtType.Text)
-                    {
-                        string tmpPath = "TextPrefab";
-
-                        GameObject textSpaceObj = null;
-
-                        if (assetObjsDict.ContainsKey(tmpPath))
-                        {
-                            textSpaceObj = GameObject.Instantiate(assetObjsDict[tmpPath] as GameObject);
-                            textSpaceObj.name = assetObjsDict[tmpPath].name;
-                        }
-                        else
-                        {
-                            AssetHandle handle = YooAssets.LoadAssetAsync<GameObject>(tmpPath);
-                            yield return handle;
-                            if (!AssetMgr.Ins.assetObjsDict.ContainsKey(tmpPath))
-                            {
-                                AssetMgr.Ins.assetObjsDict.Add(tmpPath, handle.AssetObject);
-                            }
-
-                            textSpaceObj = GameObject.Instantiate(handle.AssetObject as GameObject);
-                            textSpaceObj.name = handle.AssetObject.name;
-
-                            handle = null;
-                        }
-
-                        if (textSpaceObj.GetComponent<Collider>() != null)
-                        {
-                            textSpaceObj.GetComponent<Collider>().enabled = false;
-                        }
-
-                        // textCtrlIndex must be within textCtrlsList.
-                        int index = photoBoothObjData.textCtrlIndex;
-                        spaceObjCtrl.textCtrlsList[index].targetObj = textSpaceObj;
-                        spaceObjCtrl.textCtrlsList[index].describe = photoBoothObjData.describe;
-                        spaceObjCtrl.textCtrlsList[index].artObj.SetActive(false);
-                        if (spaceObjCtrl.textCtrlsList[index].addTextObj != null)
-                        {
-                            spaceObjCtrl.textCtrlsList[index].addTextObj.SetActive(false);
-                        }
-
-                        textSpaceObj.transform.parent = spaceObjCtrl.textCtrlsList[index].artRootObj.transform;
-                        textSpaceObj.transform.localPosition = Vector3.zero;
-                        textSpaceObj.transform.localEulerAngles = Vector3.zero;
-                        textSpaceObj.transform.localScale = Vector3.one * photoBoothObjData.scale;
-
-                        string tp0 = artType.ToString();
-                        ObjectType type = (ObjectType)Enum.Parse(typeof(ObjectType), tp0);
-
-                        ObjectCtrl objCtrl = textSpaceObj.GetComponent<ObjectCtrl>();
-                        objCtrl.artRootPar = spaceObjCtrl.textCtrlsList[index].transform;
-
-                        Debugger.Log("SetSpaceObjInfo productPrice==============" + tp0);
-
-                        objCtrl.SetPhotoBoothInfo(
-                            photoBoothObjData.userID,
-                            objInWorldId,
-                            "",
-                            photoBoothObjData.fileID,
-                            photoBoothObjData.fileName,
-                            photoBoothObjData.fileSize.ToString(),
-                            photoBoothObjData.fileName,
-                            photoBoothObjData.describe,
-                            photoBoothObjData.scale,
-                            photoBoothObjData.url,
-                            photoBoothObjData.seo,
-                            photoBoothObjData.photoBoothDescribe,
-                            photoBoothObjData.photoBoothIntroduct,
-                            type);
-
-                        MText.Modular3DText txtObj3d = textSpaceObj.GetComponentInChildren<MText.Modular3DText>();
-                        // The 3D text shows the entry's describe field.
-                        txtObj3d.Text = photoBoothObjData.describe;
-
-                        GameObject curObj = textSpaceObj.transform.GetChild(0).gameObject;
-                    }
-
-                    // Every entry is marked as placed, including types that neither branch
-                    // handles.
-                    PhotoLoadedList.Add(photoBoothObjData);
-                }
-            }
-
-            // The real wall scale is applied only after all slots are filled.
-            spaceObj.transform.localScale = Vector3.one * scale;
-
-            if (GameMgr.Ins.objsInWorldDict.ContainsKey(objInWorldId) == false)
-            {
-                GameMgr.Ins.objsInWorldDict.Add(objInWorldId, spaceObj);
-            }
-        }
-        else if (GameMgr.Ins.objsInWorldDict.ContainsKey(objInWorldId))
-        {
-            Debugger.Log("从存储在大世界的图片墙物体字典里显示出来======" + fileID + "    " + fileName);
-
-            GameObject spaceObj = GameMgr.Ins.objsInWorldDict[objInWorldId];
-            ObjectCtrl spaceObjCtrl = spaceObj.GetComponent<ObjectCtrl>();
-            if (spaceObjCtrl.camViewDetectCubeObj != null)
-            {
-                CamViewDetectCube camViewDetectCube =
-                    spaceObjCtrl.camViewDetectCubeObj.GetComponent<CamViewDetectCube>();
-                camViewDetectCube.GetComponent<Renderer>().enabled = true;
-                camViewDetectCube.enabled = true;
-
-                if (GameMgr.Ins.deployedCamViewDetectCubesList.Contains(
-                            spaceObjCtrl.camViewDetectCubeObj) == false)
-                {
-                    GameMgr.Ins.deployedCamViewDetectCubesList.Add(
-                        spaceObjCtrl.camViewDetectCubeObj);
-                }
-            }
-        }
     }
 
     /// <summary>

@@ -1,10 +1,12 @@
+using CesiumForUnity;
 using MS;
 using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
 /// One entry of an object list (catalog, library page, space or object list): icon, label and
-/// the data it stands for; obj is the world object created from it, if any.
+/// the data it stands for; obj is the world object created from it, if any (a click on a 3D library
+/// model of the catalog places one).
 /// </summary>
 public class ObjectItem : MonoBehaviour
 {
@@ -20,6 +22,42 @@ public class ObjectItem : MonoBehaviour
 
     // The world object made from this entry; cleared when that object is handed over or removed.
     public GameObject obj;
+
+    void Awake()
+    {
+        Button button = GetComponent<Button>();
+        if (button != null)
+        {
+            button.onClick.AddListener(PlaceInWorld);
+        }
+    }
+
+    /// <summary>
+    /// A model of the catalog's 3D library is placed on the globe in front of the local player, once, as an
+    /// object not yet deployed: saving it in its object panel adds it to the world.
+    /// </summary>
+    private void PlaceInWorld()
+    {
+        if (objectType != ObjectType.ThreeDLibrary || obj != null || fileData == null)
+        {
+            return;
+        }
+        AudioMgr.Ins.PlayClickAudio("Click");
+        Transform player = PlayerRolesMaster.Ins.localPlayer;
+        obj = Instantiate(AssetMgr.Ins.LoadAsseAsynct<GameObject>("3DLibraryPrefab"));
+        obj.name = objectName;
+        obj.transform.parent = PlayerCoordinates.Ins.georeference.transform;
+        obj.transform.position = player.position + player.forward * 5;
+        obj.AddComponent<CesiumGlobeAnchor>();
+        obj.AddComponent<GlobalObjectItem>().Init(fileId, GameStart.CurrentUserId);
+        ObjectCtrl ctrl = obj.GetComponent<ObjectCtrl>();
+        ctrl.SetThreeDLibraryInfo("", GameStart.CurrentUserId, "", fileId, fileData.fileName, fileData.fileSize.ToString(), objectName,
+            fileData.description, "", "", ObjectType.ThreeDLibrary);
+        ctrl.objectItem = this;
+        ctrl.CreateCamViewDetectCube();
+        LocalData.GlobalObjectInWorldManagerCom.LocalPlayerNearbyGlobals.Add(ctrl, obj.transform.position);
+        Debugger.Log("ObjectItem: placed " + objectName);
+    }
 
     public void SetInfo(string objectName, ObjectType objectType, string fileId, FileData fileData, Sprite icon)
     {

@@ -47,10 +47,10 @@ namespace Start
             return text;
         }
 
-        // A list entry: its icon and label; the world object it stands for is set at run time.
+        // A list entry: a button with its icon and label; the world object it stands for is set at run time.
         static GameObject ObjectItemPrefab()
         {
-            var item = new GameObject("ObjectItem", typeof(RectTransform), typeof(ObjectItem));
+            var item = new GameObject("ObjectItem", typeof(RectTransform), typeof(Button), typeof(ObjectItem));
             Placeholders.LeaveEmpty(item.GetComponent<ObjectItem>(), "obj");
             return item;
         }
@@ -107,6 +107,7 @@ namespace Start
         static GameObject ObjectModule()
         {
             var panel = Panel(out UIObjectModule ui);
+            Placeholders.LeaveEmpty(ui, "currThreeDLibraryContent");
             ObjectType[] types = { ObjectType.Picture, ObjectType.EBook, ObjectType.None, ObjectType.ThreeDLibrary };
             var (toggles, pages) = Tabs(panel, new[] { "Picture", "EBook", "BaseMaps", "ThreeDLibrary" },
                 i => types[i] == ObjectType.None ? new[] { typeof(ObjectContent), typeof(BaseMapsContent) } : new[] { typeof(ObjectContent) });

@@ -122,6 +122,8 @@ namespace Start
             door.GetComponent<BoxCollider>().size = new Vector3(4, 24, 4);
             door.GetComponent<BoxCollider>().center = new Vector3(0, -9, 0);
             Zone(root, "Elevetor", new Vector3(0, 1, -5));
+            // The screen by the drawing board that shows the name plate of a player inside.
+            Child(root, "calrinia_project_screen").transform.localPosition = new Vector3(-6, 3, 19);
             return root;
         }
 

@@ -311,6 +311,8 @@ namespace Tests
             Assert.False(catalog.objectTypeToggles[2].interactable);
             Click("UIObjectModule/TabGroup/Toggle_ThreeDLibrary");
             Assert.Same(catalog.objectContentObjs[3].transform, catalog.scrollRect.content);
+            // Paging works on one of the 3D library's pages.
+            Assert.Contains(catalog.currThreeDLibraryContent.gameObject, catalog.threeDLibraryContentObjs);
             Click("UIEditorSpace/btnAddObject");
             Assert.False(catalog.IsOpen);
             Assert.False(LocalData.isFullScreen);
@@ -327,11 +329,13 @@ namespace Tests
             Click("UIPictureType/btnConfirm");
             Assert.Equal("NFTPicture", LocalData.currSelectedArtPictType);
 
-            // Custom-image tabs: the title follows the tab.
+            // Custom-image tabs: the title follows the tab; inside a space the AI tab lists the space's files.
+            LocalData.currSpaceId = "HBR001";
             var images = Open<UIAddCustomImg>(UIType.UIAddCustomImg);
             Click("UIAddCustomImg/TabGroup/Toggle_AITraingFiles");
             Assert.Equal("AI training files", images.txtTitle.text);
             Assert.Same(images.objectContentObjs[1].transform, images.scrollRect.content);
+            Assert.True(EngineLoop.RunUntil(() => images.objectContentObjs[1].GetComponentInChildren<ObjectItem>()?.objectName == "harbor-guide.txt", 3));
 
             // My spaces, from the main HUD: the nearby-objects tab.
             Click("UIMain/btnSpaces");

@@ -368,18 +368,17 @@ namespace Tests
         public void VoiceListRowShowsThePlayersNameAndGoesWhenTheyLeave()
         {
             MirrorPlayer player = StartWithPlayer();
-            // Entering a voice-conference space opens the panel (MirrorPlayer.9).
+            // Entering a voice-conference space opens the panel (MirrorPlayer.9), which lists the player.
             UIMgr.Ins.Open2DUI(UIType.UIVoiceConference, new object[] { "space-1" });
             Transform rows = UIMgr.Ins.GetUI<UIVoiceConference>().voicePlayerParent;
 
-            player.CmdCreateUIVoicePlayerItem();
             Assert.True(EngineLoop.RunUntil(() => rows.childCount == 1, 2));
             string name = player.playerNameAndSkinCode.Split('_')[0];
             VoicePlayerItem item = rows.GetChild(0).GetComponent<VoicePlayerItem>();
             Assert.Equal(name, item.txtVoicePlayerName.text);
             Assert.Same(item.gameObject, player.voicePlayerItemsDict[name]);
 
-            player.CmdRemoveUIVoicePlayerItem();
+            UIMgr.Ins.Close(UIType.UIVoiceConference);
             EngineLoop.Frame();
             Assert.Equal(0, rows.childCount);
             Assert.False(player.voicePlayerItemsDict.ContainsKey(name));

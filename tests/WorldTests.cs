@@ -50,6 +50,7 @@ namespace Tests
         [Fact]
         public void W1_NearbySpacesLoadWithTheirSavedContent()
         {
+            int from = Mark();
             Boot();
             SpaceTemplate space = World.WaitSpace("HBR001");
             // The e-books are the last of the space's content.
@@ -67,6 +68,8 @@ namespace Tests
             Assert.NotNull(space.AIManagerRootObj.GetComponentInChildren<AIPlayerCtrl>());
             Assert.Equal(2, BookConstants.eBookDictionary["EB-0001"].Count);
             Assert.Equal("1", space.spaceLikesAndViews.txtLikesNum.text);
+            // Its music plays from a playlist bound to it.
+            Assert.True(EngineLoop.RunUntil(() => Logged(from, "game space bind playList success!"), 3));
 
             // The park pavilion nearby sells tickets and belongs to someone else: its volume is solid.
             SpaceTemplate park = World.WaitSpace("PRK002");
@@ -99,6 +102,7 @@ namespace Tests
             Assert.Equal(ObjectType.Painting, paintingBench.transform.Find("ArtRoot/ArtPrefab").GetComponent<ObjectCtrl>().objectType);
             GameObject bookBench = World.WaitWorldObject("300005");
             Assert.True(EngineLoop.RunUntil(() => bookBench.transform.Find("ArtRoot/EBookPrefab") != null, 5));
+            Assert.NotNull(bookBench.transform.Find("ArtRoot/EBookPrefab").GetChild(0).GetComponent<MeshRenderer>().material.mainTexture);
             // The chair in Paris is out of range.
             Assert.False(GameMgr.Ins.objsInWorldDict.ContainsKey("300003"));
         }
@@ -119,12 +123,17 @@ namespace Tests
             Assert.True(LocalData.isCurrSpaceAdministrators);
             Assert.False(UIMgr.Ins.GetUI<UIMain>().btnSpaces.gameObject.activeSelf);
             Assert.True(EngineLoop.RunUntil(() => int.Parse(space.spaceLikesAndViews.txtViewsNum.text) == views + 1, 5));
+            // The space holds voice meetings: the player is listed in them. Its screen shows the player's name plate.
+            Transform voiceRows = UIMgr.Ins.GetUI<UIVoiceConference>().voicePlayerParent;
+            Assert.True(EngineLoop.RunUntil(() => voiceRows.GetComponentInChildren<VoicePlayerItem>() != null, 3));
+            Assert.True(EngineLoop.RunUntil(() => UIMgr.Ins.GetUI<UIContainer3D>().additionalUIPar.GetComponentInChildren<PlayerUIScreen>() != null, 3));
 
             from = Mark();
             Assert.True(UIDriver.Click(PathOf(space.spaceLikesAndViews.btnEnterOrExitSpace.gameObject)));
             Assert.True(EngineLoop.RunUntil(() => Logged(from, "Player left space success!"), 5));
             Assert.False(player.isEnterSpace);
             Assert.True(UIMgr.Ins.GetUI<UIMain>().btnSpaces.gameObject.activeSelf);
+            Assert.True(EngineLoop.RunUntil(() => voiceRows.GetComponentInChildren<VoicePlayerItem>() == null, 2));
         }
 
         [Fact]
@@ -197,6 +206,8 @@ namespace Tests
             Assert.True(EngineLoop.RunUntil(() => GameMgr.Ins.ABObjLikesAndViewsObjsDict.ContainsKey("300007"), 8));
             ABObjLikesAndViews overlay = GameMgr.Ins.ABObjLikesAndViewsObjsDict["300007"].GetComponent<ABObjLikesAndViews>();
             Assert.Contains("ID:</color>300007", overlay.txtABObjId.text);
+            // The horse nearby has such an overlay too; this one is told apart for the clicks.
+            overlay.name = "StatueOverlay";
 
             // The player turns away, then back to the statue nearby: one view is counted, and only one while it stays.
             Face(player, statue, 180);
@@ -314,6 +325,23 @@ namespace Tests
             EngineLoop.RunFrames(2);
             Assert.True(bench == null);
             Assert.Null(BackendObject("300009", "-74.0451,40.7004,2"));
+
+            // A model placed from the catalog is not yet deployed; its save adds it to the world.
+            UIMgr.Ins.Open2DUI(UIType.UIObjectModule);
+            ObjectItem lamp = null;
+            Assert.True(EngineLoop.RunUntil(() => (lamp = UIMgr.Ins.GetUI<UIObjectModule>().threeDLibraryContentObjs[0].GetComponentInChildren<ObjectItem>()) != null, 3));
+            ClickApart(lamp.gameObject);
+            UIMgr.Ins.Close(UIType.UIObjectModule);
+            ObjectCtrl placed = lamp.obj.GetComponent<ObjectCtrl>();
+            var types = LocalData.GlobalObjectInWorldManagerCom.TypeOfAllGlobalObjects;
+            Assert.True(EngineLoop.RunUntil(() => types.TryGetValue(placed, out ObjectInWorldType t) && t == ObjectInWorldType.NotDeployed, 3));
+            ClickInWorld(player, placed.gameObject);
+            Assert.Same(placed.gameObject, info.currSelectedObj);
+            ClickApart(info.save_duplicate.gameObject);
+            Assert.True(EngineLoop.RunUntil(() => UIMgr.Ins.GetUI<UIAnimTip2D>()?.currTip == "Save GlobalObject Successfully !", 5));
+            Assert.Equal(ObjectInWorldType.Deployed, types[placed]);
+            Assert.Equal("100103", placed.fileID);
+            Assert.False(string.IsNullOrEmpty(placed.objInWorldId));
         }
 
         [Fact]
@@ -419,12 +447,18 @@ namespace Tests
             Assert.Equal("page-1|page-2", Item(ui.eBookListContent, "page-1").fileData.url);
             Assert.True(UIDriver.Click(PathOf(ui.artTypeToggles[0].gameObject)));
 
-            // Picking a picture gives it to the selected slot.
+            // Picking a picture gives it to the selected slot, which shows it; the wall's save holds it.
             ArtItem anchor = Item(ui.uIArtPictContent, "100108");
             anchor.name = "AnchorItem";
             Assert.True(UIDriver.Click(PathOf(anchor.btnArtItem.gameObject)));
             Assert.Equal("100108", slot.fileID);
             Assert.Equal(ArtType.Painting, slot.artType);
+            Assert.True(EngineLoop.RunUntil(() => slot.targetObj != null && slot.targetObj.GetComponent<ObjectCtrl>().fileID == "100108", 5));
+            ClickInWorld(player, wall);
+            ClickApart(ui.objectInfo.save_duplicate.gameObject);
+            Assert.True(EngineLoop.RunUntil(() => UIMgr.Ins.GetUI<UIAnimTip2D>()?.currTip == "Update GlobalObject Successfully !", 5));
+            var saved = Newtonsoft.Json.Linq.JObject.Parse((string)BackendObject("300008", "-74.0461,40.7019,2")["json"]);
+            Assert.Equal("100108", (string)saved["singleObjectsData"][0]["photoBoothObjsData"]["data"][0]["fileID"]);
         }
 
         /// <summary>The HTTP status the stand-in backend answers for an uploaded video of that uuid.</summary>

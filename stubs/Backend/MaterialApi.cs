@@ -299,10 +299,13 @@ namespace Backend
             })));
         }
 
+        /// <summary>A page's bytes; an e-book's id asks for its cover, its first page.</summary>
         public static Reply EBookDownload(Req r)
         {
-            byte[] bytes = St.ReadFile(r["pageUuid"], false);
-            return bytes == null ? Reply.Http(404, "page not found: " + r["pageUuid"]) : Reply.Raw(bytes, S(St.File1(r["pageUuid"]), "fileName"));
+            JObject b = St.EBooks.FirstOrDefault(x => S(x, "guid") == r["pageUuid"]);
+            string id = b != null && b["pages"] is JArray pages && pages.Count > 0 ? S((JObject)pages[0], "pageUuid") : r["pageUuid"];
+            byte[] bytes = St.ReadFile(id, false);
+            return bytes == null ? Reply.Http(404, "page not found: " + r["pageUuid"]) : Reply.Raw(bytes, S(St.File1(id), "fileName"));
         }
 
         // ---- products ----

@@ -45,7 +45,7 @@
 //        world object: {id,userId,materialId,coordinate,json (string),lowClearJson,likes,views,createTime}
 //   POST /api/v1/game/ebook/userEBookInfo                    -> data [{guid,name,userId,cover,pageCount}] of userId
 //   POST /api/v1/game/ebook/ebookInfo ?guid                  -> data [{pageUuid,pageName}]
-//   GET  /api/v1/game/ebook/download ?pageUuid               -> bytes of the page (a file whose id is the pageUuid)
+//   GET  /api/v1/game/ebook/download ?pageUuid               -> bytes of the page (a file whose id is the pageUuid; an e-book guid: its first page)
 //   GET  /api/v1/game/product/listProducts                   -> data: JSON string of [product]
 //   POST /api/v1/game/product/getProductInfo ?materialId     -> data: JSON string of the product, or "" when none
 //   GET  /api/v1/game/ai/docs ?spaceId                       -> data [doc] of the space
