@@ -197,7 +197,6 @@ public enum PlayMapsMode
 public enum ObjectInWorldType
 {
     Deployed,
-    UnDeployed,
     NotDeployed,
 }
 

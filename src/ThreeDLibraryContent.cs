@@ -76,6 +76,7 @@ public class ThreeDLibraryContent : MonoBehaviour
             }
             FileData file = files[i];
             item.SetInfo(string.IsNullOrEmpty(file.name) ? file.fileName : file.name, null);
+            item.fileData = file;
         }
         UIObjectModule module = GetComponentInParent<UIObjectModule>(true);
         if (module != null && module.currThreeDLibraryContent == this)

@@ -118,6 +118,8 @@ namespace Start
                 c.transform.localPosition = corner;
                 template.gridFloorRoot.PlaneCornersList.Add(c.transform);
             }
+            // The screen by the drawing board that shows the name plate of a player inside.
+            Child(root, "calrinia_project_screen").transform.localPosition = new Vector3(-6, 3, 19);
             return root;
         }
 

@@ -131,6 +131,8 @@ namespace Tests
             GrantTicket(Me);
             if (!Until(() => TextOf("SelectChairPanel/mRoomBlindInfo") == "(S : 10) / (B : 20)")) return false;
             Click("SelectChairPanel/Seat" + seat + "/mChairButton");
+            // A room info (99) sent before the table held the seat would drop the pick: join once one lists it.
+            if (!Until(() => TextOf("SelectChairPanel/mRoomPlayerNumber") == Cfg.HousePlayers + 1 + " / 9")) return false;
             Click("SelectChairPanel/mJoinGameButton");
             if (joined != null && !Until(joined)) return false;
             return Until(Seated);
