@@ -11,7 +11,6 @@ namespace Mirror
     [AttributeUsage(AttributeTargets.Method)]
     public class CommandAttribute : Attribute
     {
-        public int channel = 0;
         public bool requiresAuthority = true;
     }
 
@@ -22,9 +21,6 @@ namespace Mirror
     [AttributeUsage(AttributeTargets.Method)]
     public class ClientRpcAttribute : Attribute
     {
-        public int channel = 0;
-        public bool includeOwner = true;
-
         static Harmony harmony;
 
         /// <summary>As Mirror's weaver does at build time: each [ClientRpc] method runs only on a client's object.</summary>

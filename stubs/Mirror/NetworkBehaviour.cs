@@ -27,21 +27,8 @@ namespace Mirror
         public bool isServer => netIdentity != null && netIdentity.isServer;
         public bool isClient => netIdentity != null && netIdentity.isClient;
         public bool isLocalPlayer => netIdentity != null && netIdentity.isLocalPlayer;
-        public bool isOwned => netIdentity != null && netIdentity.isOwned;
-        [Obsolete("use isOwned")]
-        public bool hasAuthority => isOwned;
-        public bool isServerOnly => isServer && !isClient;
-        public bool isClientOnly => isClient && !isServer;
         public uint netId => netIdentity != null ? netIdentity.netId : 0;
         public NetworkConnectionToClient connectionToClient => netIdentity?.connectionToClient;
-        public NetworkConnection connectionToServer => netIdentity?.connectionToServer;
-
-        /// <summary>One bit per SyncVar, set by the Network&lt;field&gt; setters when a value changes.</summary>
-        public ulong syncVarDirtyBits { get; protected set; }
-
-        public void SetSyncVarDirtyBit(ulong dirtyBit) => syncVarDirtyBits |= dirtyBit;
-        public bool IsDirty() => syncVarDirtyBits != 0;
-        public void ClearAllDirtyBits() => syncVarDirtyBits = 0;
 
         // ---- callbacks, called by NetworkServer/NetworkClient in Mirror's order ----
         public virtual void OnStartServer() { }
@@ -55,12 +42,7 @@ namespace Mirror
 
         // ---- SyncVars: what the weaver's generated members call ----
 
-        /// <summary>Writes this class's SyncVars: all on the initial state, else the dirty mask then the dirty ones. The base has none.</summary>
-        public virtual void SerializeSyncVars(NetworkWriter writer, bool initialState)
-        {
-        }
-
-        /// <summary>Reads what SerializeSyncVars wrote, in the same order. The base has none.</summary>
+        /// <summary>Reads this class's SyncVars. The base has none.</summary>
         public virtual void DeserializeSyncVars(NetworkReader reader, bool initialState)
         {
         }
@@ -80,7 +62,6 @@ namespace Mirror
             }
             T oldValue = field;
             field = value;
-            SetSyncVarDirtyBit(dirtyBit);
             if (OnChanged != null)
             {
                 SawHookedValue(OnChanged.Method.Name, value);

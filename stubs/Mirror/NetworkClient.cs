@@ -16,10 +16,7 @@ namespace Mirror
         public static ConnectState connectState { get; private set; } = ConnectState.None;
         /// <summary>True while connecting or connected.</summary>
         public static bool active => connectState == ConnectState.Connecting || connectState == ConnectState.Connected;
-        public static bool isConnecting => connectState == ConnectState.Connecting;
         public static bool isConnected => connectState == ConnectState.Connected;
-        /// <summary>True when the client is the host's own (connected to the server in this process).</summary>
-        public static bool activeHost => connection is LocalConnectionToServer;
         public static bool ready { get; private set; }
         public static NetworkConnection connection { get; private set; }
         public static NetworkIdentity localPlayer { get; private set; }
@@ -41,7 +38,7 @@ namespace Mirror
                 return;
             }
             connectState = ConnectState.Connecting;
-            connection = new NetworkConnectionToServer(address);
+            connection = new NetworkConnectionToServer();
             transport.OnClientConnected = OnTransportConnected;
             transport.OnClientDisconnected = OnTransportDisconnected;
             transport.OnClientError = OnTransportError;

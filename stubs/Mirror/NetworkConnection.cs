@@ -23,8 +23,6 @@ namespace Mirror
             this.connectionId = connectionId;
         }
 
-        public abstract string address { get; }
-
         public abstract void Send<T>(T message, int channelId = 0) where T : struct, NetworkMessage;
 
         public abstract void Disconnect();
@@ -38,16 +36,12 @@ namespace Mirror
     /// <summary>The server's side of a client connection.</summary>
     public class NetworkConnectionToClient : NetworkConnection
     {
-        readonly string clientAddress;
         /// <summary>Messages sent to a remote client; no process is behind it here, so they are only kept.</summary>
         public readonly List<NetworkMessage> sentMessages = new List<NetworkMessage>();
 
-        public NetworkConnectionToClient(int networkConnectionId, string clientAddress = "remote") : base(networkConnectionId)
+        public NetworkConnectionToClient(int networkConnectionId) : base(networkConnectionId)
         {
-            this.clientAddress = clientAddress;
         }
-
-        public override string address => clientAddress;
 
         public override void Send<T>(T message, int channelId = 0)
         {
@@ -67,7 +61,7 @@ namespace Mirror
     {
         internal LocalConnectionToServer connectionToServer;
 
-        public LocalConnectionToClient() : base(LocalConnectionId, "localhost")
+        public LocalConnectionToClient() : base(LocalConnectionId)
         {
         }
 
@@ -88,14 +82,9 @@ namespace Mirror
     /// <summary>The client's side of the connection to a server.</summary>
     public class NetworkConnectionToServer : NetworkConnection
     {
-        string serverAddress;
-
-        public NetworkConnectionToServer(string serverAddress = "") : base(0)
+        public NetworkConnectionToServer() : base(0)
         {
-            this.serverAddress = serverAddress;
         }
-
-        public override string address => serverAddress;
 
         /// <summary>Nothing is connected behind a remote server connection here, so sending is refused.</summary>
         public override void Send<T>(T message, int channelId = 0)
@@ -113,10 +102,6 @@ namespace Mirror
     public class LocalConnectionToServer : NetworkConnectionToServer
     {
         internal LocalConnectionToClient connectionToClient;
-
-        public LocalConnectionToServer() : base("localhost")
-        {
-        }
 
         public override void Send<T>(T message, int channelId = 0)
         {

@@ -1,5 +1,4 @@
 // Stand-in for Mirror: NetworkManager, which starts and stops host, server and client in this process and calls the virtual callbacks in Mirror's order.
-using System.Linq;
 using kcp2k;
 using UnityEngine;
 
@@ -24,9 +23,6 @@ namespace Mirror
         public static NetworkManager singleton { get; internal set; }
 
         public NetworkManagerMode mode { get; private set; }
-        public bool isNetworkActive => NetworkServer.active || NetworkClient.active;
-        /// <summary>Connections that have a player object.</summary>
-        public int numPlayers => NetworkServer.connections.Values.Count(c => c.identity != null);
 
         bool stoppingClient;
 

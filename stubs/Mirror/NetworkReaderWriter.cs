@@ -1,4 +1,4 @@
-// Stand-in for Mirror: NetworkWriter/NetworkReader and the Read/Write extension methods the SyncVar code uses.
+// Stand-in for Mirror: NetworkReader and the Read extension methods the SyncVar code uses.
 using System;
 using System.Buffers.Binary;
 using System.IO;
@@ -7,50 +7,6 @@ using UnityEngine;
 
 namespace Mirror
 {
-    /// <summary>Writes values into a growing byte buffer.</summary>
-    public class NetworkWriter
-    {
-        byte[] buffer = new byte[64];
-
-        public int Position;
-
-        void Ensure(int extra)
-        {
-            if (Position + extra > buffer.Length)
-            {
-                Array.Resize(ref buffer, Math.Max(buffer.Length * 2, Position + extra));
-            }
-        }
-
-        public void WriteByte(byte value)
-        {
-            Ensure(1);
-            buffer[Position++] = value;
-        }
-
-        public void WriteBytes(byte[] data, int offset, int count)
-        {
-            Ensure(count);
-            Array.Copy(data, offset, buffer, Position, count);
-            Position += count;
-        }
-
-        internal Span<byte> Take(int count)
-        {
-            Ensure(count);
-            Span<byte> span = buffer.AsSpan(Position, count);
-            Position += count;
-            return span;
-        }
-
-        public byte[] ToArray()
-        {
-            byte[] data = new byte[Position];
-            Array.Copy(buffer, data, Position);
-            return data;
-        }
-    }
-
     /// <summary>Reads values back from bytes, in the order they were written.</summary>
     public class NetworkReader
     {
@@ -67,8 +23,6 @@ namespace Mirror
             data = segment;
         }
 
-        public int Remaining => data.Count - Position;
-
         public byte ReadByte() => Take(1)[0];
 
         internal ReadOnlySpan<byte> Take(int count)
@@ -83,49 +37,6 @@ namespace Mirror
         }
 
         public override string ToString() => "[" + data.Count + " bytes @ " + Position + "]";
-    }
-
-    public static class NetworkWriterExtensions
-    {
-        public static void WriteBool(this NetworkWriter writer, bool value) => writer.WriteByte((byte)(value ? 1 : 0));
-
-        public static void WriteFloat(this NetworkWriter writer, float value) => BinaryPrimitives.WriteSingleLittleEndian(writer.Take(4), value);
-
-        public static void WriteDouble(this NetworkWriter writer, double value) => BinaryPrimitives.WriteDoubleLittleEndian(writer.Take(8), value);
-
-        public static void WriteVector3(this NetworkWriter writer, Vector3 value)
-        {
-            writer.WriteFloat(value.x);
-            writer.WriteFloat(value.y);
-            writer.WriteFloat(value.z);
-        }
-
-        /// <summary>7 bits a byte, low bits first; the high bit says another byte follows.</summary>
-        public static void WriteVarULong(this NetworkWriter writer, ulong value)
-        {
-            while (value >= 0x80)
-            {
-                writer.WriteByte((byte)(value | 0x80));
-                value >>= 7;
-            }
-            writer.WriteByte((byte)value);
-        }
-
-        /// <summary>Zigzag then var-length, so small negative numbers stay short.</summary>
-        public static void WriteVarInt(this NetworkWriter writer, int value) => writer.WriteVarULong((uint)((value << 1) ^ (value >> 31)));
-
-        /// <summary>Null as 0, else the UTF-8 byte count + 1 then the bytes.</summary>
-        public static void WriteString(this NetworkWriter writer, string value)
-        {
-            if (value == null)
-            {
-                writer.WriteVarULong(0);
-                return;
-            }
-            byte[] bytes = Encoding.UTF8.GetBytes(value);
-            writer.WriteVarULong((ulong)bytes.Length + 1);
-            writer.WriteBytes(bytes, 0, bytes.Length);
-        }
     }
 
     public static class NetworkReaderExtensions

@@ -31,10 +31,6 @@ namespace Mirror
         {
             maxConnections = maxConns;
             ClientRpcAttribute.Weave();
-            if (!active)
-            {
-                Transport.active?.ServerStart();
-            }
             active = true;
         }
 
@@ -49,15 +45,6 @@ namespace Mirror
             }
             localConnection = conn;
             connections[conn.connectionId] = conn;
-        }
-
-        internal static void RemoveLocalConnection()
-        {
-            if (localConnection != null)
-            {
-                connections.Remove(localConnection.connectionId);
-                localConnection = null;
-            }
         }
 
         /// <summary>A new connection has arrived; over the limit it is refused.</summary>
@@ -84,7 +71,7 @@ namespace Mirror
                 Debug.LogError("SimulateRemoteClient: the server is not active.");
                 return null;
             }
-            var conn = new NetworkConnectionToClient(nextConnectionId++, "remote");
+            var conn = new NetworkConnectionToClient(nextConnectionId++);
             conn.authenticationData = authenticationData;
             conn.isAuthenticated = true;
             OnConnected(conn);
@@ -392,7 +379,6 @@ namespace Mirror
                         UnityEngine.Object.Destroy(go);
                     }
                 }
-                Transport.active?.ServerStop();
             }
             spawned.Clear();
             DisconnectAll();

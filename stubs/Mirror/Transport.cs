@@ -25,20 +25,10 @@ namespace Mirror
         public Action OnClientDisconnected;
         public Action<TransportError, string> OnClientError;
 
-        bool serverActive;
-        bool clientConnected;
         int connectAttempt;
 
         /// <summary>The port the server listens on and the client connects to.</summary>
         public abstract ushort ServerPort { get; }
-
-        public virtual bool Available() => true;
-
-        public virtual void ServerStart() => serverActive = true;
-        public virtual bool ServerActive() => serverActive;
-        public virtual void ServerStop() => serverActive = false;
-
-        public virtual bool ClientConnected() => clientConnected;
 
         /// <summary>
         /// Tries to reach a server at address. No other process is reachable from here, and a server in this process
@@ -47,7 +37,6 @@ namespace Mirror
         /// </summary>
         public virtual void ClientConnect(string address)
         {
-            clientConnected = false;
             int attempt = ++connectAttempt;
             bool loopback = string.IsNullOrEmpty(address) || address == "localhost" || address == "127.0.0.1" || address == "::1";
             TransportError error = loopback ? TransportError.Refused : TransportError.Timeout;
@@ -69,13 +58,6 @@ namespace Mirror
         public virtual void ClientDisconnect()
         {
             connectAttempt++;
-            clientConnected = false;
-        }
-
-        public virtual void Shutdown()
-        {
-            ClientDisconnect();
-            ServerStop();
         }
     }
 }

@@ -21,11 +21,8 @@ namespace UnityEngine
     public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
     public struct Touch
     {
-        public int fingerId { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 deltaPosition { get; set; }
         public TouchPhase phase { get; set; }
-        public int tapCount { get; set; }
     }
 
     public static partial class Input
@@ -38,14 +35,9 @@ namespace UnityEngine
 
         public static Vector3 mousePosition { get; set; } = new Vector3(960, 540, 0);
         public static Vector2 mouseScrollDelta { get; set; }
-        public static bool anyKey => held.Count > 0;
-        public static bool anyKeyDown => Current(down, downFrame).Any();
         public static int touchCount => 0;
         public static Touch[] touches => new Touch[0];
         public static Touch GetTouch(int index) => throw new ArgumentException("Index out of bounds.");
-        public static bool multiTouchEnabled { get; set; }
-        public static string inputString => "";
-        public static bool mousePresent => true;
 
         static IEnumerable<KeyCode> Current(HashSet<KeyCode> set, int frame) => frame == Time.frameCount ? set : Enumerable.Empty<KeyCode>();
 
@@ -69,17 +61,9 @@ namespace UnityEngine
         public static bool GetKey(KeyCode key) => held.Contains(key);
         public static bool GetKeyDown(KeyCode key) => Current(down, downFrame).Contains(key);
         public static bool GetKeyUp(KeyCode key) => Current(up, upFrame).Contains(key);
-        public static bool GetKey(string name) => TryKey(name, out KeyCode k) && GetKey(k);
-        public static bool GetKeyDown(string name) => TryKey(name, out KeyCode k) && GetKeyDown(k);
-        public static bool GetKeyUp(string name) => TryKey(name, out KeyCode k) && GetKeyUp(k);
-        static bool TryKey(string name, out KeyCode k) => Enum.TryParse(name.Replace(" ", ""), true, out k);
         public static bool GetMouseButton(int button) => GetKey(KeyCode.Mouse0 + button);
         public static bool GetMouseButtonDown(int button) => GetKeyDown(KeyCode.Mouse0 + button);
         public static bool GetMouseButtonUp(int button) => GetKeyUp(KeyCode.Mouse0 + button);
-        public static bool GetButton(string name) => GetKey(ButtonKey(name));
-        public static bool GetButtonDown(string name) => GetKeyDown(ButtonKey(name));
-        public static bool GetButtonUp(string name) => GetKeyUp(ButtonKey(name));
-        static KeyCode ButtonKey(string name) => name == "Jump" ? KeyCode.Space : name == "Fire1" ? KeyCode.Mouse0 : name == "Submit" ? KeyCode.Return : KeyCode.None;
 
         public static float GetAxis(string name)
         {
@@ -92,6 +76,5 @@ namespace UnityEngine
                 default: return 0f;
             }
         }
-        public static float GetAxisRaw(string name) => GetAxis(name);
     }
 }

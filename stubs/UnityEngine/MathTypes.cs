@@ -159,23 +159,6 @@ namespace UnityEngine
         public static float DeltaAngle(float cur, float target) { float d = Repeat(target - cur, 360f); return d > 180f ? d - 360f : d; }
         public static bool Approximately(float a, float b) => Math.Abs(b - a) < Math.Max(1e-6f * Math.Max(Math.Abs(a), Math.Abs(b)), 1e-6f);
         public static float SmoothStep(float from, float to, float t) { t = Clamp01(t); t = -2f * t * t * t + 3f * t * t; return to * t + from * (1f - t); }
-        public static float SmoothDamp(float cur, float target, ref float velocity, float smoothTime, float maxSpeed = Infinity) => SmoothDamp(cur, target, ref velocity, smoothTime, maxSpeed, Time.deltaTime);
-        public static float SmoothDamp(float cur, float target, ref float velocity, float smoothTime, float maxSpeed, float deltaTime)
-        {
-            smoothTime = Max(0.0001f, smoothTime);
-            float omega = 2f / smoothTime, x = omega * deltaTime;
-            float exp = 1f / (1f + x + 0.48f * x * x + 0.235f * x * x * x);
-            float change = cur - target, orig = target, maxChange = maxSpeed * smoothTime;
-            change = Clamp(change, -maxChange, maxChange);
-            target = cur - change;
-            float temp = (velocity + omega * change) * deltaTime;
-            velocity = (velocity - omega * temp) * exp;
-            float output = target + (change + temp) * exp;
-            if (orig - cur > 0f == output > orig) { output = orig; velocity = (output - orig) / deltaTime; }
-            return output;
-        }
-        public static float SmoothDampAngle(float cur, float target, ref float velocity, float smoothTime, float maxSpeed = Infinity) =>
-            SmoothDamp(cur, cur + DeltaAngle(cur, target), ref velocity, smoothTime, maxSpeed, Time.deltaTime);
     }
 
     [Serializable]
@@ -277,7 +260,6 @@ namespace UnityEngine
         public void Encapsulate(Bounds b) { Encapsulate(b.min); Encapsulate(b.max); }
         public bool Contains(Vector3 p) => p.x >= min.x && p.x <= max.x && p.y >= min.y && p.y <= max.y && p.z >= min.z && p.z <= max.z;
         public bool Intersects(Bounds b) => min.x <= b.max.x && max.x >= b.min.x && min.y <= b.max.y && max.y >= b.min.y && min.z <= b.max.z && max.z >= b.min.z;
-        public Vector3 ClosestPoint(Vector3 p) => Vector3.Min(Vector3.Max(p, min), max);
     }
 
     public struct Ray

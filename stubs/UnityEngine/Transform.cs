@@ -75,7 +75,6 @@ namespace UnityEngine
             Vector3 local = localRotation * Vector3.Scale(localScale, p) + localPosition;
             return parentTransform == null ? local : parentTransform.TransformPoint(local);
         }
-        public Vector3 TransformPoint(float x, float y, float z) => TransformPoint(new Vector3(x, y, z));
         public Vector3 InverseTransformPoint(Vector3 p)
         {
             Vector3 inParent = parentTransform == null ? p : parentTransform.InverseTransformPoint(p);
@@ -83,7 +82,6 @@ namespace UnityEngine
             return new Vector3(Div(v.x, localScale.x), Div(v.y, localScale.y), Div(v.z, localScale.z));
         }
         public Vector3 TransformDirection(Vector3 d) => rotation * d;
-        public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
         public Vector3 TransformVector(Vector3 v) => rotation * Vector3.Scale(lossyScale, v);
         public Vector3 InverseTransformVector(Vector3 v)
         {
@@ -92,10 +90,7 @@ namespace UnityEngine
         }
 
         public void SetPositionAndRotation(Vector3 p, Quaternion r) { position = p; rotation = r; }
-        public void SetLocalPositionAndRotation(Vector3 p, Quaternion r) { localPosition = p; localRotation = r; }
         public void Translate(Vector3 t, Space relativeTo = Space.Self) => position += relativeTo == Space.World ? t : TransformDirection(t);
-        public void Translate(float x, float y, float z, Space relativeTo = Space.Self) => Translate(new Vector3(x, y, z), relativeTo);
-        public void Translate(Vector3 t, Transform relativeTo) => position += relativeTo != null ? relativeTo.TransformDirection(t) : t;
         public void Rotate(Vector3 euler, Space relativeTo = Space.Self)
         {
             Quaternion q = Quaternion.Euler(euler);
@@ -116,7 +111,6 @@ namespace UnityEngine
             rotation = q * rotation;
         }
         public void LookAt(Transform target) => LookAt(target.position, Vector3.up);
-        public void LookAt(Transform target, Vector3 worldUp) => LookAt(target.position, worldUp);
         public void LookAt(Vector3 worldPosition) => LookAt(worldPosition, Vector3.up);
         public void LookAt(Vector3 worldPosition, Vector3 worldUp)
         {

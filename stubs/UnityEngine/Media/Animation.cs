@@ -133,7 +133,7 @@ namespace UnityEngine
         public void SetFloat(string name, float value) => Set(name, AnimatorControllerParameterType.Float, value);
         public void SetFloat(string name, float value, float dampTime, float deltaTime) => SetFloat(name, value);
         public float GetFloat(string name) => Get(name);
-        /// <summary>A trigger stays set until ResetTrigger (no state machine consumes it here).</summary>
+        /// <summary>A trigger stays set (no state machine consumes it here).</summary>
         public void SetTrigger(string name) => Set(name, AnimatorControllerParameterType.Trigger, 1f);
 
         // ---- states -----------------------------------------------------------------------------------
