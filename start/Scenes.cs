@@ -70,8 +70,8 @@ namespace Start
                 new GameObject("Screenshot", typeof(RectTransform), typeof(Canvas), typeof(Screenshot));
                 // Holds the grid cell prefab that SetGridFloor lays over a space's grid floor.
                 new GameObject("PutFloorOnGridMgr", typeof(PutFloorOnGridMgr));
-                // The frame-rate label, which counts the local player's frames.
-                new GameObject("SceneStats", typeof(RectTransform), typeof(Canvas), typeof(SceneStats));
+                // The frame-rate label, which counts the local player's frames: a dedicated server has no player to count.
+                if (o.Mode != "server") new GameObject("SceneStats", typeof(RectTransform), typeof(Canvas), typeof(SceneStats));
                 // A water surface, tagged Water on the water layer, that puts itself just above the basin it lies in.
                 var water = new GameObject("Water");
                 water.transform.position = new Vector3(300f, 0f, 0f);
