@@ -64,7 +64,7 @@ namespace TexasHoldemPoker
             {
                 sChairs[i].mSelectedMark.SetActive(sChairs[i] == this);
             }
-            GameInfoConfig.PlayerInfo = new PlayerInfo { UserId = App.instance.UserId, NikeName = App.instance.NikeName, PlayerAvatar = GameInfoManager.PlayerAvatar, PlayerChair = (int)mWayPointType, WatchCardGame = "no" };
+            GameInfoConfig.UpdatePlayerChair(mWayPointType);
             MessageSendScript.RequsetChooseSeatRep();
         }
 
