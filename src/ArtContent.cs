@@ -1283,7 +1283,7 @@ public class ArtContent : MonoBehaviour
 
         calriNia_tex.name = guid;
 
-        if (LocalData.currSelectedObj.GetComponent<ObjectCtrl>() != null && LocalData.currSelectedObj.GetComponent<ObjectCtrl>().objectType==ObjectType.PhotoBooth)
+        if (LocalData.currSelectedObj.GetComponent<ObjectCtrl>().objectType==ObjectType.PhotoBooth)
         {
             if (!listTexture.Exists(te=>te.name== guid))
             {

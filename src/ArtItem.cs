@@ -16,8 +16,6 @@ public class ArtItem : MonoBehaviour
     public string itemName;
     public string fileId;
     public FileData fileData;
-    public string imgURL = "";
-    public string openSeaURL = "";
 
     void Awake()
     {
@@ -44,8 +42,6 @@ public class ArtItem : MonoBehaviour
     public void SetArtNFTPictInfo(Sprite sprite, string name, ArtType artType, string imgURL, string openSeaURL, string id)
     {
         SetCommon(sprite, name, artType, null, string.IsNullOrEmpty(id) ? name : id);
-        this.imgURL = imgURL;
-        this.openSeaURL = openSeaURL;
     }
 
     private void SetCommon(Sprite sprite, string name, ArtType artType, FileData fileData, string id)
@@ -78,10 +74,17 @@ public class ArtItem : MonoBehaviour
             int index = wall.artCtrlsList.IndexOf(artCtrl);
             PhotoBoothObjData data = new PhotoBoothObjData
             {
-                userID = GameStart.CurrentUserId, fileID = fileId, fileName = fileData != null ? fileData.fileName : itemName,
+                userID = GameStart.CurrentUserId,
+                fileID = fileId,
+                fileName = fileData != null ? fileData.fileName : itemName,
                 fileSize = fileData != null ? fileData.fileSize : 0,
-                objectType = artType.ToString(), describe = fileData?.description, url = fileData?.url, seo = fileData?.seo, scale = 1,
-                artCtrlIndex = Mathf.Max(index, 0), artCtrlPointTag = index >= 0 ? "" : artCtrl.artCtrlPointTag,
+                objectType = artType.ToString(),
+                describe = fileData != null ? fileData.description : null,
+                url = fileData != null ? fileData.url : null,
+                seo = fileData != null ? fileData.seo : null,
+                scale = 1,
+                artCtrlIndex = Mathf.Max(index, 0),
+                artCtrlPointTag = index >= 0 ? "" : artCtrl.artCtrlPointTag,
             };
             MirrorPlayer player = PlayerRolesMaster.Ins.localPlayer.GetComponent<MirrorPlayer>();
             player.StartCoroutine(player.IEBindPhotoBoothArt(wall.gameObject, wall, wall.objInWorldId, data, artType));

@@ -555,7 +555,7 @@ public class ObjectCtrl : MonoBehaviour
             gameObject.SetActive(false);
         }
         // Each cube goes into exactly one of the two lists, by isDeployed. OnDestroy removes it
-        // from both. An object not yet deployed is also registered as such with the world's objects.
+        // from both.
         if (isDeployed)
         {
             if (!MS.GameMgr.Ins.deployedCamViewDetectCubesList.Contains(camViewDetectCubeObj))
@@ -569,7 +569,6 @@ public class ObjectCtrl : MonoBehaviour
             {
                 MS.GameMgr.Ins.undeployedCamViewDetectCubesList.Add(camViewDetectCubeObj);
             }
-            LocalData.GlobalObjectInWorldManagerCom.TypeOfAllGlobalObjects.TryAdd(this, ObjectInWorldType.NotDeployed);
         }
         // Only for items with a world id, the item's visibility follows whether the cube's
         // renderer is in view of the main camera. Hiding it runs OnDisable.

@@ -52,6 +52,7 @@ public class ObjectItem : MonoBehaviour
             fileData.description, "", "", ObjectType.ThreeDLibrary);
         ctrl.objectItem = this;
         ctrl.CreateCamViewDetectCube();
+        LocalData.GlobalObjectInWorldManagerCom.TypeOfAllGlobalObjects.TryAdd(ctrl, ObjectInWorldType.NotDeployed);
         LocalData.GlobalObjectInWorldManagerCom.LocalPlayerNearbyGlobals.Add(ctrl, obj.transform.position);
         Debugger.Log("ObjectItem: placed " + objectName);
     }

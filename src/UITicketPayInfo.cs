@@ -13,9 +13,6 @@ public class UITicketPayInfo : UIBase
     public Text txtPrices;
     public Button btnClose;
 
-    [HideInInspector]
-    public TicketModel ticket;
-
     protected override void Awake()
     {
         base.Awake();
@@ -29,7 +26,7 @@ public class UITicketPayInfo : UIBase
     public override void Open(params object[] args)
     {
         base.Open(args);
-        ticket = args != null && args.Length > 0 ? args[0] as TicketModel : null;
+        TicketModel ticket = args != null && args.Length > 0 ? args[0] as TicketModel : null;
         if (ticket == null)
         {
             txtDescription.text = "";

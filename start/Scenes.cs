@@ -70,8 +70,6 @@ namespace Start
                 new GameObject("Screenshot", typeof(RectTransform), typeof(Canvas), typeof(Screenshot));
                 // Holds the grid cell prefab that SetGridFloor lays over a space's grid floor.
                 new GameObject("PutFloorOnGridMgr", typeof(PutFloorOnGridMgr));
-                // The frame-rate label, which counts the local player's frames: a dedicated server has no player to count.
-                if (o.Mode != "server") new GameObject("SceneStats", typeof(RectTransform), typeof(Canvas), typeof(SceneStats));
                 // A water surface, tagged Water on the water layer, that puts itself just above the basin it lies in.
                 var water = new GameObject("Water");
                 water.transform.position = new Vector3(300f, 0f, 0f);
@@ -163,6 +161,7 @@ namespace Start
             // The single-player avatar control stays off (NetPlayerControl walks this player); its trigger zones
             // (NPC, treasure, coin, elevator, water) still hear the player's contacts, as Unity tells disabled scripts.
             player.AddComponent<LocalPlayerControl>().enabled = false;
+            player.AddComponent<FrameRateLabel>();
             return player;
         }
 
@@ -174,6 +173,19 @@ namespace Start
             container.transform.SetParent(plate.transform, false);
             plate.GetComponent<PlayerUIScreen>().rectContainerTf = (RectTransform)container.transform;
             return plate;
+        }
+    }
+
+    /// <summary>
+    /// Places the frame-rate label (SceneStats) in the map scene once the local player exists, as SceneStats binds
+    /// that player on its first frame; a dedicated server has no local player and so no label.
+    /// </summary>
+    public class FrameRateLabel : NetworkBehaviour
+    {
+        public override void OnStartLocalPlayer()
+        {
+            // Its labels are filled as a scene's are.
+            using (EngineLoop.DeferAwake(true)) new GameObject("SceneStats", typeof(RectTransform), typeof(Canvas), typeof(SceneStats));
         }
     }
 

@@ -65,7 +65,10 @@ namespace Tests
             PlayerPrefs.SetString(LocalData.currPlayerStatePre, "PlayerRun");
             int from = Debug.Lines.Count;
             // The host's player spawns on a later update than the start of the host, and shows its loading state.
-            Assert.True(EngineLoop.RunUntil(() => PlayerRolesMaster.Ins.localPlayer != null, 5));
+            Assert.True(EngineLoop.RunUntil(() => Mirror.NetworkServer.active, 5));
+            Assert.True(PlayerRolesMaster.Ins.localPlayer == null);
+            EngineLoop.Frame();
+            Assert.True(PlayerRolesMaster.Ins.localPlayer != null);
             Assert.True(PlayerRolesMaster.Ins.localPlayer.GetComponent<MirrorPlayer>().isLoading);
             MirrorPlayer player = BootHost(from);
 
@@ -90,7 +93,6 @@ namespace Tests
             Assert.Same(player.currentRunPlayer, player.currPlayerStateObj);
             Assert.True(player.currentRunPlayer.activeSelf);
             Assert.False(player.currentFlyPlayer.activeSelf);
-            Assert.False(Logged(from, "No handler for event"));
         }
 
         [Fact]

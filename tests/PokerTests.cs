@@ -354,7 +354,7 @@ namespace Tests
             Assert.True(Until(() => TextOf("SelectChairPanel/mRoomBlindInfo") == "(S : 10) / (B : 20)"));
             Click("SelectChairPanel/Seat3/mChairButton");
             Assert.True(Until(() => Active("BuyTicketsPanel")));
-            Assert.Equal(Hub.BuyTicketUrl, BuyTicketsPanel.instance.Url);
+            Assert.EndsWith("\n" + Hub.BuyTicketUrl, TextOf("BuyTicketsPanel/mTips"));
             Click("BuyTicketsPanel/mCloseButton");
             Assert.False(Active("BuyTicketsPanel"));
             Click("SelectChairPanel/mJoinGameButton");
@@ -414,6 +414,7 @@ namespace Tests
             {
                 Hub.Rooms.Clear();
                 Hub.Users.Clear();
+                Hub.Tickets.Clear();
             }
             MessageSendScript.Controller._webSocket.Close();
             Assert.True(Until(() => Count(110) == 3 && SelectChairPanel.instance != null && GameBasePanel.instance == null));

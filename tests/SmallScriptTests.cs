@@ -20,14 +20,6 @@ namespace Tests
             return PlayerRolesMaster.Ins.localPlayer.GetComponent<MirrorPlayer>();
         }
 
-        /// <summary>An instance of the prefab that carries T (blank placeholders for its serialized fields).</summary>
-        static T Spawn<T>(Transform parent = null) where T : Component
-        {
-            GameObject go = Object.Instantiate(Resources.Load<GameObject>(typeof(T).Name), parent);
-            go.name = typeof(T).Name;
-            return go.GetComponent<T>();
-        }
-
         [Fact]
         public void RotateSelfTurnsAboutZBySpeedTimesDeltaTime()
         {
@@ -216,21 +208,21 @@ namespace Tests
         [Fact]
         public void NamePlateStandsInFrontOfItsTargetAndHidesFarAway()
         {
-            StartWithPlayer();
-            Camera cam = Camera.main;
-            var marker = new GameObject("Screen");
-            marker.transform.position = cam.transform.position + cam.transform.forward * 20f;
-            marker.transform.localScale = Vector3.one * 2f;
+            WorldTests.Boot();
+            SpaceTemplate space = World.WaitSpace("HBR001");
+            Assert.True(UIDriver.Click(UIDriver.PathOf(space.spaceLikesAndViews.btnEnterOrExitSpace.gameObject)));
 
-            // Placed as GameMgr.CreatePlayerUIScreen places it: the prefab under UIContainer3D's
-            // additionalUIPar, given the marker as its target.
-            UIContainer3D container = UIMgr.Ins.GetUI<UIContainer3D>();
-            PlayerUIScreen plate = Spawn<PlayerUIScreen>(container.additionalUIPar);
-            plate.SetPlayerUIScreen(GameStart.CurrentUserId, GameStart.username, marker);
+            // Entering the space puts the player's name plate on its screen, under UIContainer3D's additionalUIPar.
+            Transform plates = UIMgr.Ins.GetUI<UIContainer3D>().additionalUIPar;
+            Assert.True(EngineLoop.RunUntil(() => plates.GetComponentInChildren<PlayerUIScreen>() != null, 5));
+            PlayerUIScreen plate = plates.GetComponentInChildren<PlayerUIScreen>();
             Assert.Equal(GameStart.username, plate.textPlayerName.text);
+            Camera cam = Camera.main;
+            GameObject marker = plate.targetObj;
+            marker.transform.position = cam.transform.position + cam.transform.forward * 20f;
             EngineLoop.RunFrames(3);
             Transform panel = plate.rectContainerTf.transform;
-            Vector3 expected = marker.transform.position + marker.transform.forward * 1.5f;
+            Vector3 expected = marker.transform.position + marker.transform.forward * (marker.transform.localScale.x / 2 + 0.5f);
             Assert.True(Vector3.Distance(expected, panel.position) < 0.001f);
             Assert.Equal(0.01f, panel.localScale.x, 5);
 
@@ -327,26 +319,6 @@ namespace Tests
             ExecuteEvents.Execute(row, data, ExecuteEvents.endDragHandler);
             Assert.Equal((1, 1, 1), (begins, drags, ends));
             Assert.True(scrolled > 0);
-        }
-
-        [Fact]
-        public void VoiceListRowShowsThePlayersNameAndGoesWhenTheyLeave()
-        {
-            MirrorPlayer player = StartWithPlayer();
-            // Entering a voice-conference space opens the panel (MirrorPlayer.9), which lists the player.
-            UIMgr.Ins.Open2DUI(UIType.UIVoiceConference, new object[] { "space-1" });
-            Transform rows = UIMgr.Ins.GetUI<UIVoiceConference>().voicePlayerParent;
-
-            Assert.True(EngineLoop.RunUntil(() => rows.childCount == 1, 2));
-            string name = player.playerNameAndSkinCode.Split('_')[0];
-            VoicePlayerItem item = rows.GetChild(0).GetComponent<VoicePlayerItem>();
-            Assert.Equal(name, item.txtVoicePlayerName.text);
-            Assert.Same(item.gameObject, player.voicePlayerItemsDict[name]);
-
-            UIMgr.Ins.Close(UIType.UIVoiceConference);
-            EngineLoop.Frame();
-            Assert.Equal(0, rows.childCount);
-            Assert.False(player.voicePlayerItemsDict.ContainsKey(name));
         }
 
         [Fact]

@@ -123,10 +123,17 @@ namespace Tests
             Assert.True(LocalData.isCurrSpaceAdministrators);
             Assert.False(UIMgr.Ins.GetUI<UIMain>().btnSpaces.gameObject.activeSelf);
             Assert.True(EngineLoop.RunUntil(() => int.Parse(space.spaceLikesAndViews.txtViewsNum.text) == views + 1, 5));
-            // The space holds voice meetings: the player is listed in them. Its screen shows the player's name plate.
+            // The space holds voice meetings: the player is listed in them by name. Its screen shows the player's name plate.
             Transform voiceRows = UIMgr.Ins.GetUI<UIVoiceConference>().voicePlayerParent;
             Assert.True(EngineLoop.RunUntil(() => voiceRows.GetComponentInChildren<VoicePlayerItem>() != null, 3));
+            string name = player.playerNameAndSkinCode.Split('_')[0];
+            Assert.Equal(name, voiceRows.GetComponentInChildren<VoicePlayerItem>().txtVoicePlayerName.text);
+            Assert.Same(voiceRows.GetComponentInChildren<VoicePlayerItem>().gameObject, player.voicePlayerItemsDict[name]);
             Assert.True(EngineLoop.RunUntil(() => UIMgr.Ins.GetUI<UIContainer3D>().additionalUIPar.GetComponentInChildren<PlayerUIScreen>() != null, 3));
+            // Its AI guide answers while the user's calls there are under the limit.
+            GameObject aiTalk = UIMgr.Ins.GetUI<UIMain>().btnAITalk.gameObject;
+            Assert.True(EngineLoop.RunUntil(() => Logged(from, "CheckAITalkTimes "), 3));
+            Assert.True(aiTalk.activeSelf);
 
             from = Mark();
             Assert.True(UIDriver.Click(PathOf(space.spaceLikesAndViews.btnEnterOrExitSpace.gameObject)));
@@ -134,6 +141,16 @@ namespace Tests
             Assert.False(player.isEnterSpace);
             Assert.True(UIMgr.Ins.GetUI<UIMain>().btnSpaces.gameObject.activeSelf);
             Assert.True(EngineLoop.RunUntil(() => voiceRows.GetComponentInChildren<VoicePlayerItem>() == null, 2));
+            Assert.False(player.voicePlayerItemsDict.ContainsKey(name));
+
+            // With the calls at the limit (the test's own count; the program counts none), entering again hides the AI button.
+            lock (Backend.Program.Store.Gate) Backend.Program.Store.Calls["1:HBR001"] = Backend.Program.Store.CallLimit;
+            from = Mark();
+            EngineLoop.RunSeconds(1);
+            Assert.True(UIDriver.Click(PathOf(space.spaceLikesAndViews.btnEnterOrExitSpace.gameObject)));
+            Assert.True(EngineLoop.RunUntil(() => Logged(from, "Player into space success!") && Logged(from, "CheckAITalkTimes "), 5));
+            Assert.False(aiTalk.activeSelf);
+            lock (Backend.Program.Store.Gate) Backend.Program.Store.Calls.Remove("1:HBR001");
         }
 
         [Fact]
@@ -204,11 +221,9 @@ namespace Tests
             Face(player, statue);
             Assert.True(EngineLoop.RunUntil(() => GameMgr.Ins.ABObjLikesAndViewsObjsDict.ContainsKey("300007"), 8));
             ABObjLikesAndViews overlay = GameMgr.Ins.ABObjLikesAndViewsObjsDict["300007"].GetComponent<ABObjLikesAndViews>();
-            // The overlays share a name; this one is told apart for the clicks.
-            overlay.name = "StatueOverlay";
-            Assert.Contains("ID:</color>300007", overlay.txtABObjId.text);
             // The horse nearby has such an overlay too; this one is told apart for the clicks.
             overlay.name = "StatueOverlay";
+            Assert.Contains("ID:</color>300007", overlay.txtABObjId.text);
 
             // The player turns away, then back to the statue nearby: one view is counted, and only one while it stays.
             Face(player, statue, 180);
@@ -437,15 +452,12 @@ namespace Tests
             Assert.True(UIDriver.Click(PathOf(ui.artListSortTypeToggles[0].gameObject)));
             Assert.Equal(new[] { "Anchor", "Harbor at dawn" }, Names());
 
-            // The other tabs list my videos, YouTube videos and e-books.
+            // The other tabs list my videos and YouTube videos.
             Assert.True(UIDriver.Click(PathOf(ui.artTypeToggles[1].gameObject)));
             Assert.True(EngineLoop.RunUntil(() => Item(ui.uIArtVideoContent, "100106") != null, 3));
             Assert.False(ui.uIArtPictContent.gameObject.activeSelf);
             Assert.True(UIDriver.Click(PathOf(ui.artTypeToggles[2].gameObject)));
             Assert.True(EngineLoop.RunUntil(() => Item(ui.uIYoutubeVideoContent, "100107") != null, 3));
-            Assert.True(UIDriver.Click(PathOf(ui.artTypeToggles[4].gameObject)));
-            Assert.True(EngineLoop.RunUntil(() => Item(ui.eBookListContent, "page-1") != null, 3));
-            Assert.Equal("page-1|page-2", Item(ui.eBookListContent, "page-1").fileData.url);
             Assert.True(UIDriver.Click(PathOf(ui.artTypeToggles[0].gameObject)));
 
             // Picking a picture gives it to the selected slot, which shows it; the wall's save holds it.
@@ -460,6 +472,17 @@ namespace Tests
             Assert.True(EngineLoop.RunUntil(() => UIMgr.Ins.GetUI<UIAnimTip2D>()?.currTip == "Update GlobalObject Successfully !", 5));
             var saved = Newtonsoft.Json.Linq.JObject.Parse((string)BackendObject("300008", "-74.0461,40.7019,2")["json"]);
             Assert.Equal("100108", (string)saved["singleObjectsData"][0]["photoBoothObjsData"]["data"][0]["fileID"]);
+
+            // With an art piece selected (a painting in my space), the e-book tab lists my e-books' pages.
+            SpaceTemplate space = World.WaitSpace("HBR001");
+            Assert.True(UIDriver.Click(PathOf(space.spaceLikesAndViews.btnEnterOrExitSpace.gameObject)));
+            Assert.True(EngineLoop.RunUntil(() => player.isEnterSpace, 3));
+            GameObject painting = space.drawBoardsRootObj.GetComponentsInChildren<ObjectCtrl>().First(o => o.fileID == "100101").gameObject;
+            painting.name = "HarborPainting";
+            ClickInWorld(player, painting);
+            Assert.True(UIDriver.Click(PathOf(ui.artTypeToggles[4].gameObject)));
+            Assert.True(EngineLoop.RunUntil(() => Item(ui.eBookListContent, "page-1") != null, 3));
+            Assert.Equal("page-1|page-2", Item(ui.eBookListContent, "page-1").fileData.url);
         }
 
         /// <summary>The HTTP status the stand-in backend answers for an uploaded video of that uuid.</summary>

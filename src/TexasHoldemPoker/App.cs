@@ -41,9 +41,18 @@ namespace TexasHoldemPoker
         private void Awake()
         {
             instance = this;
-            if (string.IsNullOrEmpty(mUserId)) mUserId = GameStart.CurrentUserId;
-            if (string.IsNullOrEmpty(mNikeName)) mNikeName = GameStart.username;
-            if (string.IsNullOrEmpty(mRoomId)) mRoomId = "1";
+            if (string.IsNullOrEmpty(mUserId))
+            {
+                mUserId = GameStart.CurrentUserId;
+            }
+            if (string.IsNullOrEmpty(mNikeName))
+            {
+                mNikeName = GameStart.username;
+            }
+            if (string.IsNullOrEmpty(mRoomId))
+            {
+                mRoomId = "1";
+            }
             GameInfoManager.PlayerId = mUserId;
             GameInfoManager.Session = GameStart.SessionId;
             GameInfoConfig.JoinRoomID = mRoomId;
@@ -53,7 +62,10 @@ namespace TexasHoldemPoker
         private void Start()
         {
             // The world is hidden (its bootstrap object scaled to zero) while the table is up.
-            if (GameStart.INSTANCE != null) GameStart.INSTANCE.LoadJoinTexasHoldemPoker(false);
+            if (GameStart.INSTANCE != null)
+            {
+                GameStart.INSTANCE.LoadJoinTexasHoldemPoker(false);
+            }
             MessageSendScript.RegisterGame();
             MessageSendScript.RequsetSet(GetSetAction.Login);
         }
@@ -71,8 +83,14 @@ namespace TexasHoldemPoker
         /// </summary>
         public void DecideSceneObject()
         {
-            if (TexasPokerRoom.instance != null) TexasPokerRoom.instance.DisTexasPokerRoom();
-            if (GameBasePanel.instance != null) GameUIManage.DisPanel(PanelName.GameBasePanel);
+            if (TexasPokerRoom.instance != null)
+            {
+                TexasPokerRoom.instance.DisTexasPokerRoom();
+            }
+            if (GameBasePanel.instance != null)
+            {
+                GameUIManage.DisPanel(PanelName.GameBasePanel);
+            }
             GetComponent<AudioListener>().enabled = true;
         }
 
@@ -113,7 +131,10 @@ namespace TexasHoldemPoker
         public void TimeFractureNetworkDisconnection()
         {
             Debugger.Log("牌局开始时网络不正常，等待重连同步");
-            if (TexasDesk.instance != null) TexasDesk.instance.GameCrashed = GameCrashed.AbNormalTermination;
+            if (TexasDesk.instance != null)
+            {
+                TexasDesk.instance.GameCrashed = GameCrashed.AbNormalTermination;
+            }
             if (MessageReceivingScript.instance != null && MessageReceivingScript.instance.NetworkDisconnectionAction == NetworkDisconnectionAction.LinkNormal)
             {
                 ResumeAfterReconnect();
@@ -166,7 +187,10 @@ namespace TexasHoldemPoker
         public void ReturnToWorld()
         {
             MS.UIMgr.Ins.Close(UIType.UIJoinOrCreateGame);
-            if (GameStart.INSTANCE != null) GameStart.INSTANCE.LoadJoinTexasHoldemPoker(true);
+            if (GameStart.INSTANCE != null)
+            {
+                GameStart.INSTANCE.LoadJoinTexasHoldemPoker(true);
+            }
             MessageSendScript.UnRegisterGame();
             MS.UIMgr.Ins.Open2DUI(UIType.UILoading, "DisplayBG");
             StartCoroutine(GameManager.Wait());

@@ -25,7 +25,10 @@ namespace TexasHoldemPoker
 
         private void OnEnable()
         {
-            if (CameraControl.instance != null) CameraDirection(CameraControl.instance.GetComponent<Camera>());
+            if (CameraControl.instance != null)
+            {
+                CameraDirection(CameraControl.instance.GetComponent<Camera>());
+            }
         }
 
         public void CameraDirection(Camera camera)
@@ -49,7 +52,10 @@ namespace TexasHoldemPoker
             mCanvas.gameObject.SetActive(show);
             mCountDownText.text = show ? mSeconds.ToString() : string.Empty;
             mCountDownImage.fillAmount = show ? 1f : 0f;
-            if (show && seconds > 0 && gameObject.activeInHierarchy) mCountDown = StartCoroutine(CountDown(seconds));
+            if (show && seconds > 0 && gameObject.activeInHierarchy)
+            {
+                mCountDown = StartCoroutine(CountDown(seconds));
+            }
         }
 
         private IEnumerator CountDown(int total)

@@ -14,8 +14,6 @@ namespace TexasHoldemPoker
 
         private string mUrl = string.Empty;
 
-        public string Url => mUrl;
-
         private void Awake()
         {
             instance = this;
@@ -25,7 +23,10 @@ namespace TexasHoldemPoker
         {
             mBuyButton.onClick.AddListener(() =>
             {
-                if (!string.IsNullOrEmpty(mUrl)) Application.OpenURL(mUrl);
+                if (!string.IsNullOrEmpty(mUrl))
+                {
+                    Application.OpenURL(mUrl);
+                }
             });
             mCloseButton.onClick.AddListener(() => GameUIManage.DisPanel(PanelName.BuyTicketsPanel));
         }

@@ -71,8 +71,14 @@ public class CroupierControl : MonoBehaviour
         {
             return;
         }
-        if (PlayingCardsPool.instance != null) PlayingCardsPool.instance.PutCard(cardPrefab.gameObject);
-        else Destroy(cardPrefab.gameObject);
+        if (PlayingCardsPool.instance != null)
+        {
+            PlayingCardsPool.instance.PutCard(cardPrefab.gameObject);
+        }
+        else
+        {
+            Destroy(cardPrefab.gameObject);
+        }
     }
 
     /// <summary>
@@ -96,7 +102,10 @@ public class CroupierControl : MonoBehaviour
                 Card card = null;
                 foreach (Card c in playerCards[i].Card)
                 {
-                    if (c.CardIndex == round) card = c;
+                    if (c.CardIndex == round)
+                    {
+                        card = c;
+                    }
                 }
                 Chair chair = TexasDesk.instance.GetUserChair(playerCards[i].UserId);
                 if (card == null || chair == null)
@@ -133,11 +142,17 @@ public class CroupierControl : MonoBehaviour
     public void GetPublicCardResp(PublicCardResp publicCardResp)
     {
         AtPresentBotAction stage = GameObjectConfig.GetAtPresentBotAction(publicCardResp.AtPresentBotAction);
-        if (!TexasDeskInfoManager.GetGameCollectChips(stage)) CollectRoundChips();
+        if (!TexasDeskInfoManager.GetGameCollectChips(stage))
+        {
+            CollectRoundChips();
+        }
         mDealPublicCard = DealPublicCard.GameDealing;
         foreach (string name in publicCardResp.HighCardMap.Keys)
         {
-            if (GameBasePanel.instance != null) GameBasePanel.instance.SetHighCard(name == "no" ? string.Empty : name);
+            if (GameBasePanel.instance != null)
+            {
+                GameBasePanel.instance.SetHighCard(name == "no" ? string.Empty : name);
+            }
             break;
         }
         StartCoroutine(DealPublicCardsRoutine(stage, new List<Card>(publicCardResp.Card), (NextStopAction)publicCardResp.NextStep));
@@ -155,7 +170,10 @@ public class CroupierControl : MonoBehaviour
         yield return new WaitForSeconds(0.3f);
         mDealPublicCard = DealPublicCard.GameDealOver;
         mAnimating--;
-        if (next != NextStopAction.NextPlayerBot) NextAtPresentBotAction(next);
+        if (next != NextStopAction.NextPlayerBot)
+        {
+            NextAtPresentBotAction(next);
+        }
     }
 
     /// <summary>Deals one board card to its slot (or lays it there at once), unless the slot holds it already.</summary>
@@ -171,7 +189,10 @@ public class CroupierControl : MonoBehaviour
         {
             return;
         }
-        if (lying != null) PlayingCardsPool.instance.PutCard(lying.gameObject);
+        if (lying != null)
+        {
+            PlayingCardsPool.instance.PutCard(lying.gameObject);
+        }
         CardPrefab cardPrefab = PlayingCardsPool.instance.TakeCard(card, DealPosition);
         cardPrefab.PublicCard(card, true, DealPosition);
         if (deal)
@@ -182,7 +203,10 @@ public class CroupierControl : MonoBehaviour
         {
             cardPrefab.transform.SetParent(pos.transform, false);
             cardPrefab.transform.localPosition = Vector3.zero;
-            if (GameBasePanel.instance != null) GameBasePanel.instance.UILightPublicCard(card);
+            if (GameBasePanel.instance != null)
+            {
+                GameBasePanel.instance.UILightPublicCard(card);
+            }
         }
     }
 
@@ -250,7 +274,10 @@ public class CroupierControl : MonoBehaviour
             List<GameObject> chips = pool.TakeBetChips();
             pool.BotChip = 0;
             pool.BlindInjection = false;
-            if (pool.PlayerInfo != null && !GameInfoConfig.GetBool(pool.PlayerInfo.IsFold)) pool.PlayerChipNumber.PlayerChipNumberText(0, false);
+            if (pool.PlayerInfo != null && !GameInfoConfig.GetBool(pool.PlayerInfo.IsFold))
+            {
+                pool.PlayerChipNumber.PlayerChipNumberText(0, false);
+            }
             for (int c = 0; c < chips.Count; c++)
             {
                 GameObject chip = chips[c];
@@ -263,7 +290,10 @@ public class CroupierControl : MonoBehaviour
         }
         if (mRoundBetChipListCount > 0 && GameMusicSystem.instance != null)
             GameMusicSystem.instance.PlayMusic(GameMusic.SoundEffect, GameMusicConfig.GetChipMusic());
-        if (TexasDesk.instance != null) TexasDesk.instance.LastBot.mCurrentMaxBetAmount = 0;
+        if (TexasDesk.instance != null)
+        {
+            TexasDesk.instance.LastBot.mCurrentMaxBetAmount = 0;
+        }
     }
 
     /// <summary>
@@ -282,7 +312,10 @@ public class CroupierControl : MonoBehaviour
                 continue;
             }
             Chip component = chip.GetComponent<Chip>();
-            if (component == null) component = chip.AddComponent<Chip>();
+            if (component == null)
+            {
+                component = chip.AddComponent<Chip>();
+            }
             component.WinChair = winners[i % winners.Count];
         }
         mPotChips.Clear();

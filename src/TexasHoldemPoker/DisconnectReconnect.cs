@@ -25,12 +25,18 @@ namespace TexasHoldemPoker
             GameInfoConfig.UpdateRoomPlayerInfo(joinGameResp);
             TexasDesk.instance.StopAnimatorPlay();
             TexasDesk.instance.ClearDesktop();
-            if (GameBasePanel.instance != null) GameBasePanel.instance.Initialize();
+            if (GameBasePanel.instance != null)
+            {
+                GameBasePanel.instance.Initialize();
+            }
 
             foreach (PlayerInfo info in joinGameResp.PlayerInfo.Values)
             {
                 GameManager.GamePlayerDis[info.UserId] = info;
-                if (info.UserId == GameInfoManager.PlayerId) GameManager.GamePlayerInfo = info;
+                if (info.UserId == GameInfoManager.PlayerId)
+                {
+                    GameManager.GamePlayerInfo = info;
+                }
                 Chair chair = TexasDesk.instance.GetUserChair(info.UserId);
                 if (chair == null)
                 {
@@ -46,7 +52,10 @@ namespace TexasHoldemPoker
             List<PlayerInfo> missing = new List<PlayerInfo>();
             foreach (PlayerInfo info in joinGameResp.PlayerInfo.Values)
             {
-                if (GameControl.instance.GetPlayerControl(info.UserId) == null) missing.Add(info);
+                if (GameControl.instance.GetPlayerControl(info.UserId) == null)
+                {
+                    missing.Add(info);
+                }
             }
             if (missing.Count > 0)
             {
@@ -57,7 +66,10 @@ namespace TexasHoldemPoker
             TexasDesk.instance.TakeOverTable(joinGameResp);
             TexasDesk.instance.ShowTableCards(joinGameResp);
             TexasDesk.instance.GameCrashed = GameCrashed.NormalTermination;
-            if (MessageReceivingScript.instance != null) MessageReceivingScript.instance.DealPlayerCardInitGlobalControlList();
+            if (MessageReceivingScript.instance != null)
+            {
+                MessageReceivingScript.instance.DealPlayerCardInitGlobalControlList();
+            }
         }
     }
 }

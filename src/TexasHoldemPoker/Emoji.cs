@@ -19,7 +19,10 @@ namespace TexasHoldemPoker
 
         private void Start()
         {
-            if (mEmojiImage != null) mEmojiImage.sprite = SocialConfig.GetEmojiSprite(SocialConfig.GetEmojiString(mEmojiType));
+            if (mEmojiImage != null)
+            {
+                mEmojiImage.sprite = SocialConfig.GetEmojiSprite(SocialConfig.GetEmojiString(mEmojiType));
+            }
             mEmojiButton.onClick.AddListener(() =>
             {
                 SocialPanel.instance.ChoiceEmoji(mEmojiType);

@@ -76,7 +76,10 @@ namespace TexasHoldemPoker
             set
             {
                 mOperation = value;
-                if (value) HideActionBar();
+                if (value)
+                {
+                    HideActionBar();
+                }
             }
         }
 
@@ -120,7 +123,10 @@ namespace TexasHoldemPoker
             mSocialButton.onClick.AddListener(() => GameUIManage.ShowUIPanel(PanelName.SocialPanel));
             mSetButton.onClick.AddListener(() =>
             {
-                if (!SetPanel.instance) GameUIManage.ShowUIPanel(PanelName.Set);
+                if (!SetPanel.instance)
+                {
+                    GameUIManage.ShowUIPanel(PanelName.Set);
+                }
                 MessageSendScript.RequsetSet(GetSetAction.Game);
             });
             mAddChipButton.onClick.AddListener(() => MessageSendScript.RequsetAddChip());
@@ -137,7 +143,10 @@ namespace TexasHoldemPoker
                     GameManager.ExitRoom();
                     return;
                 }
-                if (MessageSendScript.RequsetExitRoom()) StartCoroutine(LeaveAfterAnswer());
+                if (MessageSendScript.RequsetExitRoom())
+                {
+                    StartCoroutine(LeaveAfterAnswer());
+                }
             });
         }
 
@@ -149,7 +158,10 @@ namespace TexasHoldemPoker
         private IEnumerator LeaveAfterAnswer()
         {
             yield return new WaitForSeconds(3f);
-            if (GameManager.GamePlayerInfo != null && GameManager.mExitAction != ExitAction.Leave) GameManager.ExitRoom();
+            if (GameManager.GamePlayerInfo != null && GameManager.mExitAction != ExitAction.Leave)
+            {
+                GameManager.ExitRoom();
+            }
         }
 
         /// <summary>The table opened: nothing of a hand is shown yet.</summary>
@@ -201,7 +213,10 @@ namespace TexasHoldemPoker
             mRaiseButton.gameObject.SetActive(stack > mCallAmount);
             mCallChipText.text = mCallAmount.ToString();
             mCountDownText.text = seconds.ToString();
-            if (seconds > 0 && gameObject.activeInHierarchy) mCountDown = StartCoroutine(CountDown(seconds));
+            if (seconds > 0 && gameObject.activeInHierarchy)
+            {
+                mCountDown = StartCoroutine(CountDown(seconds));
+            }
         }
 
         private IEnumerator CountDown(int seconds)
@@ -225,7 +240,10 @@ namespace TexasHoldemPoker
             }
             mActionBar.SetActive(false);
             mCountDownText.text = string.Empty;
-            if (RaisePanel.Instance != null) RaisePanel.Instance.Hide();
+            if (RaisePanel.Instance != null)
+            {
+                RaisePanel.Instance.Hide();
+            }
         }
 
         /// <summary>Sends one bet of the action bar (106), once per turn.</summary>
@@ -253,8 +271,14 @@ namespace TexasHoldemPoker
                 return;
             }
             UICard slot = mPublicCardList.Find(s => s.CardIndex == card.CardIndex);
-            if (slot == null && card.CardIndex >= 0 && card.CardIndex < mPublicCardList.Count) slot = mPublicCardList[card.CardIndex];
-            if (slot != null) slot.CardSprite = card;
+            if (slot == null && card.CardIndex >= 0 && card.CardIndex < mPublicCardList.Count)
+            {
+                slot = mPublicCardList[card.CardIndex];
+            }
+            if (slot != null)
+            {
+                slot.CardSprite = card;
+            }
         }
 
         /// <summary>One of the local player's hole cards landed: its image on the panel shows it.</summary>
@@ -269,8 +293,14 @@ namespace TexasHoldemPoker
                 return;
             }
             UICard slot = mHandCardList.Find(s => s.CardIndex == playerCardInfo.mCard.CardIndex);
-            if (slot == null && playerCardInfo.mCard.CardIndex >= 0 && playerCardInfo.mCard.CardIndex < mHandCardList.Count) slot = mHandCardList[playerCardInfo.mCard.CardIndex];
-            if (slot != null) slot.CardSprite = playerCardInfo.mCard;
+            if (slot == null && playerCardInfo.mCard.CardIndex >= 0 && playerCardInfo.mCard.CardIndex < mHandCardList.Count)
+            {
+                slot = mHandCardList[playerCardInfo.mCard.CardIndex];
+            }
+            if (slot != null)
+            {
+                slot.CardSprite = playerCardInfo.mCard;
+            }
         }
 
         /// <summary>The name of the local player's best hand.</summary>
@@ -288,9 +318,15 @@ namespace TexasHoldemPoker
         /// <summary>Shows a tip on the table for three seconds.</summary>
         public void GameTips(string tips)
         {
-            if (mTips != null) StopCoroutine(mTips);
+            if (mTips != null)
+            {
+                StopCoroutine(mTips);
+            }
             mTipsText.text = tips;
-            if (gameObject.activeInHierarchy) mTips = StartCoroutine(ClearTips());
+            if (gameObject.activeInHierarchy)
+            {
+                mTips = StartCoroutine(ClearTips());
+            }
         }
 
         private IEnumerator ClearTips()

@@ -78,14 +78,20 @@ namespace TexasHoldemPoker
             {
                 foreach (PlayerControl control in new List<PlayerControl>(GameControl.instance.PlayerDic.Values))
                 {
-                    if (control != null) Object.Destroy(control.gameObject);
+                    if (control != null)
+                    {
+                        Object.Destroy(control.gameObject);
+                    }
                 }
                 GameControl.instance.PlayerDic.Clear();
                 GameControl.instance.LeavePlayerDic.Clear();
                 GameControl.instance.HandId = string.Empty;
                 GameControl.instance.GameAction = GameAction.Game_wait;
             }
-            if (TexasPokerRoom.instance != null) TexasPokerRoom.instance.DisTexasPokerRoom();
+            if (TexasPokerRoom.instance != null)
+            {
+                TexasPokerRoom.instance.DisTexasPokerRoom();
+            }
             TexasDeskInfoManager.ClearGamblingPartyIDResp();
             GamePlayerDis.Clear();
             TakenSeatList.Clear();
@@ -110,16 +116,25 @@ namespace TexasHoldemPoker
             mExitAction = ExitAction.None;
             PlayerInfo own;
             GamePlayerInfo = joinGameResp.PlayerInfo.TryGetValue(GameInfoManager.PlayerId, out own) ? own : GameInfoConfig.PlayerInfo;
-            if (own != null) GameInfoConfig.PlayerInfo = own;
+            if (own != null)
+            {
+                GameInfoConfig.PlayerInfo = own;
+            }
             GameInfoManager.RoomMinBlind = joinGameResp.MinBlind;
             GameInfoManager.RoomBigBlind = joinGameResp.BigBlind;
             OperatingRecordConfig.SetOperatingRecordInfo(joinGameResp.HandIdList);
 
-            if (TexasDesk.instance != null) TexasDesk.instance.TakeOverTable(joinGameResp);
+            if (TexasDesk.instance != null)
+            {
+                TexasDesk.instance.TakeOverTable(joinGameResp);
+            }
 
             LoadPlayerInfoQueue.Enqueue(joinGameResp);
             await GameControl.instance.LoadPlayerAvawtar(GamePlayerDis);
-            if (TexasDesk.instance != null && GameControl.instance.HandId == joinGameResp.HandId) TexasDesk.instance.ShowTableCards(joinGameResp);
+            if (TexasDesk.instance != null && GameControl.instance.HandId == joinGameResp.HandId)
+            {
+                TexasDesk.instance.ShowTableCards(joinGameResp);
+            }
         }
 
         /// <summary>
@@ -144,12 +159,18 @@ namespace TexasHoldemPoker
                     continue;
                 }
                 GamePlayerDis[info.UserId] = info;
-                if (info.UserId == GameInfoManager.PlayerId) GamePlayerInfo = info;
+                if (info.UserId == GameInfoManager.PlayerId)
+                {
+                    GamePlayerInfo = info;
+                }
                 control.PlayerInfo = info;
                 if (info.PlayerAction >= (int)PlayerState.ParticipationGame)
                 {
                     control.PlayerState = (PlayerState)info.PlayerAction;
-                    if (TakenSeatList.Find(s => s.UserId == info.UserId) == null) TakenSeatList.Add(info);
+                    if (TakenSeatList.Find(s => s.UserId == info.UserId) == null)
+                    {
+                        TakenSeatList.Add(info);
+                    }
                 }
             }
             if (load)
@@ -183,9 +204,18 @@ namespace TexasHoldemPoker
             {
                 SettleUesr settle = settleUesrs[i];
                 PlayerInfo info;
-                if (GamePlayerDis.TryGetValue(settle.UserId, out info)) info.DragInChip = settle.ShipNumbere;
-                if (GameInfoConfig.RoomPlayerInfoDic.TryGetValue(settle.UserId, out info)) info.DragInChip = settle.ShipNumbere;
-                if (GamePlayerInfo != null && GamePlayerInfo.UserId == settle.UserId) GamePlayerInfo.DragInChip = settle.ShipNumbere;
+                if (GamePlayerDis.TryGetValue(settle.UserId, out info))
+                {
+                    info.DragInChip = settle.ShipNumbere;
+                }
+                if (GameInfoConfig.RoomPlayerInfoDic.TryGetValue(settle.UserId, out info))
+                {
+                    info.DragInChip = settle.ShipNumbere;
+                }
+                if (GamePlayerInfo != null && GamePlayerInfo.UserId == settle.UserId)
+                {
+                    GamePlayerInfo.DragInChip = settle.ShipNumbere;
+                }
             }
         }
 
@@ -199,10 +229,16 @@ namespace TexasHoldemPoker
             PlayerControl control = GameControl.instance.GetPlayerControl(exitUserResp.UserId);
             if (control != null)
             {
-                if (!GameControl.instance.LeavePlayerDic.ContainsKey(control)) GameControl.instance.LeavePlayerDic.Add(control, exitUserResp.UserId);
+                if (!GameControl.instance.LeavePlayerDic.ContainsKey(control))
+                {
+                    GameControl.instance.LeavePlayerDic.Add(control, exitUserResp.UserId);
+                }
                 control.LeaveGame();
             }
-            if (TexasDesk.instance != null) TexasDesk.instance.LeaveTexasDaskString(exitUserResp.UserId);
+            if (TexasDesk.instance != null)
+            {
+                TexasDesk.instance.LeaveTexasDaskString(exitUserResp.UserId);
+            }
         }
 
         public static List<string> NewPlayerIdList(RepeatedField<string> userIds)

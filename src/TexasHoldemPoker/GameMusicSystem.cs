@@ -16,8 +16,14 @@ namespace TexasHoldemPoker
         private void Awake()
         {
             instance = this;
-            if (mMusicSource == null) mMusicSource = gameObject.AddComponent<AudioSource>();
-            if (mSoundSource == null) mSoundSource = gameObject.AddComponent<AudioSource>();
+            if (mMusicSource == null)
+            {
+                mMusicSource = gameObject.AddComponent<AudioSource>();
+            }
+            if (mSoundSource == null)
+            {
+                mSoundSource = gameObject.AddComponent<AudioSource>();
+            }
             mMusicSource.loop = true;
             UpdateAllAudioSourceVloume();
         }

@@ -30,7 +30,10 @@ namespace TexasHoldemPoker
         {
             foreach (GameObject row in mRows)
             {
-                if (row != null) Destroy(row);
+                if (row != null)
+                {
+                    Destroy(row);
+                }
             }
             mRows.Clear();
             mPlayerNumber.text = playerNumber.ToString();
@@ -48,7 +51,10 @@ namespace TexasHoldemPoker
                 GameObject row = Instantiate(prefab, mContent, false);
                 row.name = "Rank_" + playerRanks[i].Ranking;
                 RankInfoPerfab info = row.GetComponent<RankInfoPerfab>();
-                if (info == null) info = row.AddComponent<RankInfoPerfab>();
+                if (info == null)
+                {
+                    info = row.AddComponent<RankInfoPerfab>();
+                }
                 info.GetPlayerRankInfo(playerRanks[i]);
                 mRows.Add(row);
             }

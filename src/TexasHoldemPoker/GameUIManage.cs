@@ -44,7 +44,10 @@ namespace TexasHoldemPoker
             PanelName_Obj config = PanelNameConfig.GetPanelConfigByName(panelName);
             string prefabName = config != null && !string.IsNullOrEmpty(config.panel_name) ? config.panel_name : panelName.ToString();
             GameObject prefab = config != null && config.Obj_Type != null ? config.Obj_Type.PanelObj : null;
-            if (prefab == null) prefab = Resources.Load<GameObject>(prefabName);
+            if (prefab == null)
+            {
+                prefab = Resources.Load<GameObject>(prefabName);
+            }
             if (prefab == null)
             {
                 Debugger.LogError("GameUIManage: no prefab for panel " + panelName);
@@ -93,7 +96,10 @@ namespace TexasHoldemPoker
             }
             foreach (KeyValuePair<PanelName, GameObject> open in new List<KeyValuePair<PanelName, GameObject>>(sOpenPanels))
             {
-                if (open.Value != null && open.Value.transform.parent == root) DisPanel(open.Key);
+                if (open.Value != null && open.Value.transform.parent == root)
+                {
+                    DisPanel(open.Key);
+                }
             }
             for (int i = root.childCount - 1; i >= 0; i--)
             {

@@ -43,7 +43,10 @@ public class GlobalManager
                 continue;
             }
             PlayerControl control = GameControl.instance.GetPlayerControl(info.UserId);
-            if (control != null && control.SitDownAction == SitDownAction.Yes) chair.DecidePos();
+            if (control != null && control.SitDownAction == SitDownAction.Yes)
+            {
+                chair.DecidePos();
+            }
         }
     }
 

@@ -19,7 +19,10 @@ namespace TexasHoldemPoker
         {
             set
             {
-                if (mHandText != null) mHandText.text = string.IsNullOrEmpty(value) ? string.Empty : "Hand " + value;
+                if (mHandText != null)
+                {
+                    mHandText.text = string.IsNullOrEmpty(value) ? string.Empty : "Hand " + value;
+                }
             }
         }
     }

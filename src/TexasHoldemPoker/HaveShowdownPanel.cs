@@ -32,7 +32,10 @@ namespace TexasHoldemPoker
         public void SetHaveShowdown(List<SettleUesr> settleUesrs, bool whetherShowCards)
         {
             HaveShowdownContext context = GamePopUIConfig.GetHaveShowdownContext(settleUesrs.Count);
-            if (context != null) mContent.sizeDelta = new Vector2(mContent.sizeDelta.x, context.mHaveShowdownContextHeight);
+            if (context != null)
+            {
+                mContent.sizeDelta = new Vector2(mContent.sizeDelta.x, context.mHaveShowdownContextHeight);
+            }
             mTitle.text = whetherShowCards ? "Showdown" : "Hand over";
             StringBuilder text = new StringBuilder();
             foreach (SettleUesr settle in settleUesrs.OrderByDescending(s => s.UpdateChip))
@@ -41,7 +44,10 @@ namespace TexasHoldemPoker
                 text.Append(settle.PlayerName)
                     .Append(settle.UpdateChip > 0 ? "  WIN +" : "  LOSE ").Append(settle.UpdateChip > 0 ? settle.UpdateChip : settle.UpdateChip)
                     .Append("  chips ").Append(settle.ShipNumbere);
-                if (whetherShowCards && !string.IsNullOrEmpty(hand) && hand != "no") text.Append("  ").Append(hand);
+                if (whetherShowCards && !string.IsNullOrEmpty(hand) && hand != "no")
+                {
+                    text.Append("  ").Append(hand);
+                }
                 text.Append('\n');
             }
             mResultText.text = text.ToString().TrimEnd('\n');

@@ -46,7 +46,10 @@ namespace TexasHoldemPoker
             go.name = "Player_" + playerInfo.UserId;
 
             PlayerControl control = go.GetComponent<PlayerControl>();
-            if (control == null) control = go.AddComponent<PlayerControl>();
+            if (control == null)
+            {
+                control = go.AddComponent<PlayerControl>();
+            }
             GameControl.instance.PlayerDic[playerInfo.UserId] = control;
 
             await control.SetPlayerInfo(playerInfo);

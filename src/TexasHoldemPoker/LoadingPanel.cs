@@ -24,14 +24,23 @@ namespace TexasHoldemPoker
         private void OnEnable()
         {
             mTipsText.text = "Loading...";
-            if (SelectChairPanel.instance != null) GameUIManage.DisPanel(PanelName.SelectChairPanel);
-            if (WatchGamePanel.instance != null) GameUIManage.DisPanel(PanelName.WatchGamePanel);
+            if (SelectChairPanel.instance != null)
+            {
+                GameUIManage.DisPanel(PanelName.SelectChairPanel);
+            }
+            if (WatchGamePanel.instance != null)
+            {
+                GameUIManage.DisPanel(PanelName.WatchGamePanel);
+            }
             StartCoroutine(JoinTable());
         }
 
         private IEnumerator JoinTable()
         {
-            if (TexasPokerRoom.instance != null) TexasPokerRoom.instance.LoadTexasPokerRoom();
+            if (TexasPokerRoom.instance != null)
+            {
+                TexasPokerRoom.instance.LoadTexasPokerRoom();
+            }
             // The desk loads with the room; the join answer needs it.
             float waited = 0f;
             while ((TexasDesk.instance == null || GameBasePanel.instance == null) && waited < 10f)

@@ -32,7 +32,10 @@ namespace TexasHoldemPoker
         {
             foreach (GameObject row in mRows)
             {
-                if (row != null) Destroy(row);
+                if (row != null)
+                {
+                    Destroy(row);
+                }
             }
             mRows.Clear();
             if (mMatchSettlementResp == null)
@@ -51,13 +54,19 @@ namespace TexasHoldemPoker
                 mContent.sizeDelta = new Vector2(mContent.sizeDelta.x, GameRankConfig.GetRankElementHeight(count, mContent));
             }
             SettlementContext context = GamePopUIConfig.GetSettlementContext(count);
-            if (context != null) mContent.sizeDelta = new Vector2(mContent.sizeDelta.x, context.mSettlementContextHeight);
+            if (context != null)
+            {
+                mContent.sizeDelta = new Vector2(mContent.sizeDelta.x, context.mSettlementContextHeight);
+            }
             for (int i = 0; i < count; i++)
             {
                 GameObject row = Instantiate(prefab, mContent, false);
                 row.name = "Rank_" + mMatchSettlementResp.PlayerSettlement[i].Rank;
                 RankElement element = row.GetComponent<RankElement>();
-                if (element == null) element = row.AddComponent<RankElement>();
+                if (element == null)
+                {
+                    element = row.AddComponent<RankElement>();
+                }
                 element.PlayerSettlement = mMatchSettlementResp.PlayerSettlement[i];
                 element.SetRankElementInfo();
                 mRows.Add(row);

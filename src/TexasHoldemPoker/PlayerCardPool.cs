@@ -90,8 +90,14 @@ namespace TexasHoldemPoker
             mLookCardAction = LookCardAction.None;
             mBottomPourRespQueue.Clear();
             mCoundDownAnimetionAction = false;
-            if (mPlayerChipNumber != null) mPlayerChipNumber.PlayerChipNumberText(0, false);
-            if (mBotChipRect != null) mBotChipRect.Show(false, 0);
+            if (mPlayerChipNumber != null)
+            {
+                mPlayerChipNumber.PlayerChipNumberText(0, false);
+            }
+            if (mBotChipRect != null)
+            {
+                mBotChipRect.Show(false, 0);
+            }
         }
 
         /// <summary>The seat's player (null frees the seat, which is then hidden).</summary>
@@ -110,7 +116,10 @@ namespace TexasHoldemPoker
             mChipNumber = playerInfo.DragInChip;
             mBotChip = playerInfo.CurrentBotChipNumber;
             mIsFold = GameInfoConfig.GetBool(playerInfo.IsFold);
-            if (mBotChip > 0) mPlayerChipNumber.PlayerChipNumberText(mBotChip, true);
+            if (mBotChip > 0)
+            {
+                mPlayerChipNumber.PlayerChipNumberText(mBotChip, true);
+            }
         }
 
         /// <summary>The stack as ChipNumber: the player's info and, for the local player, the main panel.</summary>
@@ -140,7 +149,14 @@ namespace TexasHoldemPoker
             {
                 GameObject chip = mStackChips[mStackChips.Count - 1];
                 mStackChips.RemoveAt(mStackChips.Count - 1);
-                if (pool != null) pool.PutChip(chip); else Destroy(chip);
+                if (pool != null)
+                {
+                    pool.PutChip(chip);
+                }
+                else
+                {
+                    Destroy(chip);
+                }
             }
             while (mStackChips.Count < count)
             {
@@ -202,8 +218,18 @@ namespace TexasHoldemPoker
         public void WinChip(GameObject chip)
         {
             PlayerChipsPool pool = PlayerChipsPool;
-            if (pool != null) pool.PutChip(chip); else Destroy(chip);
-            if (GameMusicSystem.instance != null) GameMusicSystem.instance.PlayMusic(GameMusic.SoundEffect, GameMusicConfig.GetChipMusic());
+            if (pool != null)
+            {
+                pool.PutChip(chip);
+            }
+            else
+            {
+                Destroy(chip);
+            }
+            if (GameMusicSystem.instance != null)
+            {
+                GameMusicSystem.instance.PlayMusic(GameMusic.SoundEffect, GameMusicConfig.GetChipMusic());
+            }
         }
 
         /// <summary>The hole-card slot for a layout.</summary>
@@ -231,7 +257,10 @@ namespace TexasHoldemPoker
                     continue;
                 }
                 CardPrefab card = mPokerLayoutList[i].CardPrefab;
-                if (card != null) cards.Add(card);
+                if (card != null)
+                {
+                    cards.Add(card);
+                }
             }
             return cards;
         }
@@ -290,7 +319,10 @@ namespace TexasHoldemPoker
         public void DesktopCalculatorShows(bool show, int seconds = 0)
         {
             mCoundDownAnimetionAction = show && seconds > 0;
-            if (mBotChipRect != null) mBotChipRect.Show(show, seconds);
+            if (mBotChipRect != null)
+            {
+                mBotChipRect.Show(show, seconds);
+            }
         }
 
         /// <summary>Clears the seat's bet of this hand: bet chips, the bet label, the cards in the slots.</summary>
@@ -299,15 +331,28 @@ namespace TexasHoldemPoker
             PlayerChipsPool pool = PlayerChipsPool;
             foreach (GameObject chip in TakeBetChips())
             {
-                if (pool != null) pool.PutChip(chip); else Destroy(chip);
+                if (pool != null)
+                {
+                    pool.PutChip(chip);
+                }
+                else
+                {
+                    Destroy(chip);
+                }
             }
             mBotChip = 0;
             mBlindInjection = false;
             mBottomPourRespQueue.Clear();
-            if (mPlayerChipNumber != null) mPlayerChipNumber.PlayerChipNumberText(0, false);
+            if (mPlayerChipNumber != null)
+            {
+                mPlayerChipNumber.PlayerChipNumberText(0, false);
+            }
             for (int i = 0; i < mPokerLayoutList.Count; i++)
             {
-                if (mPokerLayoutList[i] != null) mPokerLayoutList[i].InitPokerLayout();
+                if (mPokerLayoutList[i] != null)
+                {
+                    mPokerLayoutList[i].InitPokerLayout();
+                }
             }
             mLookCardAction = LookCardAction.None;
             DesktopCalculatorShows(false);
@@ -316,14 +361,20 @@ namespace TexasHoldemPoker
         /// <summary>Hides the seat's "ALL IN" label.</summary>
         public void InitPlayerAllIn()
         {
-            if (mPlayerChipNumber != null) mPlayerChipNumber.PlayerChipNumberText(mBotChip, false);
+            if (mPlayerChipNumber != null)
+            {
+                mPlayerChipNumber.PlayerChipNumberText(mBotChip, false);
+            }
         }
 
         private void ClearStack()
         {
             foreach (GameObject chip in mStackChips)
             {
-                if (chip != null) Destroy(chip);
+                if (chip != null)
+                {
+                    Destroy(chip);
+                }
             }
             mStackChips.Clear();
         }

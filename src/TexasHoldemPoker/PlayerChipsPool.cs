@@ -31,7 +31,10 @@ namespace TexasHoldemPoker
             chip.SetActive(false);
             chip.transform.SetParent(transform, false);
             chip.transform.localPosition = Vector3.zero;
-            if (!mChips.Contains(chip)) mChips.Add(chip);
+            if (!mChips.Contains(chip))
+            {
+                mChips.Add(chip);
+            }
         }
 
         /// <summary>A pooled chip, or a new one from the chip prefab; placed under parent and shown.</summary>
@@ -62,7 +65,10 @@ namespace TexasHoldemPoker
     {
         public static void DOKillSafe(this Transform t)
         {
-            if (t != null) DG.Tweening.DOTween.Kill(t);
+            if (t != null)
+            {
+                DG.Tweening.DOTween.Kill(t);
+            }
         }
     }
 }

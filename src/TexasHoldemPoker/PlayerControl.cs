@@ -44,7 +44,10 @@ public class PlayerControl : MonoBehaviour
         get => mHandId;
         set
         {
-            if (mHandId != value) mDrawCardList.Clear();
+            if (mHandId != value)
+            {
+                mDrawCardList.Clear();
+            }
             mHandId = value;
         }
     }
@@ -56,7 +59,10 @@ public class PlayerControl : MonoBehaviour
         set
         {
             mIntoRoomAction = value;
-            if (value == IntoRoomAction.Error) LeaveGame();
+            if (value == IntoRoomAction.Error)
+            {
+                LeaveGame();
+            }
         }
     }
 
@@ -67,10 +73,16 @@ public class PlayerControl : MonoBehaviour
         set
         {
             mPlayerState = value;
-            if (mPlayerInfo != null) mPlayerInfo.PlayerAction = (int)value;
+            if (mPlayerInfo != null)
+            {
+                mPlayerInfo.PlayerAction = (int)value;
+            }
             if (value >= PlayerState.ParticipationGame && mSitDownAction != SitDownAction.Yes)
             {
-                if (mSitCoroutine != null) StopCoroutine(mSitCoroutine);
+                if (mSitCoroutine != null)
+                {
+                    StopCoroutine(mSitCoroutine);
+                }
                 mSitCoroutine = null;
                 SitDown(false);
             }
@@ -93,7 +105,10 @@ public class PlayerControl : MonoBehaviour
 
     public void AddDrawCardList(CardPrefab cardPrefab)
     {
-        if (cardPrefab != null && !mDrawCardList.Contains(cardPrefab)) mDrawCardList.Add(cardPrefab);
+        if (cardPrefab != null && !mDrawCardList.Contains(cardPrefab))
+        {
+            mDrawCardList.Add(cardPrefab);
+        }
     }
 
     /// <summary>
@@ -106,7 +121,10 @@ public class PlayerControl : MonoBehaviour
         mPlayerInfo = playerInfo;
         mPlayerState = (PlayerState)playerInfo.PlayerAction;
         AvatarSkin skin = GameInfoConfig.GetAvatarSkin(playerInfo.PlayerAvatar);
-        if (skin != null && skin.SittingHeight > 0f) mSittingHeight = skin.SittingHeight;
+        if (skin != null && skin.SittingHeight > 0f)
+        {
+            mSittingHeight = skin.SittingHeight;
+        }
         gameObject.name = "Player_" + playerInfo.UserId;
         HandId = GameControl.instance != null ? GameControl.instance.HandId : string.Empty;
 
@@ -115,8 +133,14 @@ public class PlayerControl : MonoBehaviour
         {
             // A spectator has no chair: the avatar waits beside the table.
             mSitDownAction = SitDownAction.No;
-            if (TexasDesk.instance != null) transform.position = TexasDesk.instance.SpectatorPosition;
-            if (mPlayerInit != null) mPlayerInit.PlayerInfo = playerInfo;
+            if (TexasDesk.instance != null)
+            {
+                transform.position = TexasDesk.instance.SpectatorPosition;
+            }
+            if (mPlayerInit != null)
+            {
+                mPlayerInit.PlayerInfo = playerInfo;
+            }
             return;
         }
 
@@ -129,7 +153,10 @@ public class PlayerControl : MonoBehaviour
             mSitDownAction = SitDownAction.No;
             Vector3 behind = new Vector3(chair.SitPosition.x, 0f, chair.SitPosition.z) + Quaternion.Euler(0f, chair.Rotation, 0f) * new Vector3(0f, 0f, -Mathf.Max(1f, chair.SitDownMove));
             transform.SetPositionAndRotation(behind, Quaternion.Euler(0f, chair.Rotation, 0f));
-            if (mPlayerInit != null) mPlayerInit.PlayerInfo = playerInfo;
+            if (mPlayerInit != null)
+            {
+                mPlayerInit.PlayerInfo = playerInfo;
+            }
             mSitCoroutine = StartCoroutine(WalkToChair(chair));
         }
         else
@@ -156,10 +183,16 @@ public class PlayerControl : MonoBehaviour
             return;
         }
         mSitDownAction = SitDownAction.Yes;
-        if (mPlayerInfo.PlayerAction < (int)PlayerState.ParticipationGame && !report) mPlayerInfo.PlayerAction = (int)PlayerState.ParticipationGame;
+        if (mPlayerInfo.PlayerAction < (int)PlayerState.ParticipationGame && !report)
+        {
+            mPlayerInfo.PlayerAction = (int)PlayerState.ParticipationGame;
+        }
         transform.SetPositionAndRotation(new Vector3(chair.SitPosition.x, mSittingHeight, chair.SitPosition.z), Quaternion.Euler(0f, chair.Rotation, 0f));
         chair.DecidePos();
-        if (mPlayerInit != null) mPlayerInit.PlayerInfo = mPlayerInfo;
+        if (mPlayerInit != null)
+        {
+            mPlayerInit.PlayerInfo = mPlayerInfo;
+        }
         if (report && mPlayerInfo.UserId == GameInfoManager.PlayerId)
         {
             MessageSendScript.HasAlreadyTakenSeat((int)PlayerState.ParticipationGame);
@@ -188,7 +221,10 @@ public class PlayerControl : MonoBehaviour
         if (mSitDownAction == SitDownAction.Yes)
         {
             chair.DecidePos();
-            if (mPlayerInit != null) mPlayerInit.PlayerInfo = mPlayerInfo;
+            if (mPlayerInit != null)
+            {
+                mPlayerInit.PlayerInfo = mPlayerInfo;
+            }
         }
     }
 
@@ -212,7 +248,10 @@ public class PlayerControl : MonoBehaviour
             mSitCoroutine = null;
         }
         mSitDownAction = SitDownAction.No;
-        if (mPlayerInfo != null && mPlayerInfo.UserId == GameInfoManager.PlayerId) mExitImmediately = true;
+        if (mPlayerInfo != null && mPlayerInfo.UserId == GameInfoManager.PlayerId)
+        {
+            mExitImmediately = true;
+        }
         if (!gameObject.activeInHierarchy)
         {
             FinishLeave();
@@ -238,8 +277,14 @@ public class PlayerControl : MonoBehaviour
         {
             chair.PlayerCardPool.UpdatePlayerInfo(null);
         }
-        if (HideChipsPool.instance != null && mPlayerInfo != null) HideChipsPool.instance.DestroyPlayerChipsPool(mPlayerInfo.UserId);
-        if (GameControl.instance != null) GameControl.instance.DisGamePlayer(this);
+        if (HideChipsPool.instance != null && mPlayerInfo != null)
+        {
+            HideChipsPool.instance.DestroyPlayerChipsPool(mPlayerInfo.UserId);
+        }
+        if (GameControl.instance != null)
+        {
+            GameControl.instance.DisGamePlayer(this);
+        }
     }
 
     /// <summary>The player stays after all: the walk-away stops and the avatar sits down again.</summary>
@@ -252,7 +297,10 @@ public class PlayerControl : MonoBehaviour
         StopCoroutine(mExitCoroutine);
         mExitCoroutine = null;
         transform.DOKill();
-        if (GameControl.instance != null) GameControl.instance.LeavePlayerDic.Remove(this);
+        if (GameControl.instance != null)
+        {
+            GameControl.instance.LeavePlayerDic.Remove(this);
+        }
         mExitImmediately = false;
         SitDown(false);
     }

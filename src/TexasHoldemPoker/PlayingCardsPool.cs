@@ -55,8 +55,14 @@ namespace TexasHoldemPoker
                 go = prefab != null ? Instantiate(prefab, mPoolRoot, false) : new GameObject();
                 go.transform.SetParent(mPoolRoot, false);
                 go.name = "Card_" + key;
-                if (go.GetComponent<Animator>() == null) go.AddComponent<Animator>();
-                if (go.GetComponent<CardPrefab>() == null) go.AddComponent<CardPrefab>();
+                if (go.GetComponent<Animator>() == null)
+                {
+                    go.AddComponent<Animator>();
+                }
+                if (go.GetComponent<CardPrefab>() == null)
+                {
+                    go.AddComponent<CardPrefab>();
+                }
             }
             go.SetActive(false);
             go.transform.SetParent(parent, false);
@@ -83,10 +89,16 @@ namespace TexasHoldemPoker
                 list = new List<GameObject>();
                 mPool[key] = list;
             }
-            if (!list.Contains(card)) list.Add(card);
+            if (!list.Contains(card))
+            {
+                list.Add(card);
+            }
             foreach (PlayerControl control in FindObjectsOfType<PlayerControl>())
             {
-                if (prefab != null) control.DrawCardList.Remove(prefab);
+                if (prefab != null)
+                {
+                    control.DrawCardList.Remove(prefab);
+                }
             }
         }
     }

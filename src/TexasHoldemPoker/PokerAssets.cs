@@ -83,7 +83,10 @@ namespace TexasHoldemPoker
                     {
                         for (int i = 0; i < list.Count && i < array.Count; i++)
                         {
-                            if (array[i] is JObject item && list[i] != null) Bind(list[i], item);
+                            if (array[i] is JObject item && list[i] != null)
+                            {
+                                Bind(list[i], item);
+                            }
                         }
                     }
                     else if (value != null && token is JObject obj && f.FieldType.IsClass && f.FieldType != typeof(string))

@@ -65,7 +65,10 @@ namespace TexasHoldemPoker
             get => mAtPresentBotAction;
             set
             {
-                if (value != mAtPresentBotAction) mLastRaise = 0;
+                if (value != mAtPresentBotAction)
+                {
+                    mLastRaise = 0;
+                }
                 mAtPresentBotAction = value;
             }
         }
@@ -79,13 +82,22 @@ namespace TexasHoldemPoker
         private void Awake()
         {
             instance = this;
-            if (mChairList.Count == 0) mChairList.AddRange(GetComponentsInChildren<Chair>(true));
-            if (mCroupierControl == null) mCroupierControl = GetComponentInChildren<CroupierControl>(true);
+            if (mChairList.Count == 0)
+            {
+                mChairList.AddRange(GetComponentsInChildren<Chair>(true));
+            }
+            if (mCroupierControl == null)
+            {
+                mCroupierControl = GetComponentInChildren<CroupierControl>(true);
+            }
         }
 
         private void Start()
         {
-            if (CameraControl.instance != null) CameraControl.instance.Target = transform;
+            if (CameraControl.instance != null)
+            {
+                CameraControl.instance.Target = transform;
+            }
         }
 
         #region Lookups
@@ -235,7 +247,10 @@ namespace TexasHoldemPoker
             mGamePlayerInfoList.Clear();
             foreach (PlayerInfo info in joinGameResp.PlayerInfo.Values)
             {
-                if (info.RoleAssignment != 0) mGamePlayerInfoList.Add(info);
+                if (info.RoleAssignment != 0)
+                {
+                    mGamePlayerInfoList.Add(info);
+                }
             }
             AtPresentBotAction = GameObjectConfig.GetAtPresentBotAction(joinGameResp.AtPresentBotAction);
             TexasDeskInfoManager.SetGamblingPartyID(joinGameResp.HandId);
@@ -280,14 +295,23 @@ namespace TexasHoldemPoker
                     Card card = null;
                     foreach (Card own in info.Card)
                     {
-                        if (own.CardIndex == c) card = own;
+                        if (own.CardIndex == c)
+                        {
+                            card = own;
+                        }
                     }
-                    if (card == null) card = new Card { CardIndex = c };
+                    if (card == null)
+                    {
+                        card = new Card { CardIndex = c };
+                    }
                     CardPrefab cardPrefab = PlayingCardsPool.instance.TakeCard(card, layout.transform);
                     PlayerCardInfo cardInfo = new PlayerCardInfo { mUserId = info.UserId, mCard = card, mShow = true };
                     cardPrefab.PlayerCardInfo(cardInfo);
                     cardPrefab.transform.localPosition = Vector3.zero;
-                    if (GameBasePanel.instance != null) GameBasePanel.instance.SetBestUICard(cardInfo);
+                    if (GameBasePanel.instance != null)
+                    {
+                        GameBasePanel.instance.SetBestUICard(cardInfo);
+                    }
                 }
                 chair.PlayerCardPool.LookCard();
             }
@@ -327,7 +351,10 @@ namespace TexasHoldemPoker
             {
                 mChairList[i].PlayerCardPool.DesktopCalculatorShows(false);
             }
-            if (GameBasePanel.instance != null) GameBasePanel.instance.UICountDownAction(false);
+            if (GameBasePanel.instance != null)
+            {
+                GameBasePanel.instance.UICountDownAction(false);
+            }
         }
 
         /// <summary>Clears the table for a new hand: cards, bets, the pot and the hand's betting state.</summary>
@@ -455,7 +482,10 @@ namespace TexasHoldemPoker
                     mGameHaveShowdown = GameHaveShowdown.HaveShowdown;
                     TexasDeskInfoManager.SetHaveShowdownAction(handId, HaveShowdownAction.Request);
                     NoStartNextGame();
-                    if (GetPlayerParticipateInThisGame(GameInfoManager.PlayerId)) MessageSendScript.RequestHaveShowdown();
+                    if (GetPlayerParticipateInThisGame(GameInfoManager.PlayerId))
+                    {
+                        MessageSendScript.RequestHaveShowdown();
+                    }
                     break;
             }
         }
@@ -504,7 +534,10 @@ namespace TexasHoldemPoker
                         sound = PlayerAction.Raise;
                         break;
                 }
-                if (bottomPourResp.BottomPourNumber > 0) playerCardPool.PlaceBetChips(bottomPourResp.BottomPourNumber);
+                if (bottomPourResp.BottomPourNumber > 0)
+                {
+                    playerCardPool.PlaceBetChips(bottomPourResp.BottomPourNumber);
+                }
                 await playerCardPool.LoadingChips(bottomPourResp.ChipNumber);
 
                 if (GameInfoConfig.GetBool(bottomPourResp.IsAllIn))
@@ -543,7 +576,10 @@ namespace TexasHoldemPoker
             finally
             {
                 mAnimating--;
-                if (playerCardPool.BottomPourRespQueue.Count > 0) playerCardPool.BottomPourRespQueue.Dequeue();
+                if (playerCardPool.BottomPourRespQueue.Count > 0)
+                {
+                    playerCardPool.BottomPourRespQueue.Dequeue();
+                }
             }
 
             NextStopAction next;
@@ -607,7 +643,10 @@ namespace TexasHoldemPoker
                             lying.DrawCard = layout.transform;
                             continue;
                         }
-                        if (lying != null) PlayingCardsPool.instance.PutCard(lying.gameObject);
+                        if (lying != null)
+                        {
+                            PlayingCardsPool.instance.PutCard(lying.gameObject);
+                        }
                         CardPrefab shown = PlayingCardsPool.instance.TakeCard(card, layout.transform);
                         shown.PlayerCardInfo(new PlayerCardInfo { mUserId = settle.UserId, mCard = card, mShow = true });
                         shown.DrawCard = layout.transform;
@@ -648,17 +687,26 @@ namespace TexasHoldemPoker
                 foreach (SettleUesr settle in result)
                 {
                     Chair chair = GetUserChair(settle.UserId);
-                    if (chair != null && settle.UpdateChip > 0) winners.Add(chair);
+                    if (chair != null && settle.UpdateChip > 0)
+                    {
+                        winners.Add(chair);
+                    }
                 }
                 GameUIManage.ShowUIPanel(PanelName.HaveShowdownPanel);
-                if (HaveShowdownPanel.instance != null) HaveShowdownPanel.instance.SetHaveShowdown(result, whetherShowCards);
+                if (HaveShowdownPanel.instance != null)
+                {
+                    HaveShowdownPanel.instance.SetHaveShowdown(result, whetherShowCards);
+                }
                 await Task.Delay(300);
                 mCroupierControl.PayPot(winners);
                 await Task.Delay(500);
                 foreach (SettleUesr settle in result)
                 {
                     Chair chair = GetUserChair(settle.UserId);
-                    if (chair != null && GameControl.instance.GetPlayerControl(settle.UserId) != null) await chair.HaveShowdownPlayerInfo(settle);
+                    if (chair != null && GameControl.instance.GetPlayerControl(settle.UserId) != null)
+                    {
+                        await chair.HaveShowdownPlayerInfo(settle);
+                    }
                 }
                 TexasDeskInfoManager.SetHaveShowdownAction(handId, HaveShowdownAction.Finish);
                 int display = Mathf.Clamp(mCroupierControl.RemainingTimeOnDisplayBoard, 1, 10);
@@ -716,11 +764,17 @@ namespace TexasHoldemPoker
             }
             pool.IsFold = true;
             pool.DesktopCalculatorShows(false);
-            if (mCurrentPlayerID == userId) mCurrentPlayerID = string.Empty;
+            if (mCurrentPlayerID == userId)
+            {
+                mCurrentPlayerID = string.Empty;
+            }
             PlayerControl control = pool.PlayerControl;
             if (control != null)
             {
-                if (!GameControl.instance.LeavePlayerDic.ContainsKey(control)) GameControl.instance.LeavePlayerDic.Add(control, userId);
+                if (!GameControl.instance.LeavePlayerDic.ContainsKey(control))
+                {
+                    GameControl.instance.LeavePlayerDic.Add(control, userId);
+                }
                 control.LeaveGame();
             }
             else
@@ -739,7 +793,10 @@ namespace TexasHoldemPoker
             PlayerControl control = GameControl.instance != null ? GameControl.instance.GetPlayerControl(userId) : null;
             if (control != null)
             {
-                if (!GameControl.instance.LeavePlayerDic.ContainsKey(control)) GameControl.instance.LeavePlayerDic.Add(control, userId);
+                if (!GameControl.instance.LeavePlayerDic.ContainsKey(control))
+                {
+                    GameControl.instance.LeavePlayerDic.Add(control, userId);
+                }
                 control.LeaveGame();
             }
         }
@@ -756,7 +813,10 @@ namespace TexasHoldemPoker
             mLastBot.mCurrentMaxBetAmount = 0;
             mLastRaise = 0;
             TexasDeskInfoManager.ClearGamblingPartyIDResp();
-            if (GameBasePanel.instance != null) GameBasePanel.instance.Initialize();
+            if (GameBasePanel.instance != null)
+            {
+                GameBasePanel.instance.Initialize();
+            }
             await Task.Yield();
         }
 
@@ -774,7 +834,10 @@ namespace TexasHoldemPoker
         public void StopAnimatorPlay()
         {
             DOTween.KillAll();
-            if (mCroupierControl != null) mCroupierControl.StopDealing();
+            if (mCroupierControl != null)
+            {
+                mCroupierControl.StopDealing();
+            }
             mAnimating = 0;
         }
 

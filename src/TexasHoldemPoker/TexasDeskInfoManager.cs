@@ -127,7 +127,10 @@ namespace TexasHoldemPoker
                 list = new List<Card>();
                 mPublicCards[stage] = list;
             }
-            if (list.Find(c => c.CardIndex == card.CardIndex) == null) list.Add(card);
+            if (list.Find(c => c.CardIndex == card.CardIndex) == null)
+            {
+                list.Add(card);
+            }
         }
 
         /// <summary>

@@ -36,7 +36,10 @@ namespace TexasHoldemPoker
             {
                 WebSocket old = mOwnSocket;
                 mOwnSocket = null;
-                if (old.IsOpen || old.State == WebSocketStates.Connecting) old.Close();
+                if (old.IsOpen || old.State == WebSocketStates.Connecting)
+                {
+                    old.Close();
+                }
             }
 
             Debugger.Log("打开德州扑克连接 " + ServerUrl);
@@ -64,7 +67,10 @@ namespace TexasHoldemPoker
                 return;
             }
             mPendingQueue.Enqueue(sendMessage);
-            if (_webSocket == null || !IsSocketOpened) OpenWebSocket();
+            if (_webSocket == null || !IsSocketOpened)
+            {
+                OpenWebSocket();
+            }
         }
 
         /// <summary>Closes the socket this controller opened (the table scene is left).</summary>
@@ -80,7 +86,10 @@ namespace TexasHoldemPoker
             WebSocket old = mOwnSocket;
             mOwnSocket = null;
             mHasOpened = false;
-            if (old.IsOpen || old.State == WebSocketStates.Connecting) old.Close();
+            if (old.IsOpen || old.State == WebSocketStates.Connecting)
+            {
+                old.Close();
+            }
         }
 
         /// <summary>Drops the requests still waiting for the socket.</summary>
@@ -107,7 +116,10 @@ namespace TexasHoldemPoker
             while (MessageSendScript.mSendMessageQueue.Count > 0) ws.Send(MessageSendScript.mSendMessageQueue.Dequeue().ToByteArray());
             while (mPendingQueue.Count > 0) ws.Send(mPendingQueue.Dequeue().ToByteArray());
 
-            if (reconnect && App.instance != null) App.instance.ResumeAfterReconnect();
+            if (reconnect && App.instance != null)
+            {
+                App.instance.ResumeAfterReconnect();
+            }
         }
 
         private void OnBinary(WebSocket ws, byte[] data)
@@ -131,8 +143,14 @@ namespace TexasHoldemPoker
 
             if (action == 123)
             {
-                if (MessageDisposeScript.instance != null) MessageDisposeScript.instance.DisposeGlobalControl(message);
-                if (MessageReceivingScript.instance != null) MessageReceivingScript.instance.DecideGlobalControlListCount(message);
+                if (MessageDisposeScript.instance != null)
+                {
+                    MessageDisposeScript.instance.DisposeGlobalControl(message);
+                }
+                if (MessageReceivingScript.instance != null)
+                {
+                    MessageReceivingScript.instance.DecideGlobalControlListCount(message);
+                }
                 return;
             }
 

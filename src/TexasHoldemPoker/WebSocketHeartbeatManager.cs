@@ -77,7 +77,10 @@ namespace TexasHoldemPoker
                 {
                     return;
                 }
-                if (mWebSocket.IsOpen) mLastAlive = DateTime.UtcNow;
+                if (mWebSocket.IsOpen)
+                {
+                    mLastAlive = DateTime.UtcNow;
+                }
                 if ((DateTime.UtcNow - mLastAlive).TotalMilliseconds >= HeartbeatTimeoutMs)
                 {
                     Debugger.LogError("心跳超时 " + (DateTime.UtcNow - mLastAlive).TotalMilliseconds + " ms");

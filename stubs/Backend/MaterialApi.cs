@@ -182,7 +182,6 @@ namespace Backend
                     w[k] = r[k];
                 }
             }
-            w["updateTime"] = TimeText();
             return IdAndUser(w);
         }
 

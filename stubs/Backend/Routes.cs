@@ -27,7 +27,6 @@
 //   POST /api/v1/game/editor/space/commentlike ?spaceId&id&likeStatus (2 like, 1 unlike, 3 dislike, 4 undislike)
 //                                                            -> data: JSON string {likeCount, notLikeCount}
 //   GET  /api/v1/game/editor/space/callcheck ?spaceId        -> data true while the user's AI calls there are below callLimit
-//   POST /api/v1/game/editor/space/calladd ?spaceId          -> counts one call; data the count
 //   POST /api/v1/game/editor/materialInfo/addcomment|checkcomment|deletecomment|commentlike
 //        same as the space ones, keyed by materialInfoId (+ mediaIndexId&fildedId for photo-booth photos);
 //        lists carry gameMaterialInfoSubCommentList
@@ -98,7 +97,6 @@ namespace Backend
             Add(G + "editor/space/music/download", SpaceApi.MusicDownload);
             Add(G + "editor/space/lottery", SpaceApi.Lottery);
             Add(G + "editor/space/callcheck", SpaceApi.CallCheck);
-            Add(G + "editor/space/calladd", SpaceApi.CallAdd);
             Add(G + "editor/space/ticketpayinfo", SpaceApi.TicketPayInfo);
             Add(G + "editor/space/ticketdata", SpaceApi.TicketData);
             Add(G + "editor/space/updatedetail", SpaceApi.UpdateDetail);

@@ -77,11 +77,7 @@ namespace Backend
 
         public static Reply Edit(Req r)
         {
-            return WithSpace(r, s =>
-            {
-                s["editTime"] = TimeText();
-                return Reply.Ok(S(s, "spaceId"));
-            });
+            return WithSpace(r, s => Reply.Ok(S(s, "spaceId")));
         }
 
         public static Reply Like(Req r)
@@ -271,15 +267,6 @@ namespace Backend
             int n;
             St.Calls.TryGetValue(r["userId"] + ":" + r["spaceId"], out n);
             return Reply.Ok(n < St.CallLimit);
-        }
-
-        public static Reply CallAdd(Req r)
-        {
-            string key = r["userId"] + ":" + r["spaceId"];
-            int n;
-            St.Calls.TryGetValue(key, out n);
-            St.Calls[key] = ++n;
-            return Reply.Ok(n);
         }
 
         public static Reply TicketPayInfo(Req r)

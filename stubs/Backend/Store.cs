@@ -45,7 +45,7 @@ namespace Backend
         public Dictionary<string, string> Presence = new Dictionary<string, string>();
         // space id -> users who paid its ticket; no request fills it, only a test's own call
         public Dictionary<string, HashSet<string>> TicketsPaid = new Dictionary<string, HashSet<string>>();
-        // "user:space" -> AI calls made
+        // "user:space" -> AI calls made; no request counts them, only a test's own call
         public Dictionary<string, int> Calls = new Dictionary<string, int>();
 
         public Store(string filesDir)

@@ -36,16 +36,13 @@ namespace Mirror
     /// <summary>The server's side of a client connection.</summary>
     public class NetworkConnectionToClient : NetworkConnection
     {
-        /// <summary>Messages sent to a remote client; no process is behind it here, so they are only kept.</summary>
-        public readonly List<NetworkMessage> sentMessages = new List<NetworkMessage>();
-
         public NetworkConnectionToClient(int networkConnectionId) : base(networkConnectionId)
         {
         }
 
+        /// <summary>A message to a remote client: no process is behind it here, so it goes nowhere.</summary>
         public override void Send<T>(T message, int channelId = 0)
         {
-            sentMessages.Add(message);
         }
 
         /// <summary>Closes the connection: the server drops it and raises OnServerDisconnect for it.</summary>

@@ -150,10 +150,16 @@ namespace Mirror
             RegisterClientMessages();
             NetworkClient.ConnectHost();
             OnStartClient();
-            // The server side of the local connection first, then the client side on a later update, where the
+            // The server side of the local connection first, then the client side on the next frame, where the
             // client gets ready and sends its add-player request through the local connection.
             NetworkServer.OnConnected(NetworkServer.localConnection);
-            EngineLoop.Delay(0f, NetworkClient.ConnectHostFinish);
+            StartCoroutine(ConnectHostFinishNextFrame());
+        }
+
+        static System.Collections.IEnumerator ConnectHostFinishNextFrame()
+        {
+            yield return null;
+            NetworkClient.ConnectHostFinish();
         }
 
         void RegisterClientMessages()
