@@ -15,13 +15,9 @@ namespace Tests
 {
     public class BootTests
     {
-        /// <summary>The log lines written since the given count.</summary>
-        static IEnumerable<string> LinesFrom(int from)
-        {
-            lock (Debug.Lines) return Debug.Lines.Skip(from).ToList();
-        }
+        static bool Logged(int from, string text) => WorldTests.Logged(from, text);
 
-        static bool Logged(int from, string text) => LinesFrom(from).Any(l => l.Contains(text));
+        static int Errors(int from) { lock (Debug.Lines) return Debug.Lines.Skip(from).Count(l => l.Contains("conncet error")); }
 
         /// <summary>Runs until the local player is placed and handed back control (IEReControlPlayer's last step).</summary>
         static MirrorPlayer BootHost(int from)
@@ -143,9 +139,9 @@ namespace Tests
             int from = Debug.Lines.Count;
             UIDriver.Click("UIMgr/Canvas/Main2D/UILogin/btnLogin");
             Assert.True(EngineLoop.RunUntil(() => Logged(from, "Error: conncet error = Refused"), 3));
-            int errors = LinesFrom(from).Count(l => l.Contains("conncet error"));
+            int errors = Errors(from);
             EngineLoop.RunSeconds(3.1f);
-            Assert.Equal(errors + 1, LinesFrom(from).Count(l => l.Contains("conncet error")));
+            Assert.Equal(errors + 1, Errors(from));
             Assert.True(Logged(from, "OnClientDisconnect"));
             Assert.False(MyNetworkManager.Ins.isClientConnected);
 

@@ -130,7 +130,7 @@ namespace Tests
 
             // The owner enters the sample space; its custom image, moved up a metre, is saved where it is now, and a second save keeps one entry.
             SpaceTemplate space = World.WaitSpace("HBR001");
-            Assert.True(UIDriver.Click(UIDriver.PathOf(space.spaceLikesAndViews.btnEnterOrExitSpace.gameObject)));
+            WorldTests.EnterOrLeave(space);
             Assert.True(EngineLoop.RunUntil(() => player.isEnterSpace && UIMgr.Ins.GetUI<UIMain>().btnSaveCustomImg.gameObject.activeSelf, 5));
             Assert.True(EngineLoop.RunUntil(() => space.customImgRootObj.GetComponentInChildren<ObjectCtrl>() != null, 5));
             space.customImgRootObj.GetComponentInChildren<ObjectCtrl>().transform.localPosition += Vector3.up;

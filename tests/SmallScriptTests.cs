@@ -210,7 +210,7 @@ namespace Tests
         {
             WorldTests.Boot();
             SpaceTemplate space = World.WaitSpace("HBR001");
-            Assert.True(UIDriver.Click(UIDriver.PathOf(space.spaceLikesAndViews.btnEnterOrExitSpace.gameObject)));
+            WorldTests.EnterOrLeave(space);
 
             // Entering the space puts the player's name plate on its screen, under UIContainer3D's additionalUIPar.
             Transform plates = UIMgr.Ins.GetUI<UIContainer3D>().additionalUIPar;

@@ -11,9 +11,9 @@ namespace Tests
     /// <summary>W1-W11: nearby spaces and world objects, entering spaces, overlays, selection and the object panels.</summary>
     public class WorldTests
     {
-        static int Mark() { lock (Debug.Lines) return Debug.Lines.Count; }
+        internal static int Mark() { lock (Debug.Lines) return Debug.Lines.Count; }
 
-        static bool Logged(int from, string text)
+        internal static bool Logged(int from, string text)
         {
             lock (Debug.Lines) return Debug.Lines.Skip(from).Any(l => l.Contains(text));
         }
@@ -35,6 +35,9 @@ namespace Tests
         }
 
         static string PathOf(GameObject go) => UIDriver.PathOf(go);
+
+        /// <summary>A click on the space overlay's enter/leave button.</summary>
+        internal static void EnterOrLeave(SpaceTemplate space) => Assert.True(UIDriver.Click(PathOf(space.spaceLikesAndViews.btnEnterOrExitSpace.gameObject)));
 
         /// <summary>The player turns to face the target: flying, as the J/L keys turn the drone; on foot, as the mouse turns the camera.</summary>
         internal static void Face(MirrorPlayer player, GameObject target, float turnedBy = 0)
@@ -115,7 +118,7 @@ namespace Tests
             int views = int.Parse(space.spaceLikesAndViews.txtViewsNum.text);
             int from = Mark();
 
-            Assert.True(UIDriver.Click(PathOf(space.spaceLikesAndViews.btnEnterOrExitSpace.gameObject)));
+            EnterOrLeave(space);
             Assert.True(EngineLoop.RunUntil(() => Logged(from, "Player into space success!"), 5));
             Assert.True(Logged(from, "AddSpaceViews"));
             Assert.True(player.isEnterSpace);
@@ -123,20 +126,18 @@ namespace Tests
             Assert.True(LocalData.isCurrSpaceAdministrators);
             Assert.False(UIMgr.Ins.GetUI<UIMain>().btnSpaces.gameObject.activeSelf);
             Assert.True(EngineLoop.RunUntil(() => int.Parse(space.spaceLikesAndViews.txtViewsNum.text) == views + 1, 5));
-            // The space holds voice meetings: the player is listed in them by name. Its screen shows the player's name plate.
+            // The space holds voice meetings: the player is listed in them by name.
             Transform voiceRows = UIMgr.Ins.GetUI<UIVoiceConference>().voicePlayerParent;
-            Assert.True(EngineLoop.RunUntil(() => voiceRows.GetComponentInChildren<VoicePlayerItem>() != null, 3));
             string name = player.playerNameAndSkinCode.Split('_')[0];
-            Assert.Equal(name, voiceRows.GetComponentInChildren<VoicePlayerItem>().txtVoicePlayerName.text);
+            Assert.True(EngineLoop.RunUntil(() => voiceRows.GetComponentInChildren<VoicePlayerItem>()?.txtVoicePlayerName.text == name, 3));
             Assert.Same(voiceRows.GetComponentInChildren<VoicePlayerItem>().gameObject, player.voicePlayerItemsDict[name]);
-            Assert.True(EngineLoop.RunUntil(() => UIMgr.Ins.GetUI<UIContainer3D>().additionalUIPar.GetComponentInChildren<PlayerUIScreen>() != null, 3));
             // Its AI guide answers while the user's calls there are under the limit.
             GameObject aiTalk = UIMgr.Ins.GetUI<UIMain>().btnAITalk.gameObject;
             Assert.True(EngineLoop.RunUntil(() => Logged(from, "CheckAITalkTimes "), 3));
             Assert.True(aiTalk.activeSelf);
 
             from = Mark();
-            Assert.True(UIDriver.Click(PathOf(space.spaceLikesAndViews.btnEnterOrExitSpace.gameObject)));
+            EnterOrLeave(space);
             Assert.True(EngineLoop.RunUntil(() => Logged(from, "Player left space success!"), 5));
             Assert.False(player.isEnterSpace);
             Assert.True(UIMgr.Ins.GetUI<UIMain>().btnSpaces.gameObject.activeSelf);
@@ -147,7 +148,7 @@ namespace Tests
             lock (Backend.Program.Store.Gate) Backend.Program.Store.Calls["1:HBR001"] = Backend.Program.Store.CallLimit;
             from = Mark();
             EngineLoop.RunSeconds(1);
-            Assert.True(UIDriver.Click(PathOf(space.spaceLikesAndViews.btnEnterOrExitSpace.gameObject)));
+            EnterOrLeave(space);
             Assert.True(EngineLoop.RunUntil(() => Logged(from, "Player into space success!") && Logged(from, "CheckAITalkTimes "), 5));
             Assert.False(aiTalk.activeSelf);
             lock (Backend.Program.Store.Gate) Backend.Program.Store.Calls.Remove("1:HBR001");
@@ -162,7 +163,7 @@ namespace Tests
             park.spaceLikesAndViews.name = "ParkOverlay";
             int from = Mark();
 
-            Assert.True(UIDriver.Click(PathOf(park.spaceLikesAndViews.btnEnterOrExitSpace.gameObject)));
+            EnterOrLeave(park);
             Assert.True(EngineLoop.RunUntil(() => Logged(from, "open UITicketPayInfo"), 5));
             EngineLoop.RunSeconds(1);
             Assert.False(Logged(from, "Player into space success!"));
@@ -175,9 +176,9 @@ namespace Tests
 
             // Once the test marks the ticket paid (nothing in the program can), the next try gets in.
             lock (Backend.Program.Store.Gate) Backend.Program.Store.TicketsPaid["PRK002"] = new HashSet<string> { "1" };
-            Assert.True(UIDriver.Click(PathOf(park.spaceLikesAndViews.btnEnterOrExitSpace.gameObject)));
+            EnterOrLeave(park);
             EngineLoop.RunSeconds(1);
-            Assert.True(UIDriver.Click(PathOf(park.spaceLikesAndViews.btnEnterOrExitSpace.gameObject)));
+            EnterOrLeave(park);
             Assert.True(EngineLoop.RunUntil(() => Logged(from, "Player into space success!"), 5));
             Assert.Equal("PRK002", LocalData.currSpaceId);
             lock (Backend.Program.Store.Gate) Backend.Program.Store.TicketsPaid.Remove("PRK002");
@@ -475,11 +476,9 @@ namespace Tests
 
             // With an art piece selected (a painting in my space), the e-book tab lists my e-books' pages.
             SpaceTemplate space = World.WaitSpace("HBR001");
-            Assert.True(UIDriver.Click(PathOf(space.spaceLikesAndViews.btnEnterOrExitSpace.gameObject)));
+            EnterOrLeave(space);
             Assert.True(EngineLoop.RunUntil(() => player.isEnterSpace, 3));
-            GameObject painting = space.drawBoardsRootObj.GetComponentsInChildren<ObjectCtrl>().First(o => o.fileID == "100101").gameObject;
-            painting.name = "HarborPainting";
-            ClickInWorld(player, painting);
+            ClickInWorld(player, space.drawBoardsRootObj.GetComponentsInChildren<ObjectCtrl>().First(o => o.fileID == "100101").gameObject);
             Assert.True(UIDriver.Click(PathOf(ui.artTypeToggles[4].gameObject)));
             Assert.True(EngineLoop.RunUntil(() => Item(ui.eBookListContent, "page-1") != null, 3));
             Assert.Equal("page-1|page-2", Item(ui.eBookListContent, "page-1").fileData.url);
@@ -519,7 +518,7 @@ namespace Tests
             MirrorPlayer player = Boot();
             SpaceTemplate space = World.WaitSpace("HBR001");
             Assert.True(EngineLoop.RunUntil(() => space.picturesRootObj.transform.Find("EBookPrefab") != null, 5));
-            Assert.True(UIDriver.Click(PathOf(space.spaceLikesAndViews.btnEnterOrExitSpace.gameObject)));
+            EnterOrLeave(space);
             Assert.True(EngineLoop.RunUntil(() => player.isEnterSpace, 3));
 
             GameObject nft = space.drawBoardsRootObj.GetComponentsInChildren<ObjectCtrl>().First(o => o.objectType == ObjectType.ArtNFTPict).gameObject;
