@@ -15,7 +15,7 @@ namespace Mapbox.Unity.Map
     {
         public static AbstractMap Instance { get; private set; }
 
-        /// <summary>Centre as "lat, lon"; the scene sets it, or Initialize does.</summary>
+        /// <summary>Centre as "lat, lon"; the scene sets it.</summary>
         [SerializeField] string latitudeLongitude = "0, 0";
         [SerializeField] int zoom = 16;
         /// <summary>World units per tile, as the SDK's custom scaling.</summary>
@@ -52,19 +52,6 @@ namespace Mapbox.Unity.Map
             if (Instance == this)
             {
                 Instance = null;
-            }
-        }
-
-        /// <summary>Sets centre and zoom (the start calls this when it builds the map scene).</summary>
-        public void Initialize(Vector2d latLon, int zoom)
-        {
-            center = latLon;
-            parsed = true;
-            latitudeLongitude = latLon.ToString();
-            this.zoom = zoom;
-            if (Instance == null)
-            {
-                Instance = this;
             }
         }
 

@@ -21,12 +21,10 @@ namespace Unity.Mathematics
 
         public double3(double v) : this(v, v, v) { }
 
-        public static double3 operator +(double3 a, double3 b) => new double3(a.x + b.x, a.y + b.y, a.z + b.z);
         public static double3 operator -(double3 a, double3 b) => new double3(a.x - b.x, a.y - b.y, a.z - b.z);
         public static double3 operator -(double3 a) => new double3(-a.x, -a.y, -a.z);
         public static double3 operator *(double3 a, double s) => new double3(a.x * s, a.y * s, a.z * s);
         public static double3 operator *(double s, double3 a) => a * s;
-        public static double3 operator /(double3 a, double s) => new double3(a.x / s, a.y / s, a.z / s);
 
         public bool Equals(double3 other) => x == other.x && y == other.y && z == other.z;
         public override bool Equals(object o) => o is double3 other && Equals(other);

@@ -155,26 +155,6 @@ namespace Mirror
 
         // ---- messages ----
 
-        public static void RegisterHandler<T>(Action<T> handler, bool requireAuthentication = true) where T : struct, NetworkMessage
-        {
-            handlers[typeof(T)] = (msg => handler((T)msg), requireAuthentication);
-        }
-
-        public static void Send<T>(T message, int channelId = 0) where T : struct, NetworkMessage
-        {
-            if (connection == null)
-            {
-                Debug.LogError("NetworkClient Send " + typeof(T).Name + " with no connection");
-                return;
-            }
-            if (connectState != ConnectState.Connected)
-            {
-                Debug.LogError("NetworkClient Send " + typeof(T).Name + " when not connected to a server");
-                return;
-            }
-            connection.Send(message, channelId);
-        }
-
         /// <summary>A message from the server arrives at this client's handler.</summary>
         internal static void Deliver<T>(T message) where T : struct, NetworkMessage
         {

@@ -14,10 +14,6 @@ namespace Mirror
 
         public int Position;
 
-        public NetworkReader(byte[] bytes) : this(new ArraySegment<byte>(bytes))
-        {
-        }
-
         public NetworkReader(ArraySegment<byte> segment)
         {
             data = segment;

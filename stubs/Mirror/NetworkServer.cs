@@ -152,17 +152,6 @@ namespace Mirror
             }
         }
 
-        public static void SendToAll<T>(T message, int channelId = 0, bool sendToReadyOnly = false) where T : struct, NetworkMessage
-        {
-            foreach (NetworkConnectionToClient conn in connections.Values.ToList())
-            {
-                if (!sendToReadyOnly || conn.isReady)
-                {
-                    conn.Send(message, channelId);
-                }
-            }
-        }
-
         // ---- ready, players, spawning ----
 
         /// <summary>Marks a client ready; the host's own client then starts every spawned object on its side.</summary>

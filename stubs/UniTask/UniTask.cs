@@ -8,8 +8,6 @@ using UnityEngine;
 
 namespace Cysharp.Threading.Tasks
 {
-    public enum UniTaskStatus { Pending, Succeeded, Faulted, Canceled }
-
     /// <summary>
     /// Wraps a Task (none means already done). Awaiting resumes on the captured main-thread context; yielding it in
     /// a coroutine waits until it is done.
@@ -22,12 +20,6 @@ namespace Cysharp.Threading.Tasks
         public UniTask(Task task) => this.task = task;
 
         public static UniTask CompletedTask => default;
-
-        public UniTaskStatus Status =>
-            task == null || task.Status == TaskStatus.RanToCompletion ? UniTaskStatus.Succeeded
-            : task.IsCanceled ? UniTaskStatus.Canceled
-            : task.IsFaulted ? UniTaskStatus.Faulted
-            : UniTaskStatus.Pending;
 
         public Awaiter GetAwaiter() => new Awaiter(task);
 

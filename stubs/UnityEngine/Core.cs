@@ -24,14 +24,10 @@ namespace UnityEngine
             Logged?.Invoke(line, type);
         }
         public static void Log(object message) => Write(LogType.Log, message);
-        public static void Log(object message, Object context) => Write(LogType.Log, message);
         public static void LogWarning(object message) => Write(LogType.Warning, message);
-        public static void LogWarning(object message, Object context) => Write(LogType.Warning, message);
         public static void LogError(object message) => Write(LogType.Error, message);
-        public static void LogError(object message, Object context) => Write(LogType.Error, message);
         public static void LogException(Exception ex) => Write(LogType.Exception, ex);
         public static void LogException(Exception ex, Object context) => Write(LogType.Exception, ex);
-        public static void Assert(bool condition, object message = null) { if (!condition) Write(LogType.Assert, message ?? "Assertion failed"); }
         public static void DrawRay(Vector3 start, Vector3 dir, Color color = default, float duration = 0f) { }
     }
 
@@ -63,7 +59,6 @@ namespace UnityEngine
             quitting?.Invoke();
             foreach (MonoBehaviour mb in Object.FindObjectsOfType<MonoBehaviour>(true)) EngineLoop.Call(mb, "OnApplicationQuit");
         }
-        public static void ExternalCall(string functionName, params object[] args) => Debug.Log("ExternalCall " + functionName);
         static string Ensure(string p) { Directory.CreateDirectory(p); return p; }
     }
 
@@ -85,8 +80,6 @@ namespace UnityEngine
         public static void SetString(string key, string value) { V[key] = value; Save(); }
         public static string GetString(string key, string defaultValue = "") => V.TryGetValue(key, out string v) ? v : defaultValue;
         public static void SetInt(string key, int value) => SetString(key, value.ToString());
-        public static void SetFloat(string key, float value) => SetString(key, value.ToString(System.Globalization.CultureInfo.InvariantCulture));
-        public static float GetFloat(string key, float defaultValue = 0f) => V.TryGetValue(key, out string v) && float.TryParse(v, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float f) ? f : defaultValue;
         public static void DeleteKey(string key) { V.Remove(key); Save(); }
         public static void Save()
         {
@@ -129,18 +122,6 @@ namespace UnityEngine
             o = LoadNew(path, type);
             if (o != null) cache[key] = o;
             return o;
-        }
-        public static ResourceRequest LoadAsync<T>(string path) where T : Object
-        {
-            var r = new ResourceRequest { asset = Load<T>(path) };
-            r.Complete();
-            return r;
-        }
-        public static T[] LoadAll<T>(string path) where T : Object
-        {
-            string dir = Root == null ? null : Path.Combine(Root, path);
-            if (dir == null || !Directory.Exists(dir)) return new T[0];
-            return Directory.GetFiles(dir).Select(f => Load<T>(Path.Combine(path, Path.GetFileNameWithoutExtension(f)))).Where(x => x != null).ToArray();
         }
 
         static string FindFile(string path)
@@ -288,18 +269,12 @@ namespace UnityEngine
             typeof(Object).Assembly.GetTypes().FirstOrDefault(t => abstractType.IsAssignableFrom(t) && !t.IsAbstract);
     }
 
-    public enum FullScreenMode { ExclusiveFullScreen, FullScreenWindow, MaximizedWindow, Windowed }
-    public enum ScreenOrientation { Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, AutoRotation = 5 }
-
     public static partial class Screen
     {
         public static int width { get; set; } = 1920;
         public static int height { get; set; } = 1080;
         public static bool fullScreen { get; set; }
-        public static FullScreenMode fullScreenMode { get; set; } = FullScreenMode.Windowed;
-        public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
         public static void SetResolution(int w, int h, bool full) { width = w; height = h; fullScreen = full; }
-        public static void SetResolution(int w, int h, FullScreenMode mode) { width = w; height = h; fullScreenMode = mode; }
         public static void SetResolution(int w, int h, bool full, int refreshRate) => SetResolution(w, h, full);
     }
 
@@ -319,7 +294,6 @@ namespace UnityEngine
             ObjectCreationHandling = Newtonsoft.Json.ObjectCreationHandling.Replace,
         };
         public static T FromJson<T>(string json) => Newtonsoft.Json.JsonConvert.DeserializeObject<T>(json, Settings);
-        public static object FromJson(string json, Type type) => Newtonsoft.Json.JsonConvert.DeserializeObject(json, type, Settings);
         public static string ToJson(object obj, bool pretty = false) => Newtonsoft.Json.JsonConvert.SerializeObject(obj, pretty ? Newtonsoft.Json.Formatting.Indented : Newtonsoft.Json.Formatting.None, Settings);
 
         sealed class FieldResolver : Newtonsoft.Json.Serialization.DefaultContractResolver
@@ -337,7 +311,6 @@ namespace UnityEngine
     }
 
     [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeReference : Attribute { }
     [AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
     public class PropertyAttribute : Attribute { }
     public sealed class HeaderAttribute : PropertyAttribute { public HeaderAttribute(string header) { } }
@@ -345,20 +318,12 @@ namespace UnityEngine
     public sealed class RangeAttribute : PropertyAttribute { public RangeAttribute(float min, float max) { } }
     public sealed class MinAttribute : PropertyAttribute { public MinAttribute(float min) { } }
     public sealed class TooltipAttribute : PropertyAttribute { public TooltipAttribute(string tooltip) { } }
-    public sealed class TextAreaAttribute : PropertyAttribute { public TextAreaAttribute() { } public TextAreaAttribute(int min, int max) { } }
-    public sealed class MultilineAttribute : PropertyAttribute { public MultilineAttribute() { } public MultilineAttribute(int lines) { } }
-    public sealed class ColorUsageAttribute : PropertyAttribute { public ColorUsageAttribute(bool showAlpha) { } public ColorUsageAttribute(bool showAlpha, bool hdr) { } }
-    public sealed class ContextMenuItemAttribute : PropertyAttribute { public ContextMenuItemAttribute(string name, string function) { } }
     public sealed class CreateAssetMenuAttribute : Attribute { public string fileName { get; set; } public string menuName { get; set; } public int order { get; set; } }
     public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string menuName) { } public AddComponentMenu(string menuName, int order) { } }
     public sealed class DisallowMultipleComponent : Attribute { }
     public sealed class ExecuteInEditMode : Attribute { }
     public sealed class ExecuteAlways : Attribute { }
-    public sealed class DefaultExecutionOrder : Attribute { public DefaultExecutionOrder(int order) { } }
     public sealed class HelpURLAttribute : Attribute { public HelpURLAttribute(string url) { } }
-    public sealed class ContextMenu : Attribute { public ContextMenu(string itemName) { } public ContextMenu(string itemName, bool isValidateFunction) { } }
-    public sealed class RuntimeInitializeOnLoadMethodAttribute : Attribute { public RuntimeInitializeOnLoadMethodAttribute() { } public RuntimeInitializeOnLoadMethodAttribute(RuntimeInitializeLoadType t) { } }
-    public enum RuntimeInitializeLoadType { AfterSceneLoad, BeforeSceneLoad }
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class RequireComponent : Attribute
     {

@@ -83,7 +83,6 @@ namespace UnityEngine
             return copy;
         }
         public static Object Instantiate(Object original) => Instantiate(original, null, false);
-        public static Object Instantiate(Object original, Transform parent) => Instantiate(original, parent, false);
 
         public static Object Instantiate(Object original, Transform parent, bool worldPositionStays)
         {

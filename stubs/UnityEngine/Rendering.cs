@@ -25,7 +25,6 @@ namespace UnityEngine
         public Texture2D() { }
         public Texture2D(int width, int height) { Resize(width, height); }
         public Texture2D(int width, int height, TextureFormat format, bool mipChain) : this(width, height) => this.format = format;
-        public Texture2D(int width, int height, TextureFormat format, bool mipChain, bool linear) : this(width, height) => this.format = format;
         public TextureFormat format { get; private set; } = TextureFormat.RGBA32;
         public bool Resize(int w, int h) { width = Math.Max(1, w); height = Math.Max(1, h); pixels = new Color32[width * height]; return true; }
         public void SetPixel(int x, int y, Color c) { if (x >= 0 && y >= 0 && x < width && y < height) pixels[y * width + x] = c; }
@@ -107,7 +106,6 @@ namespace UnityEngine
         public Texture2D texture { get; private set; }
         public Rect rect { get; private set; }
         public Vector2 pivot { get; private set; }
-        public Bounds bounds => new Bounds(Vector3.zero, new Vector3(rect.width / 100f, rect.height / 100f, 0f));
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100f, uint extrude = 0, SpriteMeshType meshType = SpriteMeshType.Tight)
             => new Sprite { texture = texture, rect = rect, pivot = pivot, name = texture?.name };
     }
@@ -122,7 +120,6 @@ namespace UnityEngine
         readonly Dictionary<string, object> props = new Dictionary<string, object>();
         public Material() { }
         public Material(Shader shader) => this.shader = shader;
-        public Material(Material source) { shader = source.shader; foreach (var p in source.props) props[p.Key] = p.Value; }
         public Shader shader { get; set; }
         public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
         public Texture mainTexture { get => GetTexture("_MainTex"); set => SetTexture("_MainTex", value); }
@@ -139,12 +136,9 @@ namespace UnityEngine
 
     public partial class Mesh : Object
     {
-        public Vector3[] vertices { get; set; } = new Vector3[0];
         public int[] triangles { get; set; } = new int[0];
-        public Vector2[] uv { get; set; } = new Vector2[0];
         public Color[] colors { get; set; } = new Color[0];
         public Bounds bounds { get; set; } = new Bounds(Vector3.zero, Vector3.one);
-        public void Clear() { vertices = new Vector3[0]; triangles = new int[0]; uv = new Vector2[0]; }
         public void SetTriangles(List<int> t, int submesh) => triangles = t.ToArray();
         public void SetTriangles(int[] t, int submesh) => triangles = t;
     }
@@ -155,8 +149,6 @@ namespace UnityEngine
         public int samples { get; set; } = 44100;
         public int channels { get; set; } = 1;
         public int frequency { get; set; } = 44100;
-        public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream) =>
-            new AudioClip { name = name, samples = lengthSamples, channels = channels, frequency = frequency, length = (float)lengthSamples / frequency };
         public bool GetData(float[] data, int offsetSamples) => true;
     }
 

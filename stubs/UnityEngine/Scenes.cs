@@ -50,7 +50,6 @@ namespace UnityEngine.SceneManagement
         public static Scene GetActiveScene() => active;
         public static Scene GetSceneByName(string name) => loaded.FirstOrDefault(s => s.name == name);
 
-        public static void LoadScene(int index, LoadSceneMode mode = LoadSceneMode.Single) => LoadScene(order[index], mode);
         public static void LoadScene(string name, LoadSceneMode mode = LoadSceneMode.Single)
         {
             if (!builders.TryGetValue(name, out Action build))
@@ -81,7 +80,6 @@ namespace UnityEngine.SceneManagement
             EngineLoop.Delay(0f, () => { LoadScene(name, mode); op.Complete(); });
             return op;
         }
-        public static AsyncOperation LoadSceneAsync(int index, LoadSceneMode mode = LoadSceneMode.Single) => LoadSceneAsync(order[index], mode);
 
         public static AsyncOperation UnloadSceneAsync(string name)
         {
@@ -145,6 +143,5 @@ namespace UnityEngine.Events
         public void AddListener(UnityAction<T0, T1> call) => calls.Add(call);
         public void RemoveListener(UnityAction<T0, T1> call) => calls.Remove(call);
         public override void RemoveAllListeners() => calls.Clear();
-        public void Invoke(T0 a, T1 b) { foreach (UnityAction<T0, T1> c in calls.ToList()) c(a, b); }
     }
 }

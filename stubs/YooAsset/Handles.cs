@@ -2,7 +2,6 @@
 using System;
 using System.Threading.Tasks;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 
 namespace YooAsset
 {
@@ -29,19 +28,10 @@ namespace YooAsset
             RaiseCompleted();
         }
 
-        protected abstract void RaiseCompleted();
+        protected virtual void RaiseCompleted() { }
     }
 
-    public abstract class AsyncOperationBase : YooWaitable
-    {
-        event Action<AsyncOperationBase> completed;
-        public event Action<AsyncOperationBase> Completed
-        {
-            add { if (IsDone) value(this); else completed += value; }
-            remove => completed -= value;
-        }
-        protected override void RaiseCompleted() => completed?.Invoke(this);
-    }
+    public abstract class AsyncOperationBase : YooWaitable { }
 
     public sealed class InitializationOperation : AsyncOperationBase { }
 
@@ -71,7 +61,6 @@ namespace YooAsset
 
         /// <summary>The loaded asset (null until done, after Release, or if the load failed).</summary>
         public UnityEngine.Object AssetObject => IsValid ? asset : null;
-        public TAsset GetAssetObject<TAsset>() where TAsset : UnityEngine.Object => AssetObject as TAsset;
 
         event Action<AssetHandle> completed;
         public event Action<AssetHandle> Completed
@@ -98,20 +87,5 @@ namespace YooAsset
             if (!(AssetObject is GameObject prefab)) return null;
             return UnityEngine.Object.Instantiate(prefab, parent);
         }
-    }
-
-    public sealed class SceneHandle : HandleBase
-    {
-        internal SceneHandle(string location) : base(location) { }
-
-        public Scene SceneObject { get; internal set; }
-
-        event Action<SceneHandle> completed;
-        public event Action<SceneHandle> Completed
-        {
-            add { if (IsDone) value(this); else completed += value; }
-            remove => completed -= value;
-        }
-        protected override void RaiseCompleted() => completed?.Invoke(this);
     }
 }

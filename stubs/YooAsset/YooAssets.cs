@@ -2,7 +2,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 
 namespace YooAsset
 {
@@ -59,19 +58,6 @@ namespace YooAsset
             handle.Load();
             return handle;
         }
-
-        public SceneHandle LoadSceneAsync(string location, LoadSceneMode mode = LoadSceneMode.Single)
-        {
-            CheckInitialized();
-            var handle = new SceneHandle(location);
-            AsyncOperation op = SceneManager.LoadSceneAsync(location, mode);
-            op.Completed += _ =>
-            {
-                handle.SceneObject = SceneManager.GetSceneByName(location);
-                handle.Finish(handle.SceneObject.IsValid() ? null : "Failed to load scene : " + location);
-            };
-            return handle;
-        }
     }
 
     public static class YooAssets
@@ -108,9 +94,6 @@ namespace YooAsset
         }
 
         public static AssetHandle LoadAssetAsync<TObject>(string location) where TObject : UnityEngine.Object => Default.LoadAssetAsync<TObject>(location);
-        public static AssetHandle LoadAssetAsync(string location, Type type) => Default.LoadAssetAsync(location, type);
         public static AssetHandle LoadAssetSync<TObject>(string location) where TObject : UnityEngine.Object => Default.LoadAssetSync<TObject>(location);
-        public static AssetHandle LoadAssetSync(string location, Type type) => Default.LoadAssetSync(location, type);
-        public static SceneHandle LoadSceneAsync(string location, LoadSceneMode mode = LoadSceneMode.Single) => Default.LoadSceneAsync(location, mode);
     }
 }

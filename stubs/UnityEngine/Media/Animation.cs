@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine: Animator, RuntimeAnimatorController, AnimatorOverrideController, AnimationClip,
-// Avatar and the legacy Animation component. Nothing moves: parameters are kept, Play/CrossFade remember the
+// Avatar and the legacy Animation component. Nothing moves: parameters are kept, Play remembers the
 // current state, and a state's normalized time runs on game time over its clip's length (1 s without a clip).
 using System;
 using System.Collections.Generic;
@@ -41,7 +41,6 @@ namespace UnityEngine
 
         public virtual AnimationClip[] animationClips => clips.ToArray();
         public virtual List<AnimatorControllerParameter> Parameters => declared;
-        public void AddClip(AnimationClip clip) { if (clip != null && !clips.Contains(clip)) clips.Add(clip); }
     }
 
     /// <summary>Another controller's states and parameters, with some clips replaced by name.</summary>
@@ -50,7 +49,6 @@ namespace UnityEngine
         readonly Dictionary<string, AnimationClip> overrides = new Dictionary<string, AnimationClip>();
 
         public AnimatorOverrideController() { }
-        public AnimatorOverrideController(RuntimeAnimatorController controller) => runtimeAnimatorController = controller;
 
         public RuntimeAnimatorController runtimeAnimatorController { get; set; }
 
@@ -131,7 +129,6 @@ namespace UnityEngine
         public void SetBool(string name, bool value) => Set(name, AnimatorControllerParameterType.Bool, value ? 1f : 0f);
         public bool GetBool(string name) => Get(name) != 0f;
         public void SetFloat(string name, float value) => Set(name, AnimatorControllerParameterType.Float, value);
-        public void SetFloat(string name, float value, float dampTime, float deltaTime) => SetFloat(name, value);
         public float GetFloat(string name) => Get(name);
         /// <summary>A trigger stays set (no state machine consumes it here).</summary>
         public void SetTrigger(string name) => Set(name, AnimatorControllerParameterType.Trigger, 1f);
@@ -145,10 +142,6 @@ namespace UnityEngine
             float t = float.IsNegativeInfinity(normalizedTime) ? 0f : normalizedTime;
             layers[Math.Max(0, layer)] = (stateName, Time.time - t * ClipLength(stateName) / Math.Max(0.0001f, speed));
         }
-        public void CrossFade(string stateName, float normalizedTransitionDuration) => Play(stateName, -1, 0f);
-        public void CrossFade(string stateName, float normalizedTransitionDuration, int layer) => Play(stateName, layer, 0f);
-        public void CrossFade(string stateName, float normalizedTransitionDuration, int layer, float normalizedTimeOffset) =>
-            Play(stateName, layer, normalizedTimeOffset);
 
         float ClipLength(string state)
         {
@@ -172,12 +165,6 @@ namespace UnityEngine
 
         IEnumerable<AnimationClip> Clips() => m_Animations.Concat(new[] { m_Animation }).Where(c => c != null).Distinct();
 
-        public void AddClip(AnimationClip clip, string newName)
-        {
-            if (clip == null) return;
-            clip.name = newName;
-            if (!m_Animations.Contains(clip)) m_Animations.Add(clip);
-        }
         public AnimationClip GetClip(string name) => Clips().FirstOrDefault(c => c.name == name);
 
         public bool Play() => m_Animation != null && Play(m_Animation.name);

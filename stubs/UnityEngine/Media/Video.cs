@@ -17,7 +17,6 @@ namespace UnityEngine.Video
         public string originalPath { get; set; } = "";
         public double length { get; set; }
         public ulong frameCount { get; set; }
-        public double frameRate { get; set; } = 30.0;
         public uint width { get; set; } = 1920;
         public uint height { get; set; } = 1080;
     }
@@ -62,9 +61,6 @@ namespace UnityEngine.Video
         VideoClip Clip => m_DataSource == VideoSource.VideoClip ? m_VideoClip : null;
         public double length => Clip?.length ?? 0.0;
         public ulong frameCount => Clip?.frameCount ?? 0UL;
-        public float frameRate => (float)(Clip?.frameRate ?? 0.0);
-        public uint width => Clip?.width ?? (m_TargetTexture != null ? (uint)m_TargetTexture.width : 0u);
-        public uint height => Clip?.height ?? (m_TargetTexture != null ? (uint)m_TargetTexture.height : 0u);
 
         /// <summary>Play position in seconds.</summary>
         public double time
@@ -82,11 +78,6 @@ namespace UnityEngine.Video
                 startedAt = Time.time;
                 if (playing && prepared) Schedule();
             }
-        }
-        public long frame
-        {
-            get => frameRate > 0f ? (long)(time * frameRate) : -1;
-            set { if (frameRate > 0f) time = value / (double)frameRate; }
         }
 
         /// <summary>The frame texture: the target texture in RenderTexture mode, else one of the video's size once prepared.</summary>

@@ -6,7 +6,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Security.Cryptography;
 using System.Text;
 
 namespace UnityEngine
@@ -37,8 +36,6 @@ namespace UnityEngine
         }
 
         // ---- loading bundles -------------------------------------------------------------------------
-        public static AssetBundle LoadFromFile(string path) => LoadFromFile(path, 0u, 0ul);
-        public static AssetBundle LoadFromFile(string path, uint crc) => LoadFromFile(path, crc, 0ul);
         public static AssetBundle LoadFromFile(string path, uint crc, ulong offset)
         {
             if (string.IsNullOrEmpty(path) || !File.Exists(path))
@@ -49,19 +46,8 @@ namespace UnityEngine
             return Open("file:" + Path.GetFullPath(path), Path.GetFileNameWithoutExtension(path), File.ReadAllBytes(path));
         }
 
-        public static AssetBundle LoadFromMemory(byte[] binary) => LoadFromMemory(binary, 0u);
-        public static AssetBundle LoadFromMemory(byte[] binary, uint crc)
-        {
-            if (binary == null || binary.Length == 0) return null;
-            string hash = Convert.ToHexString(SHA1.HashData(binary));
-            return Open("mem:" + hash, "bundle_" + hash.Substring(0, 8).ToLowerInvariant(), binary);
-        }
-
         public static AssetBundleCreateRequest LoadFromFileAsync(string path) => LoadFromFileAsync(path, 0u, 0ul);
-        public static AssetBundleCreateRequest LoadFromFileAsync(string path, uint crc) => LoadFromFileAsync(path, crc, 0ul);
         public static AssetBundleCreateRequest LoadFromFileAsync(string path, uint crc, ulong offset) => Done(LoadFromFile(path, crc, offset));
-        public static AssetBundleCreateRequest LoadFromMemoryAsync(byte[] binary) => Done(LoadFromMemory(binary));
-        public static AssetBundleCreateRequest LoadFromMemoryAsync(byte[] binary, uint crc) => Done(LoadFromMemory(binary, crc));
 
         static AssetBundleCreateRequest Done(AssetBundle b)
         {
@@ -100,13 +86,10 @@ namespace UnityEngine
         }
 
         // ---- assets ----------------------------------------------------------------------------------
-        public bool Contains(string assetName) => assetNames.Any(n => Matches(n, assetName));
-
         static bool Matches(string stored, string asked) =>
             string.Equals(stored, asked, StringComparison.OrdinalIgnoreCase)
             || string.Equals(Path.GetFileNameWithoutExtension(stored), asked, StringComparison.OrdinalIgnoreCase);
 
-        public T LoadAsset<T>(string assetName) where T : Object => LoadAsset(assetName, typeof(T)) as T;
         public Object LoadAsset(string assetName) => LoadAsset(assetName, typeof(Object));
         public Object LoadAsset(string assetName, Type type)
         {
@@ -144,12 +127,10 @@ namespace UnityEngine
             return null;
         }
 
-        public T[] LoadAllAssets<T>() where T : Object => LoadAllAssets(typeof(T)).OfType<T>().ToArray();
         public Object[] LoadAllAssets() => LoadAllAssets(typeof(Object));
         public Object[] LoadAllAssets(Type type) => assetNames.Select(n => LoadAsset(n, type)).Where(o => o != null).ToArray();
 
         public AssetBundleRequest LoadAssetAsync<T>(string name) where T : Object => LoadAssetAsync(name, typeof(T));
-        public AssetBundleRequest LoadAssetAsync(string name) => LoadAssetAsync(name, typeof(Object));
         public AssetBundleRequest LoadAssetAsync(string name, Type type)
         {
             Object o = LoadAsset(name, type);
@@ -158,7 +139,6 @@ namespace UnityEngine
             return r;
         }
         public AssetBundleRequest LoadAllAssetsAsync() => LoadAllAssetsAsync(typeof(Object));
-        public AssetBundleRequest LoadAllAssetsAsync<T>() where T : Object => LoadAllAssetsAsync(typeof(T));
         public AssetBundleRequest LoadAllAssetsAsync(Type type)
         {
             Object[] all = LoadAllAssets(type);

@@ -60,12 +60,6 @@ namespace UnityEngine.Networking
             type = string.IsNullOrEmpty(contentType) ? "application/octet-stream" : contentType;
         }
         public MultipartFormFileSection(byte[] data) : this(null, data, null, null) { }
-        public MultipartFormFileSection(string fileName, byte[] data) : this(null, data, fileName, null) { }
-        public MultipartFormFileSection(string name, string data, Encoding dataEncoding, string fileName)
-            : this(name, (dataEncoding ?? Encoding.UTF8).GetBytes(data ?? ""), string.IsNullOrEmpty(fileName) ? "file.txt" : fileName,
-                "text/plain; charset=" + (dataEncoding ?? Encoding.UTF8).WebName) { }
-        public MultipartFormFileSection(string data, Encoding dataEncoding, string fileName) : this(null, data, dataEncoding, fileName) { }
-        public MultipartFormFileSection(string data, string fileName) : this(data, null, fileName) { }
 
         public string sectionName => name;
         public byte[] sectionData => body;
@@ -112,8 +106,6 @@ namespace UnityEngine
             fields.Add((fieldName, null, "text/plain; charset=\"" + e.WebName + "\"", e.GetBytes(value ?? "")));
         public void AddField(string fieldName, int i) => AddField(fieldName, i.ToString());
 
-        public void AddBinaryData(string fieldName, byte[] contents) => AddBinaryData(fieldName, contents, null, null);
-        public void AddBinaryData(string fieldName, byte[] contents, string fileName) => AddBinaryData(fieldName, contents, fileName, null);
         public void AddBinaryData(string fieldName, byte[] contents, string fileName, string mimeType)
         {
             hasBinary = true;
@@ -179,26 +171,7 @@ namespace UnityEngine
                 return request.result == UnityWebRequest.Result.Success ? null : request.error;
             }
         }
-        public byte[] bytes => isDone ? request.downloadHandler?.data ?? new byte[0] : new byte[0];
         public string text => isDone ? request.downloadHandler?.text ?? "" : "";
-        public Dictionary<string, string> responseHeaders => request.GetResponseHeaders() ?? new Dictionary<string, string>();
-
-        public Texture2D texture
-        {
-            get
-            {
-                var t = new Texture2D(2, 2);
-                LoadImageIntoTexture(t);
-                return t;
-            }
-        }
-        public void LoadImageIntoTexture(Texture2D tex)
-        {
-            byte[] b = bytes;
-            if (b.Length > 0) tex.LoadImage(b);
-        }
-        public AssetBundle assetBundle => bytes.Length > 0 ? AssetBundle.LoadFromMemory(bytes) : null;
-        public AudioClip GetAudioClip() => bytes.Length > 0 ? AudioClips.FromBytes(bytes, url, AudioType.UNKNOWN) : null;
 
         public static string EscapeURL(string s) => UnityWebRequest.EscapeURL(s);
         public static string UnEscapeURL(string s) => UnityWebRequest.UnEscapeURL(s);

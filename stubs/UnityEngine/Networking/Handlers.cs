@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine: UnityWebRequest's download, upload and certificate handlers, and the
-// texture, multimedia and asset bundle request shortcuts.
+// texture and multimedia request shortcuts.
 using System;
 using System.IO;
 using System.Text;
@@ -132,7 +132,6 @@ namespace UnityEngine.Networking
             this.url = url;
             type = audioType;
         }
-        public DownloadHandlerAudioClip(Uri uri, AudioType audioType) : this(uri?.OriginalString, audioType) { }
 
         public AudioClip audioClip => clip;
 
@@ -146,27 +145,6 @@ namespace UnityEngine.Networking
 
         public static AudioClip GetContent(UnityWebRequest www) =>
             (www.downloadHandler as DownloadHandlerAudioClip)?.audioClip;
-    }
-
-    public sealed class DownloadHandlerAssetBundle : DownloadHandler
-    {
-        AssetBundle bundle;
-
-        public DownloadHandlerAssetBundle(string url, uint crc) { }
-        public DownloadHandlerAssetBundle(string url, uint version, uint crc) { }
-
-        public AssetBundle assetBundle => bundle;
-
-        internal override string Process(bool failed)
-        {
-            byte[] d = GetData();
-            if (failed || d == null || d.Length == 0) return null;
-            bundle = AssetBundle.LoadFromMemory(d);
-            return bundle == null ? "Failed to decompress data for the AssetBundle" : null;
-        }
-
-        public static AssetBundle GetContent(UnityWebRequest www) =>
-            (www.downloadHandler as DownloadHandlerAssetBundle)?.assetBundle;
     }
 
     public class UploadHandler : IDisposable
@@ -207,22 +185,11 @@ namespace UnityEngine.Networking
         public static UnityWebRequest GetTexture(string uri) => GetTexture(uri, false);
         public static UnityWebRequest GetTexture(string uri, bool nonReadable) =>
             new UnityWebRequest(uri, UnityWebRequest.kHttpVerbGET, new DownloadHandlerTexture(!nonReadable), null);
-        public static UnityWebRequest GetTexture(Uri uri) => GetTexture(uri.OriginalString, false);
     }
 
     public static class UnityWebRequestMultimedia
     {
         public static UnityWebRequest GetAudioClip(string uri, AudioType audioType) =>
             new UnityWebRequest(uri, UnityWebRequest.kHttpVerbGET, new DownloadHandlerAudioClip(uri, audioType), null);
-        public static UnityWebRequest GetAudioClip(Uri uri, AudioType audioType) => GetAudioClip(uri.OriginalString, audioType);
-    }
-
-    public static class UnityWebRequestAssetBundle
-    {
-        public static UnityWebRequest GetAssetBundle(string uri) => GetAssetBundle(uri, 0u);
-        public static UnityWebRequest GetAssetBundle(string uri, uint crc) =>
-            new UnityWebRequest(uri, UnityWebRequest.kHttpVerbGET, new DownloadHandlerAssetBundle(uri, crc), null);
-        public static UnityWebRequest GetAssetBundle(string uri, uint version, uint crc) =>
-            new UnityWebRequest(uri, UnityWebRequest.kHttpVerbGET, new DownloadHandlerAssetBundle(uri, version, crc), null);
     }
 }

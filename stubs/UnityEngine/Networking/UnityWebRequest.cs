@@ -119,11 +119,8 @@ namespace UnityEngine.Networking
             this.downloadHandler = downloadHandler;
             this.uploadHandler = uploadHandler;
         }
-        public UnityWebRequest(Uri uri, string method, DownloadHandler downloadHandler, UploadHandler uploadHandler)
-            : this(uri?.OriginalString, method, downloadHandler, uploadHandler) { }
 
         public string url { get; set; }
-        public Uri uri { get => url == null ? null : new Uri(url, UriKind.RelativeOrAbsolute); set => url = value?.OriginalString; }
         public string method { get; set; } = kHttpVerbGET;
         public DownloadHandler downloadHandler { get; set; }
         public UploadHandler uploadHandler { get; set; }
@@ -156,10 +153,6 @@ namespace UnityEngine.Networking
         public static UnityWebRequest Get(string uri) => new UnityWebRequest(uri, kHttpVerbGET, new DownloadHandlerBuffer(), null);
         public static UnityWebRequest Get(Uri uri) => Get(uri.OriginalString);
         public static UnityWebRequest Delete(string uri) => new UnityWebRequest(uri, kHttpVerbDELETE);
-        public static UnityWebRequest Put(string uri, byte[] bodyData) =>
-            new UnityWebRequest(uri, kHttpVerbPUT, new DownloadHandlerBuffer(), new UploadHandlerRaw(bodyData) { contentType = "application/octet-stream" });
-        public static UnityWebRequest Put(string uri, string bodyData) =>
-            Put(uri, Encoding.UTF8.GetBytes(bodyData ?? ""));
 
         /// <summary>The string is escaped and sent as application/x-www-form-urlencoded.</summary>
         public static UnityWebRequest PostWwwForm(string uri, string form)
@@ -167,10 +160,6 @@ namespace UnityEngine.Networking
             byte[] body = string.IsNullOrEmpty(form) ? null : Encoding.UTF8.GetBytes(Uri.EscapeDataString(form));
             return PostBytes(uri, body, "application/x-www-form-urlencoded");
         }
-        public static UnityWebRequest Post(string uri, string postData) => PostWwwForm(uri, postData);
-        /// <summary>The string is sent as it is, with the given content type.</summary>
-        public static UnityWebRequest Post(string uri, string postData, string contentType) =>
-            PostBytes(uri, Encoding.UTF8.GetBytes(postData ?? ""), contentType);
         public static UnityWebRequest Post(string uri, WWWForm formData)
         {
             UnityWebRequest r = PostBytes(uri, formData?.data, null);
@@ -226,8 +215,6 @@ namespace UnityEngine.Networking
         }
         public string GetResponseHeader(string name) =>
             responseHeaders != null && responseHeaders.TryGetValue(name, out string v) ? v : null;
-        public Dictionary<string, string> GetResponseHeaders() =>
-            responseHeaders == null ? null : new Dictionary<string, string>(responseHeaders, StringComparer.OrdinalIgnoreCase);
 
         // ---- sending -------------------------------------------------------------------------------------
         public UnityWebRequestAsyncOperation SendWebRequest()

@@ -59,9 +59,7 @@ namespace UnityEngine.UI
         int caret;
 
         public Text textComponent { get => m_TextComponent; set { m_TextComponent = value; UpdateLabel(); } }
-        public ContentType contentType { get => m_ContentType; set { m_ContentType = value; SetText(m_Text, true); } }
         public LineType lineType { get => m_LineType; set { m_LineType = value; SetText(m_Text, true); } }
-        public int characterLimit { get => m_CharacterLimit; set { m_CharacterLimit = Math.Max(0, value); SetText(m_Text, true); } }
         public SubmitEvent onEndEdit { get => m_OnEndEdit; set => m_OnEndEdit = value; }
         public OnChangeEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
         public bool isFocused => focused && isActiveAndEnabled;

@@ -30,19 +30,7 @@ namespace UnityEngine.UI
         public RectTransform viewport { get => m_Viewport; set => m_Viewport = value; }
         public bool horizontal { get => m_Horizontal; set => m_Horizontal = value; }
         public bool vertical { get => m_Vertical; set => m_Vertical = value; }
-        public float scrollSensitivity { get => m_ScrollSensitivity; set => m_ScrollSensitivity = value; }
         public ScrollRectEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
-
-        public Scrollbar horizontalScrollbar
-        {
-            get => m_HorizontalScrollbar;
-            set { Unlink(); m_HorizontalScrollbar = value; if (isActiveAndEnabled) Link(); }
-        }
-        public Scrollbar verticalScrollbar
-        {
-            get => m_VerticalScrollbar;
-            set { Unlink(); m_VerticalScrollbar = value; if (isActiveAndEnabled) Link(); }
-        }
 
         /// <summary>The visible area: the viewport, or this object when there is none.</summary>
         protected RectTransform viewRect => m_Viewport != null ? m_Viewport : transform as RectTransform;
