@@ -20,12 +20,30 @@ public class FreedomCam : MonoBehaviour
     void Update()
     {
         Vector3 move = Vector3.zero;
-        if (Input.GetKey(KeyCode.W)) move += transform.forward;
-        if (Input.GetKey(KeyCode.S)) move -= transform.forward;
-        if (Input.GetKey(KeyCode.D)) move += transform.right;
-        if (Input.GetKey(KeyCode.A)) move -= transform.right;
-        if (Input.GetKey(KeyCode.E)) move += Vector3.up;
-        if (Input.GetKey(KeyCode.Q)) move -= Vector3.up;
+        if (Input.GetKey(KeyCode.W))
+        {
+            move += transform.forward;
+        }
+        if (Input.GetKey(KeyCode.S))
+        {
+            move -= transform.forward;
+        }
+        if (Input.GetKey(KeyCode.D))
+        {
+            move += transform.right;
+        }
+        if (Input.GetKey(KeyCode.A))
+        {
+            move -= transform.right;
+        }
+        if (Input.GetKey(KeyCode.E))
+        {
+            move += Vector3.up;
+        }
+        if (Input.GetKey(KeyCode.Q))
+        {
+            move -= Vector3.up;
+        }
 
         float speed = moveSpeed;
         if (Input.GetKey(KeyCode.LeftShift) || Input.GetKey(KeyCode.RightShift))

@@ -27,7 +27,10 @@ namespace TexasHoldemPoker
         /// </summary>
         public static void InitRoomID()
         {
-            if (App.instance != null) GameInfoConfig.JoinRoomID = App.instance.mRoomId;
+            if (App.instance != null)
+            {
+                GameInfoConfig.JoinRoomID = App.instance.mRoomId;
+            }
             RoomMinBlind = 0;
             RoomBigBlind = 0;
         }

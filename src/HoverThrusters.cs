@@ -53,10 +53,8 @@ public class HoverThrusters : MonoBehaviour
         float h = 0;
         if (CanReadInput())
         {
-            if (Input.GetKey(KeyCode.W) || Input.GetKey(KeyCode.UpArrow)) v += 1;
-            if (Input.GetKey(KeyCode.S) || Input.GetKey(KeyCode.DownArrow)) v -= 1;
-            if (Input.GetKey(KeyCode.D) || Input.GetKey(KeyCode.RightArrow)) h += 1;
-            if (Input.GetKey(KeyCode.A) || Input.GetKey(KeyCode.LeftArrow)) h -= 1;
+            v = Input.GetAxis("Vertical");
+            h = Input.GetAxis("Horizontal");
         }
 
         currSpeed = Mathf.Lerp(currSpeed, v * maxSpeed, Mathf.Clamp01(acceleration * dt));

@@ -26,12 +26,18 @@ public class PointLightInfo : MonoBehaviour
         sliderIntensity.maxValue = 8;
         sliderRange.onValueChanged.AddListener((value) =>
         {
-            if (currLight != null) currLight.range = value;
+            if (currLight != null)
+            {
+                currLight.range = value;
+            }
             txtRange.text = value.ToString("0.0");
         });
         sliderIntensity.onValueChanged.AddListener((value) =>
         {
-            if (currLight != null) currLight.intensity = value;
+            if (currLight != null)
+            {
+                currLight.intensity = value;
+            }
             txtIntensity.text = value.ToString("0.0");
         });
     }

@@ -17,7 +17,10 @@ public class SpotLightInfo : PointLightInfo
         sliderSpotAngle.maxValue = 180;
         sliderSpotAngle.onValueChanged.AddListener((value) =>
         {
-            if (currLight != null) currLight.spotAngle = value;
+            if (currLight != null)
+            {
+                currLight.spotAngle = value;
+            }
             txtSpotAngle.text = value.ToString("0");
         });
     }

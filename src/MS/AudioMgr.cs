@@ -26,14 +26,20 @@ namespace MS
         private AudioClip LoadClip(string clipName)
         {
             AudioClip clip = Resources.Load<AudioClip>("Audio/" + clipName);
-            if (clip != null) clip.name = clipName;
+            if (clip != null)
+            {
+                clip.name = clipName;
+            }
             return clip;
         }
 
         /// <summary>Plays a short UI sound; with interrupt false a sound already playing is left to finish.</summary>
         public void PlayClickAudio(string clipName = "Click", bool interrupt = true)
         {
-            if (!interrupt && clickSource.isPlaying) return;
+            if (!interrupt && clickSource.isPlaying)
+            {
+                return;
+            }
             clickSource.clip = LoadClip(clipName);
             clickSource.Play();
         }
@@ -80,7 +86,10 @@ namespace MS
         public void PlaySpaceAudio(AudioClip clip, ServerCurrPlayingMusicInfo info, string spaceId, Action<string> endCallBack, float startTime)
         {
             StopSpaceAudio();
-            if (clip == null) return;
+            if (clip == null)
+            {
+                return;
+            }
             spaceSource.clip = clip;
             spaceSource.time = Mathf.Clamp(startTime, 0f, clip.length);
             spaceSource.Play();
@@ -97,7 +106,10 @@ namespace MS
 
         public void StopSpaceAudio()
         {
-            if (spaceAudioRoutine != null) StopCoroutine(spaceAudioRoutine);
+            if (spaceAudioRoutine != null)
+            {
+                StopCoroutine(spaceAudioRoutine);
+            }
             spaceAudioRoutine = null;
             spaceSource.Stop();
         }

@@ -12,22 +12,34 @@ namespace MS
 
         public static void Log(object message)
         {
-            if (EnableLog) Debug.Log(message);
+            if (EnableLog)
+            {
+                Debug.Log(message);
+            }
         }
 
         public static void LogWarning(object message)
         {
-            if (EnableLog) Debug.LogWarning(message);
+            if (EnableLog)
+            {
+                Debug.LogWarning(message);
+            }
         }
 
         public static void LogError(object message)
         {
-            if (EnableLog) Debug.LogError(message);
+            if (EnableLog)
+            {
+                Debug.LogError(message);
+            }
         }
 
         public static void LogException(Exception ex)
         {
-            if (EnableLog) Debug.LogException(ex);
+            if (EnableLog)
+            {
+                Debug.LogException(ex);
+            }
         }
     }
 }

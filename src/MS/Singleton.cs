@@ -53,14 +53,20 @@ namespace MS
 
         protected virtual void Awake()
         {
-            if (ins == null) ins = (T)this;
+            if (ins == null)
+            {
+                ins = (T)this;
+            }
         }
 
         protected virtual void Start() { }
 
         protected virtual void OnDestroy()
         {
-            if (ins == this) ins = null;
+            if (ins == this)
+            {
+                ins = null;
+            }
         }
     }
 

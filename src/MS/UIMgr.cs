@@ -25,7 +25,10 @@ namespace MS
 
         void CreateCanvas()
         {
-            if (canvasRoot != null) return;
+            if (canvasRoot != null)
+            {
+                return;
+            }
             var canvas = new GameObject("Canvas", typeof(RectTransform), typeof(Canvas), typeof(CanvasScaler));
             canvas.transform.SetParent(transform, false);
             canvasRoot = canvas.transform;
@@ -64,7 +67,10 @@ namespace MS
                     ui = go.AddComponent<UIBase>();
                 }
                 ui.uiType = type;
-                if (ui.layer != UILayer.Main2D) go.transform.SetParent(GetLayerRoot(ui.layer), false);
+                if (ui.layer != UILayer.Main2D)
+                {
+                    go.transform.SetParent(GetLayerRoot(ui.layer), false);
+                }
                 uiDict[type] = ui;
             }
             // A panel opened without arguments gets null, as its Open methods test for.
@@ -76,7 +82,10 @@ namespace MS
         public UIBase Open3DUI(UIType type, Vector3 pos, params object[] args)
         {
             UIBase ui = Open2DUI(type, args);
-            if (ui != null) ui.transform.position = pos;
+            if (ui != null)
+            {
+                ui.transform.position = pos;
+            }
             return ui;
         }
 
@@ -96,7 +105,10 @@ namespace MS
         {
             foreach (var pair in uiDict.ToList())
             {
-                if (keepMain && pair.Key == UIType.UIMain) continue;
+                if (keepMain && pair.Key == UIType.UIMain)
+                {
+                    continue;
+                }
                 Close(pair.Key);
             }
         }
@@ -106,7 +118,10 @@ namespace MS
         {
             foreach (InputField input in inputFieldsList)
             {
-                if (input != null) input.interactable = active;
+                if (input != null)
+                {
+                    input.interactable = active;
+                }
             }
         }
     }

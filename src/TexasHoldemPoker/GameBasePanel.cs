@@ -181,8 +181,14 @@ namespace TexasHoldemPoker
             HideActionBar();
             SetHighCard(string.Empty);
             SetCallChipText(0);
-            for (int i = 0; i < mHandCardList.Count; i++) mHandCardList[i].CardSprite = null;
-            for (int i = 0; i < mPublicCardList.Count; i++) mPublicCardList[i].CardSprite = null;
+            for (int i = 0; i < mHandCardList.Count; i++)
+            {
+                mHandCardList[i].CardSprite = null;
+            }
+            for (int i = 0; i < mPublicCardList.Count; i++)
+            {
+                mPublicCardList[i].CardSprite = null;
+            }
         }
 
         /// <summary>

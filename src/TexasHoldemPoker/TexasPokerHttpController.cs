@@ -113,8 +113,14 @@ namespace TexasHoldemPoker
 
             // Requests queued while there was no socket (MessageSendScript's queue), then those made
             // while this one was connecting.
-            while (MessageSendScript.mSendMessageQueue.Count > 0) ws.Send(MessageSendScript.mSendMessageQueue.Dequeue().ToByteArray());
-            while (mPendingQueue.Count > 0) ws.Send(mPendingQueue.Dequeue().ToByteArray());
+            while (MessageSendScript.mSendMessageQueue.Count > 0)
+            {
+                ws.Send(MessageSendScript.mSendMessageQueue.Dequeue().ToByteArray());
+            }
+            while (mPendingQueue.Count > 0)
+            {
+                ws.Send(mPendingQueue.Dequeue().ToByteArray());
+            }
 
             if (reconnect && App.instance != null)
             {
