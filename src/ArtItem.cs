@@ -72,16 +72,18 @@ public class ArtItem : MonoBehaviour
             && (artType == ArtType.Painting || artType == ArtType.Video || artType == ArtType.YoutubeVideo))
         {
             int index = wall.artCtrlsList.IndexOf(artCtrl);
+            // An entry without its file (the built-in media) is saved under its name.
+            FileData file = fileData ?? new FileData { fileName = itemName };
             PhotoBoothObjData data = new PhotoBoothObjData
             {
                 userID = GameStart.CurrentUserId,
                 fileID = fileId,
-                fileName = fileData != null ? fileData.fileName : itemName,
-                fileSize = fileData != null ? fileData.fileSize : 0,
+                fileName = file.fileName,
+                fileSize = file.fileSize,
                 objectType = artType.ToString(),
-                describe = fileData != null ? fileData.description : null,
-                url = fileData != null ? fileData.url : null,
-                seo = fileData != null ? fileData.seo : null,
+                describe = file.description,
+                url = file.url,
+                seo = file.seo,
                 scale = 1,
                 artCtrlIndex = Mathf.Max(index, 0),
                 artCtrlPointTag = index >= 0 ? "" : artCtrl.artCtrlPointTag,

@@ -277,6 +277,15 @@ namespace Tests
             EngineLoop.RunSeconds(0.5f);
         }
 
+        /// <summary>Clicks the object in the world; the object panel then shows it.</summary>
+        static ObjectInfo SelectInWorld(MirrorPlayer player, GameObject target)
+        {
+            ClickInWorld(player, target);
+            ObjectInfo info = UIMgr.Ins.GetUI<UISetSpaceInfo>().objectInfo;
+            Assert.Same(target, info.currSelectedObj);
+            return info;
+        }
+
         [Fact]
         public void W6_SelectingAnObjectOrASpaceOpensItsPanel()
         {
@@ -322,9 +331,7 @@ namespace Tests
             MirrorPlayer player = Boot();
             GameObject bench = World.WaitWorldObject("300009");
             EditMode();
-            ClickInWorld(player, bench);
-            ObjectInfo info = UIMgr.Ins.GetUI<UISetSpaceInfo>().objectInfo;
-            Assert.Same(bench, info.currSelectedObj);
+            ObjectInfo info = SelectInWorld(player, bench);
             Assert.True(info.save_duplicate.interactable);
 
             Assert.True(UIDriver.Type(PathOf(info.inputFieldRotate.gameObject), "45"));
@@ -367,9 +374,7 @@ namespace Tests
             MirrorPlayer player = Boot();
             GameObject fountain = World.WaitWorldObject("300010", 25);
             EditMode();
-            ClickInWorld(player, fountain);
-            ObjectInfo info = UIMgr.Ins.GetUI<UISetSpaceInfo>().objectInfo;
-            Assert.Same(fountain, info.currSelectedObj);
+            ObjectInfo info = SelectInWorld(player, fountain);
             ClickApart(info.btnUpdate.gameObject);
 
             // My library lists my two models; picking the statue swaps the fountain for it.
@@ -503,9 +508,7 @@ namespace Tests
             Assert.Equal(200, VideoStatus("_harbor_loop"));
 
             EditMode();
-            ClickInWorld(player, screen);
-            ObjectInfo info = UIMgr.Ins.GetUI<UISetSpaceInfo>().objectInfo;
-            Assert.Same(screen, info.currSelectedObj);
+            ObjectInfo info = SelectInWorld(player, screen);
             ClickApart(info.btnDelete_duplicate.gameObject);
             Assert.True(EngineLoop.RunUntil(() => UIMgr.Ins.GetUI<UIAnimTip2D>()?.currTip == "Delete GlobalObject Successfully !", 5));
             // Deleting the object deletes its uploaded video too.
@@ -612,9 +615,7 @@ namespace Tests
             Assert.Null(UIMgr.Ins.GetUI<UISetObjTextContent>());
 
             // One's own object does; its fields keep to their ranges.
-            ClickInWorld(player, lamp);
-            ObjectInfo info = UIMgr.Ins.GetUI<UISetSpaceInfo>().objectInfo;
-            Assert.Same(lamp, info.currSelectedObj);
+            ObjectInfo info = SelectInWorld(player, lamp);
             Assert.True(UIDriver.Type(PathOf(info.inputFieldScale.gameObject), "25"));
             Assert.Equal(10f, lamp.transform.localScale.x, 3);
             Assert.True(UIDriver.Type(PathOf(info.inputFieldRotate.gameObject), "-400"));
@@ -627,9 +628,7 @@ namespace Tests
             MirrorPlayer player = Boot();
             GameObject wall = World.WaitWorldObject("300008");
             EditMode();
-            ClickInWorld(player, wall);
-            ObjectInfo info = UIMgr.Ins.GetUI<UISetSpaceInfo>().objectInfo;
-            Assert.Same(wall, info.currSelectedObj);
+            ObjectInfo info = SelectInWorld(player, wall);
             Assert.True(info.allowUploadMediaObj.activeSelf);
 
             // Six times as long: the wall adds the slots along its new length.
