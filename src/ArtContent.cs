@@ -1283,7 +1283,8 @@ public class ArtContent : MonoBehaviour
 
         calriNia_tex.name = guid;
 
-        if (LocalData.currSelectedObj.GetComponent<ObjectCtrl>().objectType==ObjectType.PhotoBooth)
+        ObjectCtrl objectCtrl = LocalData.currSelectedObj.GetComponent<ObjectCtrl>();
+        if (objectCtrl != null && objectCtrl.objectType==ObjectType.PhotoBooth)
         {
             if (!listTexture.Exists(te=>te.name== guid))
             {

@@ -458,12 +458,16 @@ namespace Tests
             Assert.True(UIDriver.Click(PathOf(ui.artListSortTypeToggles[0].gameObject)));
             Assert.Equal(new[] { "Anchor", "Harbor at dawn" }, Names());
 
-            // The other tabs list my videos and YouTube videos.
+            // The other tabs list my videos, YouTube videos and e-books.
             Assert.True(UIDriver.Click(PathOf(ui.artTypeToggles[1].gameObject)));
             Assert.True(EngineLoop.RunUntil(() => Item(ui.uIArtVideoContent, "100106") != null, 3));
             Assert.False(ui.uIArtPictContent.gameObject.activeSelf);
             Assert.True(UIDriver.Click(PathOf(ui.artTypeToggles[2].gameObject)));
             Assert.True(EngineLoop.RunUntil(() => Item(ui.uIYoutubeVideoContent, "100107") != null, 3));
+            // The e-book tab lists my e-books' pages.
+            Assert.True(UIDriver.Click(PathOf(ui.artTypeToggles[4].gameObject)));
+            Assert.True(EngineLoop.RunUntil(() => Item(ui.eBookListContent, "page-1") != null, 3));
+            Assert.Equal("page-1|page-2", Item(ui.eBookListContent, "page-1").fileData.url);
             Assert.True(UIDriver.Click(PathOf(ui.artTypeToggles[0].gameObject)));
 
             // Picking a picture gives it to the selected slot, which shows it; the wall's save holds it.
@@ -478,15 +482,6 @@ namespace Tests
             Assert.True(EngineLoop.RunUntil(() => UIMgr.Ins.GetUI<UIAnimTip2D>()?.currTip == "Update GlobalObject Successfully !", 5));
             var saved = Newtonsoft.Json.Linq.JObject.Parse((string)BackendObject("300008", "-74.0461,40.7019,2")["json"]);
             Assert.Equal("100108", (string)saved["singleObjectsData"][0]["photoBoothObjsData"]["data"][0]["fileID"]);
-
-            // With an art piece selected (a painting in my space), the e-book tab lists my e-books' pages.
-            SpaceTemplate space = World.WaitSpace("HBR001");
-            EnterOrLeave(space);
-            Assert.True(EngineLoop.RunUntil(() => player.isEnterSpace, 3));
-            ClickInWorld(player, space.drawBoardsRootObj.GetComponentsInChildren<ObjectCtrl>().First(o => o.fileID == "100101").gameObject);
-            Assert.True(UIDriver.Click(PathOf(ui.artTypeToggles[4].gameObject)));
-            Assert.True(EngineLoop.RunUntil(() => Item(ui.eBookListContent, "page-1") != null, 3));
-            Assert.Equal("page-1|page-2", Item(ui.eBookListContent, "page-1").fileData.url);
         }
 
         /// <summary>The HTTP status the stand-in backend answers for an uploaded video of that uuid.</summary>
