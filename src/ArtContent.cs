@@ -34,6 +34,7 @@ public class ArtContent : MonoBehaviour
     List<Texture2D>  listTexture =new List<Texture2D>();
     string photoAllUrl = string.Empty;
     bool isNewValueAdded=false;
+    int pendingPhotoDownloads = 0;
     void Awake()
     {
         if (artType == ArtType.Painting || artType == ArtType.Video || artType==ArtType.YoutubeVideo)
@@ -440,7 +441,9 @@ public class ArtContent : MonoBehaviour
  
                 if (!string.IsNullOrEmpty(guid))
                 {
+                    pendingPhotoDownloads = 0;
                     getBookImages(guid,true);
+                    yield return new WaitUntil(() => pendingPhotoDownloads <= 0);
                 }
                 
                 SkinnedMeshRenderer[]  skinnedMeshRendererArr  =LocalData.currSelectedObj
@@ -992,7 +995,10 @@ public class ArtContent : MonoBehaviour
     public void CreateEBookUIObjectItem(FileData fileData, string id, Texture2D texture2D)
     {
         Debugger.Log(" CreateEBookUIObjectItem ObjectItem  !");
-        StartCoroutine(IECreateEBookUIObjectItem(fileData, id, texture2D));
+        if (!art_Id_ItemsDict.ContainsKey(id))
+        {
+            StartCoroutine(IECreateEBookUIObjectItem(fileData, id, texture2D));
+        }
     }
 
     IEnumerator IECreateEBookUIObjectItem(FileData fileData, string id, Texture2D texture2D)
@@ -1043,6 +1049,10 @@ public class ArtContent : MonoBehaviour
         artItemObj.GetComponent<ArtItem>().SetArtInfo(itemSprite, fileData.fileName, artType, fileData, id);
         string fileRootPath = rootPath + "/ArtEBook_" + GameStart.CurrentUserId + "_" +
                               id + ".png";
+
+        artItemsList.Add(artItemObj.GetComponent<ArtItem>());
+        art_Id_ItemsDict.Add(id, artItemObj);
+        art_Name_Id_ItemsDict.Add(fileData.fileName + "_" + id, artItemObj);
     }
     
     bool CheckValidationResult(object sender, X509Certificate certificate, X509Chain chain, SslPolicyErrors errors)
@@ -1191,6 +1201,7 @@ public class ArtContent : MonoBehaviour
                     if (isPhotoBooth)
                     {
                         
+                        pendingPhotoDownloads++;
                         StartCoroutine(downloadImage(pageUuid,shareBookName, shareAllUrl));
                     }
                 }
@@ -1297,6 +1308,7 @@ public class ArtContent : MonoBehaviour
           
         }
       
+        pendingPhotoDownloads--;
         FileData fileData = new FileData();
         fileData.url = allFileFull;
         fileData.id = guid;

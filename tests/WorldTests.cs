@@ -468,6 +468,11 @@ namespace Tests
             Assert.True(UIDriver.Click(PathOf(ui.artTypeToggles[4].gameObject)));
             Assert.True(EngineLoop.RunUntil(() => Item(ui.eBookListContent, "page-1") != null, 3));
             Assert.Equal("page-1|page-2", Item(ui.eBookListContent, "page-1").fileData.url);
+            // Opened again, it lists each page once.
+            Assert.True(UIDriver.Click(PathOf(ui.artTypeToggles[0].gameObject)));
+            Assert.True(UIDriver.Click(PathOf(ui.artTypeToggles[4].gameObject)));
+            EngineLoop.RunSeconds(1);
+            Assert.Single(ui.eBookListContent.GetComponentsInChildren<ArtItem>(), i => i.fileId == "page-1");
             Assert.True(UIDriver.Click(PathOf(ui.artTypeToggles[0].gameObject)));
 
             // Picking a picture gives it to the selected slot, which shows it; the wall's save holds it.
