@@ -103,11 +103,20 @@ public class DriveCar : MonoBehaviour
                 var sounds = rCCP_CarController.Audio.engineSounds;
                 if (sounds.Length > 0)
                 {
+                    if (baseEngineVolumes == null || baseEngineVolumesOwner != rCCP_CarController || baseEngineVolumes.Length != sounds.Length)
+                    {
+                        baseEngineVolumesOwner = rCCP_CarController;
+                        baseEngineVolumes = new float[sounds.Length];
+                        for (int i = 0; i < sounds.Length; i++)
+                        {
+                            baseEngineVolumes[i] = sounds[i].maxVolume;
+                        }
+                    }
                     for (int i = 0; i < sounds.Length; i++)
                     {
-                        // This runs on every reset into driving mode. For example, a maxVolume of
-                        // 1.0 becomes 0.4.
-                        sounds[i].maxVolume = sounds[i].maxVolume / 2.0f - 0.1f;
+                        // This runs on every reset into driving mode and starts from the original
+                        // volume. For example, a maxVolume of 1.0 becomes 0.4.
+                        sounds[i].maxVolume = baseEngineVolumes[i] / 2.0f - 0.1f;
                     }
                 }
             }
@@ -604,6 +613,8 @@ public class DriveCar : MonoBehaviour
     int index = 0;
     float currRunTimeInterval = 0;
     float rotateTime = 0;
+    float[] baseEngineVolumes;
+    RCCP_CarController baseEngineVolumesOwner;
     Tween tweenMove;
     Tween tweenLookAt;
 
