@@ -205,17 +205,24 @@ namespace MS
                         {
                             if (downLoadFile.completeCallback != null)
                             {
-                                downLoadFile.completeCallback(downLoadFile);
-                                // The callback may already have removed its own entry, so the key
-                                // is checked before removing it.
-                                if (loadingFilesDict.ContainsKey(fileKvp.Key))
-                                    loadingFilesDict.Remove(fileKvp.Key);
+                                try
+                                {
+                                    downLoadFile.completeCallback(downLoadFile);
+                                }
+                                finally
+                                {
+                                    // The callback may already have removed its own entry, so the key
+                                    // is checked before removing it.
+                                    if (loadingFilesDict.ContainsKey(fileKvp.Key))
+                                        loadingFilesDict.Remove(fileKvp.Key);
+                                }
                             }
                         }
                     }
                 }
-                catch
+                catch (Exception e)
                 {
+                    Debugger.LogError("Download complete callback error: " + e);
                 }
             }
 
@@ -345,8 +352,8 @@ namespace MS
             }
 
             // The first re-login happens maxLoginDetectTime (10 s) after isReLogin is set, then
-            // again every 10 s. PlayerRelogin has no await, so it finishes before the timer is
-            // reset. Nothing here clears isReLogin.
+            // again every 10 s. PlayerRelogin awaits its request, so the timer is reset without
+            // waiting for it to finish. Nothing here clears isReLogin.
             if (isReLogin)
             {
                 currLoginDetectTime += Time.deltaTime;
@@ -616,7 +623,7 @@ namespace MS
         }
 
         /// <summary>
-        /// This logs in again with the stored email and password through a blocking HttpWebRequest.
+        /// This logs in again with the stored email and password through an awaited HttpWebRequest.
         /// The result is read by substring match on the status code.
         /// </summary>
         private async void PlayerRelogin()
@@ -641,19 +648,24 @@ namespace MS
                 request.Method = "POST";
                 request.ContentType = "application/json";
                 string paraUrlCoded = jsonParam;
-                using (StreamWriter streamWriter = new StreamWriter(request.GetRequestStream()))
+                using (StreamWriter streamWriter = new StreamWriter(await request.GetRequestStreamAsync()))
                 {
                     streamWriter.Write(paraUrlCoded);
                     streamWriter.Close();
                 }
 
-                HttpWebResponse response = (HttpWebResponse)request.GetResponse();
-                string encoding = response.ContentEncoding;
-                if (encoding == null || encoding.Length < 1)
+                using (HttpWebResponse response = (HttpWebResponse)await request.GetResponseAsync())
                 {
-                    encoding = "UTF-8"; //默认编码  
+                    string encoding = response.ContentEncoding;
+                    if (encoding == null || encoding.Length < 1)
+                    {
+                        encoding = "UTF-8"; //默认编码  
+                    }
+                    using (StreamReader reader = new StreamReader(response.GetResponseStream(), Encoding.GetEncoding(encoding)))
+                    {
+                        requestJson = await reader.ReadToEndAsync();
+                    }
                 }
-                requestJson = new StreamReader(response.GetResponseStream(), Encoding.GetEncoding(encoding)).ReadToEnd();
             }
             catch (System.Exception ex)
             {
