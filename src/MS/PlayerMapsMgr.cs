@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Text;
 using Battlehub.RTHandles;
 using CesiumForUnity;
@@ -126,6 +127,8 @@ namespace MS
         private float passedTime;
         private float passedTimeAddr;
         private float currAdjustPosTimeInterv;
+        private bool isMouseDownPending;
+        private bool isMouseUpPending;
 
         /// <summary>
         /// Report intervals in seconds: coordinates every 3, address handling every 15.
@@ -291,6 +294,10 @@ namespace MS
 
         protected override void FixedUpdate()
         {
+            bool mouseDown = isMouseDownPending;
+            bool mouseUp = isMouseUpPending;
+            isMouseDownPending = false;
+            isMouseUpPending = false;
             if (LocalData.isClient)
             {
                 // Inside FixedUpdate, Time.deltaTime returns the fixed step, so this timer counts
@@ -468,7 +475,7 @@ namespace MS
                 EventMgr.Ins.ExecuteEvent(EventTypes.UpdateAddImgUIPos,false,null);
             }
             
-            if (Input.GetMouseButtonDown(0))
+            if (mouseDown)
             {
                 Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);
                 // Bits 8, 16, 17, 18 and 19 are cleared, so this ray hits every other layer. Layer
@@ -517,7 +524,7 @@ namespace MS
                 }
             }
             
-            if (Input.GetMouseButtonUp(0))
+            if (mouseUp)
             {
                 // Restarting cancels a pending check, so only the last release within 0.2 s is
                 // judged.
@@ -1607,6 +1614,14 @@ namespace MS
 
         private void LateUpdate()
         {
+            if (Input.GetMouseButtonDown(0))
+            {
+                isMouseDownPending = true;
+            }
+            if (Input.GetMouseButtonUp(0))
+            {
+                isMouseUpPending = true;
+            }
             
             if (player!=null)
             {
@@ -2004,9 +2019,9 @@ namespace MS
                     // Parts are written back in swapped order with a default height:
                     // "MylandMetaverse:10.5,20.25" becomes "20.25,10.5,100", and
                     // "MylandMetaverse:10.5,20.25,300" becomes "20.25,10.5,300". double.Parse and
-                    // ToString both use the current culture, so each part is also normalised, e.g.
+                    // ToString both use the invariant culture, so each part is also normalised, e.g.
                     // "020.50" turns into "20.5".
-                    string newPos=double.Parse(lnglat[1]).ToString()+","+double.Parse(lnglat[0]).ToString()+","+double.Parse(height).ToString();
+                    string newPos=double.Parse(lnglat[1], CultureInfo.InvariantCulture).ToString(CultureInfo.InvariantCulture)+","+double.Parse(lnglat[0], CultureInfo.InvariantCulture).ToString(CultureInfo.InvariantCulture)+","+double.Parse(height, CultureInfo.InvariantCulture).ToString(CultureInfo.InvariantCulture);
                     EventMgr.Ins.ExecuteEvent(EventTypes.WebClickAutoTransferAddress,newPos);
                     GameStart.CurrentSpaceId = "";
                 }
@@ -2037,7 +2052,7 @@ namespace MS
                     Debugger.Log("mylandmetaverse：   lnglat[0] =======" + lnglat[0]+"    lnglat[1] =======" + lnglat[1]+"    hei =======" + height);
                     // Same swap and default height as the desktop branch: the second part goes
                     // first, then the first, then the height.
-                    string newPos=double.Parse(lnglat[1]).ToString()+","+double.Parse(lnglat[0]).ToString()+","+double.Parse(height).ToString();
+                    string newPos=double.Parse(lnglat[1], CultureInfo.InvariantCulture).ToString(CultureInfo.InvariantCulture)+","+double.Parse(lnglat[0], CultureInfo.InvariantCulture).ToString(CultureInfo.InvariantCulture)+","+double.Parse(height, CultureInfo.InvariantCulture).ToString(CultureInfo.InvariantCulture);
                     EventMgr.Ins.ExecuteEvent(EventTypes.WebClickAutoTransferAddress,newPos);
                     GameStart.CurrentSpaceId = "";
                 }
@@ -2057,7 +2072,7 @@ namespace MS
             Debugger.Log("Search success!");
             // posY is sent before posX, the same layout the link branches produce, so
             // WebClickAutoTransferAddress gets one order from both sources.
-            string newPos=double.Parse(newSpaceData.posY).ToString()+","+double.Parse(newSpaceData.posX).ToString()+","+double.Parse(newSpaceData.posZ).ToString();
+            string newPos=double.Parse(newSpaceData.posY, CultureInfo.InvariantCulture).ToString(CultureInfo.InvariantCulture)+","+double.Parse(newSpaceData.posX, CultureInfo.InvariantCulture).ToString(CultureInfo.InvariantCulture)+","+double.Parse(newSpaceData.posZ, CultureInfo.InvariantCulture).ToString(CultureInfo.InvariantCulture);
             EventMgr.Ins.ExecuteEvent(EventTypes.WebClickAutoTransferAddress,newPos);
             GameStart.CurrentSpaceId = "";
 
