@@ -613,7 +613,7 @@ public partial class MirrorPlayer : NetworkBehaviour
                 {
                     audioClip = LocalData.currSpaceMusicAudioClipsDict[info.data.id];
 
-                    AudioMgr.Ins.PlaySpaceAudio(audioClip, info, spaceId, PlaySpaceAudioCallBack, float.Parse(info.data.playtime));
+                    AudioMgr.Ins.PlaySpaceAudio(audioClip, info, spaceId, PlaySpaceAudioCallBack, float.Parse(info.data.playtime, System.Globalization.CultureInfo.InvariantCulture));
                 }
                 else
                 {
@@ -627,7 +627,7 @@ public partial class MirrorPlayer : NetworkBehaviour
 
     private void DownloadEditSpaceSingleMusicCallBack(string spaceId, AudioClip audioClip)
     {
-        AudioMgr.Ins.PlaySpaceAudio(audioClip, info, spaceId, PlaySpaceAudioCallBack, float.Parse(info.data.playtime));
+        AudioMgr.Ins.PlaySpaceAudio(audioClip, info, spaceId, PlaySpaceAudioCallBack, float.Parse(info.data.playtime, System.Globalization.CultureInfo.InvariantCulture));
     }
 
     private void PlaySpaceAudioCallBack(string spaceId)
