@@ -129,10 +129,10 @@ public partial class MirrorPlayer : NetworkBehaviour
         this.isLoading = isLoading;
         if (isLoading)
         {
-            CmdSetCanSwitchPlayerStateBool(false);
+            this.isCanSwitchPlayerState = false;
             return;
         }
-        CmdSetCanSwitchPlayerStateBool(true);
+        this.isCanSwitchPlayerState = true;
     }
 
     [Command]
