@@ -150,7 +150,7 @@ public partial class MirrorPlayer : NetworkBehaviour
     public void CmdSetSpaceAuthority(NetworkIdentity networkIdentity, NetworkConnectionToClient networkConnectionToClient)
     {
         if (networkIdentity == null || networkConnectionToClient == null) return;
-        if (networkIdentity.connectionToClient != null && networkIdentity.connectionToClient.identity == networkIdentity) return;
+        if (networkIdentity.connectionToClient != null) return;
         networkIdentity.RemoveClientAuthority();
         networkIdentity.AssignClientAuthority(networkConnectionToClient);
     }
