@@ -38,8 +38,11 @@ public partial class MirrorPlayer : NetworkBehaviour
                     GetComponent<Animator>().runtimeAnimatorController = flyPlayerAnimatorCtrl;
                     playerNameTf.transform.localPosition = Vector3.up * 0.9f;
 
-                    MathCalc.currPlayerState = "Fly";
-                    CmdSetCurrPlayerState("Fly");
+                    if (isLocalPlayer)
+                    {
+                        MathCalc.currPlayerState = "Fly";
+                        CmdSetCurrPlayerState("Fly");
+                    }
                     
                     camPlayerFront.transform.localEulerAngles = new Vector3(11, 180, 0);
                     camPlayerFront.transform.localPosition = new Vector3(0, 0.55f, 2.12f);
@@ -57,8 +60,11 @@ public partial class MirrorPlayer : NetworkBehaviour
 
                     playerNameTf.transform.GetChild(0).gameObject.layer = 25;
                     
-                    MathCalc.currPlayerState = "Run";
-                    CmdSetCurrPlayerState("Run");
+                    if (isLocalPlayer)
+                    {
+                        MathCalc.currPlayerState = "Run";
+                        CmdSetCurrPlayerState("Run");
+                    }
                     disableList.Add(((Transform)child).gameObject);
                     
                     camPlayerFront.transform.localEulerAngles = new Vector3(10, 180, 0);
@@ -90,8 +96,11 @@ public partial class MirrorPlayer : NetworkBehaviour
                     GetComponent<Animator>().runtimeAnimatorController = driveDragonAnimatorCtrl;
                     playerNameTf.transform.localPosition = Vector3.up * 4f;
 
-                    MathCalc.currPlayerState = "Dragon";
-                    CmdSetCurrPlayerState("Dragon");
+                    if (isLocalPlayer)
+                    {
+                        MathCalc.currPlayerState = "Dragon";
+                        CmdSetCurrPlayerState("Dragon");
+                    }
                 }
                 
                 if (gameObjectName.Contains("Car"))
@@ -109,8 +118,11 @@ public partial class MirrorPlayer : NetworkBehaviour
                     GetComponent<Animator>().runtimeAnimatorController = null;
                     playerNameTf.transform.localPosition = Vector3.up * 1.7f;
 
-                    MathCalc.currPlayerState = "Car";
-                    CmdSetCurrPlayerState("Car");
+                    if (isLocalPlayer)
+                    {
+                        MathCalc.currPlayerState = "Car";
+                        CmdSetCurrPlayerState("Car");
+                    }
 
                     camPlayerFront.transform.localEulerAngles = new Vector3(16, 180, 0);
                     camPlayerFront.transform.localPosition = new Vector3(0, 2.4f, 6.14f);
@@ -131,8 +143,11 @@ public partial class MirrorPlayer : NetworkBehaviour
                     GetComponent<Animator>().runtimeAnimatorController = null;
                     playerNameTf.transform.localPosition = Vector3.up * 2.5f;
 
-                    MathCalc.currPlayerState = "Warjet";
-                    CmdSetCurrPlayerState("Warjet");
+                    if (isLocalPlayer)
+                    {
+                        MathCalc.currPlayerState = "Warjet";
+                        CmdSetCurrPlayerState("Warjet");
+                    }
 
                     camPlayerFront.transform.localEulerAngles = new Vector3(17, 180, 0);
                     camPlayerFront.transform.localPosition = new Vector3(0, 5.17f, 15.83f);
@@ -153,8 +168,11 @@ public partial class MirrorPlayer : NetworkBehaviour
                     GetComponent<Animator>().runtimeAnimatorController = null;
                     playerNameTf.transform.localPosition = Vector3.up * 1.5f;
 
-                    MathCalc.currPlayerState = "Helicopter";
-                    CmdSetCurrPlayerState("Helicopter");
+                    if (isLocalPlayer)
+                    {
+                        MathCalc.currPlayerState = "Helicopter";
+                        CmdSetCurrPlayerState("Helicopter");
+                    }
 
                     camPlayerFront.transform.localEulerAngles = new Vector3(18, 180, 0);
                     camPlayerFront.transform.localPosition = new Vector3(0, 1.45f, 12.5f);
@@ -175,8 +193,11 @@ public partial class MirrorPlayer : NetworkBehaviour
                     GetComponent<Animator>().runtimeAnimatorController = clonePlayerAnimatorCtrl;
                     playerNameTf.transform.localPosition = Vector3.up * 2.05f;
 
-                    MathCalc.currPlayerState = "ClonePlayer";
-                    CmdSetCurrPlayerState("ClonePlayer");
+                    if (isLocalPlayer)
+                    {
+                        MathCalc.currPlayerState = "ClonePlayer";
+                        CmdSetCurrPlayerState("ClonePlayer");
+                    }
                     disableList.Add(((Transform)child).gameObject);
                     
                     camPlayerFront.transform.localEulerAngles = new Vector3(10, 180, 0);
@@ -239,8 +260,11 @@ public partial class MirrorPlayer : NetworkBehaviour
 
                     playerNameTf.transform.GetChild(0).gameObject.layer = 25;
                     
-                    MathCalc.currPlayerState = "Run";
-                    CmdSetCurrPlayerState("Run");
+                    if (isLocalPlayer)
+                    {
+                        MathCalc.currPlayerState = "Run";
+                        CmdSetCurrPlayerState("Run");
+                    }
                     disableList.Add(((Transform)child).gameObject);
                     
                     camPlayerFront.transform.localEulerAngles = new Vector3(10, 180, 0);
