@@ -135,9 +135,9 @@ public partial class MirrorPlayer : NetworkBehaviour
                         {
                             Debugger.Log("获取ab包成功");
 
-                            // On reuse, every asset is loaded and abr.asset yields the first one,
-                            // not the one named by ABResourceName.
-                            AssetBundleRequest abr = assetBundle.LoadAllAssetsAsync();
+                            // On reuse, the GameObject named by ABResourceName is loaded from the
+                            // cached bundle.
+                            AssetBundleRequest abr = assetBundle.LoadAssetAsync<GameObject>(ABResourceName);
                             await abr.ToUniTask();
                             GameObject obj = abr.asset as GameObject;
 
@@ -302,7 +302,7 @@ public partial class MirrorPlayer : NetworkBehaviour
                         var longitudeX = LNLaArr[0];
                         var latitudeY = LNLaArr[1];
                         var heightZ = LNLaArr[2];
-                        spaceObjectCom.longitudeLatitudeHeight = new Unity.Mathematics.double3(double.Parse(longitudeX), double.Parse(latitudeY), double.Parse(heightZ));
+                        spaceObjectCom.longitudeLatitudeHeight = new Unity.Mathematics.double3(double.Parse(longitudeX, System.Globalization.CultureInfo.InvariantCulture), double.Parse(latitudeY, System.Globalization.CultureInfo.InvariantCulture), double.Parse(heightZ, System.Globalization.CultureInfo.InvariantCulture));
 
                         // Only yaw is applied, and scale is uniform on all three axes.
                         boo.spaceObject_Qi.transform.localEulerAngles = new Vector3(0, boo.spaceObjData_Qi.rotaData.rotaY, 0);
@@ -500,7 +500,7 @@ public partial class MirrorPlayer : NetworkBehaviour
                         var longitudeX = LNLaArr[0];
                         var latitudeY = LNLaArr[1];
                         var heightZ = LNLaArr[2];
-                        spaceObjectCom.longitudeLatitudeHeight = new Unity.Mathematics.double3(double.Parse(longitudeX), double.Parse(latitudeY), double.Parse(heightZ));
+                        spaceObjectCom.longitudeLatitudeHeight = new Unity.Mathematics.double3(double.Parse(longitudeX, System.Globalization.CultureInfo.InvariantCulture), double.Parse(latitudeY, System.Globalization.CultureInfo.InvariantCulture), double.Parse(heightZ, System.Globalization.CultureInfo.InvariantCulture));
 
                         downloadScope.boo.spaceObject_Qi.transform.localEulerAngles = new Vector3(0, downloadScope.boo.spaceObjData_Qi.rotaData.rotaY, 0);
                         downloadScope.boo.spaceObject_Qi.transform.localScale = Vector3.one * downloadScope.boo.spaceObjData_Qi.scale;
