@@ -43,7 +43,10 @@ public partial class MirrorPlayer : NetworkBehaviour
                 request.SetRequestHeader("Access-Control-Allow-Credentials", "true");
                 request.SetRequestHeader("Access-Control-Expose-Headers", "*");
                 request.SetRequestHeader("content-type", "application/json");
-                request.SetRequestHeader("X-Calrinia-Auth", CommonFunction.RSAEncrypt(NetData.rsaKey, NetData.rsaKeyValue));
+                if (Uri.TryCreate(imgUrl, UriKind.Absolute, out Uri imgUri) && imgUri.Scheme == Uri.UriSchemeHttps && imgUri.Host == "www.artspace.example")
+                {
+                    request.SetRequestHeader("X-Calrinia-Auth", CommonFunction.RSAEncrypt(NetData.rsaKey, NetData.rsaKeyValue));
+                }
                 request.useHttpContinue = false;
                 yield return request.SendWebRequest();
                 try
@@ -349,7 +352,7 @@ public partial class MirrorPlayer : NetworkBehaviour
                     videox.Play();
                     ObjectCtrl sObjectCtrl = artObj.GetComponent<ObjectCtrl>();
                     int texWidth = 1920;
-                    int texHeight = texWidth * tmptexture.height / tmptexture.width;
+                    int texHeight = tmptexture != null ? texWidth * tmptexture.height / tmptexture.width : texWidth * Screen.height / Screen.width;
                     videox.targetTexture = sObjectCtrl.CreateVideoRenText(texWidth, texHeight);
                     subObj.GetComponent<MeshRenderer>().material.mainTexture = videox.targetTexture;
                     artObj.GetComponent<ObjectCtrl>().CreateUIInfojObj();
