@@ -164,11 +164,11 @@ public partial class MirrorPlayer : NetworkBehaviour
                     {
                         for (int j = 1; j <= count; j++)
                         {
-                            if (textureList[index * j] != null)
+                            if (textureList[index * count + j - 1] != null)
                             {
                                 Material newMaterial = new Material(Shader.Find("Standard"));
-                                newMaterial.name = "test" + index * j;
-                                newMaterial.mainTexture = textureList[index * j];
+                                newMaterial.name = "test" + (index * count + j - 1);
+                                newMaterial.mainTexture = textureList[index * count + j - 1];
                                 List<Material> tempList = new List<Material>();
                                 tempList.Add(newMaterial);
                                 foreach (var itemMaterials in itemMesh.materials)
@@ -185,7 +185,7 @@ public partial class MirrorPlayer : NetworkBehaviour
                     }
                     index++;
                 }
-                index = 1;
+                index = 0;
                 foreach (var itemMesh in meshRenderers)
                 {
                     try
