@@ -242,7 +242,7 @@ public partial class MirrorPlayer : NetworkBehaviour
             if (parts.Length > 0)
             {
                 fileName = parts[0];
-                fileExtension = parts[1];
+                fileExtension = parts.Length > 1 ? parts[1] : "fbx";
             }
         }
 
