@@ -64,8 +64,8 @@ public partial class MirrorPlayer : NetworkBehaviour
                     {
                         LocalData.currAroundSpacesIdList.Add(spaceIds[i]);
                     }
-                    // The entry can be null, for example when an earlier fetch for this id did not
-                    // produce a model. In that case only the id lists are updated.
+                    // The entry is null while an earlier fetch for this id has not produced a model
+                    // yet. In that case only the id lists are updated.
                     if (LocalData.allAroundSpacesDict[spaceIds[i]] != null)
                     {
                         SpaceTemplate existSpaceTemplate = LocalData.allAroundSpacesDict[spaceIds[i]].GetComponent<SpaceTemplate>();
@@ -91,9 +91,8 @@ public partial class MirrorPlayer : NetworkBehaviour
                     {
                         // The id is registered before the request is sent, so a later pass treats
                         // it as already known and does not fetch it again. The entry is replaced
-                        // with the instantiated model further down; until then it holds whatever
-                        // spaceObj held at this point.
-                        LocalData.allAroundSpacesDict.Add(spaceIds[i], spaceObj);
+                        // with the instantiated model further down; until then it holds null.
+                        LocalData.allAroundSpacesDict.Add(spaceIds[i], null);
                     }
                     if (!LocalData.currAroundSpacesIdList.Contains(spaceIds[i]))
                     {
@@ -588,11 +587,19 @@ public partial class MirrorPlayer : NetworkBehaviour
                             else
                             {
                                 Debugger.Log(respText);
+                                if (LocalData.allAroundSpacesDict.ContainsKey(spaceIds[i]) && LocalData.allAroundSpacesDict[spaceIds[i]] == null)
+                                {
+                                    LocalData.allAroundSpacesDict.Remove(spaceIds[i]);
+                                }
                             }
                         }
                         else
                         {
                             Debugger.Log("GetSpaceData Error========" + getSpaceInfoRequest.error);
+                            if (LocalData.allAroundSpacesDict.ContainsKey(spaceIds[i]) && LocalData.allAroundSpacesDict[spaceIds[i]] == null)
+                            {
+                                LocalData.allAroundSpacesDict.Remove(spaceIds[i]);
+                            }
                         }
                     }
                 }
