@@ -106,7 +106,10 @@ public partial class MirrorPlayer : NetworkBehaviour
                         www.SetRequestHeader("Access-Control-Allow-Credentials", "true");
                         www.SetRequestHeader("Access-Control-Expose-Headers", "*");
                         www.SetRequestHeader("content-type", "application/json");
-                        www.SetRequestHeader("X-Calrinia-Auth", CommonFunction.RSAEncrypt(NetData.rsaKey, NetData.rsaKeyValue));
+                        if (Uri.TryCreate(imgUrl2, UriKind.Absolute, out Uri imgUri) && imgUri.Scheme == Uri.UriSchemeHttps && imgUri.Host == "www.calrinia.example")
+                        {
+                            www.SetRequestHeader("X-Calrinia-Auth", CommonFunction.RSAEncrypt(NetData.rsaKey, NetData.rsaKeyValue));
+                        }
                         www.useHttpContinue = false;
 
                         yield return www.SendWebRequest();
@@ -581,7 +584,10 @@ public partial class MirrorPlayer : NetworkBehaviour
                         www.SetRequestHeader("Access-Control-Allow-Credentials", "true");
                         www.SetRequestHeader("Access-Control-Expose-Headers", "*");
                         www.SetRequestHeader("content-type", "application/json");
-                        www.SetRequestHeader("X-Calrinia-Auth", CommonFunction.RSAEncrypt(NetData.rsaKey, NetData.rsaKeyValue));
+                        if (Uri.TryCreate(imgUrl2, UriKind.Absolute, out Uri imgUri) && imgUri.Scheme == Uri.UriSchemeHttps && imgUri.Host == "www.calrinia.example")
+                        {
+                            www.SetRequestHeader("X-Calrinia-Auth", CommonFunction.RSAEncrypt(NetData.rsaKey, NetData.rsaKeyValue));
+                        }
                         www.useHttpContinue = false;
 
                         yield return www.SendWebRequest();
@@ -1188,7 +1194,7 @@ public partial class MirrorPlayer : NetworkBehaviour
                             }
 
                             //添加零件
-                            if (objectType == ObjectType.AddAssetBundle && modelFilePathValid)
+                            if (objectType == ObjectType.AssetBundle && modelFilePathValid)
                             {
                                 if (File.Exists(modelFilePath))
                                 {
@@ -2263,7 +2269,7 @@ public partial class MirrorPlayer : NetworkBehaviour
 
                 eBookDatasTempList.Add(eBookDatasList[i]);
 
-                string objectType = eBookDatasTempList[i].objectType;
+                string objectType = eBookDatasList[i].objectType;
 
                 if (objectType == EBookType.ArtEBook.ToString())
                 {
@@ -2273,7 +2279,7 @@ public partial class MirrorPlayer : NetworkBehaviour
                         Directory.CreateDirectory(folderPath);
                     }
 
-                    string pictPath = folderPath + "/EBook_" + GameStart.CurrentUserId + "_" + eBookDatasTempList[i].fileID + ".png";
+                    string pictPath = folderPath + "/EBook_" + GameStart.CurrentUserId + "_" + eBookDatasList[i].fileID + ".png";
                     Debugger.Log("<color=red>eBookDatasTempList EBook============:" + pictPath + "++++++++++++++</color>");
 
                     Debugger.Log("<color=red>eBookDatasTempList postUrl============:https://www.calrinia.example/api/v1/game/ebook/download?userId=" + GameStart.CurrentUserId + "&pageUuid=" + eBookDatasList[i].fileID + "++++++++++++++</color>");
@@ -2437,7 +2443,7 @@ public partial class MirrorPlayer : NetworkBehaviour
 
                     BookConstants.eBookImageList.Clear();
 
-                    string allUrl = eBookDatasTempList[i].url;
+                    string allUrl = eBookDatasList[i].url;
                     var pageUuids = allUrl.Split('|');
                     Debugger.Log("<color=red>eBookDatasTempList allUrl:" + allUrl + "++++++++++++++</color>");
                     Debugger.Log("<color=red>eBookDatasTempList pageUuids.Length:" + pageUuids.Length + "++++++++++++++</color>");
@@ -2501,9 +2507,9 @@ public partial class MirrorPlayer : NetworkBehaviour
                     }
 
                     List<string> imgUrls_1 = new List<string>(BookConstants.eBookImageList);//imgUrls_1是一个新列表，里面的数据和BookConstants.eBookImageList一样
-                    if (!BookConstants.eBookDictionary.ContainsKey(eBookDatasTempList[i].fileID))
+                    if (!BookConstants.eBookDictionary.ContainsKey(eBookDatasList[i].fileID))
                     {
-                        BookConstants.eBookDictionary.Add(eBookDatasTempList[i].fileID, imgUrls_1);
+                        BookConstants.eBookDictionary.Add(eBookDatasList[i].fileID, imgUrls_1);
                     }
                 }
                 else
@@ -2514,7 +2520,7 @@ public partial class MirrorPlayer : NetworkBehaviour
                         Directory.CreateDirectory(pictFolderPath);
                     }
 
-                    string pictPath = pictFolderPath + "/EBook_" + GameStart.CurrentUserId + "_" + eBookDatasTempList[i].fileID + ".png";
+                    string pictPath = pictFolderPath + "/EBook_" + GameStart.CurrentUserId + "_" + eBookDatasList[i].fileID + ".png";
 
                     if (IsPathInFolder(pictFolderPath, pictPath) && File.Exists(pictPath))                        //图片已存在
                     {
@@ -2661,7 +2667,7 @@ public partial class MirrorPlayer : NetworkBehaviour
 
                     BookConstants.eBookImageList.Clear();
 
-                    var uids = eBookDatasTempList[i].url.Split('|');
+                    var uids = eBookDatasList[i].url.Split('|');
                     foreach (var uid in uids)
                     {
                         Debugger.Log("eBookDatasTempList pageUuid:" + uid);
@@ -2730,12 +2736,12 @@ public partial class MirrorPlayer : NetworkBehaviour
                     Debugger.Log("BookConstants.BookConstants.eBookImageList.Count:" + BookConstants.eBookImageList.Count);
                     foreach (var item2 in BookConstants.eBookImageList)
                     {
-                        Debugger.Log("eBookDatasTempList[i].fileID:" + eBookDatasTempList[i].fileID + "   BookConstants.eBookImageListpaths:" + item2);
+                        Debugger.Log("eBookDatasTempList[i].fileID:" + eBookDatasList[i].fileID + "   BookConstants.eBookImageListpaths:" + item2);
                     }
                     List<string> imgUrls_1 = new List<string>(BookConstants.eBookImageList);//imgUrls_1是一个新列表，里面的数据和BookConstants.eBookImageList一样
-                    if (!BookConstants.eBookDictionary.ContainsKey(eBookDatasTempList[i].fileID))
+                    if (!BookConstants.eBookDictionary.ContainsKey(eBookDatasList[i].fileID))
                     {
-                        BookConstants.eBookDictionary.Add(eBookDatasTempList[i].fileID, imgUrls_1);
+                        BookConstants.eBookDictionary.Add(eBookDatasList[i].fileID, imgUrls_1);
                     }
                 }
 
