@@ -10,6 +10,7 @@ using TriLibCore;
 using System.Collections;
 using System.IO;
 using System.Linq;
+using System.Globalization;
 using DG.Tweening;
 using Cysharp.Threading.Tasks;
 using Newtonsoft.Json;
@@ -101,7 +102,7 @@ public partial class MirrorPlayer : NetworkBehaviour
                 height = 0;
             }
 
-            string getMyObjectsInWorld_URL = string.Format("{0}?userId={1}&sessionId={2}&coordinate={3},{4},{5}", "https://www.worldhub.example/api/v1/game/editor/material/searchInfo", GameStart.CurrentUserId, GameStart.SessionId, latitude, longitude, height);
+            string getMyObjectsInWorld_URL = string.Format(CultureInfo.InvariantCulture, "{0}?userId={1}&sessionId={2}&coordinate={3},{4},{5}", "https://www.worldhub.example/api/v1/game/editor/material/searchInfo", GameStart.CurrentUserId, GameStart.SessionId, latitude, longitude, height);
             Debugger.Log("目标链接：" + HideSessionInUrl(getMyObjectsInWorld_URL));
 
             using (UnityWebRequest www = UnityWebRequest.Get(getMyObjectsInWorld_URL))
@@ -425,7 +426,7 @@ public partial class MirrorPlayer : NetworkBehaviour
                                             string x = coordinateArray[0];
                                             string y = coordinateArray[1];
                                             string z = coordinateArray[2];
-                                            globeAnchor_1.longitudeLatitudeHeight = new double3(double.Parse(x), double.Parse(y), double.Parse(z));
+                                            globeAnchor_1.longitudeLatitudeHeight = new double3(double.Parse(x, CultureInfo.InvariantCulture), double.Parse(y, CultureInfo.InvariantCulture), double.Parse(z, CultureInfo.InvariantCulture));
 
                                             newLocalObjectData.spaceObject_Qi.transform.localEulerAngles = new Vector3(0f, newLocalObjectData.spaceObjData_Qi.rotaData.rotaY, 0f);
                                             newLocalObjectData.spaceObject_Qi.transform.localScale = Vector3.one * newLocalObjectData.spaceObjData_Qi.scale;
@@ -877,7 +878,7 @@ public partial class MirrorPlayer : NetworkBehaviour
                                                         string x = coordinateArray[0];
                                                         string y = coordinateArray[1];
                                                         string z = coordinateArray[2];
-                                                        globeAnchor_1.longitudeLatitudeHeight = new double3(double.Parse(x), double.Parse(y), double.Parse(z));
+                                                        globeAnchor_1.longitudeLatitudeHeight = new double3(double.Parse(x, CultureInfo.InvariantCulture), double.Parse(y, CultureInfo.InvariantCulture), double.Parse(z, CultureInfo.InvariantCulture));
 
                                                         newLocalObjectData.spaceObject_Qi.transform.localEulerAngles = new Vector3(0f, newLocalObjectData.spaceObjData_Qi.rotaData.rotaY, 0f);
                                                         newLocalObjectData.spaceObject_Qi.transform.localScale = Vector3.one * newLocalObjectData.spaceObjData_Qi.scale;
@@ -893,7 +894,7 @@ public partial class MirrorPlayer : NetworkBehaviour
                                                         string z = coordinateArray[2];
                                                         spaceMapPosPage.SetLonLat(y, x);
 
-                                                        newLocalObjectData.spaceObject_Qi.transform.position = AbstractMap.Instance.GeoToWorldPosition(new(double.Parse(y), double.Parse(x)), true);
+                                                        newLocalObjectData.spaceObject_Qi.transform.position = AbstractMap.Instance.GeoToWorldPosition(new(double.Parse(y, CultureInfo.InvariantCulture), double.Parse(x, CultureInfo.InvariantCulture)), true);
                                                         newLocalObjectData.spaceObject_Qi.transform.localEulerAngles = new Vector3(0f, newLocalObjectData.spaceObjData_Qi.rotaData.rotaY, 0f);
                                                         newLocalObjectData.spaceObject_Qi.transform.localScale = Vector3.one * newLocalObjectData.spaceObjData_Qi.scale;
                                                     }
@@ -1155,7 +1156,7 @@ public partial class MirrorPlayer : NetworkBehaviour
                                     string x = coordinateArray[0];
                                     string y = coordinateArray[1];
                                     string z = coordinateArray[2];
-                                    globeAnchor_1.longitudeLatitudeHeight = new double3(double.Parse(x), double.Parse(y), double.Parse(z));
+                                    globeAnchor_1.longitudeLatitudeHeight = new double3(double.Parse(x, CultureInfo.InvariantCulture), double.Parse(y, CultureInfo.InvariantCulture), double.Parse(z, CultureInfo.InvariantCulture));
 
                                     // 加载动画
                                     Dictionary<string, UnityEngine.Object> dict = AssetMgr.Ins.assetObjsDict;
@@ -1454,7 +1455,7 @@ public partial class MirrorPlayer : NetworkBehaviour
                                                 string x = coordinateArray[0];
                                                 string y = coordinateArray[1];
                                                 string z = coordinateArray[2];
-                                                globeAnchor_1.longitudeLatitudeHeight = new double3(double.Parse(x), double.Parse(y), double.Parse(z));
+                                                globeAnchor_1.longitudeLatitudeHeight = new double3(double.Parse(x, CultureInfo.InvariantCulture), double.Parse(y, CultureInfo.InvariantCulture), double.Parse(z, CultureInfo.InvariantCulture));
 
                                                 spaceObject.transform.localEulerAngles = new Vector3(0f, newLocalObjectData.spaceObjData_Qi.rotaData.rotaY, 0f);
                                                 spaceObject.transform.localScale = Vector3.one * newLocalObjectData.spaceObjData_Qi.scale;
@@ -1471,7 +1472,7 @@ public partial class MirrorPlayer : NetworkBehaviour
                                                 string z = coordinateArray[2];
                                                 spaceMapPosPage.SetLonLat(y, x);
 
-                                                spaceObject.transform.position = AbstractMap.Instance.GeoToWorldPosition(new(double.Parse(y), double.Parse(x)), true);
+                                                spaceObject.transform.position = AbstractMap.Instance.GeoToWorldPosition(new(double.Parse(y, CultureInfo.InvariantCulture), double.Parse(x, CultureInfo.InvariantCulture)), true);
                                                 spaceObject.transform.localEulerAngles = new Vector3(0f, newLocalObjectData.spaceObjData_Qi.rotaData.rotaY, 0f);
                                                 spaceObject.transform.localScale = Vector3.one * newLocalObjectData.spaceObjData_Qi.scale;
 
