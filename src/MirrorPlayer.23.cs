@@ -109,7 +109,9 @@ public partial class MirrorPlayer : NetworkBehaviour
             // double3 order is longitude, latitude, height. This matches the coordinate string
             // "lon,lat,alt".
             globeAnchor.longitudeLatitudeHeight = new Unity.Mathematics.double3(
-                double.Parse(longitude), double.Parse(latitude), double.Parse(altitude));
+                double.Parse(longitude, System.Globalization.CultureInfo.InvariantCulture),
+                double.Parse(latitude, System.Globalization.CultureInfo.InvariantCulture),
+                double.Parse(altitude, System.Globalization.CultureInfo.InvariantCulture));
             spaceObj.transform.localEulerAngles = new Vector3(0, Rotation.rotaY, 0);
             // The wall stays at 0.001 scale while slots are filled. The stored scale is applied
             // only after the slot loop.
