@@ -270,7 +270,7 @@ public partial class MirrorPlayer : NetworkBehaviour
     {
         UnityWebRequest request = UnityWebRequest.Get(url);
         yield return request.SendWebRequest();
-        // A failed request loads nothing and calls neither OnLoad nor OnError.
+        // A failed request loads the skin named by currSkinName from an AssetBundle instead.
         if (request.result == UnityWebRequest.Result.Success)
         {
             byte[] modelData = request.downloadHandler.data;
@@ -278,6 +278,11 @@ public partial class MirrorPlayer : NetworkBehaviour
             var assetLoaderOptions = ToolMgr.Ins.GetAssetLoaderOptions();
             // A stream carries no file extension, so "glb" tells TriLib which format to read.
             AssetLoader.LoadModelFromStream(stream, skin, "glb", OnLoad, null, OnProgress, OnError, null, assetLoaderOptions);
+        }
+        else
+        {
+            Debugger.LogError($"Wait   Model download failed: {request.error}");
+            MS.AssetMgr.Ins.LoadAsset<GameObject>(MS.GameMgr.Ins.currSkinName, LoadAssetCallBack);
         }
     }
     /// <summary>
