@@ -251,8 +251,6 @@ public partial class MirrorPlayer : NetworkBehaviour
                             }
                             else
                             {
-                                exposeToEditor.CanTransform = true;
-
                                 Debugger.Log("OnMouseDown 点击电子书时，弹出3D方向键");
                             }
                         }
@@ -267,8 +265,6 @@ public partial class MirrorPlayer : NetworkBehaviour
                             }
                             else
                             {
-                                exposeToEditor.CanTransform = true;
-
                                 Debugger.Log("OnMouseDown isDeployed，弹出3D方向键");
                             }
                         }
