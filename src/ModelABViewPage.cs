@@ -13,6 +13,11 @@ public class ModelABViewPage : MonoBehaviour
         EventMgr.Ins.AddEvent(EventTypes.MapboxJumpTrigger, MapboxJumpTrigger);
     }
 
+    private void OnDisable()
+    {
+        EventMgr.Ins.RemoveEvent(EventTypes.MapboxJumpTrigger, MapboxJumpTrigger);
+    }
+
     /// <summary>
     /// 升级地图快速跳转重置ab包的经纬度
     /// </summary>

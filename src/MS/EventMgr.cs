@@ -33,6 +33,14 @@ namespace MS
             events.Remove(type);
         }
 
+        public void RemoveEvent(EventTypes type, Action<object> handler)
+        {
+            if (events.TryGetValue(type, out Action<object> current))
+            {
+                events[type] = current - handler;
+            }
+        }
+
         public void ExecuteEvent(EventTypes type, params object[] args)
         {
             if (!events.TryGetValue(type, out Action<object> handler) || handler == null)
