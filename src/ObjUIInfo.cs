@@ -150,7 +150,7 @@ public class ObjUIInfo : MonoBehaviour
             HttpWebRequest webRequest = (HttpWebRequest)WebRequest.Create(posturl);
             webRequest.Method = "POST";
             webRequest.ContentType = "application/json";
-            HttpWebResponse s = (HttpWebResponse)webRequest.GetResponse();
+            HttpWebResponse s = (HttpWebResponse)await webRequest.GetResponseAsync();
             string encode = s.ContentEncoding;
             // When the Content-Encoding header is missing, the body is decoded as UTF-8.
             if (encode == null || encode.Length < 1)
@@ -158,7 +158,7 @@ public class ObjUIInfo : MonoBehaviour
                 encode = "UTF-8"; //默认编码
             }
             StreamReader reader = new StreamReader(s.GetResponseStream(), Encoding.GetEncoding(encode));
-            requestJosn = reader.ReadToEnd();
+            requestJosn = await reader.ReadToEndAsync();
         }
         catch (Exception ex)
         {
