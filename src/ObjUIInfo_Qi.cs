@@ -38,7 +38,7 @@ public class ObjUIInfo_Qi : MonoBehaviour
     void Update()
     {
         // Needs an object tagged NetPlayer.
-        if (playerTrans == null) { playerTrans = GameObject.FindWithTag("NetPlayer").transform; }
+        if (playerTrans == null) { GameObject player = GameObject.FindWithTag("NetPlayer"); if (player == null) { return; } playerTrans = player.transform; }
 
         // Hiding disables only the renderer and collider, so Update keeps running and can reopen
         // it.
