@@ -85,7 +85,7 @@ public class ServerSpaceDataRequester
         // The POST body stays empty.
         string strUrl = GameStart.BaseURI + "/api/v1/game/editor/materialInfo/addcomment?userId=" +
                         GameStart.CurrentUserId + "&sessionId=" + GameStart.SessionId + "&materialInfoId=" +
-                        materialInfoId + "&content=" + content + "&skinCode=" + GameStart.skin + "&playerName=" +
+                        materialInfoId + "&content=" + Uri.EscapeDataString(content) + "&skinCode=" + GameStart.skin + "&playerName=" +
                         GameStart.username + "&commentTime=" + commentTime + "&parentId=" + parentId;
         Debugger.Log("AddABObjMessage:" + HideSessionId(strUrl));
 
@@ -186,7 +186,7 @@ public class ServerSpaceDataRequester
                              DateTime.Now.Hour + ":" + DateTime.Now.Minute;
         string strUrl = GameStart.BaseURI + "/api/v1/game/editor/materialInfo/addcomment?userId=" +
                         GameStart.CurrentUserId + "&sessionId=" + GameStart.SessionId + "&materialInfoId=" +
-                        materialInfoId + "&content=" + content + "&skinCode=" + GameStart.skin + "&playerName=" +
+                        materialInfoId + "&content=" + Uri.EscapeDataString(content) + "&skinCode=" + GameStart.skin + "&playerName=" +
                         GameStart.username + "&commentTime=" + commentTime + "&parentId=" + parentId + "&mediaIndexId=" + mediaIndexId  + "&fildedId=" + fildedId ;
         Debugger.Log("AddPhotoBoothMessage:" + HideSessionId(strUrl));
 
@@ -269,7 +269,7 @@ public class ServerSpaceDataRequester
                              DateTime.Now.Hour + ":" + DateTime.Now.Minute;
         string strUrl = GameStart.BaseURI + "/api/v1/game/editor/space/addcomment?userId=" +
                         GameStart.CurrentUserId + "&sessionId=" + GameStart.SessionId + "&spaceId=" +
-                        spaceId + "&content=" + content + "&skinCode=" + GameStart.skin + "&playerName=" +
+                        spaceId + "&content=" + Uri.EscapeDataString(content) + "&skinCode=" + GameStart.skin + "&playerName=" +
                         GameStart.username + "&commentTime=" + commentTime + "&parentId=" + parentId;
         Debugger.Log("AddSpaceMessage:" + HideSessionId(strUrl));
 

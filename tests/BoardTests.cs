@@ -174,6 +174,11 @@ namespace Tests
                 MessageBoardItem mine = WaitRow(b, comment);
                 Assert.Equal("0", (string)Stored(b, comment)["parentId"]);
                 Assert.Equal(GameStart.CurrentUserId, mine.userId);
+                // A comment with "&" or "+" in it is stored whole.
+                string fish = "Fish & chips + tea " + b.Name;
+                Post(b, fish);
+                WaitRow(b, fish);
+                Assert.NotNull(Stored(b, fish));
 
                 // A reply to the seeded comment goes into its thread and counts there.
                 MessageBoardItem seeded = Row(b, b.Seeded);
