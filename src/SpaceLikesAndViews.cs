@@ -522,6 +522,7 @@ public class SpaceLikesAndViews : MonoBehaviour
         if (isEnterSpace)
         {
             rectTf.GetComponent<CanvasGroup>().alpha = 1;
+            rectTf.transform.localScale = Vector3.one;
             rectTf.transform.localPosition = new Vector3(-525, -330, 0);
             return;
         }
