@@ -46,16 +46,18 @@ public class TestUI : MonoBehaviour
                     for (int i = 0; i < inputFields.Count; i++)
                     {
                     }
-                    // Assumes the selected object has an InputField. It is activated and then
+                    // If the selected object has an InputField, it is activated and then
                     // selected so that it takes keyboard focus.
-                    objName.GetComponent<InputField>().ActivateInputField();
-                   objName.GetComponent<InputField>().Select();
+                    InputField inputField = objName.GetComponent<InputField>();
+                    if (inputField != null)
+                    {
+                        inputField.ActivateInputField();
+                        inputField.Select();
+                    }
                     Debugger.Log("objName="+objName.name);
                 }
                 else
                 {
-                    objName.GetComponent<InputField>().DeactivateInputField();
-                    objName.GetComponent<InputField>().Select();
                     Debugger.Log("没选中物体1");
                 }
             }
