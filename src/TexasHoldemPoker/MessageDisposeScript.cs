@@ -708,7 +708,7 @@ namespace TexasHoldemPoker
 
                     // A player who never sat down is marked as a failed room entry.
                     // SetVoluntaryWithdrawal still runs for every player on this path.
-                    if (GameControl.instance.GetPlayerControl(_SendMessage.ExitUserResp.UserId).SitDownAction == SitDownAction.No)
+                    if (GameControl.instance.GetPlayerControl(_SendMessage.ExitUserResp.UserId) != null && GameControl.instance.GetPlayerControl(_SendMessage.ExitUserResp.UserId).SitDownAction == SitDownAction.No)
                     {
                         GameControl.instance.GetPlayerControl(_SendMessage.ExitUserResp.UserId).IntoRoomAction = IntoRoomAction.Error;
                     }
@@ -846,7 +846,7 @@ namespace TexasHoldemPoker
                     // update.
                     if (TexasDesk.instance.CurrentPlayerID != string.Empty)
                     {
-                        TexasDesk.instance.GetUserChair(TexasDesk.instance.CurrentPlayerID).PlayerCardPool.DesktopCalculatorShows(false);
+                        if (TexasDesk.instance.GetUserChair(TexasDesk.instance.CurrentPlayerID) != null) TexasDesk.instance.GetUserChair(TexasDesk.instance.CurrentPlayerID).PlayerCardPool.DesktopCalculatorShows(false);
 
                         if (TexasDesk.instance.CurrentPlayerID == GameInfoManager.PlayerId) GameBasePanel.instance.UICountDownAction(false);
                     }
