@@ -132,7 +132,7 @@ namespace TexasHoldemPoker
         public static OperatingRecordConfig LoadOperatingRecordConfig()
         {
             if (mConfig == null)
-                return Resources.Load<OperatingRecordConfig>("Config/OperatingRecordConfig");
+                mConfig = Resources.Load<OperatingRecordConfig>("Config/OperatingRecordConfig");
             return mConfig;
         }
 
