@@ -490,6 +490,12 @@ namespace Tests
             Assert.False(slider.interactable);
             Assert.False(UIDriver.Find("mRaisePanel/m_RaiseButton").GetComponent<Button>().interactable);
 
+            // A stack of 50, short of twice the minimum raise: the amounts stop at the stack.
+            info.DragInChip = 50;
+            RaisePanel.Instance.Hide();
+            Click("GameBasePanel/ActionBar/mRaiseButton");
+            Assert.Equal("50", Amount(0.05f));
+
             info.DragInChip = 1990;
             RaisePanel.Instance.Hide();
             Click("GameBasePanel/ActionBar/mRaiseButton");

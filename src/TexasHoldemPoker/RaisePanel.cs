@@ -165,7 +165,7 @@ namespace TexasHoldemPoker
             {
                 int chip = GameBasePanel.instance.Chair.PlayerCardPool.BotChip;
 
-                SetAmount(m_MinRaise - chip);
+                SetAmount(Mathf.Min(m_MinRaise - chip, m_MaxChips));
 
                 LastBot last = TexasDesk.instance.LastBot;
 
@@ -216,7 +216,7 @@ namespace TexasHoldemPoker
 
             roundedValue = Mathf.Clamp(
                 roundedValue,
-                m_MinRaise * 2,
+                Mathf.Min(m_MinRaise * 2, m_MaxChips),
                 m_MaxChips
             );
 
