@@ -376,7 +376,6 @@ public class UIEditorSpace : UIBase
         }
         else
         {
-            SingletonMono<UIMgr>.Ins.Close(UIType.UIPlayMusic);
             LocalData.isSupportTips = isOn;
 
         }
