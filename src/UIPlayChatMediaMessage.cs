@@ -55,6 +55,10 @@ public class UIPlayChatMediaMessage : UIBase
         {
             // The render target takes the preview's size: a 1280x720 texture gives a 1280x720
             // target, and FitInside letterboxes the video into it.
+            if (rendTextPlayerAppear != null)
+            {
+                RenderTexture.ReleaseTemporary(rendTextPlayerAppear);
+            }
             rendTextPlayerAppear = RenderTexture.GetTemporary(texture.width, texture.height, 0, RenderTextureFormat.Default, RenderTextureReadWrite.Linear);
 
             videoPlayer.targetTexture = rendTextPlayerAppear;
@@ -80,7 +84,9 @@ public class UIPlayChatMediaMessage : UIBase
 
         if (rendTextPlayerAppear != null)
         {
-            rendTextPlayerAppear.Release();
+            videoPlayer.targetTexture = null;
+            RenderTexture.ReleaseTemporary(rendTextPlayerAppear);
+            rendTextPlayerAppear = null;
         }
     }
 
