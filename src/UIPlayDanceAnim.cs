@@ -88,7 +88,10 @@ public class UIPlayDanceAnim : UIBase
             mirPlayer.CmdSetPlayDanceAnimBool(false);
         }
 
-        PlayerRolesMaster.Ins.localPlayer.GetComponent<NetPlayerControl>().PlayDanceAnim(lastDanceAnimName, "");
+        if (player != null && player.GetComponent<NetPlayerControl>() != null)
+        {
+            player.GetComponent<NetPlayerControl>().PlayDanceAnim(lastDanceAnimName, "");
+        }
         lastDanceAnimName = "";
         LocalData.isPlayDanceAnim = false;
     }
