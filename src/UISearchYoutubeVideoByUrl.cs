@@ -73,6 +73,12 @@ public class UISearchYoutubeVideoByUrl : UIBase
         videoPlayer = rawImgYoutubeVideo.GetComponent<VideoPlayer>();
         simpleYoutubeVideo = rawImgYoutubeVideo.GetComponent<SimpleYoutubeVideo>();
 
+        inputYoutubeUrl.onValueChanged.AddListener(_ =>
+        {
+            LocalData.isSearchVideoSuccessed = false;
+            text2DThumbnail = null;
+        });
+
         btnClose.onClick.AddListener(() =>
         {
             AudioMgr.Ins.PlayClickAudio("Close");
@@ -89,6 +95,8 @@ public class UISearchYoutubeVideoByUrl : UIBase
             {
                 // Stops any earlier preview before the new lookup; the logo shows until the
                 // success callback swaps in the render texture.
+                LocalData.isSearchVideoSuccessed = false;
+                text2DThumbnail = null;
                 videoPlayer.Stop();
                 videoRenderTexture.Release();
                 rawImgYoutubeVideo.texture = spriteYoutubeLogo.texture;
