@@ -20,6 +20,7 @@ public class UISetObjTextContent : UIBase
     private GameObject textObj;
     public string content;
     public GameObject currSelectedObj;
+    private GameObject loadTargetObj;
 
     private GameObject currSelectObj;
     private GameObject lastSelectObj;
@@ -110,6 +111,7 @@ public class UISetObjTextContent : UIBase
                             Destroy(currSelectedObj.transform.Find(name).gameObject);
                         }
 
+                        loadTargetObj = currSelectedObj;
                         AssetMgr.Ins.LoadAsset<GameObject>(name, LoadArtAssetCompletedCallBack);
                     }
                 }
@@ -140,11 +142,12 @@ public class UISetObjTextContent : UIBase
 
 
     /// <summary>
-    /// Reads currSelectedObj and the input field when the load completes, not when Confirm was
-    /// clicked. OnDisable clears currSelectedObj.
+    /// Uses the object selected when Confirm was clicked, and reads the input field when the load
+    /// completes. OnDisable clears currSelectedObj, so the object is kept in loadTargetObj.
     /// </summary>
     private void LoadArtAssetCompletedCallBack(UnityEngine.Object assetObj)
     {
+        GameObject currSelectedObj = loadTargetObj;
         textObj = Instantiate(assetObj as GameObject);
         textObj.name = assetObj.name;
 
