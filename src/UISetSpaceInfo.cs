@@ -191,7 +191,7 @@ public class UISetSpaceInfo : UIBase
 
             if (uiAvatarObj == null)
             {
-                AssetHandle assetHandle = YooAssets.LoadAssetAsync<GameObject>("UISetSpaceInfo");
+                AssetHandle assetHandle = YooAssets.LoadAssetSync<GameObject>("UISetSpaceInfo");
                 uiAvatarObj = Instantiate(assetHandle.AssetObject as GameObject);
                 uiAvatarObj.name = assetHandle.AssetObject.name;
 
