@@ -965,7 +965,7 @@ public class UIUpdateABObj : UIBase
                                 if (creationResult)
                                 {
                                     assetBundlePrefabs[i].name = fileDatas[i].name;
-                                    if (assetBundlePrefabs[i].AddComponent<ObjectCtrl>() == null)
+                                    if (assetBundlePrefabs[i].GetComponent<ObjectCtrl>() == null)
                                     {
                                         assetBundlePrefabs[i].AddComponent<ObjectCtrl>().SetSpaceObjInfo_Qi(fileDataDic_AssetBundle[fileDatas[i].id], "", fileDatas[i].id, fileDatas[i].name, fileDatas[i].fileName, fileDatas[i].fileSize, fileDatas[i].description, fileDatas[i].url, fileDatas[i].seo, objectType);
                                     }
