@@ -504,13 +504,13 @@ public class ArtContent : MonoBehaviour
                             {
                                 for (int i = 1 ;i <=shang; i++)
                                 {
-                                    if (listTexture[index*i] != null)
+                                    if (listTexture[index*shang + i - 1] != null)
                                     {
                                
                                         List<Material> materialList1 = new List<Material>();
                                         Material m = new Material(Shader.Find("Standard"));
-                                        m.name = "test" + index*i;
-                                        m.mainTexture = listTexture[index*i];
+                                        m.name = "test" + (index*shang + i - 1);
+                                        m.mainTexture = listTexture[index*shang + i - 1];
                               
                                         materialList1.Add(m);
                                         foreach (Material m1 in v.materials)
@@ -530,7 +530,7 @@ public class ArtContent : MonoBehaviour
                             index++;
                         }
 
-                        index = 1;
+                        index = 0;
                         foreach (var v in skinnedMeshRendererArr)
                         {
                             try
