@@ -9,6 +9,7 @@ using TriLibCore.General;
 using Mapbox.Unity.Map;
 using Newtonsoft.Json;
 using System;
+using System.Globalization;
 using Org.BouncyCastle.Crypto;
 using UnityEngine.Animations.Rigging;
 using static PlayerAssetData;
@@ -349,7 +350,7 @@ public partial class MirrorPlayer : NetworkBehaviour
                                         string longitude = coordinateData[0];
                                         string latitude = coordinateData[1];
                                         string height = coordinateData[2];
-                                        globeAnchor.longitudeLatitudeHeight = new double3(double.Parse(longitude), double.Parse(latitude), double.Parse(height));
+                                        globeAnchor.longitudeLatitudeHeight = new double3(double.Parse(longitude, CultureInfo.InvariantCulture), double.Parse(latitude, CultureInfo.InvariantCulture), double.Parse(height, CultureInfo.InvariantCulture));
 
                                         // Only the yaw is applied; pitch and roll are always zero.
                                         // Scale is uniform on all three axes.
@@ -579,7 +580,7 @@ public partial class MirrorPlayer : NetworkBehaviour
                                                 string longitude = coordinateData[0];
                                                 string latitude = coordinateData[1];
                                                 string height = coordinateData[2];
-                                                globeAnchor.longitudeLatitudeHeight = new double3(double.Parse(longitude), double.Parse(latitude), double.Parse(height));
+                                                globeAnchor.longitudeLatitudeHeight = new double3(double.Parse(longitude, CultureInfo.InvariantCulture), double.Parse(latitude, CultureInfo.InvariantCulture), double.Parse(height, CultureInfo.InvariantCulture));
 
                                                 item.spaceObject.transform.localEulerAngles = new Vector3(0, spaceObjData.rotaData.rotaY, 0);
 

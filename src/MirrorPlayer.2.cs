@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
@@ -299,7 +300,7 @@ public partial class MirrorPlayer : NetworkBehaviour
             string latitude = arr[1];
             string height = arr[2];
 
-            clientCesiumRDFGlobeAnchor.longitudeLatitudeHeight = new double3(double.Parse(longitude), double.Parse(latitude), double.Parse(height));
+            clientCesiumRDFGlobeAnchor.longitudeLatitudeHeight = new double3(double.Parse(longitude, CultureInfo.InvariantCulture), double.Parse(latitude, CultureInfo.InvariantCulture), double.Parse(height, CultureInfo.InvariantCulture));
             threeDLibraryObj.transform.localEulerAngles = new Vector3(0, float.Parse(singleObjectInWorld.rotaData.rotaY.ToString()), 0);
             threeDLibraryObj.transform.localScale = Vector3.one * float.Parse(singleObjectInWorld.scale.ToString());
             threeDLibraryObj.layer = 17;

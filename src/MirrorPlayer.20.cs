@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Collections;
 using System.Collections.Generic;
 using Battlehub.RTCommon;
@@ -170,7 +171,7 @@ public partial class MirrorPlayer : NetworkBehaviour
                                 totalSpacePosGo.transform.eulerAngles = Vector3.zero;
                                 totalSpacePosGo.transform.localScale = Vector3.one;
                                 totalSpacePosGo.AddComponent<CesiumGlobeAnchor>().longitudeLatitudeHeight = new double3(double.Parse(
-                                    newSpaceData.posX), double.Parse(newSpaceData.posY), double.Parse(newSpaceData.posZ));
+                                    newSpaceData.posX, CultureInfo.InvariantCulture), double.Parse(newSpaceData.posY, CultureInfo.InvariantCulture), double.Parse(newSpaceData.posZ, CultureInfo.InvariantCulture));
 
                                 if (!GameMgr.Ins.currAroundSpacesDataDict.ContainsKey(newSpaceData.spaceId))
                                 {
@@ -363,7 +364,7 @@ public partial class MirrorPlayer : NetworkBehaviour
                                     CesiumGlobeAnchor cesiumGlobeAnchor = spaceObj.AddComponent<CesiumGlobeAnchor>();
                                     spaceObj.transform.parent = PlayerCoordinates.Ins.georeference.transform;
                                     Debugger.Log("newSpaceData.spaceId ++++++++++++++++++" + newSpaceData.spaceId + "newSpaceData.rotaY=====================" + newSpaceData.rotaY);
-                                    cesiumGlobeAnchor.longitudeLatitudeHeight = new double3(double.Parse(newSpaceData.posX), double.Parse(newSpaceData.posY), double.Parse(newSpaceData.posZ));
+                                    cesiumGlobeAnchor.longitudeLatitudeHeight = new double3(double.Parse(newSpaceData.posX, CultureInfo.InvariantCulture), double.Parse(newSpaceData.posY, CultureInfo.InvariantCulture), double.Parse(newSpaceData.posZ, CultureInfo.InvariantCulture));
                                 }
                                 else
                                 {
@@ -372,7 +373,7 @@ public partial class MirrorPlayer : NetworkBehaviour
                                     // (longitude, latitude, height), i.e. posX, posY, posZ. For
                                     // example, posX "121.5", posY "31.2" gives Vector2d(31.2,
                                     // 121.5) here and double3(121.5, 31.2, h) there.
-                                    Vector3 pos = AbstractMap.Instance.GeoToWorldPosition(new Vector2d(double.Parse(newSpaceData.posY), double.Parse(newSpaceData.posX)), true);
+                                    Vector3 pos = AbstractMap.Instance.GeoToWorldPosition(new Vector2d(double.Parse(newSpaceData.posY, CultureInfo.InvariantCulture), double.Parse(newSpaceData.posX, CultureInfo.InvariantCulture)), true);
                                     // Lifts the model 0.3 units above the map surface point.
                                     spaceObj.transform.position = pos + Vector3.up * 0.3f;
                                     if (parentWithSpecifiedName != null)
@@ -390,11 +391,11 @@ public partial class MirrorPlayer : NetworkBehaviour
                                     Debugger.Log("<color=green>添加Space物体," + "byXYZ" + "    位置为 = " + pos + " </color>");
                                     if (!aroundSpaceGameObj_LatLon.ContainsKey(spaceObj))
                                     {
-                                        aroundSpaceGameObj_LatLon.Add(spaceObj, new Vector2d(double.Parse(newSpaceData.posY), double.Parse(newSpaceData.posX)));
+                                        aroundSpaceGameObj_LatLon.Add(spaceObj, new Vector2d(double.Parse(newSpaceData.posY, CultureInfo.InvariantCulture), double.Parse(newSpaceData.posX, CultureInfo.InvariantCulture)));
                                     }
                                     else
                                     {
-                                        aroundSpaceGameObj_LatLon[spaceObj] = new Vector2d(double.Parse(newSpaceData.posY), double.Parse(newSpaceData.posX));
+                                        aroundSpaceGameObj_LatLon[spaceObj] = new Vector2d(double.Parse(newSpaceData.posY, CultureInfo.InvariantCulture), double.Parse(newSpaceData.posX, CultureInfo.InvariantCulture));
                                     }
                                 }
                                 // Set after parenting, so rotation and scale are relative to the
