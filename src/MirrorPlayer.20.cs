@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Collections;
 using System.Collections.Generic;
 using Battlehub.RTCommon;
@@ -64,8 +65,8 @@ public partial class MirrorPlayer : NetworkBehaviour
                     {
                         LocalData.currAroundSpacesIdList.Add(spaceIds[i]);
                     }
-                    // The entry can be null, for example when an earlier fetch for this id did not
-                    // produce a model. In that case only the id lists are updated.
+                    // The entry is null while an earlier fetch for this id has not produced a model
+                    // yet. In that case only the id lists are updated.
                     if (LocalData.allAroundSpacesDict[spaceIds[i]] != null)
                     {
                         SpaceTemplate existSpaceTemplate = LocalData.allAroundSpacesDict[spaceIds[i]].GetComponent<SpaceTemplate>();
@@ -91,9 +92,8 @@ public partial class MirrorPlayer : NetworkBehaviour
                     {
                         // The id is registered before the request is sent, so a later pass treats
                         // it as already known and does not fetch it again. The entry is replaced
-                        // with the instantiated model further down; until then it holds whatever
-                        // spaceObj held at this point.
-                        LocalData.allAroundSpacesDict.Add(spaceIds[i], spaceObj);
+                        // with the instantiated model further down; until then it holds null.
+                        LocalData.allAroundSpacesDict.Add(spaceIds[i], null);
                     }
                     if (!LocalData.currAroundSpacesIdList.Contains(spaceIds[i]))
                     {
@@ -171,7 +171,7 @@ public partial class MirrorPlayer : NetworkBehaviour
                                 totalSpacePosGo.transform.eulerAngles = Vector3.zero;
                                 totalSpacePosGo.transform.localScale = Vector3.one;
                                 totalSpacePosGo.AddComponent<CesiumGlobeAnchor>().longitudeLatitudeHeight = new double3(double.Parse(
-                                    newSpaceData.posX), double.Parse(newSpaceData.posY), double.Parse(newSpaceData.posZ));
+                                    newSpaceData.posX, CultureInfo.InvariantCulture), double.Parse(newSpaceData.posY, CultureInfo.InvariantCulture), double.Parse(newSpaceData.posZ, CultureInfo.InvariantCulture));
 
                                 if (!GameMgr.Ins.currAroundSpacesDataDict.ContainsKey(newSpaceData.spaceId))
                                 {
@@ -364,7 +364,7 @@ public partial class MirrorPlayer : NetworkBehaviour
                                     CesiumGlobeAnchor cesiumGlobeAnchor = spaceObj.AddComponent<CesiumGlobeAnchor>();
                                     spaceObj.transform.parent = PlayerCoordinates.Ins.georeference.transform;
                                     Debugger.Log("newSpaceData.spaceId ++++++++++++++++++" + newSpaceData.spaceId + "newSpaceData.rotaY=====================" + newSpaceData.rotaY);
-                                    cesiumGlobeAnchor.longitudeLatitudeHeight = new double3(double.Parse(newSpaceData.posX), double.Parse(newSpaceData.posY), double.Parse(newSpaceData.posZ));
+                                    cesiumGlobeAnchor.longitudeLatitudeHeight = new double3(double.Parse(newSpaceData.posX, CultureInfo.InvariantCulture), double.Parse(newSpaceData.posY, CultureInfo.InvariantCulture), double.Parse(newSpaceData.posZ, CultureInfo.InvariantCulture));
                                 }
                                 else
                                 {
@@ -373,7 +373,7 @@ public partial class MirrorPlayer : NetworkBehaviour
                                     // (longitude, latitude, height), i.e. posX, posY, posZ. For
                                     // example, posX "121.5", posY "31.2" gives Vector2d(31.2,
                                     // 121.5) here and double3(121.5, 31.2, h) there.
-                                    Vector3 pos = AbstractMap.Instance.GeoToWorldPosition(new Vector2d(double.Parse(newSpaceData.posY), double.Parse(newSpaceData.posX)), true);
+                                    Vector3 pos = AbstractMap.Instance.GeoToWorldPosition(new Vector2d(double.Parse(newSpaceData.posY, CultureInfo.InvariantCulture), double.Parse(newSpaceData.posX, CultureInfo.InvariantCulture)), true);
                                     // Lifts the model 0.3 units above the map surface point.
                                     spaceObj.transform.position = pos + Vector3.up * 0.3f;
                                     if (parentWithSpecifiedName != null)
@@ -391,11 +391,11 @@ public partial class MirrorPlayer : NetworkBehaviour
                                     Debugger.Log("<color=green>添加Space物体," + "byXYZ" + "    位置为 = " + pos + " </color>");
                                     if (!aroundSpaceGameObj_LatLon.ContainsKey(spaceObj))
                                     {
-                                        aroundSpaceGameObj_LatLon.Add(spaceObj, new Vector2d(double.Parse(newSpaceData.posY), double.Parse(newSpaceData.posX)));
+                                        aroundSpaceGameObj_LatLon.Add(spaceObj, new Vector2d(double.Parse(newSpaceData.posY, CultureInfo.InvariantCulture), double.Parse(newSpaceData.posX, CultureInfo.InvariantCulture)));
                                     }
                                     else
                                     {
-                                        aroundSpaceGameObj_LatLon[spaceObj] = new Vector2d(double.Parse(newSpaceData.posY), double.Parse(newSpaceData.posX));
+                                        aroundSpaceGameObj_LatLon[spaceObj] = new Vector2d(double.Parse(newSpaceData.posY, CultureInfo.InvariantCulture), double.Parse(newSpaceData.posX, CultureInfo.InvariantCulture));
                                     }
                                 }
                                 // Set after parenting, so rotation and scale are relative to the
@@ -588,11 +588,19 @@ public partial class MirrorPlayer : NetworkBehaviour
                             else
                             {
                                 Debugger.Log(respText);
+                                if (LocalData.allAroundSpacesDict.ContainsKey(spaceIds[i]) && LocalData.allAroundSpacesDict[spaceIds[i]] == null)
+                                {
+                                    LocalData.allAroundSpacesDict.Remove(spaceIds[i]);
+                                }
                             }
                         }
                         else
                         {
                             Debugger.Log("GetSpaceData Error========" + getSpaceInfoRequest.error);
+                            if (LocalData.allAroundSpacesDict.ContainsKey(spaceIds[i]) && LocalData.allAroundSpacesDict[spaceIds[i]] == null)
+                            {
+                                LocalData.allAroundSpacesDict.Remove(spaceIds[i]);
+                            }
                         }
                     }
                 }
