@@ -120,7 +120,7 @@ public static class GeneratedNetworkCode
 public partial class MirrorPlayer
 {
     /// <summary>
-    /// The state part of the download closure whose handler stands in MirrorPlayer.16.
+    /// The state part of the download closure whose handler stands in MirrorPlayer.DownloadCallbackScopes.cs.
     /// </summary>
     private sealed partial class df
     {
