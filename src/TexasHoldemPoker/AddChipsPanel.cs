@@ -23,11 +23,11 @@ namespace TexasHoldemPoker
 
         private void Start()
         {
-            mAddChipButton.onClick.AddListener(() => MessageSendScript.RequsetAddChip());
+            mAddChipButton.onClick.AddListener(() => MessageSendScript.RequestAddChip());
             mLeaveButton.onClick.AddListener(() =>
             {
                 GameUIManage.DisPanel(PanelName.AddChipPanel);
-                MessageSendScript.RequsetExitRoom();
+                MessageSendScript.RequestExitRoom();
             });
             mCloseButton.onClick.AddListener(() => GameUIManage.DisPanel(PanelName.AddChipPanel));
         }

@@ -67,7 +67,7 @@ namespace TexasHoldemPoker
                 GameStart.INSTANCE.LoadJoinTexasHoldemPoker(false);
             }
             MessageSendScript.RegisterGame();
-            MessageSendScript.RequsetSet(GetSetAction.Login);
+            MessageSendScript.RequestSet(GetSetAction.Login);
         }
 
         private void OnDestroy()

@@ -200,7 +200,7 @@ namespace TexasHoldemPoker
 
                         // The server is told the public card is displayed only after it is lit in
                         // the UI.
-                        MessageSendScript.RequsetPublicCarddisplayCompleted(mCard);
+                        MessageSendScript.RequestPublicCarddisplayCompleted(mCard);
                         break;
                     case CardAction.UnPublicCard:
                         Debugger.Log("发牌到达玩家座位");

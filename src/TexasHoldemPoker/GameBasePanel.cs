@@ -118,8 +118,8 @@ namespace TexasHoldemPoker
                 }
                 MessageSendScript.RequestOperatingecord(handId);
             });
-            mRankButton.onClick.AddListener(() => MessageSendScript.RequsetRanking());
-            mMatchSettlementButton.onClick.AddListener(() => MessageSendScript.RequsetMatchSettlement());
+            mRankButton.onClick.AddListener(() => MessageSendScript.RequestRanking());
+            mMatchSettlementButton.onClick.AddListener(() => MessageSendScript.RequestMatchSettlement());
             mSocialButton.onClick.AddListener(() => GameUIManage.ShowUIPanel(PanelName.SocialPanel));
             mSetButton.onClick.AddListener(() =>
             {
@@ -127,12 +127,12 @@ namespace TexasHoldemPoker
                 {
                     GameUIManage.ShowUIPanel(PanelName.Set);
                 }
-                MessageSendScript.RequsetSet(GetSetAction.Game);
+                MessageSendScript.RequestSet(GetSetAction.Game);
             });
-            mAddChipButton.onClick.AddListener(() => MessageSendScript.RequsetAddChip());
+            mAddChipButton.onClick.AddListener(() => MessageSendScript.RequestAddChip());
             mCancelEscrowButton.onClick.AddListener(() =>
             {
-                MessageSendScript.RequsetCancelEscrow();
+                MessageSendScript.RequestCancelEscrow();
                 CancelEscrowButtonShow = false;
             });
             mExitButton.onClick.AddListener(() =>
@@ -143,7 +143,7 @@ namespace TexasHoldemPoker
                     GameManager.ExitRoom();
                     return;
                 }
-                if (MessageSendScript.RequsetExitRoom())
+                if (MessageSendScript.RequestExitRoom())
                 {
                     StartCoroutine(LeaveAfterAnswer());
                 }

@@ -30,12 +30,12 @@ namespace TexasHoldemPoker
             mAddChipButton.onClick.AddListener(() =>
             {
                 GameUIManage.DisPanel(PanelName.InsufficientFund);
-                MessageSendScript.RequsetAddChip();
+                MessageSendScript.RequestAddChip();
             });
             mLeaveButton.onClick.AddListener(() =>
             {
                 GameUIManage.DisPanel(PanelName.InsufficientFund);
-                MessageSendScript.RequsetExitRoom();
+                MessageSendScript.RequestExitRoom();
             });
             mCloseButton.onClick.AddListener(() => GameUIManage.DisPanel(PanelName.InsufficientFund));
         }

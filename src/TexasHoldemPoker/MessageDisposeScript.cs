@@ -869,7 +869,7 @@ namespace TexasHoldemPoker
             {
                 case NetworkDisconnectionAction.LinkNormal:
                     // A heartbeat is requested only when the socket object exists.
-                    if (MessageSendScript.Controller._webSocket != null) MessageSendScript.RequsetRespiratorySystem();
+                    if (MessageSendScript.Controller._webSocket != null) MessageSendScript.RequestRespiratorySystem();
                     App.instance.UpdatePlayerNetworkAction(PlayerNetworkAction.LinkNormal);
                     // While table animations play, the global state is not applied. Hand id "0"
                     // and ids other than the current one are ignored too.

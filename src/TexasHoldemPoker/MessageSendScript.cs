@@ -78,7 +78,7 @@ namespace TexasHoldemPoker
         /// The caller supplies the action code that goes out as ActionNum. No hand id is sent. The
         /// socket is opened first if it is not marked open.
         /// </summary>
-        public static void RequsetCloseRoom(byte closeRoom)
+        public static void RequestCloseRoom(byte closeRoom)
         {
             if (!mController.IsSocketOpened)
             {
@@ -124,7 +124,7 @@ namespace TexasHoldemPoker
         /// <summary>
         /// Sends 98 with the local PlayerInfo. This method does not open the socket itself.
         /// </summary>
-        public static void RequsetChooseSeatRep()
+        public static void RequestChooseSeatRep()
         {
             Debugger.Log(" 61 选择座位" + mController._webSocket?.ToString());
 
@@ -418,7 +418,7 @@ namespace TexasHoldemPoker
         }
 
 
-        public static void RequsetPublicCarddisplayCompleted(Card _card)
+        public static void RequestPublicCarddisplayCompleted(Card _card)
         {
 
             if (GameManager.GamePlayerInfo == null)
@@ -457,7 +457,7 @@ namespace TexasHoldemPoker
         /// <summary>
         /// Has no precondition and returns true after sending.
         /// </summary>
-        public static bool RequsetExitRoom()
+        public static bool RequestExitRoom()
         {
             Debugger.Log("System.Environment.StackTrace" + System.Environment.StackTrace);
 
@@ -485,7 +485,7 @@ namespace TexasHoldemPoker
         /// 当局游戏结束
         /// </summary>
         /// <param name="_handid"></param>
-        public static void RequsetCurrentGameOver(string _handid)
+        public static void RequestCurrentGameOver(string _handid)
         {
             // With an empty hand id, nothing is sent.
             if (_handid==String.Empty)
@@ -524,7 +524,7 @@ namespace TexasHoldemPoker
         /// Heartbeat 114. With no socket, the message is queued and a new socket is registered.
         /// With a socket that exists but is not open, nothing is sent or queued.
         /// </summary>
-        public static void RequsetRespiratorySystem()
+        public static void RequestRespiratorySystem()
         {
             if (GameManager.GamePlayerInfo==null)
             {
@@ -569,7 +569,7 @@ namespace TexasHoldemPoker
         /// <summary>
         /// Sends 115 with no body.
         /// </summary>
-        public static void RequsetAddChip()
+        public static void RequestAddChip()
         {
             if (GameManager.GamePlayerInfo == null)
             {
@@ -596,7 +596,7 @@ namespace TexasHoldemPoker
         /// 加载设置界面
         /// </summary>
         /// <param name="_getSetAction"></param>
-        public static void RequsetSet(GetSetAction _getSetAction)
+        public static void RequestSet(GetSetAction _getSetAction)
         {
             // The action is stored before sending. Like 119, this request uses
             // App.instance.mRoomId and sends no hand id.
@@ -617,7 +617,7 @@ namespace TexasHoldemPoker
         /// <summary>
         /// Sends 121. Its reply goes to the same DisposeSetResp as 120.
         /// </summary>
-        public static void RequsetUpdateSet(Backgroud _set)
+        public static void RequestUpdateSet(Backgroud _set)
         {
            
             SendMessage sendMessage = new SendMessage()
@@ -698,7 +698,7 @@ namespace TexasHoldemPoker
         /// <summary>
         /// Sends 125, with the request body's UserId taken from GameInfoConfig.PlayerInfo.
         /// </summary>
-        public static void RequsetCancelEscrow()
+        public static void RequestCancelEscrow()
         {
             Debugger.Log("取消托管");
 
@@ -732,7 +732,7 @@ namespace TexasHoldemPoker
         /// <summary>
         /// Sends 127 with no hand id.
         /// </summary>
-        public static void RequsetRanking()
+        public static void RequestRanking()
         {
 
             if (GameManager.GamePlayerInfo == null)
@@ -775,7 +775,7 @@ namespace TexasHoldemPoker
             mController.SendMsg(sendMessage);
         }
 
-        public static void RequsetMatchSettlement()
+        public static void RequestMatchSettlement()
         {
             if (GameManager.GamePlayerInfo == null)
             {
@@ -797,7 +797,7 @@ namespace TexasHoldemPoker
         /// <summary>
         /// 发送玩家的表情
         /// </summary>
-        public static void RequsetEmoji(string emoji)
+        public static void RequestEmoji(string emoji)
         {
             // Sends 132. Replies with the same code go to DisposeEmojiResp.
             if (GameManager.GamePlayerInfo == null)
@@ -826,7 +826,7 @@ namespace TexasHoldemPoker
         /// <summary>
         /// 发送玩家的短语
         /// </summary>
-        public static void Requsetphrase(string phrase)
+        public static void Requestphrase(string phrase)
         {
             // Sends 133. Replies with the same code go to DisposePhraseResp.
             if (GameManager.GamePlayerInfo == null)

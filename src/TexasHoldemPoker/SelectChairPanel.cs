@@ -95,7 +95,7 @@ namespace TexasHoldemPoker
                 {
                     GameUIManage.ShowUIPanel(PanelName.Set);
                 }
-                MessageSendScript.RequsetSet(GetSetAction.Game);
+                MessageSendScript.RequestSet(GetSetAction.Game);
             });
         }
 

@@ -72,28 +72,28 @@ namespace TexasHoldemPoker
         {
             mClosePanel.onClick.AddListener(() => { GameUIManage.DisPanel(PanelName.Set); });
             // Each toggle flips its string flag through GetBool/GetBoolString before sending.
-            mVibrate.onClick.AddListener(() => { mSet.Vibrate = GameInfoConfig.GetBoolString(!GameInfoConfig.GetBool(mSet.Vibrate)); MessageSendScript.RequsetUpdateSet(mSet); });
-            mChipsAlwaysApera.onClick.AddListener(() => { mSet.ChipsAlwaysApera = GameInfoConfig.GetBoolString(!GameInfoConfig.GetBool(mSet.ChipsAlwaysApera)); MessageSendScript.RequsetUpdateSet(mSet); });
-            mMusic.onClick.AddListener(() => { mSet.Music = GameInfoConfig.GetBoolString(!GameInfoConfig.GetBool(mSet.Music)); MessageSendScript.RequsetUpdateSet(mSet); });
-            mSound.onClick.AddListener(() => { mSet.Sound = GameInfoConfig.GetBoolString(!GameInfoConfig.GetBool(mSet.Sound)); MessageSendScript.RequsetUpdateSet(mSet); });
-            mVoice.onClick.AddListener(() => { mSet.Voice = GameInfoConfig.GetBoolString(!GameInfoConfig.GetBool(mSet.Voice)); MessageSendScript.RequsetUpdateSet(mSet); });
+            mVibrate.onClick.AddListener(() => { mSet.Vibrate = GameInfoConfig.GetBoolString(!GameInfoConfig.GetBool(mSet.Vibrate)); MessageSendScript.RequestUpdateSet(mSet); });
+            mChipsAlwaysApera.onClick.AddListener(() => { mSet.ChipsAlwaysApera = GameInfoConfig.GetBoolString(!GameInfoConfig.GetBool(mSet.ChipsAlwaysApera)); MessageSendScript.RequestUpdateSet(mSet); });
+            mMusic.onClick.AddListener(() => { mSet.Music = GameInfoConfig.GetBoolString(!GameInfoConfig.GetBool(mSet.Music)); MessageSendScript.RequestUpdateSet(mSet); });
+            mSound.onClick.AddListener(() => { mSet.Sound = GameInfoConfig.GetBoolString(!GameInfoConfig.GetBool(mSet.Sound)); MessageSendScript.RequestUpdateSet(mSet); });
+            mVoice.onClick.AddListener(() => { mSet.Voice = GameInfoConfig.GetBoolString(!GameInfoConfig.GetBool(mSet.Voice)); MessageSendScript.RequestUpdateSet(mSet); });
         }
 
         public void UpdateMusicSlider(Slider _slider)
         {
             // The cast truncates toward zero, so a slider value of 0.9 is sent as 0.
             mSet.MusicNumber = (int)_slider.value;
-            MessageSendScript.RequsetUpdateSet(mSet);
+            MessageSendScript.RequestUpdateSet(mSet);
         }
         public void UpdateSoundSlider(Slider _slider)
         {
             mSet.SoundNumber = (int)_slider.value;
-            MessageSendScript.RequsetUpdateSet(mSet);
+            MessageSendScript.RequestUpdateSet(mSet);
         }
         public void UpdateVoiceSlider(Slider _slider)
         {
             mSet.VoiceNumber = (int)_slider.value;
-            MessageSendScript.RequsetUpdateSet(mSet);
+            MessageSendScript.RequestUpdateSet(mSet);
         }
     }
 }

@@ -57,10 +57,10 @@ namespace TexasHoldemPoker
                 switch (mSocialType)
                 {
                     case SocialType.Emoji:
-                        MessageSendScript.RequsetEmoji(SocialConfig.GetEmojiString(mEmojiType));
+                        MessageSendScript.RequestEmoji(SocialConfig.GetEmojiString(mEmojiType));
                         break;
                     case SocialType.Phrase:
-                        MessageSendScript.Requsetphrase(mPhraseStr);
+                        MessageSendScript.Requestphrase(mPhraseStr);
                         break;
                 }
             });

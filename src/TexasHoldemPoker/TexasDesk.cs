@@ -340,7 +340,7 @@ namespace TexasHoldemPoker
                 return;
             }
             mGameOverAction = GameOverAction.Yes;
-            MessageSendScript.RequsetCurrentGameOver(GameControl.instance.HandId);
+            MessageSendScript.RequestCurrentGameOver(GameControl.instance.HandId);
         }
 
         /// <summary>No turn runs any more: every countdown stops and the action buttons go away.</summary>

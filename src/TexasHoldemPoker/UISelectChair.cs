@@ -65,7 +65,7 @@ namespace TexasHoldemPoker
                 sChairs[i].mSelectedMark.SetActive(sChairs[i] == this);
             }
             GameInfoConfig.UpdatePlayerChair(mWayPointType);
-            MessageSendScript.RequsetChooseSeatRep();
+            MessageSendScript.RequestChooseSeatRep();
         }
 
         /// <summary>Nobody sits here: the seat is free and unmarked.</summary>
