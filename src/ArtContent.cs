@@ -484,17 +484,17 @@ public class ArtContent : MonoBehaviour
                     }
                     else
                     {
-                        int indexQuotient = (listTexture.Count ) % skinnedMeshRendererArr.Length;
+                        int remainder = (listTexture.Count ) % skinnedMeshRendererArr.Length;
             
-                        int shang = 0;
+                        int count = 0;
 
                         if (listTexture.Count > skinnedMeshRendererArr.Length)
                         {
-                            shang = (listTexture.Count - indexQuotient) / skinnedMeshRendererArr.Length;;
+                            count = (listTexture.Count - remainder) / skinnedMeshRendererArr.Length;
                         }
                         else
                         {
-                            shang =  1;
+                            count =  1;
                         }
               
                         int index = 0;
@@ -502,15 +502,15 @@ public class ArtContent : MonoBehaviour
                         {
                             try
                             {
-                                for (int i = 1 ;i <=shang; i++)
+                                for (int i = 1 ;i <=count; i++)
                                 {
-                                    if (listTexture[index*shang + i - 1] != null)
+                                    if (listTexture[index*count + i - 1] != null)
                                     {
                                
                                         List<Material> materialList1 = new List<Material>();
                                         Material m = new Material(Shader.Find("Standard"));
-                                        m.name = "test" + (index*shang + i - 1);
-                                        m.mainTexture = listTexture[index*shang + i - 1];
+                                        m.name = "test" + (index*count + i - 1);
+                                        m.mainTexture = listTexture[index*count + i - 1];
                               
                                         materialList1.Add(m);
                                         foreach (Material m1 in v.materials)
@@ -535,13 +535,13 @@ public class ArtContent : MonoBehaviour
                         {
                             try
                             {
-                                if (listTexture[skinnedMeshRendererArr.Length*shang+index] != null)
+                                if (listTexture[skinnedMeshRendererArr.Length*count+index] != null)
                                 {
                                
                                     List<Material> materialList2 = new List<Material>();
                                     Material m = new Material(Shader.Find("Standard"));
-                                    m.name = "test" + skinnedMeshRendererArr.Length*shang+index;
-                                    m.mainTexture = listTexture[skinnedMeshRendererArr.Length*shang+index];
+                                    m.name = "test" + skinnedMeshRendererArr.Length*count+index;
+                                    m.mainTexture = listTexture[skinnedMeshRendererArr.Length*count+index];
                               
                                     materialList2.Add(m);
                                     foreach (Material m1 in v.materials)
@@ -1082,7 +1082,7 @@ public class ArtContent : MonoBehaviour
             string serverUrl = GameStart.BaseURI + "/api/v1/game/ebook/userEBookInfo?" + "userId="
                                + GameStart.CurrentUserId + "&sessionId=" + GameStart.SessionId;
             Debugger.Log("getAllEooks  serverUrl :" + serverUrl.Split('&')[0]);
-            string requestJosn = "";
+            string requestJson = "";
             try
             {
                 string str1 = serverUrl;
@@ -1098,7 +1098,7 @@ public class ArtContent : MonoBehaviour
                 {
                     charSet = "UTF-8";
                 }
-                requestJosn = new StreamReader(webresponse.GetResponseStream(), Encoding.GetEncoding(charSet))
+                requestJson = new StreamReader(webresponse.GetResponseStream(), Encoding.GetEncoding(charSet))
                     .ReadToEnd();
             }
             catch (Exception e)
@@ -1106,8 +1106,8 @@ public class ArtContent : MonoBehaviour
                 Debugger.Log(" getBookImages error:ex!" + e);
             }
 
-            Debugger.Log(" getAllEooks requestJosn:" + requestJosn);
-            string data = JObject.Parse(requestJosn)["data"].ToString();
+            Debugger.Log(" getAllEooks requestJson:" + requestJson);
+            string data = JObject.Parse(requestJson)["data"].ToString();
 
             Debugger.Log(" getAllEBooks data:" + data);
 
@@ -1140,7 +1140,7 @@ public class ArtContent : MonoBehaviour
             string serverUrl = GameStart.BaseURI + "/api/v1/game/ebook/ebookInfo?" + "userId="
                                + GameStart.CurrentUserId + "&sessionId=" + GameStart.SessionId + "&guid=" +guid;
             Debugger.Log("getBookImages  serverUrl :" + serverUrl.Split('&')[0]);
-            string requestJosn = "";
+            string requestJson = "";
             try
             {
                 string str1 = serverUrl;
@@ -1157,7 +1157,7 @@ public class ArtContent : MonoBehaviour
                     charSet = "UTF-8";
                 }
 
-                requestJosn = new StreamReader(webresponse.GetResponseStream(), Encoding.GetEncoding(charSet))
+                requestJson = new StreamReader(webresponse.GetResponseStream(), Encoding.GetEncoding(charSet))
                     .ReadToEnd();
             }
             catch (Exception e)
@@ -1165,8 +1165,8 @@ public class ArtContent : MonoBehaviour
                 Debugger.Log(" getBookImages error:ex!" + e);
             }
 
-            Debugger.Log(" getBookImages requestJosn:" + requestJosn);
-            string data = JObject.Parse(requestJosn)["data"].ToString();
+            Debugger.Log(" getBookImages requestJson:" + requestJson);
+            string data = JObject.Parse(requestJson)["data"].ToString();
 
             Debugger.Log(" getBookImages data:" + data);
 

@@ -73,9 +73,9 @@ public partial class MirrorPlayer : NetworkBehaviour
     }
 
     [Command]
-    public void CmdSetSessionId(string SsssionId)
+    public void CmdSetSessionId(string sessionId)
     {
-        serverSessionId = SsssionId;
+        serverSessionId = sessionId;
     }
 
     [Command]

@@ -139,7 +139,7 @@ public class ObjUIInfo : MonoBehaviour
         string serverUrl = GameStart.BaseURI + "/api/v1/game/product/getProductInfo?userId=" + GameStart.CurrentUserId + "&sessionId=" + GameStart.SessionId + "&materialId=" + fileId;
 
         Debugger.Log("SetPictObjInfo  materialId :" + fileId);
-        string requestJosn = "";
+        string requestJson = "";
         try
         {
             string posturl = serverUrl;
@@ -158,7 +158,7 @@ public class ObjUIInfo : MonoBehaviour
                 encode = "UTF-8"; //默认编码
             }
             StreamReader reader = new StreamReader(s.GetResponseStream(), Encoding.GetEncoding(encode));
-            requestJosn = await reader.ReadToEndAsync();
+            requestJson = await reader.ReadToEndAsync();
         }
         catch (Exception ex)
         {
@@ -166,8 +166,8 @@ public class ObjUIInfo : MonoBehaviour
         }
 
 
-        Debugger.Log(" SetPictObjInfo requestJosn:" + requestJosn);
-        JObject jo = JObject.Parse(requestJosn);
+        Debugger.Log(" SetPictObjInfo requestJson:" + requestJson);
+        JObject jo = JObject.Parse(requestJson);
 
         // data holds the product as nested JSON and is parsed a second time below.
         string pdData = jo["data"].ToString();

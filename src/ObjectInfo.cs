@@ -1806,7 +1806,7 @@ public class ObjectInfo : MonoBehaviour
         }
 
         
-        currInputFieldValue = ToolMgr.Ins.SwitchPiontStr(currInputFieldValue);
+        currInputFieldValue = ToolMgr.Ins.SwitchPointStr(currInputFieldValue);
 
         float value = float.Parse(currInputFieldValue);
 
@@ -1848,7 +1848,7 @@ public class ObjectInfo : MonoBehaviour
             return;
         }
 
-        currInputFieldValue = ToolMgr.Ins.SwitchPiontStr(currInputFieldValue);
+        currInputFieldValue = ToolMgr.Ins.SwitchPointStr(currInputFieldValue);
         float value = float.Parse(currInputFieldValue);
 
         if (SceneMgr.Ins.GetCurrSceneName() == "EditorSpace")
@@ -1888,7 +1888,7 @@ public class ObjectInfo : MonoBehaviour
             return;
         }
 
-        currInputFieldValue = ToolMgr.Ins.SwitchPiontStr(currInputFieldValue);
+        currInputFieldValue = ToolMgr.Ins.SwitchPointStr(currInputFieldValue);
         float value = float.Parse(currInputFieldValue);
 
         if (SceneMgr.Ins.GetCurrSceneName() == "EditorSpace")
@@ -1928,7 +1928,7 @@ public class ObjectInfo : MonoBehaviour
             currInputFieldValue = currInputFieldValue.Replace("-", "");
         }
         
-        currInputFieldValue = ToolMgr.Ins.SwitchPiontStr(currInputFieldValue);
+        currInputFieldValue = ToolMgr.Ins.SwitchPointStr(currInputFieldValue);
         
         if (float.Parse(currInputFieldValue) >= 360)
         {
@@ -1958,7 +1958,7 @@ public class ObjectInfo : MonoBehaviour
             currInputFieldValue = currInputFieldValue.Replace("-", "");
         }
 
-        currInputFieldValue = ToolMgr.Ins.SwitchPiontStr(currInputFieldValue);
+        currInputFieldValue = ToolMgr.Ins.SwitchPointStr(currInputFieldValue);
         if (float.Parse(currInputFieldValue) >= 10)
         {
             currInputFieldValue = "10";
@@ -1985,7 +1985,7 @@ public class ObjectInfo : MonoBehaviour
             currInputFieldValue = currInputFieldValue.Replace("-", "");
         }
 
-        currInputFieldValue = ToolMgr.Ins.SwitchPiontStr(currInputFieldValue);
+        currInputFieldValue = ToolMgr.Ins.SwitchPointStr(currInputFieldValue);
         if (float.Parse(currInputFieldValue) >= 10)
         {
             currInputFieldValue = "10";

@@ -41,7 +41,7 @@ public class ObjectItem : MonoBehaviour
         AudioMgr.Ins.PlayClickAudio("Click");
         Transform player = PlayerRolesMaster.Ins.localPlayer;
         string objectName = txtObjectName.text;
-        obj = Instantiate(AssetMgr.Ins.LoadAsseAsynct<GameObject>("3DLibraryPrefab"));
+        obj = Instantiate(AssetMgr.Ins.LoadAssetSync<GameObject>("3DLibraryPrefab"));
         obj.name = objectName;
         obj.transform.parent = PlayerCoordinates.Ins.georeference.transform;
         obj.transform.position = player.position + player.forward * 5;
@@ -69,7 +69,7 @@ public class ObjectItem : MonoBehaviour
     /// <summary>Creates an entry from the "ObjectItem" prefab under the list.</summary>
     public static ObjectItem Create(Transform parent)
     {
-        GameObject prefab = AssetMgr.Ins.LoadAsseAsynct<GameObject>("ObjectItem");
+        GameObject prefab = AssetMgr.Ins.LoadAssetSync<GameObject>("ObjectItem");
         if (prefab == null)
         {
             return null;

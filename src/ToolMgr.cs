@@ -538,7 +538,7 @@ public class ToolMgr : SingletonMono<ToolMgr>
     }
 
     /// <summary>Makes an input field's text parseable as a number: "," becomes ".", a bare or leading point gets a 0, a trailing point goes.</summary>
-    public string SwitchPiontStr(string str)
+    public string SwitchPointStr(string str)
     {
         string s = (str ?? "").Trim().Replace(',', '.');
         if (s == "" || s == "." || s == "-" || s == "-.")

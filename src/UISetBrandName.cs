@@ -172,7 +172,7 @@ public class UISetBrandName : UIBase
         {
             text = text.Replace("-", "");
         }
-        text = ToolMgr.Ins.SwitchPiontStr(text);
+        text = ToolMgr.Ins.SwitchPointStr(text);
         if (float.Parse(text) >= 100)
         {
             text = "100";
@@ -390,10 +390,10 @@ public class UISetBrandName : UIBase
         //获取颜色
         Color ret = colors[index];
         //获取颜色变化的百分百
-        float beishu = (y - index * segmentLength) / segmentLength;
+        float fraction = (y - index * segmentLength) / segmentLength;
         // Even segments ramp the channel up, odd ones ramp it down. With segments of 1/6, y 0.25
         // is segment 1 (blue), halfway through, so red becomes 0.5, giving (0.5, 0, 1).
-        ret[h] = index % 2 == 0 ? beishu : (1 - beishu);
+        ret[h] = index % 2 == 0 ? fraction : (1 - fraction);
         return ret;
     }
 }

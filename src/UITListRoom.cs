@@ -26,7 +26,7 @@ public class UITListRoomItem : TItemBase<UITListRoomData>
         // The background sprite is loaded by name on every selection change, so both asset names
         // must exist.
         string name = selected ? "RoomItemSelected" : "RoomItemDefault";
-        Sprite sprite = AssetMgr.Ins.LoadAsseAsynct<Sprite>(name);
+        Sprite sprite = AssetMgr.Ins.LoadAssetSync<Sprite>(name);
         imageBackground.sprite = sprite;
     }
 

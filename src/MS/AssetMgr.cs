@@ -58,7 +58,7 @@ namespace MS
         }
 
         /// <summary>Returns the asset at once, loading it synchronously when it is not cached.</summary>
-        public T LoadAsseAsynct<T>(string assetName) where T : Object
+        public T LoadAssetSync<T>(string assetName) where T : Object
         {
             if (assetObjsDict.TryGetValue(assetName, out Object cached) && cached is T hit)
             {

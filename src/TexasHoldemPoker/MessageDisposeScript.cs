@@ -800,7 +800,7 @@ namespace TexasHoldemPoker
             if (operatingecordResp.HandId == GameControl.instance.HandId) return;
             Operatingecord.instance.PublicCardNumber = operatingecordResp.PublicCardNumber;
             Operatingecord.instance.SendMessageList = operatingecordResp.SendMessage;
-            Operatingecord.instance.LoadOperatingGrcordObjcet(operatingecordResp.OperatingecordHaveShowdown);
+            Operatingecord.instance.LoadOperatingRecordObject(operatingecordResp.OperatingecordHaveShowdown);
             Operatingecord.instance.SetMatchTime(operatingecordResp);
         }
         /// <summary>

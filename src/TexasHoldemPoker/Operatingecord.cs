@@ -126,14 +126,14 @@ namespace TexasHoldemPoker
             });
             mNestButton.onClick.AddListener(() =>
             {
-                string mNestHandid = OperatingRecordConfig.GetHandID(mHandText.mHandid, ButtonAction.Nest);
+                string mNextHandId = OperatingRecordConfig.GetHandID(mHandText.mHandid, ButtonAction.Nest);
                 Debugger.Log("下一页");
-                Debugger.Log(mNestHandid);
-                if (mNestHandid == string.Empty)
+                Debugger.Log(mNextHandId);
+                if (mNextHandId == string.Empty)
                 {
                     return;
                 }
-                MessageSendScript.RequestOperatingecord(mNestHandid);
+                MessageSendScript.RequestOperatingecord(mNextHandId);
             });
             // Cached here for OnScroll.
             scrollRectComponent = mScrollRect.GetComponent<ScrollRect>();
@@ -199,7 +199,7 @@ namespace TexasHoldemPoker
         /// 加载操作记录上面按钮下面的记录
         /// </summary>
         /// <param name="_operatingecordHaveShowdown"></param>
-        public void LoadOperatingGrcordObjcet(RepeatedField<OperatingecordHaveShowdown> _operatingecordHaveShowdown)
+        public void LoadOperatingRecordObject(RepeatedField<OperatingecordHaveShowdown> _operatingecordHaveShowdown)
         {
             // Old rows are destroyed first so the list only holds rows for the hand being shown.
             CloseList();
