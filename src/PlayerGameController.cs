@@ -111,7 +111,7 @@ public class PlayerGameController : NetworkBehaviour
     /// </summary>
     public void AddBattlePlayerItem(bool isOurSide)
     {
-        BattlePlayers panel = isOurSide ? (BattlePlayers)FindObjectOfType<OurSidePlayers>(true) : FindObjectOfType<EnemyPlayers>(true);
+        BattlePlayers panel = isOurSide ? FindObjectOfType<OurSidePlayers>(true) : FindObjectOfType<EnemyPlayers>(true);
         Color color = isOurSide ? Color.cyan : Color.red;
         if (panel == null || panel.iconsContentTf == null)
         {

@@ -571,9 +571,9 @@ public class ToolMgr : SingletonMono<ToolMgr>
         }
         if (w >= h)
         {
-            return new int[] { (int)Math.Truncate(maxLength), (int)Math.Truncate(maxLength * h / w) };
+            return new int[] { (int)maxLength, (int)(maxLength * h / w) };
         }
-        return new int[] { (int)Math.Truncate(maxLength * w / h), (int)Math.Truncate(maxLength) };
+        return new int[] { (int)(maxLength * w / h), (int)maxLength };
     }
 
     /// <summary>Great-circle distance in metres between two (longitude, latitude, height) points, by haversine.</summary>

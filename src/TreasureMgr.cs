@@ -106,8 +106,7 @@ public class TreasureMgr : SingletonMono<TreasureMgr>
         UIMain uiMain = SingletonMono<UIMgr>.Ins.GetUI<UIMain>();
         if (uiMain != null && uiMain.txtKeysNum != null)
         {
-            int keys = 0;
-            int.TryParse(uiMain.txtKeysNum.text, out keys);
+            int.TryParse(uiMain.txtKeysNum.text, out int keys);
             uiMain.txtKeysNum.text = Mathf.Max(0, keys - 1).ToString();
         }
 

@@ -45,7 +45,7 @@ namespace Start
         static GameObject Board(Type type, string inputName)
         {
             var panel = new GameObject(type.Name, typeof(RectTransform), type);
-            var ui = (Component)panel.GetComponent(type);
+            var ui = panel.GetComponent(type);
             Transform root = panel.transform;
             ((RectTransform)root).sizeDelta = new Vector2(560, 900);
 

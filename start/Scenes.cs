@@ -112,10 +112,10 @@ namespace Start
             {
                 var child = script == null ? new GameObject(name) : new GameObject(name, script);
                 child.transform.SetParent(player.transform, false);
-                child.SetActive(name == "PlayerFly");
+                child.SetActive(name == ConstDef.FlyModeGameObjetName);
                 return child;
             }
-            var fly = Mode("PlayerFly", null);
+            var fly = Mode(ConstDef.FlyModeGameObjetName, null);
             var drone = new GameObject("Drone", typeof(MeshFilter), typeof(MeshRenderer));
             drone.transform.SetParent(fly.transform, false);
             var dragon = Mode("DriveDragon", typeof(DriveDragon));

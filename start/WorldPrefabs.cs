@@ -19,8 +19,7 @@ namespace Start
         {
             foreach (string name in TemplateNames)
             {
-                string n = name;
-                Resources.PrefabBuilders[n] = () => SpaceTemplatePrefab(n);
+                Resources.PrefabBuilders[name] = () => SpaceTemplatePrefab(name);
             }
             Resources.PrefabBuilders["3DLibraryPrefab"] = ThreeDLibraryPrefab;
             Resources.PrefabBuilders["PhotoBooth"] = PhotoBoothPrefab;
@@ -45,8 +44,7 @@ namespace Start
             Resources.PrefabBuilders["FloorTile"] = FloorTilePrefab;
             foreach (string board in new[] { "DrawBoardPrefab1", "DrawBoardPrefab2", "DrawBoardPrefab3" })
             {
-                string b = board;
-                Resources.PrefabBuilders[b] = () => DrawBoardPrefab(b);
+                Resources.PrefabBuilders[board] = () => DrawBoardPrefab(board);
             }
         }
 

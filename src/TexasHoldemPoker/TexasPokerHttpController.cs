@@ -147,7 +147,7 @@ namespace TexasHoldemPoker
                 return;
             }
 
-            if (action == 123)
+            if (action == ActionNum.GlobalControl)
             {
                 if (MessageDisposeScript.instance != null)
                 {

@@ -120,7 +120,6 @@ namespace Backend
 
         static string CheckPosted(Req r)
         {
-            double lon, lat;
             if (r["json"] != "")
             {
                 try
@@ -132,7 +131,7 @@ namespace Backend
                     return "json is not a JSON object";
                 }
             }
-            return r["coordinate"] != "" && !Coord(r["coordinate"], out lon, out lat) ? "coordinate must be lon,lat,height" : null;
+            return r["coordinate"] != "" && !Coord(r["coordinate"], out _, out _) ? "coordinate must be lon,lat,height" : null;
         }
 
         public static Reply AddInfo(Req r)

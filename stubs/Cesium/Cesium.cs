@@ -105,12 +105,11 @@ namespace CesiumForUnity
             double p = Math.Sqrt(x * x + y * y);
             double lam = Math.Atan2(y, x);
             double phi = Math.Atan2(z, p * (1d - E2));
-            double n = A;
             h = 0d;
             for (int i = 0; i < 8; i++)
             {
                 double sinPhi = Math.Sin(phi);
-                n = A / Math.Sqrt(1d - E2 * sinPhi * sinPhi);
+                double n = A / Math.Sqrt(1d - E2 * sinPhi * sinPhi);
                 double cosPhi = Math.Cos(phi);
                 h = Math.Abs(cosPhi) > 1e-9 ? p / cosPhi - n : Math.Abs(z) - n * (1d - E2);
                 phi = Math.Atan2(z, p * (1d - E2 * n / (n + h)));
