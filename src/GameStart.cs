@@ -53,7 +53,7 @@ public class GameStart : MonoBehaviour
     public static System.Net.Http.HttpClient HttpClientForDownload = new System.Net.Http.HttpClient();
     #endregion
 
-    private BesttHttpController networking;
+    private BestHttpController networking;
 
     public Text InfoText;
     private int downloadCount = 0;
@@ -213,17 +213,17 @@ public class GameStart : MonoBehaviour
     /// Creates the controller on first use. Throws NullReferenceException if no GameStart has set
     /// INSTANCE yet.
     /// </summary>
-    public static BesttHttpController getNetworkingController()
+    public static BestHttpController getNetworkingController()
     {
         if (INSTANCE.networking == null)
         {
-            INSTANCE.networking = new BesttHttpController();
+            INSTANCE.networking = new BestHttpController();
         }
         return INSTANCE.networking;
     }
-    public static void SetNetWorkingInstance(BesttHttpController besttHttpController)
+    public static void SetNetWorkingInstance(BestHttpController bestHttpController)
     {
-        INSTANCE.networking = besttHttpController;
+        INSTANCE.networking = bestHttpController;
     }
 
     public static AssetBundle getPlayerAB()

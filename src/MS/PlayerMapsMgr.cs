@@ -119,7 +119,7 @@ namespace MS
         /// <summary>
         /// The networking.
         /// </summary>
-        BesttHttpController networking;
+        BestHttpController networking;
         private GameObject lastSelectedZoomObject;
 
         private float currRefreshCountdown = 0f;

@@ -3,7 +3,7 @@ using BestHTTP.WebSocket;
 /// <summary>
 /// The player's coordinate socket (a BestHTTP WebSocket): a message goes out only while it is open.
 /// </summary>
-public class BesttHttpController
+public class BestHttpController
 {
     private WebSocket socket;
 
