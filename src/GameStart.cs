@@ -267,16 +267,16 @@ public class GameStart : MonoBehaviour
     }
 
     /// <summary>
-    /// downloadCount only rises when InfoText is assigned, and IsAllCustomBuildingDone waits on
-    /// that count.
+    /// Each finished download raises downloadCount, which IsAllCustomBuildingDone waits on; the
+    /// info text, when assigned, lists it.
     /// </summary>
     private void SrvRequester_VisitSrvResouceEnd(object sender, InfomationEventArgs e)
     {
         if (InfoText != null)
         {
             InfoText.text += e.Information + "\r\n";
-            downloadCount += 1;
         }
+        downloadCount += 1;
     }
 
     /// <summary>

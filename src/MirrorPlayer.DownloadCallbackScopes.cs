@@ -403,7 +403,7 @@ public partial class MirrorPlayer : NetworkBehaviour
             {
                 Debugger.Log("下载低清文件到本地磁盘成功 " + System.DateTime.Now.ToString() + "！");
 
-                if (!GameMgr.Ins.assetBundlesDict.ContainsKey(downloadScope.boo.fileName_Qi))
+                if (!GameMgr.Ins.assetBundlesDict.ContainsKey(tempModelFilePath))
                 {
                     AssetBundleCreateRequest abcr = AssetBundle.LoadFromFileAsync(tempModelFilePath);
                     await abcr.ToUniTask();
@@ -421,11 +421,9 @@ public partial class MirrorPlayer : NetworkBehaviour
 
                         if (obj != null)
                         {
-                            // This shares assetBundlesDict and the fileName_Qi key with the
-                            // full-model path, so if the placeholder bundle is loaded first,
-                            // OnModelFileDownloaded reuses it at the cached branch instead of
-                            // loading its own file.
-                            GameMgr.Ins.assetBundlesDict.Add(downloadScope.boo.fileName_Qi, assetBundle);
+                            // Kept under its own file's path, apart from the full model's
+                            // fileName_Qi, so OnModelFileDownloaded still loads its own file.
+                            GameMgr.Ins.assetBundlesDict.Add(tempModelFilePath, assetBundle);
 
                             Debugger.Log("从低清ab包生成游戏物体成功");
                             downloadScope.boo.prefab_Qi = obj;
@@ -447,7 +445,7 @@ public partial class MirrorPlayer : NetworkBehaviour
                 }
                 else
                 {
-                    AssetBundle assetBundle = GameMgr.Ins.assetBundlesDict[downloadScope.boo.fileName_Qi];
+                    AssetBundle assetBundle = GameMgr.Ins.assetBundlesDict[tempModelFilePath];
                     if (assetBundle != null)
                     {
                         Debugger.Log("获取低清ab包成功");

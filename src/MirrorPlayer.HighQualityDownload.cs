@@ -482,10 +482,9 @@ public partial class MirrorPlayer : NetworkBehaviour
                                         Debugger.Log("下载低清文件到本地磁盘成功 " + System.DateTime.Now.ToString() + "！");
 
                                         AssetBundle assetBundle;
-                                        // The preview path shares the bundle dictionary with the
-                                        // full-quality path, so a bundle already loaded under this
-                                        // file name is reused.
-                                        if (!GameMgr.Ins.assetBundlesDict.ContainsKey(spaceObjData.fileName))
+                                        // The preview bundle is kept under its own file's path,
+                                        // apart from the full-quality bundle's file name.
+                                        if (!GameMgr.Ins.assetBundlesDict.ContainsKey(tempModelFilePath))
                                         {
                                             AssetBundleCreateRequest AssetBundleCreateRequest = AssetBundle.LoadFromFileAsync(tempModelFilePath);
                                             await AssetBundleCreateRequest;
@@ -501,7 +500,7 @@ public partial class MirrorPlayer : NetworkBehaviour
                                                 GameObject abresource = abr.allAssets[0] as GameObject;
                                                 if (abresource != null)
                                                 {
-                                                    GameMgr.Ins.assetBundlesDict.Add(spaceObjData.fileName, assetBundle);
+                                                    GameMgr.Ins.assetBundlesDict.Add(tempModelFilePath, assetBundle);
                                                     Debugger.Log("从低清ab包生成游戏物体成功");
                                                     item.prefab = abresource;
                                                     item.ab = assetBundle;
@@ -526,7 +525,7 @@ public partial class MirrorPlayer : NetworkBehaviour
                                         }
                                         else
                                         {
-                                            assetBundle = GameMgr.Ins.assetBundlesDict[spaceObjData.fileName];
+                                            assetBundle = GameMgr.Ins.assetBundlesDict[tempModelFilePath];
                                             if (assetBundle != null)
                                             {
                                                 Debugger.Log("获取低清ab包成功");

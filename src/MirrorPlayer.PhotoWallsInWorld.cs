@@ -748,9 +748,9 @@ public partial class MirrorPlayer : NetworkBehaviour
                                     int w = 1920;
                                     // The render texture height follows the thumbnail's aspect
                                     // ratio at a fixed width of 1920. For a 1280x720 thumbnail, h
-                                    // = 1920*720/1280 = 1080. Integer division truncates. This
-                                    // needs mainTexture to be set and to have a nonzero width.
-                                    int h = w * mainTexture.height / mainTexture.width;
+                                    // = 1920*720/1280 = 1080. Integer division truncates.
+                                    // Without a thumbnail it follows the screen's.
+                                    int h = mainTexture != null ? w * mainTexture.height / mainTexture.width : w * Screen.height / Screen.width;
                                     vp.targetTexture = objCtrl.CreateVideoRenText(w, h);
                                     curObj.GetComponent<MeshRenderer>().material.mainTexture = vp.targetTexture;
 

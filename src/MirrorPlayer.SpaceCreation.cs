@@ -236,6 +236,7 @@ public partial class MirrorPlayer : NetworkBehaviour
         CmdRemoveSpaceAuthority(networkIdentity, connectionToClient);
     }
 
+    [Command(requiresAuthority = false)]
     private void CmdRemoveSpaceAuthority(NetworkIdentity networkIdentity, NetworkConnectionToClient networkConnectionToClient)
     {
         networkIdentity.RemoveClientAuthority();

@@ -2171,7 +2171,7 @@ public class ObjectInfo : MonoBehaviour
         Vector3 rota = currSelectedObj.transform.localEulerAngles;
         Vector3 scale = currSelectedObj.transform.localScale;
         Vector3 wallScale = Vector3.zero;
-        if (objectCtrl.objectType == ObjectType.PhotoBooth)
+        if (objectCtrl != null && objectCtrl.objectType == ObjectType.PhotoBooth)
         {
             wallScale = currSelectedObj.transform.GetChild(0).localScale;
         }

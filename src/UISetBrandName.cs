@@ -34,7 +34,7 @@ public class UISetBrandName : UIBase
     public Sprite spriteStauration;
     //颜色色相最后选择的结果值
     public Color32 currentHue = Color.red;
-    public Color32 hueCurrColor;
+    public Color32 hueCurrColor = Color.red;
     private bool isFirstInit = true;
     //调色板纹理大小
     private float sWidth = 200;
@@ -113,7 +113,8 @@ public class UISetBrandName : UIBase
             PlayerPrefs.SetString(LocalData.currBrandNamePre, inputSetBrandName.text);
             PlayerPrefs.SetString(LocalData.currBrandNameSizePre, currSize.ToString());
             PlayerPrefs.SetString(LocalData.currBrandNameColorHtmlPre, currColorHtml);
-            txtVisualEffect.color = hueCurrColor;
+            ColorUtility.TryParseHtmlString("#" + currColorHtml, out Color sentColor);
+            txtVisualEffect.color = sentColor;
         });
         btnCancel.onClick.AddListener(() =>
         {
@@ -148,12 +149,14 @@ public class UISetBrandName : UIBase
 
         ColorUtility.TryParseHtmlString("#" + currColorHtmlStr, out Color currColor);
         txtVisualEffect.color = currColor;
-        // Reuses the last hue picked, and below the last marker positions and square texture.
+        currColorHtml = currColorHtmlStr;
+        // Reuses the last hue picked, and below the last marker positions and square texture
+        // (the first one built until a hue is picked).
         currentHue = hueCurrColor;
 
         Point_Stauration.anchoredPosition = pointStaurationPos;
         Point_Hue.anchoredPosition = pointHuePos;
-        Saturation.sprite = spriteStauration;
+        Saturation.sprite = spriteStauration != null ? spriteStauration : spriteStartStaur;
     }
 
 
@@ -179,7 +182,7 @@ public class UISetBrandName : UIBase
         }
         // Setting the slider raises OnSliderChangeSize, which writes back into this field.
         sliderSetSize.value = float.Parse(text);
-        currSize = int.Parse(text);
+        currSize = (int)float.Parse(text);
     }
 
 

@@ -592,7 +592,9 @@ public class UIUpdateABObj : UIBase
                                     {
                                         spaceFiles_AssetBundle.data.Add(spaceFilesJson.data[i]);
                                     }
-                                    if (!(fileDatas.Contains(spaceFilesJson.data[i])))
+                                    // Only the current page's files, by their place in the list that
+                                    // the page count came from.
+                                    if (!(fileDatas.Contains(spaceFilesJson.data[i])) && quantityCurrentPage.Contains(spaceFiles_AssetBundle.data.FindIndex(f => f != null && f.id == spaceFilesJson.data[i].id)))
                                     {
                                         fileDatas.Add(spaceFilesJson.data[i]);
                                     }

@@ -522,10 +522,11 @@ public class UpdateABObjItem : MonoBehaviour
 
 
 
-                    // An id that is already registered is left as it is rather than overwritten.
-                    if (GameMgr.Ins.objsInWorldDict.ContainsKey(objInWorldId) == false)
+                    // As in the update branch, the id is left free for the object that is reloaded
+                    // below.
+                    if (GameMgr.Ins.objsInWorldDict.ContainsKey(objInWorldId))
                     {
-                        GameMgr.Ins.objsInWorldDict.Add(objInWorldId, currObjectCtrl.gameObject);
+                        GameMgr.Ins.objsInWorldDict.Remove(objInWorldId);
                     }
 
                     // Same list move as in the update branch, with duplicate checks.
@@ -556,9 +557,11 @@ public class UpdateABObjItem : MonoBehaviour
                     RuntimeSceneComponent.Ins.Selection.activeGameObject = null;
 
                     // The editor selection is cleared just before this so it holds no reference to
-                    // the destroyed object. Unlike the update branch, no GenerateObjectsInWorld
-                    // call follows here.
+                    // the destroyed object, which is then rebuilt from server data as in the update
+                    // branch.
                     Destroy(currObjectCtrl.gameObject);
+                    LocalData.currUpdateABId = objInWorldId;
+                    mirrorPlayer.GenerateObjectsInWorld();
 
                     Debugger.Log("添加一个全局游戏物体的信息到服务器成功！");
                     UIMgr.Ins.Open2DUI(UIType.UIAnimTip2D, "Save GlobalObject Successfully !");

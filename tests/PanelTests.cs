@@ -244,6 +244,12 @@ namespace Tests
             Type("UISetBrandName/inputSetSize", "-250");
             Assert.Equal(100, panel.currSize);
             Assert.Equal("100", panel.inputSetSize.text);
+            Type("UISetBrandName/inputSetSize", "2.5");
+            Assert.Equal(2, panel.currSize);
+            // Opened again before any hue is picked, the hue stays the one the square was built from.
+            Click("UISetBrandName/btnCancel");
+            Click("UIMain/btnSetBrandName");
+            Assert.Equal(Color.red, (Color)panel.currentHue);
         }
 
         [Fact]

@@ -346,12 +346,18 @@ namespace Tests
             UISetBrandName brand = UIMgr.Ins.GetUI<UISetBrandName>();
             Assert.Equal("Harbor", brand.inputSetBrandName.text);
             Assert.True(UIDriver.Type(panel + "inputSetBrandName", "Pier"));
+            // Confirmed before a colour is picked, the saved one is sent and shown.
+            EngineLoop.RunFrames(2);
+            Click(panel + "btnConfirm");
+            Assert.Equal("00FF00", player.serverBrandNameColorHtml);
+            Assert.Equal(Color.green, brand.txtVisualEffect.color);
             Click(panel + "Hue");
             Click(panel + "Saturation");
             Assert.False(string.IsNullOrEmpty(brand.currColorHtml));
             Click(panel + "btnConfirm");
             Assert.Equal("Pier", player.serverBrandName);
             Assert.Equal(brand.currColorHtml, player.serverBrandNameColorHtml);
+            Assert.Equal(brand.currColorHtml, ColorUtility.ToHtmlStringRGBA(brand.txtVisualEffect.color));
             Assert.Equal("Pier", shot.txtBrandName.text);
             Assert.Equal("Pier", PlayerPrefs.GetString(LocalData.currBrandNamePre));
             Assert.NotSame(drone, player.droneObj.GetComponent<MeshRenderer>().material.mainTexture);

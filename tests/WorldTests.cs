@@ -393,6 +393,24 @@ namespace Tests
             GameObject statue = World.WaitWorldObject("300010", 15);
             Assert.Equal("100104", statue.GetComponent<ObjectCtrl>().fileID);
             Assert.NotNull(statue.transform.Find("Statue_Mesh"));
+
+            // With more models than a page holds, the list shows one page of them.
+            Backend.Store store = Backend.Program.Store;
+            var crates = Enumerable.Range(1, 22).Select(n => new Newtonsoft.Json.Linq.JObject { ["id"] = store.NewId(), ["userId"] = 1,
+                ["name"] = "Crate " + n, ["fileName"] = "windows_crate" + n + ".ab", ["fileType"] = "AssetBundle" }).ToList();
+            lock (store.Gate) crates.ForEach(c => store.AddFile(c, new byte[] { 1 }, null));
+            try
+            {
+                info = SelectInWorld(player, statue);
+                ClickApart(info.btnUpdate.gameObject);
+                Assert.True(EngineLoop.RunUntil(() => Item("100105") != null, 5));
+                EngineLoop.RunSeconds(1);
+                Assert.Equal(23, list.contentTf.GetComponentsInChildren<UpdateABObjItem>().Length);
+            }
+            finally
+            {
+                lock (store.Gate) crates.ForEach(c => store.DeleteFile((string)c["id"]));
+            }
         }
 
         [Fact]
